@@ -1,0 +1,23 @@
+using Crosstales.BWF.Model;
+using Facebook.Unity;
+using SHSM;
+using UnityEngine;
+using static IBuildableComponent;
+
+/// <summary>
+/// Unity saves this by index; reordering changes categories already stored.
+/// </summary>
+public enum BuildingCategory
+{
+    MainBuilding,
+    Lodging,
+    Traps,
+    Transfer,
+    Boosts,
+    Resource,
+    Vehicles,
+    Other,
+    Research,
+    HeroRecovery,
+    EquipmentFactory,
+}

@@ -1,0 +1,21 @@
+namespace CALTAVIA.Network.Objects
+{
+    /// <summary>
+    /// Alliance summary used in diplomacy lists: id, display name and tag.
+    /// </summary>
+    public class DiplomacyDetail
+    {
+        /// <summary>
+        /// Alliance unique Id.
+        /// </summary>
+        public long   Id;        
+        /// <summary>
+        /// Alliance name.
+        /// </summary>
+        public string Name;        
+        /// <summary>
+        /// Alliance tag.
+        /// </summary>
+        public string Tag;
+    }
+}

@@ -1,0 +1,27 @@
+using CALTAVIA.Events;
+using CALTAVIA.Network;
+using CALTAVIA.Network.Exceptions;
+using CALTAVIA.Network.Objects;
+using CALTAVIA.Network.Configuration;
+using CALTAVIA.Network.Session;
+using CALTAVIA.Utils;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace CALTAVIA.Network.Requests
+{
+	public class GetAchievements : AbstractRequest
+	{
+		public GetAchievements()
+		{
+		}
+		/// <summary>
+		/// Action name the server dispatches this request on.
+		/// </summary>
+		public string action {
+			get {
+				return "achievementGet";
+			}
+		}
+	}
+}

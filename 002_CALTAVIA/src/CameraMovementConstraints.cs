@@ -1,0 +1,13 @@
+using SHSM;
+using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
+
+/// <summary>
+/// Unity stores enum fields by index, so keep existing values in order.
+/// </summary>
+public enum CameraMovementConstraints
+{
+    Locked,
+    LockedY,
+    LockedX,
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using Facebook.Unity;
+using UnityEngine;
+
+using DisableLogging;
+
+public class FacebookLogin : MonoBehaviour
+{
+    /// <summary>
+    /// Holds the most recently awakened instance and is cleared when that object is destroyed.
+    /// </summary>
+    public static FacebookLogin Instance;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    void OnDestroy()
+    {
+        Instance = null;
+    }
+
+    /// <summary>
+    /// Skips FB.Init when the SDK is already initialized, so repeated connects go straight to
+    /// login.
+    /// </summary>
+    public void Connect()
+    {
+        if (FB.IsInitialized)
+        {
+            OnInitComplete();
+        }
+        else
+        {
+            FB.Init(OnInitComplete, null, null);
+        }
+    }
+
+    private void OnInitComplete()
+    {
+        DisableLogging.Logger.Log("Facebook init complete.");
+
+        var permissions = new List<string> { "email" };
+        FB.LogInWithReadPermissions(permissions, HandleFacebookLoginResult);
+    }
+
+    private void HandleFacebookLoginResult(ILoginResult result)
+    {
+        // An empty error means success; only then is the access token passed on to the game
+        // server.
+        if (String.IsNullOrEmpty(result.Error))
+        {
+            DisableLogging.Logger.Log("OnFacebookLoginComplete: success " + (result.AccessToken != null ? result.AccessToken.UserId : null));
+
+            GameApi.Instance.FacebookConnect(result.AccessToken.TokenString);
+        }
+        else
+        {
+            DisableLogging.Logger.Log("OnFacebookLoginComplete: ERROR - " + result.Error);
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using EasyMobile;
+using UnityEngine;
+
+
+
+
+/**
+ * Testing InAppPurchasing
+*/
+public class ItemsaleManager : MonoBehaviour
+{
+    /// <summary>
+    /// Start and BuyProduct have empty bodies.
+    /// </summary>
+    void Start()
+    {
+    }
+
+    public void BuyProduct()
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class StartUp : MonoBehaviour
+{
+    // Use this for initialization
+    void Start()
+    {
+        // Registers the key with the AppsFlyer SDK once, when this object starts.
+        AppsFlyer.setAppsFlyerKey("YOUR_APPSFLYER_DEV_KEY_HERE");
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}

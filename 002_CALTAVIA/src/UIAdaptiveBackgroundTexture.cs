@@ -1,0 +1,54 @@
+using UnityEngine;
+using System.Collections;
+using SuperBlur;
+
+/// <summary>
+/// Dynamically adjusts the UITexture to be used as background of a single view.
+/// </summary>
+public class UIAdaptiveBackgroundTexture : MonoBehaviour {
+	private UITexture UITex;
+
+	private bool LiveRender {
+		get {
+			return (GameApi.DeviceClass == PerformanceClass.High);
+		}
+	}
+
+	/// <summary>
+	/// Awake this instance.
+	/// </summary>
+	private void Awake() {
+		UITex = GetComponent<UITexture>();
+	}
+
+	/// <summary>
+	/// Raises the enable event.
+	/// </summary>
+	private void OnEnable() {
+	}
+
+	private void LateUpdate() {
+		// Rendering with the blur script switched on fills its texture; the camera's enabled flag
+		// is restored afterwards so the manual render leaves its state as it was.
+		bool wasEnabled = CameraMovementController.ActiveCamera.enabled;
+		CameraMovementController.ActiveCameraController.BlurScript.enabled = true;
+		CameraMovementController.ActiveCamera.Render();
+		CameraMovementController.ActiveCameraController.BlurScript.enabled = false;
+		CameraMovementController.ActiveCamera.enabled = wasEnabled;
+
+		SuperBlurBlitToTexture blurScript = CameraMovementController.ActiveCameraController.BlurScript;
+		if (blurScript != null) {
+			UITex.mainTexture = blurScript.LastRenderered;
+		}
+
+		// On devices below the high performance class the blur is rendered only once and then the
+		// component stops updating.
+		if (!LiveRender) {
+			enabled = false;
+		}
+	}
+
+	private IEnumerator RenderBlured() {
+		yield return new WaitForEndOfFrame();
+	}
+}

@@ -1,0 +1,79 @@
+using UnityEngine;
+
+public class UICheckbox : MonoBehaviour
+{
+	public delegate void HandleValueChanged(bool isChecked);
+
+	private const string SpriteNameUnchecked = "checkbox_unchecked_alt";
+
+	private const string SpriteNameChecked = "checkbox_checked";
+
+	private bool _Checked;
+
+	private UISprite Sprite;
+
+	public AudioClip SoundClicked;
+
+	public string Key;
+
+	/// <summary>
+	/// The setter always goes through SetChecked or SetUnchecked, so listeners fire even when the
+	/// value stays the same.
+	/// </summary>
+	public bool IsChecked
+	{
+		get
+		{
+			return _Checked;
+		}
+		set
+		{
+			if (value)
+			{
+				SetChecked();
+			}
+			else
+			{
+				SetUnchecked();
+			}
+		}
+	}
+
+	public event HandleValueChanged OnValueChanged;
+
+	private void Awake()
+	{
+		Sprite = GetComponent<UISprite>();
+	}
+
+	public void SetChecked()
+	{
+		_Checked = true;
+		// Listeners run before the sprite changes, so a handler reading the sprite still sees the
+		// previous state.
+		if (this.OnValueChanged != null)
+		{
+			this.OnValueChanged(_Checked);
+		}
+		Sprite.spriteName = "checkbox_checked";
+	}
+
+	public void SetUnchecked()
+	{
+		_Checked = false;
+		if (this.OnValueChanged != null)
+		{
+			this.OnValueChanged(_Checked);
+		}
+		Sprite.spriteName = "checkbox_unchecked_alt";
+	}
+
+	public void ClickTriggered()
+	{
+		if (SoundClicked != null)
+		{
+			NGUITools.PlaySound(SoundClicked, 0.8f);
+		}
+		IsChecked = !IsChecked;
+	}
+}

@@ -1,0 +1,23 @@
+#pragma warning disable 168
+
+using System.Collections.Generic;
+using UnityEngine;
+
+public partial class UIDialogManager : MonoBehaviour
+{
+    public UIDialogManager.UIRootDialogDefinition[] Definitions;
+    public UIView RenamePlayer;
+    public GameObject ArrowPrefab;
+    public GameObject DialogPrefab;
+    public UIViewManager ViewManager;
+    /// <summary>
+    /// Lookup of dialog definitions keyed by what triggers them, so one trigger type yields all its
+    /// dialogs.
+    /// </summary>
+    private Dictionary<UIDialogManager.UIDialogTriggerType, List<UIDialogManager.UIDialogDefinition>> ByTriggerType;
+    /// <summary>
+    /// Flag for whether map tiles must be checked.
+    /// </summary>
+    private bool CheckTiles;
+    public bool _TutorialEnabled;
+}
