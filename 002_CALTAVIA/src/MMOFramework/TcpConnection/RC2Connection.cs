@@ -13,6 +13,12 @@ namespace MMOFramework.TcpConnection
 
         private int BytesRead;
 
+        private int len;
+
+        private byte[] Header = new byte[4];
+
+        private int HeaderRead;
+
         public byte[] Key { get { return Provider.Key; } }
 
         public byte[] IV { get { return Provider.IV; } }
@@ -56,20 +62,27 @@ namespace MMOFramework.TcpConnection
         public IEnumerable<byte[]> ReceiveBytes(byte[] bytes)
         {
             var offset = 0;
-            var len = 0;
-            do
+            while (offset < bytes.Length)
             {
-                // read length - first four bytes of message
+                // read length - first four bytes of message, which may arrive over several reads
                 if (Reading == null)
                 {
-                    len = DecodeLength(bytes, offset);
+                    var headerBytes = Math.Min(4 - HeaderRead, bytes.Length - offset);
+                    Array.Copy(bytes, offset, Header, HeaderRead, headerBytes);
+                    HeaderRead += headerBytes;
+                    offset += headerBytes;
+                    if (HeaderRead < 4)
+                    {
+                        yield break;
+                    }
+                    HeaderRead = 0;
+                    len = DecodeLength(Header);
                     // create decoding on-the-fly buffer
                     Reading = new MemoryStream(len);
                     BytesRead = 0;
-                    offset += 4;
                 }
 
-                var numBytes = Math.Min(len, (bytes.Length - offset));
+                var numBytes = Math.Min(len - BytesRead, (bytes.Length - offset));
 
                 Reading.Write(bytes, offset, numBytes);
                 BytesRead += numBytes;
@@ -82,7 +95,7 @@ namespace MMOFramework.TcpConnection
                     Reading.Dispose();
                     Reading = null;
                 }
-            } while (offset < bytes.Length);
+            }
         }
 
         public byte[] Decipher()

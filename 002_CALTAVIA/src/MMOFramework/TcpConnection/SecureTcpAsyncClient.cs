@@ -125,7 +125,7 @@ namespace MMOFramework.TcpConnection
                 sslStream.Dispose();
                 sslStream = null;
             }
-            if (client.Connected)
+            if (client != null)
             {
                 client.Close();
             }
