@@ -135,8 +135,8 @@ public partial class GameApi : MonoBehaviour {
 		ResourceSnapshot.Type3 = ResourceType3;
 		ResourceSnapshot.Type4 = ResourceType4;
 		ResourceSnapshot.Type5 = ResourceType5;
-		if (OnResourceSnapshotUpdate != null) {
-			OnResourceSnapshotUpdate (ResourceSnapshot);
+		if (OnResourceSnapshot != null) {
+			OnResourceSnapshot (ResourceSnapshot);
 		}
 
 	}
@@ -486,8 +486,8 @@ public partial class GameApi : MonoBehaviour {
 				FFFeatures.SetEnabledFeatures(new string[0]);
 			}
 
-			if(OnLogin != null) {
-				OnLogin();
+			if(OnReLogin != null) {
+				OnReLogin();
 			}
 
         };
@@ -507,8 +507,8 @@ public partial class GameApi : MonoBehaviour {
             ResourceSnapshotCoroutine = _MakeResourceSnapshot ();
             
             StartCoroutine (ResourceSnapshotCoroutine);
-			if (OnConnectionChanged != null) {
-				OnConnectionChanged (true);
+			if (OnLoginStatus != null) {
+				OnLoginStatus (true);
 			}
 		};
 
@@ -518,8 +518,8 @@ public partial class GameApi : MonoBehaviour {
 
 		PlayerNameUpdated.OnEvent += (PlayerNameUpdated data) => {
 			_PlayerName = data.Data.NewValue;
-			if(OnPlayerNameChange != null) {
-				OnPlayerNameChange (_PlayerName, data.Data.OldValue);
+			if(OnPlayerNameUpdated != null) {
+				OnPlayerNameUpdated (_PlayerName, data.Data.OldValue);
 			}
 		};
 
@@ -553,8 +553,8 @@ public partial class GameApi : MonoBehaviour {
 		UnitChange.OnEvent += (UnitChange data) => {
 			if(data.Data.UserId == PlayerId) {
 				_Units [data.Data.Key] = data.Data.NewValue;
-                if (OnUnitChange != null) {
-					OnUnitChange(data.Data.Key, data.Data.NewValue, data.Data.OldValue);
+                if (OnUnitsChange != null) {
+					OnUnitsChange(data.Data.Key, data.Data.NewValue, data.Data.OldValue);
 				}
 			}
 		};
@@ -598,8 +598,8 @@ public partial class GameApi : MonoBehaviour {
 				case "TYPE_EQ":
 					int oldValue = _PlayerStatus.EqPoints;
 					_PlayerStatus.EqPoints = (int)data.Data.NewValue;
-					if(OnEqChange != null) {
-						OnEqChange("Points", _PlayerStatus.EqPoints, oldValue);
+					if(OnEquipmentPropertyChange != null) {
+						OnEquipmentPropertyChange("Points", _PlayerStatus.EqPoints, oldValue);
 					}
 					break;
 				case "CHIPS":
@@ -615,7 +615,7 @@ public partial class GameApi : MonoBehaviour {
 		};
 
 		LoyaltyUpdated.OnEvent += (data) => {
-			_PlayerStatus.Loyalty = (double)data.Data.NewValue;
+			_PlayerStatus.Loyalty = data.Data.NewValue;
 			if(OnLoyaltyChange != null) {
 				OnLoyaltyChange(null, data.Data.NewValue, data.Data.OldValue);
 			}
@@ -723,8 +723,8 @@ public partial class GameApi : MonoBehaviour {
 	void OnClientDisconnected() {
 		TimeSampler = null;
 		_ConnectionStatus = ConnectionStatusType.DISCONNECTED;
-		if (OnConnectionChanged != null) {
-			OnConnectionChanged (false);
+		if (OnLoginStatus != null) {
+			OnLoginStatus (false);
 		}
 	}
 	

@@ -12,7 +12,6 @@ using Newtonsoft.Json;
 
 public partial class GameApi : MonoBehaviour
 {
-    public delegate void PlayerTaskHandler(PlayerTask data);
 
     /// <summary>
     /// فعالیتی به فعالیت‌های در انتظار بازیکن اضافه شده است
@@ -22,7 +21,6 @@ public partial class GameApi : MonoBehaviour
     /// فعالیتی از فعالیت‌های در انتظار حذف شده است
     /// </summary>
     public event PlayerTaskHandler OnTaskRemoved;
-    public delegate void TitlePropertyChangedHandler(int[] data);
     /// <summary>
     /// درجات بازیکن تغییر کرده است
     /// </summary>
@@ -32,8 +30,6 @@ public partial class GameApi : MonoBehaviour
     /// </summary>
     public event TitlePropertyChangedHandler OnTitlesUpdated;
     public event TitlePropertyChangedHandler OnTheDonIdUpdated;
-    public delegate void VipStreakHandler(int data);
-    public delegate void VipValueHandler(long data);
     /// <summary>
     /// امتیاز وی‌آی‌پی(VIP) بازیکن تغییر کرده است
     /// </summary>
@@ -46,14 +42,12 @@ public partial class GameApi : MonoBehaviour
     /// زمان سطح وی‌آی‌پی(VIP) بازیکن تغییر کرده است
     /// </summary>
     public event VipValueHandler OnVipTimeUpdated;
-    public delegate void PropertyChangeHandler(int data);
     public event PropertyChangeHandler OnUnitsChange;
     /// <summary>
     /// تغییر در میزان وفاداری
     /// </summary>
     public event PropertyChangeHandler OnLoyaltyChange;
     public event PropertyChangeHandler OnEquipmentPropertyChange;
-    public delegate void StringPropertyChangedHandler(string source, string data);
     public event StringPropertyChangedHandler OnAppsflyerEvent;
 
     /// <summary>
@@ -112,13 +106,10 @@ public partial class GameApi : MonoBehaviour
 
     public partial class IncomingCollisionsData
     {
-        public delegate void CollidingTroopsHandler(IncomingTroops collision);
         public event CollidingTroopsHandler OnTroopsCollisionBegin;
         public event CollidingTroopsHandler OnTroopsCollisionEnd;
-        public delegate void IncomingTroopsHandler(List<IncomingTroops> troops);
         public event IncomingTroopsHandler OnIncomingTroops;
         public event IncomingTroopsHandler OnGuestTroops;
-        public delegate void AlertLevelHandler(int level, int oldLevel);
         public event AlertLevelHandler OnAlertLevel;
         public List<IncomingTroops> Incoming { get; private set; }
         public List<IncomingTroops> Guests { get; private set; }

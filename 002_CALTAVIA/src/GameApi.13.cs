@@ -887,7 +887,7 @@ public partial class GameApi : MonoBehaviour
 	public delegate void AchievementUnlockedHandler(AchievementUnlocked.EventData data);
 	public delegate void AchievementsUpdatedHandler(AchievementsData data);
 	public delegate void ActiveSkillUpdateHandler(ActiveSkill newValue, ActiveSkill oldValue);
-	public delegate void AllianceDetailsHandler(AllianceDetails details);
+	public delegate void AllianceDetailsHandler(CALTAVIA.Network.Objects.AllianceDetails details);
 	public delegate void AllianceGiftCountHandler(int count);
 	public delegate void AllianceGiftDataHandler(int level, long points, long nextPoints);
 	public delegate void AllianceGiftReceivedHandler(AllianceGiftData gift);
@@ -902,7 +902,7 @@ public partial class GameApi : MonoBehaviour
 	public delegate void BookmarkRemovedHandler(PlayerBookmark bookmark);
 	public delegate void BoostHandler(PlayerBoost boost);
 	public delegate void BuildingHandler(PlayerBuilding building);
-	public delegate void CasinoBoxHandler(CasinoBox box);
+	public delegate void CasinoBoxHandler(CALTAVIA.Network.Objects.CasinoBox box);
 	public delegate void CasinoRewardsHandler(int slotIndex, int rewardIndex, RewardData[] rewards);
 	public delegate void ChatEventHandler(string channel, string eventName, object[] eventValues, long time);
 	public delegate void ChatMemberHandler(string channel, ChatMember member, bool joined, long time);
@@ -935,7 +935,7 @@ public partial class GameApi : MonoBehaviour
 	public delegate void InjuredUnitsHandler(Dictionary<string, int> injuredUnits, Dictionary<string, int> recoveringUnits);
 	public delegate void InstanceCreatedHanlder(GameApi instance);
 	public delegate void InvitationCountHandler(int count);
-	public delegate void InvitationDataHandler(InvitationData data);
+	public delegate void InvitationDataHandler(CALTAVIA.Network.Objects.InvitationData data);
 	public delegate void InvitationReceivedHandler(string id, string senderName, string allianceName);
 	public delegate void InvitationRemovedHandler(string id);
 	public delegate void LoginStatusHandler(bool loggedIn);

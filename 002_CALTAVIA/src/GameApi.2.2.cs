@@ -97,8 +97,8 @@ public partial class GameApi : MonoBehaviour
 			
 			if(OnEndgameGoalUpdated != null)
 				OnEndgameGoalUpdated(goal, prev);
-			if(OnPropertyChanged != null)
-				OnPropertyChanged(ApiPropertyType.endgame);
+			if(OnApiPropertyChanged != null)
+				OnApiPropertyChanged(ApiPropertyType.endgame);
 			
 			// Some goal changed, so recheck
 			if(_EndgameInit && IsInAlliance)
@@ -193,8 +193,8 @@ public partial class GameApi : MonoBehaviour
 				{
 					if(OnEndgameGoalUpdated != null)
 						OnEndgameGoalUpdated(goal, goal);
-					if(OnPropertyChanged != null)
-						OnPropertyChanged(ApiPropertyType.endgame);
+					if(OnApiPropertyChanged != null)
+						OnApiPropertyChanged(ApiPropertyType.endgame);
 				}
 				// Not done yet, so work out the closest value
 				else if(goal.Until > _CheckEndgameLocked)

@@ -9,20 +9,14 @@ using FF.Client.Content.Game;
 using FF.Client.Scenes;
 using DisableLogging;
 
-public abstract partial class GameApi : UnityEngine.MonoBehaviour {
+public partial class GameApi : UnityEngine.MonoBehaviour {
 
     //---------------------------------------------------------------------------
     //  MESSAGE/FEATURE: Bookmarks
     //---------------------------------------------------------------------------
-    void    StartFeatureBookmarks () {
-        // Created empty when the feature starts; entries are keyed by bookmark id.
-        Bookmarks = new Dictionary<long, PlayerBookmark>();
-    }
 
-	public delegate void BookmarkAddedHandler (PlayerBookmark PlayerBookmark);
 	public event         BookmarkAddedHandler OnBookmarkAdded;
 
-	public delegate void BookmarkRemovedHandler (long id);
 	public event         BookmarkRemovedHandler OnBookmarkRemoved;
 
 	/// <summary>

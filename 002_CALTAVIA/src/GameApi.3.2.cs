@@ -250,8 +250,8 @@ public partial class GameApi : MonoBehaviour
 				_PlayerStatus.EqCount = Convert.ToInt32(data.Data.Args[1]);
 				_PlayerStatus.EqTime = Convert.ToInt64(data.Data.Args[2]);
 				
-				if(OnEquipmentUpdated != null)
-					OnEquipmentUpdated("Count", EquipmentRetrieveCount, prev);
+				if(OnEquipmentPropertyChange != null)
+					OnEquipmentPropertyChange("Count", EquipmentRetrieveCount, prev);
 			}
 		};
 

@@ -10,46 +10,34 @@ using FF.Client.Content.Game;
 using FF.Client.Scenes;
 using DisableLogging;
 
-public abstract partial class GameApi : UnityEngine.MonoBehaviour {
+public partial class GameApi : UnityEngine.MonoBehaviour {
 
 	//---------------------------------------------------------------------------
 	//  EVENTS:
 	//---------------------------------------------------------------------------
 	#region
-	public delegate void AlliancePropertyChangeHandler (string property, string newValue, string oldValue, long playerId, string playerName);
 	public event AlliancePropertyChangeHandler OnAlliancePropertyChange;
 
-	public delegate void InvitationReceivedHandler(long id, string playerName, string allianceName);
 	public event InvitationReceivedHandler OnInvitationReceived;
 
-	public delegate void InvitationRemovedHandler(long id);
 	public event InvitationRemovedHandler OnInvitationRemoved;
 
-	public delegate void InvitationCountHandler(int count);
 	public event InvitationCountHandler OnInvitationCount;
 
-	public delegate void InvitationDataHandler (InvitationData data);
 	public event InvitationDataHandler OnInvitationData;
 
-	public delegate void AllianceStoreHandler (long coins, AllianceStoreItem[] items);
 	public event AllianceStoreHandler OnAllianceStoreData;
 
-	public delegate void AllianceGiftCountHandler (int count);
 	public event AllianceGiftCountHandler OnAllianceGiftCount;
 
-	public delegate void AllianceGiftReceivedHandler (AllianceGift gift);
 	public event AllianceGiftReceivedHandler OnAllianceGiftReceived;
 
-	public delegate void AllianceGiftRemovedHandler (string id);
 	public event AllianceGiftRemovedHandler OnAllianceGiftRemoved;
 
-	public delegate void AllianceGiftDataHandler (int level, long points, long next);
 	public event AllianceGiftDataHandler OnAllianceGiftData;
 
-	public delegate void SuggestedAllianceHandler (SuggestedAlliances.SuggestedAlliance alliance);
 	public event SuggestedAllianceHandler OnSuggestedAlliance;
 
-	public delegate void HelpReceivedHandler (string playerName);
 	public event HelpReceivedHandler OnHelpReceived;
 
 	/// <summary>
@@ -58,8 +46,8 @@ public abstract partial class GameApi : UnityEngine.MonoBehaviour {
 	void CheckHelpRequestsExpiration()
 	{
 		Logger.Log("CheckHelpRequestsExpiration");
-		if (OnHelpRequestsStatus != null)
-			OnHelpRequestsStatus(HelpRequests);
+		if (OnHelpRequestsChanged != null)
+			OnHelpRequestsChanged(HelpRequests);
 	}
 
 	//---------------------------------------------------------------------------
@@ -72,15 +60,15 @@ public abstract partial class GameApi : UnityEngine.MonoBehaviour {
 			// as Tax, start from their defaults.
 			_Alliance = new AllianceStatus() { Id= data.Data.Id, Name = data.Data.Name, Role = data.Data.Role };
 
-			if (OnAllianceData != null)
-				OnAllianceData(_Alliance);
+			if (OnAllianceStatusChange != null)
+				OnAllianceStatusChange(_Alliance);
 		};
 		AllianceUpdated   .OnEvent += (data) => {
 			Logger.Log("AllianceUpdated"+data.Data.Id);
 			_Alliance = new AllianceStatus() { Id= data.Data.Id, Name = data.Data.Name, Role = data.Data.Role };
 
-			if (OnAllianceData != null)
-				OnAllianceData(_Alliance);
+			if (OnAllianceStatusChange != null)
+				OnAllianceStatusChange(_Alliance);
 		};
 		AllianceLeft      .OnEvent += (data) => {
 			Logger.Log("AllianceLeft"+data);
@@ -88,8 +76,8 @@ public abstract partial class GameApi : UnityEngine.MonoBehaviour {
 			// with null and zero values.
 			_Alliance = null;
 			
-			if (OnAllianceData != null)
-				OnAllianceData(_Alliance);
+			if (OnAllianceStatusChange != null)
+				OnAllianceStatusChange(_Alliance);
 
 			GiftCount = 0;
 			if (OnAllianceGiftCount != null)
@@ -99,8 +87,8 @@ public abstract partial class GameApi : UnityEngine.MonoBehaviour {
 			// The help jobs already scheduled stay queued; they only re-raise the status, which
 			// now reads zero requests.
 			_HelpRequestsExpiration = null;
-			if (OnHelpRequestsStatus != null)
-				OnHelpRequestsStatus(0);
+			if (OnHelpRequestsChanged != null)
+				OnHelpRequestsChanged(0);
 		};
 		AllianceDetails   .OnEvent += (data) => { 
             // The leader cache is filled only inside this check, so it stays stale while nothing
@@ -131,8 +119,8 @@ public abstract partial class GameApi : UnityEngine.MonoBehaviour {
 				_PlayerStatus.HelpTime = data.Data.Timestamp;
 			}
 
-			if (OnHelpRequestsStatus != null)
-				OnHelpRequestsStatus(HelpRequests);
+			if (OnHelpRequestsChanged != null)
+				OnHelpRequestsChanged(HelpRequests);
 		};
 		CALTAVIA.Network.Messages.HelpRequests.OnEvent += (data) => {
 			_HelpRequests = data.Data.Count;
@@ -157,8 +145,8 @@ public abstract partial class GameApi : UnityEngine.MonoBehaviour {
 				}
 			}
 
-			if (OnHelpRequestsStatus != null)
-				OnHelpRequestsStatus(HelpRequests);
+			if (OnHelpRequestsChanged != null)
+				OnHelpRequestsChanged(HelpRequests);
 		};
 		HelpReceived      .OnEvent += (data) => {
 			if (OnHelpReceived != null)
@@ -166,18 +154,18 @@ public abstract partial class GameApi : UnityEngine.MonoBehaviour {
 		};
 
 		AllianceSearchResults.OnEvent += (data) => {
-			if (OnAllianceSearchResults != null) {
+			if (OnFindAllianceResult != null) {
 				int counter = 0;
 				foreach (AllianceSearchResults.AllianceSearchRecord record in data.Data.Items) {
 					++counter;
 					// The flag is true while more records follow in this batch or the server
 					// reports more pages, so the last record of a final page gets false.
-					OnAllianceSearchResults(data.Data.Query, record, (data.Data.More || (counter < data.Data.Items.Count)));
+					OnFindAllianceResult(data.Data.Query, record, (data.Data.More || (counter < data.Data.Items.Count)));
 				}
 				// An empty result still raises one callback with a null record, so the caller can
 				// clear or end its list for this query.
 				if (counter == 0)
-					OnAllianceSearchResults(data.Data.Query, null, false);
+					OnFindAllianceResult(data.Data.Query, null, false);
 			}
 		};
 
@@ -270,7 +258,6 @@ public abstract partial class GameApi : UnityEngine.MonoBehaviour {
 	public long[] BlackmailingFunds { get; private set; }
 	public long[] BlackmailedIds    { get; private set; }
 
-	public delegate void GenericHandler <L> (L value);
 
 	public event GenericHandler <int>     OnBlackmailingRequestsUpdated;
 	public event GenericHandler <long>    OnBlackmailingWithdrawUpdated;
@@ -302,8 +289,8 @@ public abstract partial class GameApi : UnityEngine.MonoBehaviour {
 			if (Alliance != null &&
 				Alliance.Id == data.Data.AllianceId) {
 				BlackmailedIds = data.Data.Ids;
-				if (OnBlackmailedIdsUpdated != null)
-					OnBlackmailedIdsUpdated(BlackmailedIds);
+				if (OnBlackmailingRelationsUpdated != null)
+					OnBlackmailingRelationsUpdated(BlackmailedIds);
 			}
 		};
 
@@ -338,8 +325,8 @@ public abstract partial class GameApi : UnityEngine.MonoBehaviour {
 				OnBlackmailingFundsUpdated(BlackmailingFunds);
 
 			BlackmailedIds = new long[0];
-			if (OnBlackmailedIdsUpdated != null)
-				OnBlackmailedIdsUpdated(BlackmailedIds);
+			if (OnBlackmailingRelationsUpdated != null)
+				OnBlackmailingRelationsUpdated(BlackmailedIds);
 		};
 
 		BlackmailingTaxUpdated.OnEvent += (data) => {

@@ -58,8 +58,8 @@ public partial class GameApi : MonoBehaviour
 			if(RecentCredentials != data.Data.Token)
 				RecentCredentials = data.Data.Token;
 			
-			if(OnLoginCredentials != null)
-				OnLoginCredentials(data.Data.Token, fid);
+			if(OnFacebookAccessToken != null)
+				OnFacebookAccessToken(data.Data.Token, fid);
 		};
 	}
 	#endregion

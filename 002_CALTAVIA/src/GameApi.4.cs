@@ -29,8 +29,8 @@ public partial class GameApi : MonoBehaviour
         // instead of throwing.
         Bookmarks[bookmark.Id] = bookmark;
 
-        if (OnBookmarksUpdated != null)
-          OnBookmarksUpdated(bookmark);
+        if (OnBookmarkAdded != null)
+          OnBookmarkAdded(bookmark);
         
         // An E above zero is an expiry time in server time. Trimming right away removes
         // already-expired entries and sets up the next check.
@@ -87,8 +87,8 @@ public partial class GameApi : MonoBehaviour
 
         Bookmarks[bookmark.Id] = bookmark;
 
-        if (OnBookmarksUpdated != null)
-          OnBookmarksUpdated(bookmark);
+        if (OnBookmarkAdded != null)
+          OnBookmarkAdded(bookmark);
       }
     };
 
@@ -115,8 +115,8 @@ public partial class GameApi : MonoBehaviour
 
         Bookmarks[PveBookmark.Id] = PveBookmark;
 
-        if (OnBookmarksUpdated != null)
-          OnBookmarksUpdated(PveBookmark);
+        if (OnBookmarkAdded != null)
+          OnBookmarkAdded(PveBookmark);
       }
     };
 
@@ -222,7 +222,6 @@ public partial class GameApi : MonoBehaviour
 
   public event BoostHandler OnBoostAdded;
 
-  List<PlayerBoost> _Boosts;
   /// <summary>
   /// Current list of Boosts that are yet not expired.
   /// </summary>
@@ -319,8 +318,8 @@ public partial class GameApi : MonoBehaviour
     {
       _Boosts.Add(data.Data);
 
-      if (OnApiPropertyChange != null)
-        OnApiPropertyChange(ApiPropertyType.boost);
+      if (OnApiPropertyChanged != null)
+        OnApiPropertyChanged(ApiPropertyType.boost);
 
       if (OnBoostAdded != null)
         OnBoostAdded(data.Data);
@@ -337,8 +336,8 @@ public partial class GameApi : MonoBehaviour
         boost.End = data.Data.End;
         boost.Dispatched = data.Data.Dispatched;
 
-        if (OnApiPropertyChange != null)
-          OnApiPropertyChange(ApiPropertyType.boost);
+        if (OnApiPropertyChanged != null)
+          OnApiPropertyChanged(ApiPropertyType.boost);
 
         if (OnBoostUpdated != null)
           OnBoostUpdated(boost);
@@ -353,8 +352,8 @@ public partial class GameApi : MonoBehaviour
       {
         _Boosts.Remove(boost);
 
-        if (OnApiPropertyChange != null)
-          OnApiPropertyChange(ApiPropertyType.boost);
+        if (OnApiPropertyChanged != null)
+          OnApiPropertyChanged(ApiPropertyType.boost);
 
         if (OnBoostRemoved != null)
           OnBoostRemoved(boost);
@@ -367,7 +366,6 @@ public partial class GameApi : MonoBehaviour
   #region Buildings
 
   public Dictionary<long, PlayerBuilding> Buildings { get { return _Buildings; } }
-  Dictionary<long, PlayerBuilding> _Buildings;
 
   /// <summary>
   /// Returns a new instance of the building so it can tween.
@@ -488,8 +486,8 @@ public partial class GameApi : MonoBehaviour
 
       // dont invalidate backgrounds if all levels are 0,
       // this is the case when the core building is created
-      if (OnApiPropertyChange != null && data.Data.Level > 0 )
-        OnApiPropertyChange(ApiPropertyType.building);
+      if (OnApiPropertyChanged != null && data.Data.Level > 0 )
+        OnApiPropertyChanged(ApiPropertyType.building);
 
       if (OnBuildingCreated != null)
         OnBuildingCreated(data.Data);
@@ -505,8 +503,8 @@ public partial class GameApi : MonoBehaviour
       {
         building.Level = data.Data.Level;
 
-        if (OnApiPropertyChange != null)
-          OnApiPropertyChange(ApiPropertyType.building);
+        if (OnApiPropertyChanged != null)
+          OnApiPropertyChanged(ApiPropertyType.building);
 
         if (OnBuildingUpdated != null)
           OnBuildingUpdated(building);
@@ -538,8 +536,8 @@ public partial class GameApi : MonoBehaviour
       {
         _Buildings.Remove(data.Data.Id);
 
-        if (OnApiPropertyChange != null)
-          OnApiPropertyChange(ApiPropertyType.building);
+        if (OnApiPropertyChanged != null)
+          OnApiPropertyChanged(ApiPropertyType.building);
 
         if (OnBuildingRemoved != null)
           OnBuildingRemoved(building);
@@ -773,7 +771,7 @@ public partial class GameApi : MonoBehaviour
         BadWordFilter.Add(badWord.Trim());
     }
 
-    ChatMessage.OnEvent += delegate(ChatMessage data)
+    CALTAVIA.Network.Messages.ChatMessage.OnEvent += delegate(CALTAVIA.Network.Messages.ChatMessage data)
     {
       // Messages from blacklisted members are dropped before they reach listeners. Channel events
       // and join/leave notices are not filtered.

@@ -18,9 +18,6 @@ using FF.Event;
 public partial class GameApi : MonoBehaviour {
   #region mission
   #region event overview
-  public delegate void EventOverviewHandler(
-    GameEventClassType eventClass,
-    Dictionary<string, object>[] data );
   public event EventOverviewHandler OnEventOverview;
 
   public GetEventOverview GetEventOverview(GameEventClassType eventClass) {
@@ -33,9 +30,6 @@ public partial class GameApi : MonoBehaviour {
   #endregion
 
   #region highscore
-  public delegate void EventHighscoreHandler(
-    long eventId,
-    Dictionary<string, object>[] data );
   public event EventHighscoreHandler OnEventHighscore;
 
   public GetEventHighscore GetEventHighscore(long eventId) {
@@ -44,8 +38,6 @@ public partial class GameApi : MonoBehaviour {
   #endregion
 
   #region history
-  public delegate void EventHistoryHandler(
-    GameEventHistory.EventData[] data );
   public event EventHistoryHandler OnEventHistory;
 
   public GetEventHistory GetEventHistory() {
@@ -106,31 +98,22 @@ public partial class GameApi : MonoBehaviour {
 
   public bool HeroDispatched { get { return Hero.Dispatched != null; } }
 
-  public delegate void HeroLevelUpHandler(int newValue, int oldValue, long power, int credits, int skillPoints);
   public event HeroLevelUpHandler OnHeroLevelUp;
 
-  public delegate void HeroSkillPointsHandler(int newValue, int oldValue);
   public event HeroSkillPointsHandler OnHeroSkillPointsUpdated;
 
-  public delegate void HeroXpHandler(long newValue, long oldValue);
   public event HeroXpHandler OnHeroXpUpdated;
 
-  public delegate void HeroNameHandler(string newValue, string oldValue);
   public event HeroNameHandler OnHeroNameUpdated;
 
-  public delegate void HeroSkillHandler(string key, int newValue, int oldValue);
   public event HeroSkillHandler OnHeroSkillUpdated;
 
-  public delegate void HeroDetentionHandler(long since, long until);
   public event HeroDetentionHandler OnHeroDetentionUpdated;
 
-  public delegate void HeroWantedHandler(float newValue, float oldValue);
   public event HeroWantedHandler OnHeroWantedUpdated;
 
-  public delegate void HeroDispatchedHandler(bool dispatched, Dispatched data);
   public event HeroDispatchedHandler OnHeroDispatchedUpdated;
 
-  public delegate void MostWantedHandler(MostWantedListEntryData[] data, bool coequal);
   public event MostWantedHandler OnMostWantedList;
 
   public LearnHeroSkill LearnHeroSkill(string key, bool maximise = false) {
@@ -191,7 +174,7 @@ public partial class GameApi : MonoBehaviour {
       Hero.Skills[data.Data.Key] = data.Data.NewValue;
       // The generic property event is raised before the specific one, so general listeners see the
       // updated Hero first.
-      if (OnApiPropertyUpdated != null) { OnApiPropertyUpdated(ApiPropertyType.hero); }
+      if (OnApiPropertyChanged != null) { OnApiPropertyChanged(ApiPropertyType.hero); }
       if (OnHeroSkillUpdated != null) { OnHeroSkillUpdated(data.Data.Key, data.Data.NewValue, data.Data.OldValue); }
     };
 
@@ -199,7 +182,7 @@ public partial class GameApi : MonoBehaviour {
       Hero.DetainedSince = data.Data.Start;
       Hero.DetainedUntil = data.Data.End;
       Hero.DetainedSpeedup = 0;
-      if (OnApiPropertyUpdated != null) { OnApiPropertyUpdated(ApiPropertyType.hero); }
+      if (OnApiPropertyChanged != null) { OnApiPropertyChanged(ApiPropertyType.hero); }
       if (OnHeroDetentionUpdated != null) { OnHeroDetentionUpdated(Hero.DetainedSince, Hero.DetainedUntil); }
       // Each new detention end queues its own job. Older jobs stay queued and are filtered out
       // when they fire.
@@ -232,7 +215,7 @@ public partial class GameApi : MonoBehaviour {
         // For this property the OldValue slot carries the speedup amount, not the previous end
         // time.
         Hero.DetainedSpeedup = (long)data.Data.OldValue;
-        if (OnApiPropertyUpdated != null) { OnApiPropertyUpdated(ApiPropertyType.hero); }
+        if (OnApiPropertyChanged != null) { OnApiPropertyChanged(ApiPropertyType.hero); }
         if (OnHeroDetentionUpdated != null) { OnHeroDetentionUpdated(Hero.DetainedSince, Hero.DetainedUntil); }
         HeroDetentionOverScheduler.AddJob(Hero.DetainedUntil, Hero.DetainedUntil);
         break;
@@ -269,7 +252,6 @@ public partial class GameApi : MonoBehaviour {
   #endregion
 
   #region highscore
-  public delegate void PersonalHighScoreHandler(string region, HighScoreRecord[] data);
   public event PersonalHighScoreHandler OnPersonalHighScore;
 
   public HighScoreData GetHighScore(HighScoreType type, string region) {
@@ -361,10 +343,8 @@ public partial class GameApi : MonoBehaviour {
     return Client.Send(new GetInjuredUnits());
   }
 
-  public delegate void InjuredUnitsHandler(IngameUnit.Data[] units, int[] recoverData);
   public event InjuredUnitsHandler OnInjuredUnits;
 
-  public delegate void AnybodyInjuredHandler(bool injured);
   public event AnybodyInjuredHandler OnAnybodyInjured;
 
   private void StartFeatureHospital() {
@@ -388,7 +368,6 @@ public partial class GameApi : MonoBehaviour {
   #endregion
 
   #region incoming
-  public delegate void IncomingTroopsDetailsHandler(IncomingTroopsDetails.Entry data);
   public event IncomingTroopsDetailsHandler OnIncomingTroopsDetails;
 
   public IncomingCollisionsData IncomingCollisions { get; private set; }

@@ -11,7 +11,6 @@ using HiddenLives.Utility;
 
 using UnityEngine;
 
-using BuildingInstance = CALTAVIA.Network.Objects.PlayerBuilding;
 
 using DisableLogging;
 

@@ -19,9 +19,9 @@ public partial class GameApi
 		
 		NextPresentUpdated.OnEvent += data => {
 			_PlayerStatus.NextPresent = data.Data.Timestamp;
-			if(OnNextPresentUpdated != null)
+			if(OnNextPresent != null)
 			{
-				OnNextPresentUpdated(_PlayerStatus.NextPresent);
+				OnNextPresent(_PlayerStatus.NextPresent);
 			}
 		};
 		
@@ -40,9 +40,9 @@ public partial class GameApi
 			}
 			NextAnniversary = data.Data.Anniversary;
 			
-			if(OnSpecialPresentsUpdated != null)
+			if(OnSpecialPresents != null)
 			{
-				OnSpecialPresentsUpdated(SpecialPresentIds);
+				OnSpecialPresents(SpecialPresentIds);
 			}
 		};
 		

@@ -12,9 +12,6 @@ using ArabicSupport;
 
 public partial class GameApi
 {
-    public delegate void ResourceInfoHandler(CALTAVIA.Network.Objects.ResourceInfo resourceInfo);
-    public delegate void ResourceTransferInfoHandler(string error, ResourceTransferInfo resourceInfo);
-    public delegate void StoryProgressHandler(string id);
 
     /// <summary>
     /// Sets up the troop and story state and subscribes to the server events that keep it current.

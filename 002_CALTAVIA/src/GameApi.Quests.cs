@@ -20,11 +20,6 @@ public partial class GameApi
 		return Client.Send(new ClaimQuest(type, index));
 	}
 	
-	public class QuestPackage{
-		public PlayerQuest[] Quests;
-		public long Expires;
-		public bool Updating;
-	}
 	
 	public QuestPackage PlayerQuests {
 		get;

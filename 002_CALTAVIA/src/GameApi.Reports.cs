@@ -85,9 +85,9 @@ public partial class GameApi
 		};
 		
 		ForeignReport.OnEvent += data => {
-			if(OnForeignReportReceived != null)
+			if(OnForeignReport != null)
 			{
-				OnForeignReportReceived(data.Data.Report, true);
+				OnForeignReport(data.Data.Report, true);
 			}
 		};
 	}

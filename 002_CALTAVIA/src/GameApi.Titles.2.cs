@@ -21,9 +21,9 @@ public partial class GameApi : MonoBehaviour
         {
             TitlesStatus = data.Data;
 
-            if (OnDonTitleAssigned != null)
+            if (OnTheDonIdUpdated != null)
             {
-                OnDonTitleAssigned(data.Data.TheDonId);
+                OnTheDonIdUpdated(data.Data.TheDonId);
             }
         };
 
@@ -63,9 +63,9 @@ public partial class GameApi : MonoBehaviour
 
             // -1 is passed instead of a count, so listeners should treat it as a signal to re-read
             // CurrentTitles.
-            if (OnAssignableTitle != null)
+            if (OnAvailableTitlesChanged != null)
             {
-                OnAssignableTitle(-1);
+                OnAvailableTitlesChanged(-1);
             }
         };
 
@@ -82,16 +82,16 @@ public partial class GameApi : MonoBehaviour
                     CurrentTitles.RemoveAvailableTitle(data.Data.TitleIndex);
                     CurrentTitles.NumAssigned++;
 
-                    if (OnOwnTitleAssigned != null)
+                    if (OnTitlesUpdated != null)
                     {
-                        OnOwnTitleAssigned(0);
+                        OnTitlesUpdated(0);
                     }
                 }
                 CurrentTitles.AddAssignedTitle(data.Data.PlayerId, data.Data.TitleIndex);
 
-                if (OnAssignedTitle != null)
+                if (OnAssignedTitlesChanged != null)
                 {
-                    OnAssignedTitle(data.Data.PlayerId);
+                    OnAssignedTitlesChanged(data.Data.PlayerId);
                 }
             }
         };
@@ -103,17 +103,17 @@ public partial class GameApi : MonoBehaviour
             CurrentTitles = null;
             TitlesStatus = null;
 
-            if (OnOwnTitleAssigned != null)
+            if (OnTitlesUpdated != null)
             {
-                OnOwnTitleAssigned(0);
+                OnTitlesUpdated(0);
             }
-            if (OnAssignableTitle != null)
+            if (OnAvailableTitlesChanged != null)
             {
-                OnAssignableTitle(-1);
+                OnAvailableTitlesChanged(-1);
             }
-            if (OnDonTitleAssigned != null)
+            if (OnTheDonIdUpdated != null)
             {
-                OnDonTitleAssigned(0);
+                OnTheDonIdUpdated(0);
             }
         };
     }

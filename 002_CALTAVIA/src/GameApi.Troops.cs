@@ -6,10 +6,6 @@ using UnityEngine;
 
 public partial class GameApi
 {
-    public delegate void TroopsAddedHandler(PlayerTroops troops);
-    public delegate void TroopsUpdatedHandler(PlayerTroops troops);
-    public delegate void TroopsRemovedHandler(PlayerTroops troops);
-    public delegate void TroopsInfoHandler(TroopsInfo troops);
 
     /// <summary>
     /// Each Send wraps its arguments in a request object and returns it, so callers can watch for

@@ -10,15 +10,12 @@ using HiddenLives.Utility;
 
 using UnityEngine;
 
-using BuildingInstance = CALTAVIA.Network.Objects.PlayerBuilding;
 
 using DisableLogging;
 
 
 public partial class GameApi : MonoBehaviour
 {
-    public delegate void VipStreakHandler(long newstreak);
-    public delegate void VipValueHandler(long newstreak);
 
     /// <summary>
     /// 90 points plus 10 per streak day, capped at 500. Streak 5 gives 140, and from streak 41 on
@@ -75,7 +72,7 @@ public partial class GameApi : MonoBehaviour
         VipActiveUpdated.OnEvent += data =>
         {
             _PlayerStatus.VipActive = data.Data.NewValue;
-            if (OnPropertyAnyChanged != null)OnPropertyAnyChanged(ApiPropertyType.vip);
+            if (OnApiPropertyChanged != null)OnApiPropertyChanged(ApiPropertyType.vip);
             if (OnVipActiveUpdated != null)
             {
                 OnVipActiveUpdated(_PlayerStatus.VipActive);
@@ -85,10 +82,10 @@ public partial class GameApi : MonoBehaviour
         VipTimeUpdated.OnEvent += data =>
         {
             _PlayerStatus.VipPointsTime = data.Data.NewValue;
-            if (OnPropertyAnyChanged != null) OnPropertyAnyChanged(ApiPropertyType.vip);
-            if (OnVipLoginTimeUpdated != null)
+            if (OnApiPropertyChanged != null) OnApiPropertyChanged(ApiPropertyType.vip);
+            if (OnVipTimeUpdated != null)
             {
-                OnVipLoginTimeUpdated(_PlayerStatus.VipPointsTime);
+                OnVipTimeUpdated(_PlayerStatus.VipPointsTime);
             }
         };
 
@@ -98,7 +95,7 @@ public partial class GameApi : MonoBehaviour
             // still see the old level. The points event fires only when the value has changed.
             if (_PlayerStatus.VipLevel != data.Data.NewLevel)
             {
-                if (OnPropertyAnyChanged != null) OnPropertyAnyChanged(ApiPropertyType.vip);
+                if (OnApiPropertyChanged != null) OnApiPropertyChanged(ApiPropertyType.vip);
                 _PlayerStatus.VipLevel = data.Data.NewLevel;
                 if (OnVipLevelUpdated != null)
                 {

@@ -26,14 +26,11 @@ using UnityEngine;
         /// Handlers marked DebuggerBrowsable Never are hidden from the debugger's variable view.
         /// Inspect their subscribers through the delegate itself when tracing notifications.
         /// </summary>
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private AchievementsUpdatedHandler OnAchievementsUpdated;
+        public event AchievementsUpdatedHandler OnAchievementsUpdated;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private AchievementSuggestionHandler OnAchievementSuggestion;
+        public event AchievementSuggestionHandler OnAchievementSuggestionChanged;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private AchievementUnlockedHandler OnAchievementUnlocked;
+        public event AchievementUnlockedHandler OnAchievementUnlocked;
 
         /// <summary>
         /// This holds achievement data apart from the achievement notifications.
@@ -46,8 +43,7 @@ using UnityEngine;
         /// </summary>
         private ActiveSkill[] _ActiveSkillsByUnlocked;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private ActiveSkillUpdateHandler OnActiveSkillUpdate;
+        public event ActiveSkillUpdateHandler OnActiveSkillUpdated;
 
         /// <summary>
         /// These static arrays are public and mutable. Any writer changes the table for every
@@ -65,53 +61,16 @@ using UnityEngine;
 
         private int _Invitations;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private AllianceStatusHandler OnAllianceStatus;
+        public event AllianceStatusHandler OnAllianceStatusChange;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private HelpRequestsHandler OnHelpRequests;
+        public event HelpRequestsHandler OnHelpRequestsChanged;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private AllianceDetailsHandler OnAllianceDetails;
+        public event AllianceDetailsHandler OnAllianceDetails;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private FindAllianceResultHandler OnFindAllianceResult;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private AlliancePropertyChangeHandler OnAlliancePropertyChange;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private InvitationReceivedHandler OnInvitationReceived;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private InvitationRemovedHandler OnInvitationRemoved;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private InvitationCountHandler OnInvitationCount;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private InvitationDataHandler OnInvitationData;
+        public event FindAllianceResultHandler OnFindAllianceResult;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private AllianceStoreHandler OnAllianceStore;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private AllianceGiftCountHandler OnAllianceGiftCount;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private AllianceGiftReceivedHandler OnAllianceGiftReceived;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private AllianceGiftRemovedHandler OnAllianceGiftRemoved;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private AllianceGiftDataHandler OnAllianceGiftData;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private SuggestedAllianceHandler OnSuggestedAlliance;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private HelpReceivedHandler OnHelpReceived;
 
         /// <summary>
         /// This field and LastAllianceLeaderName are separate public fields. Writers must set both
@@ -148,12 +107,6 @@ using UnityEngine;
         /// </summary>
         public WithdrawData Withdraw;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private BookmarkAddedHandler OnBookmarkAdded;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private BookmarkRemovedHandler OnBookmarkRemoved;
-
         /// <summary>
         /// This bookmark is kept apart from the bookmark notifications above. The next field holds
         /// the time of the next check.
@@ -165,15 +118,6 @@ using UnityEngine;
         /// </summary>
         private long NextBookmarkCheck;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private BoostHandler OnBoostAdded;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private BoostHandler OnBoostUpdated;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private BoostHandler OnBoostRemoved;
-
         /// <summary>
         /// Boosts are kept in a List, so unlike buildings and tasks, nothing here stops the same
         /// boost from appearing twice.
@@ -182,12 +126,6 @@ using UnityEngine;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private BuildingHandler OnBuildingAdded;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private BuildingHandler OnBuildingUpdated;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private BuildingHandler OnBuildingRemoved;
 
         /// <summary>
         /// Buildings are keyed by a long id, so an entry that arrives again with the same id
@@ -208,19 +146,7 @@ using UnityEngine;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private CasinoBoxHandler OnCasinoBox;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private CasinoRewardsHandler OnCasinoRewards;
-
         private BadWordFilter BadWordFilter;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private ChatMessageHandler OnChatMessage;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private ChatEventHandler OnChatEvent;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private ChatMemberHandler OnChatMember;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private DialogChangeHandler OnDialogChange;
@@ -228,28 +154,16 @@ using UnityEngine;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private DiplomacyUpdateHandler OnDiplomacyUpdate;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private DiplomacyDetailsHandler OnDiplomacyDetails;
-
         private bool _EndgameInit;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private EndgameHandler OnEndgame;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private EndgameInfoHandler OnEndgameInfo;
 
         /// <summary>
         /// This field is a long, so it is compared as a time value rather than used as a lock
         /// object.
         /// </summary>
         private long _CheckEndgameLocked;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private EquipmentAssignedHandler OnEquipmentAssigned;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private EquipmentBoostedHandler OnEquipmentBoosted;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private StringPropertyChangedHandler OnEquipmentAdded;
@@ -269,23 +183,11 @@ using UnityEngine;
         /// </summary>
         public const long MS_12HOURS = 43200000L;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private EventOverviewHandler OnEventOverview;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private EventHighscoreHandler OnEventHighscore;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private EventHistoryHandler OnEventHistory;
-
         /// <summary>
         /// This is the event schedule held as an array. When it is null, no schedule has been
         /// stored.
         /// </summary>
         private GameEventStatus.EventDataEntry[] _EventSchedule;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private HeroLevelUpHandler OnHeroLevelUp;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private HeroSkillPointsHandler OnHeroSkillPoints;
@@ -320,45 +222,18 @@ using UnityEngine;
         /// </summary>
         private FFScheduler<long> HeroDetentionOverScheduler;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private PersonalHighScoreHandler OnPersonalHighScore;
-
         /// <summary>
         /// High scores are keyed by string, so each key maps to at most one HighScoreData.
         /// </summary>
         private Dictionary<string, HighScoreData> _HighScores;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private InjuredUnitsHandler OnInjuredUnits;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private AnybodyInjuredHandler OnAnybodyInjured;
-
         private static string[] FeatureIncomingCollisionIntents;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private IncomingTroopsDetailsHandler OnIncomingTroopsDetails;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private BlacklistUpdateHandler OnBlacklistUpdate;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private UnreadMessagesHandler OnUnreadMessages;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private MessagesCountHandler OnMessagesCount;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private MessageReceivedHandler OnMessageReceived;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private MessageUpdatedHandler OnMessageUpdated;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private MessageHeaderHandle OnMessageHeader;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private MessageBodyHandler OnMessageBody;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private MessageAnnouncementHandler OnMessageAnnouncement;
@@ -370,12 +245,6 @@ using UnityEngine;
         public List<MessageAnnouncement> Announcements;
 
         private ModifierCache _Modifiers;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private ApiPropertyChangedHandler OnApiPropertyChanged;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private ModifiersInvalidatedHandler OnModifiersInvalidated;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private OnlineStateChangeHandler OnOnlineStateChange;
@@ -405,13 +274,7 @@ using UnityEngine;
         private GenericHandler<string[]> OnPollIdsChanged;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private QuestPackageHandle OnQuestPackage;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private QuestStatusHandle OnQuestStatus;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private QuestCompleteHandle OnQuestComplete;
 
         /// <summary>
         /// MAP_WIDTH and MAP_HEIGHT are consts, so callers compiled against them embed the numbers
@@ -430,13 +293,7 @@ using UnityEngine;
         private int _UnreadReports;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private ReportAddedHandler OnReportAdded;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private ReportAddedHandler OnReportUpdated;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private UnreadReportsHandler OnUnreadReports;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private ResearchHandler OnResearch;
@@ -444,26 +301,11 @@ using UnityEngine;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private PlayerTaskHandler OnTaskAdded;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private PlayerTaskHandler OnTaskUpdated;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private PlayerTaskHandler OnTaskRemoved;
-
         /// <summary>
         /// Tasks are keyed by a long id like buildings, so a repeated id overwrites the earlier
         /// task.
         /// </summary>
         private Dictionary<long, PlayerTask> _Tasks;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private CityWorldIdChangedHandler OnCityWorldIdChanged;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private TeleportStatusHandler OnTeleportStatus;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private WorldInfoHandler OnWorldInfo;
 
         private Titles CurrentTitles;
 
@@ -489,15 +331,6 @@ using UnityEngine;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private TroopsRemovedHandler OnTroopsRemoved;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private TroopsInfoHandler OnTroopsInfo;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private ResourceInfoHandler OnResourceInfo;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private StoryProgressHandler OnStoryProgress;
 
         public static int[] VipPointsTable;
 
@@ -550,7 +383,7 @@ using UnityEngine;
         /// double cannot hold every tick exactly. Treat values derived from it as approximate at
         /// the sub-millisecond level.
         /// </summary>
-        public static double EpochTicks;
+        public static double EpochTicks = 62135596800.0;
 
         private string _PlayerName;
 
@@ -599,9 +432,6 @@ using UnityEngine;
         /// every GameApi instance and stay attached after an instance is destroyed, until they are
         /// removed.
         /// </summary>
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private static InstanceCreatedHanlder OnInstanceCreated;
-
         /// <summary>
         /// This is a long time value of the last ping, in the same unit as the other long
         /// timestamps here.
@@ -627,9 +457,6 @@ using UnityEngine;
         private LongPropertyChangeHandler OnLongPropertyChanged;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private ResourceSnapshotHandler OnResourceSnapshot;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private RewardsHandler OnRewards;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -637,15 +464,6 @@ using UnityEngine;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private StringPropertyChangedHandler OnPlayerStringPropertyChanged;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private PlayerInfoHandler OnPlayerInfo;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private ReLoginHandler OnReLogin;
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private LoginStatusHandler OnLoginStatus;
 
         /// <summary>
         /// Both caches use int arrays as entries. Arrays compare by reference, so two arrays with
