@@ -84,12 +84,9 @@ namespace UnityEngine
 
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 
-        public static bool HasQuit { get; private set; }
-
         public static void Quit()
         {
             Debug.Log("Application.Quit");
-            HasQuit = true;
             foreach (var b in EngineLoop.Behaviours.ToArray())
                 if (!b.destroyed && b.awoken) EngineLoop.Call(b, "OnApplicationQuit", null, false);
             quitting?.Invoke();

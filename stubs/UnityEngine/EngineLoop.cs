@@ -6,7 +6,8 @@
 //                                    due Destroys, a pending scene load.
 //   EngineLoop.Run(frames[, dt])     several frames; RunUntil(condition[, maxFrames, dt]) steps until true.
 //   EngineLoop.Reset()               destroys every object (DontDestroyOnLoad ones too), drops coroutines,
-//                                    invokes and registered scenes, and sets time and frame count to zero.
+//                                    invokes, registered scenes and loaded assets, and sets time and frame count to zero.
+//   EngineLoop.Focus(hasFocus)       sends OnApplicationFocus(hasFocus) and OnApplicationPause(!hasFocus).
 //   EngineLoop.Build(action)         runs action (e.g. adding a scene's root objects) with Awake/OnEnable held
 //                                    back until it returns, as a scene load does; SceneManager uses it.
 //   EngineLoop.FillSerializedFields  scene references (default on): when a component of a project type (not
@@ -43,7 +44,6 @@ namespace UnityEngine
         internal static readonly List<AsyncOperation> Operations = new List<AsyncOperation>();
         private static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
         private static readonly List<Component> pending = new List<Component>();
-        private static readonly Queue<Action> endOfFrame = new Queue<Action>();
         private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         internal static int CreatingAssets;
         private static int building;
@@ -82,7 +82,6 @@ namespace UnityEngine
                 foreach (var b in Live()) if (b.started) Call(b, "LateUpdate", null, false);
                 foreach (var b in Live()) if (b.started) Call(b, "OnGUI", null, false);
                 foreach (var c in Coroutines.ToArray()) if (!c.done && c.wait is WaitForEndOfFrame) Advance(c);
-                while (endOfFrame.Count > 0) endOfFrame.Dequeue()();
                 foreach (var d in destroys.ToArray())
                     if (d.Value <= time) { destroys.Remove(d); Object.DestroyImmediate(d.Key); }
                 SceneManagement.SceneManager.EndOfFrame();
@@ -121,11 +120,11 @@ namespace UnityEngine
             Operations.Clear();
             destroys.Clear();
             pending.Clear();
-            endOfFrame.Clear();
             building = 0;
             time = deltaTime = 0;
             frameCount = 0;
             SceneManagement.SceneManager.Clear();
+            Resources.ClearCache();
             Input.Clear();
         }
 
@@ -142,7 +141,15 @@ namespace UnityEngine
                 if (c is MonoBehaviour m && !m.destroyed && m.owner.activeInHierarchy) Wake(m);
         }
 
-        internal static void AtEndOfFrame(Action action) { endOfFrame.Enqueue(action); }
+        public static void Focus(bool hasFocus)
+        {
+            foreach (var b in Behaviours.ToArray())
+                if (!b.destroyed && b.awoken && b.owner.activeInHierarchy)
+                {
+                    Call(b, "OnApplicationFocus", hasFocus, true);
+                    Call(b, "OnApplicationPause", !hasFocus, true);
+                }
+        }
 
         private static IEnumerable<MonoBehaviour> Live()
         {
@@ -250,7 +257,7 @@ namespace UnityEngine
             {
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
                     if (f.IsDefined(typeof(HideInInspector), true)) continue;
                     bool isObject = f.FieldType == typeof(GameObject);
                     if (!isObject && !typeof(Component).IsAssignableFrom(f.FieldType)) continue;

@@ -331,8 +331,9 @@ namespace UnityEngine
     public static class Random
     {
         private static System.Random rng = new System.Random();
+        private static int seedValue = Environment.TickCount;
 
-        public static int seed { set { rng = new System.Random(value); } }
+        public static int seed { get { return seedValue; } set { seedValue = value; rng = new System.Random(value); } }
         public static float value { get { return (float)rng.NextDouble(); } }
 
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
