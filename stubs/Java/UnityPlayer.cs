@@ -1,6 +1,7 @@
 // Stand-in for the Java classes com.unity3d.player.UnityPlayer (the game's activity, and UnitySendMessage,
 // which hands a message to a GameObject by name on a later frame), android.app.Activity and its
-// PackageManager (the app was not installed from a store: no installer package).
+// PackageManager (the app was not installed from a store: no installer package). Messages still queued when
+// the engine was reset are dropped.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,12 +13,13 @@ namespace Java.com.unity3d.player
 
         public static void UnitySendMessage(string gameObject, string methodName, string message)
         {
-            UnitySendMessageQueue.Pending.Enqueue(new[] { gameObject, methodName, message });
             if (UnitySendMessageQueue.Runner == null)
             {
+                UnitySendMessageQueue.Pending.Clear();
                 UnitySendMessageQueue.Runner = new GameObject("UnitySendMessageQueue").AddComponent<UnitySendMessageQueue>();
                 Object.DontDestroyOnLoad(UnitySendMessageQueue.Runner.gameObject);
             }
+            UnitySendMessageQueue.Pending.Enqueue(new[] { gameObject, methodName, message });
         }
     }
 
