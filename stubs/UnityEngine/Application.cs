@@ -33,25 +33,20 @@ namespace UnityEngine
 
         public static bool isPlaying { get { return true; } }
 
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
 
         public static string version { get; set; } = "1.0";
 
         public static string unityVersion { get { return "2017.4.0f1"; } }
 
-        public static string identifier { get; set; } = "com.example.game";
 
-        public static string productName { get; set; } = "Game";
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static bool runInBackground { get; set; }
 
         public static ApplicationInstallMode installMode { get; set; } = ApplicationInstallMode.Store;
 
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-        public static string systemLanguageName { get { return System.Globalization.CultureInfo.CurrentCulture.EnglishName; } }
 
         public static string persistentDataPath
         {
@@ -65,13 +60,10 @@ namespace UnityEngine
             set { dataPath = value; }
         }
 
-        public static string temporaryCachePath { get { return Path.Combine(Path.GetTempPath(), "GameClient"); } }
 
         public static string streamingAssetsPath { get { return Path.Combine(Resources.Root, "..", "StreamingAssets"); } }
 
         public static event LogCallback logMessageReceived;
-
-        public static event Action quitting;
 
         [Obsolete("Use logMessageReceived")]
         public static void RegisterLogCallback(LogCallback handler) { registered = handler; }
@@ -89,7 +81,6 @@ namespace UnityEngine
             Debug.Log("Application.Quit");
             foreach (var b in EngineLoop.Behaviours.ToArray())
                 if (!b.destroyed && b.awoken) EngineLoop.Call(b, "OnApplicationQuit", null, false);
-            quitting?.Invoke();
         }
     }
 
@@ -99,14 +90,11 @@ namespace UnityEngine
         public static int height { get; set; } = 1080;
         public static float dpi { get; set; } = 320;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
     }
 
@@ -115,20 +103,15 @@ namespace UnityEngine
         public static string operatingSystem { get { return "Android OS 9 / API-28"; } }
         public static OperatingSystemFamily operatingSystemFamily { get { return OperatingSystemFamily.Other; } }
         public static string deviceModel { get; set; } = "Headless Device";
-        public static string deviceName { get; set; } = "headless";
         public static DeviceType deviceType { get { return DeviceType.Handheld; } }
-        public static string deviceUniqueIdentifier { get; set; } = "00000000000000000000000000000000";
         public static string graphicsDeviceVersion { get { return "None"; } }
-        public static int systemMemorySize { get { return 4096; } }
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -145,15 +128,10 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; set; }
 
-        public static bool multiTouchEnabled { get; set; } = true;
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-
-        public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
 
         public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
 

@@ -21,12 +21,6 @@ namespace UnityEngine
 
         public float progress { get { return done ? 1 : prog; } }
 
-        public int priority { get; set; }
-
-        public bool allowSceneActivation { get; set; } = true;
-
-        public event Action<AsyncOperation> completed;
-
         internal virtual bool Poll() { return requested < EngineLoop.frameCount; }
 
         internal void Queue()
@@ -35,12 +29,7 @@ namespace UnityEngine
             EngineLoop.Operations.Add(this);
         }
 
-        internal void Finish()
-        {
-            if (done) return;
-            done = true;
-            completed?.Invoke(this);
-        }
+        internal void Finish() { done = true; }
     }
 
     public class ResourceRequest : AsyncOperation
@@ -69,13 +58,9 @@ namespace UnityEngine
 
         public string[] GetAllScenePaths() { return new string[0]; }
 
-        public string[] GetAllAssetNames() { return new string[0]; }
-
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return Request(); }
 
         public AssetBundleRequest LoadAllAssetsAsync<T>() where T : Object { return Request(); }
-
-        public void Unload(bool unloadAllLoadedObjects) { }
 
         private static AssetBundleRequest Request()
         {
@@ -102,7 +87,6 @@ namespace UnityEngine
         internal long status;
         internal string error;
         internal byte[] data = new byte[0];
-        internal Dictionary<string, string> headers = new Dictionary<string, string>();
 
         internal Download(string url, string method, byte[] body, string contentType, Dictionary<string, string> requestHeaders)
         {
@@ -133,7 +117,6 @@ namespace UnityEngine
                     {
                         status = (long)response.StatusCode;
                         data = await response.Content.ReadAsByteArrayAsync();
-                        foreach (var h in response.Headers.Concat(response.Content.Headers)) headers[h.Key] = string.Join(", ", h.Value);
                         if (status >= 400) error = "HTTP/1.1 " + status + " " + response.ReasonPhrase;
                     }
                 }
@@ -165,14 +148,6 @@ namespace UnityEngine
             op.Queue();
         }
 
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
-        {
-            this.url = url;
-            download = new Download(url, "POST", postData, "application/x-www-form-urlencoded", headers ?? new Dictionary<string, string>());
-            ((WWWOperation)op).download = download;
-            op.Queue();
-        }
-
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
         public string url { get; private set; }
@@ -184,20 +159,6 @@ namespace UnityEngine
         public string error { get { return isDone ? download.error : null; } }
 
         public byte[] bytes { get { return isDone ? download.data : new byte[0]; } }
-
-        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
-
-        public Dictionary<string, string> responseHeaders { get { return download.headers; } }
-
-        public Texture2D texture
-        {
-            get
-            {
-                var t = new Texture2D(2, 2);
-                t.LoadImage(bytes);
-                return t;
-            }
-        }
 
         public AssetBundle assetBundle { get { return isDone && download.error == null ? new AssetBundle { name = Path.GetFileName(url) } : null; } }
 
@@ -213,11 +174,7 @@ namespace UnityEngine.Networking
     {
         internal byte[] received = new byte[0];
 
-        public byte[] data { get { return received; } }
-
         public string text { get { return System.Text.Encoding.UTF8.GetString(received); } }
-
-        public bool isDone { get; internal set; }
 
         public void Dispose() { }
     }
@@ -244,8 +201,6 @@ namespace UnityEngine.Networking
     {
         internal UnityWebRequest request;
 
-        public UnityWebRequest webRequest { get { return request; } }
-
         internal override bool Poll()
         {
             if (!request.download.task.IsCompleted) return false;
@@ -259,13 +214,6 @@ namespace UnityEngine.Networking
         private readonly Dictionary<string, string> headers = new Dictionary<string, string>();
         internal Download download;
 
-        public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
-
-        public UnityWebRequest() { method = "GET"; }
-
-        public UnityWebRequest(string url) : this() { this.url = url; }
-
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
@@ -274,15 +222,6 @@ namespace UnityEngine.Networking
             this.method = method;
             this.downloadHandler = downloadHandler;
             this.uploadHandler = uploadHandler;
-        }
-
-        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null); }
-
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var r = new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? ""))));
-            r.uploadHandler.contentType = "application/x-www-form-urlencoded";
-            return r;
         }
 
         public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
@@ -305,32 +244,15 @@ namespace UnityEngine.Networking
 
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
 
-        public int timeout { get; set; }
-
         public long responseCode { get; private set; }
 
         public string error { get; private set; }
 
         public bool isDone { get; private set; }
 
-        public bool isNetworkError { get { return isDone && responseCode == 0 && error != null; } }
-
-        public bool isHttpError { get { return responseCode >= 400; } }
-
-        public float downloadProgress { get { return isDone ? 1 : 0; } }
-
         public void SetRequestHeader(string name, string value) { headers[name] = value; }
 
-        public string GetResponseHeader(string name)
-        {
-            if (download == null) return null;
-            var key = download.headers.Keys.FirstOrDefault(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase));
-            return key == null ? null : download.headers[key];
-        }
-
-        public AsyncOperation Send() { return SendWebRequest(); }
-
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        public AsyncOperation Send()
         {
             string contentType = uploadHandler?.contentType;
             if (headers.TryGetValue("Content-Type", out var ct)) contentType = ct;
@@ -347,12 +269,9 @@ namespace UnityEngine.Networking
             if (downloadHandler != null)
             {
                 downloadHandler.received = download.data;
-                downloadHandler.isDone = true;
             }
             isDone = true;
         }
-
-        public void Abort() { }
 
         public void Dispose() { }
     }

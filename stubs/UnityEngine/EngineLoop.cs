@@ -6,7 +6,8 @@
 //                                    due Destroys, a pending scene load.
 //   EngineLoop.Run(frames[, dt])     several frames; RunUntil(condition[, maxFrames, dt]) steps until true.
 //   EngineLoop.Reset()               destroys every object (DontDestroyOnLoad ones too), drops coroutines,
-//                                    invokes, registered scenes and loaded assets, and sets time and frame count to zero.
+//                                    invokes, registered scenes and loaded assets, and sets time and frame count to zero;
+//                                    the switches below and Application/Screen settings stay as set.
 //   EngineLoop.Focus(hasFocus)       sends OnApplicationFocus(hasFocus) and OnApplicationPause(!hasFocus).
 //   EngineLoop.Build(action)         runs action (e.g. adding a scene's root objects) with Awake/OnEnable held
 //                                    back until it returns, as a scene load does; SceneManager uses it.
@@ -16,9 +17,9 @@
 //                                    of type GameObject gets a blank placeholder child object named after the
 //                                    field; of a Component type, the live object of that type if one exists
 //                                    (project types only, never the component itself, never inside a prefab
-//                                    asset), else a placeholder child carrying that component.
-//                                    GetComponent<T>() on a placeholder adds T when missing. Arrays and lists
-//                                    stay empty. Against endless recursion: components on placeholders of
+//                                    asset), else a placeholder child carrying that component (fields of
+//                                    an abstract type or Transform stay unset). GetComponent<T>() on a
+//                                    placeholder adds T when missing. Arrays and lists stay empty. Against endless recursion: components on placeholders of
 //                                    placeholders (depth 2) get no fields filled.
 //   EngineLoop.RethrowExceptions     exceptions thrown by engine messages, invokes and coroutines are logged
 //                                    through Debug.LogException (as Unity does); when set, they are rethrown.
@@ -111,8 +112,11 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            bool rethrow = RethrowExceptions;
+            RethrowExceptions = false;
             foreach (var go in Objects.ToArray())
                 if (!go.destroyed && go.transform.parent == null) go.DestroyNow();
+            RethrowExceptions = rethrow;
             Objects.Clear();
             Behaviours.Clear();
             Coroutines.Clear();
@@ -271,7 +275,6 @@ namespace UnityEngine
                     var holder = new GameObject(f.Name);
                     holder.placeholder = true;
                     holder.transform.SetParentInternal(c.owner.transform, false);
-                    Register(holder);
                     f.SetValue(c, isObject ? (object)holder : holder.AddComponent(f.FieldType));
                 }
             }
@@ -356,8 +359,7 @@ namespace UnityEngine
             switch (c.wait)
             {
                 case WaitForEndOfFrame _: return false;
-                case WaitForSeconds _:
-                case WaitForSecondsRealtime _: return time >= c.resumeAt;
+                case WaitForSeconds _: return time >= c.resumeAt;
                 case Coroutine other: return other.done;
                 case AsyncOperation op: return op.isDone;
                 default: return true;
@@ -388,7 +390,6 @@ namespace UnityEngine
                 c.wait = y;
                 c.frame = frameCount;
                 if (y is WaitForSeconds w) c.resumeAt = time + w.seconds;
-                if (y is WaitForSecondsRealtime wr) c.resumeAt = time + wr.seconds;
                 return;
             }
             Stop(c);
@@ -398,14 +399,9 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return EngineLoop.deltaTime; } }
-        public static float unscaledDeltaTime { get { return EngineLoop.deltaTime; } }
-        public static float smoothDeltaTime { get { return EngineLoop.deltaTime; } }
         public static float time { get { return EngineLoop.time; } }
         public static float unscaledTime { get { return EngineLoop.time; } }
         public static float realtimeSinceStartup { get { return EngineLoop.time; } }
-        public static float timeSinceLevelLoad { get { return EngineLoop.time - SceneManagement.SceneManager.LoadedAt; } }
         public static int frameCount { get { return EngineLoop.frameCount; } }
-        public static float timeScale { get; set; } = 1;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
     }
 }

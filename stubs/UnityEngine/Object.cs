@@ -25,8 +25,6 @@ namespace UnityEngine
 
         public override string ToString() { return name ?? GetType().Name; }
 
-        public int GetInstanceID() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-
         public static bool operator ==(Object a, Object b)
         {
             bool aNull = ReferenceEquals(a, null) || a.destroyed;

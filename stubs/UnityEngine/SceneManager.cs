@@ -1,16 +1,16 @@
 // Stand-in for UnityEngine.SceneManagement: a scene is what the host registered for its name
-// (SceneManager.RegisterScene, stand-in only; build indexes follow the registration order). Loading
-// destroys the root objects of the loaded scenes (except DontDestroyOnLoad ones) and runs the builder
-// through EngineLoop.Build. LoadScene inside a frame takes effect at the end of that frame (at once
-// outside a frame); LoadSceneAsync completes on a later frame.
+// (SceneManager.RegisterScene(name, build), stand-in only; build indexes follow the registration order,
+// registering a name again replaces its builder). Loading destroys the root objects of the loaded scene
+// (except DontDestroyOnLoad ones), then runs the builder through EngineLoop.Build and sends
+// OnLevelWasLoaded(index). LoadScene inside a frame takes effect at the end of that frame (at once
+// outside a frame); LoadSceneAsync completes at the end of the next frame. An unregistered name logs
+// Unity's error and loads nothing (LoadSceneAsync returns null).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
-
     public struct Scene
     {
         internal string sceneName;
@@ -20,16 +20,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get { return SceneManager.IndexOf(sceneName); } }
 
         public bool isLoaded { get { return sceneName != null && SceneManager.Loaded.Contains(sceneName); } }
-
-        public string path { get { return sceneName == null ? null : "Assets/Scenes/" + sceneName + ".unity"; } }
-
-        public bool IsValid() { return sceneName != null; }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            var n = sceneName;
-            return EngineLoop.Objects.Where(go => go.transform.parent == null && go.sceneName == n && !go.keepOnLoad).ToArray();
-        }
     }
 
     public static class SceneManager
@@ -38,13 +28,6 @@ namespace UnityEngine.SceneManagement
         internal static readonly List<string> Loaded = new List<string>();
         private static readonly List<KeyValuePair<AsyncOperation, Action>> queued = new List<KeyValuePair<AsyncOperation, Action>>();
         internal static string ActiveName;
-        internal static float LoadedAt;
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-        public static int sceneCount { get { return Loaded.Count; } }
-
-        public static int sceneCountInBuildSettings { get { return scenes.Count; } }
 
         public static void RegisterScene(string name, Action build)
         {
@@ -61,7 +44,6 @@ namespace UnityEngine.SceneManagement
             Loaded.Clear();
             queued.Clear();
             ActiveName = null;
-            LoadedAt = 0;
         }
 
         public static Scene GetActiveScene() { return new Scene { sceneName = ActiveName }; }
@@ -71,57 +53,41 @@ namespace UnityEngine.SceneManagement
             return new Scene { sceneName = IndexOf(name) >= 0 || Loaded.Contains(name) ? name : null };
         }
 
-        public static Scene GetSceneByBuildIndex(int index)
-        {
-            return new Scene { sceneName = index >= 0 && index < scenes.Count ? scenes[index].Key : null };
-        }
-
-        public static void LoadScene(int index) { LoadScene(index, LoadSceneMode.Single); }
-
-        public static void LoadScene(int index, LoadSceneMode mode)
+        public static void LoadScene(int index)
         {
             if (index < 0 || index >= scenes.Count) { Debug.LogError("Scene with build index " + index + " couldn't be loaded because it has not been added to the build settings."); return; }
-            LoadScene(scenes[index].Key, mode);
+            LoadScene(scenes[index].Key);
         }
 
-        public static void LoadScene(string name) { LoadScene(name, LoadSceneMode.Single); }
-
-        public static void LoadScene(string name, LoadSceneMode mode)
+        public static void LoadScene(string name)
         {
             if (!Known(name)) return;
-            if (EngineLoop.InFrame) queued.Add(new KeyValuePair<AsyncOperation, Action>(null, () => Load(name, mode)));
-            else Load(name, mode);
+            if (EngineLoop.InFrame) queued.Add(new KeyValuePair<AsyncOperation, Action>(null, () => Load(name)));
+            else Load(name);
         }
 
-        public static AsyncOperation LoadSceneAsync(int index) { return LoadSceneAsync(index >= 0 && index < scenes.Count ? scenes[index].Key : "#" + index); }
-
-        public static AsyncOperation LoadSceneAsync(string name) { return LoadSceneAsync(name, LoadSceneMode.Single); }
-
-        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode)
+        public static AsyncOperation LoadSceneAsync(string name)
         {
             if (!Known(name)) return null;
             var op = new AsyncOperation();
             op.requested = EngineLoop.frameCount;
             op.prog = 0.1f;
-            queued.Add(new KeyValuePair<AsyncOperation, Action>(op, () => Load(name, mode)));
+            queued.Add(new KeyValuePair<AsyncOperation, Action>(op, () => Load(name)));
             return op;
         }
 
         public static bool UnloadScene(string name)
         {
             if (!Loaded.Contains(name)) return false;
-            foreach (var go in new Scene { sceneName = name }.GetRootGameObjects()) go.DestroyNow();
+            foreach (var go in Roots(name)) go.DestroyNow();
             Loaded.Remove(name);
             if (ActiveName == name) ActiveName = Loaded.LastOrDefault();
             return true;
         }
 
-        public static AsyncOperation UnloadSceneAsync(string name)
+        private static GameObject[] Roots(string name)
         {
-            var op = new AsyncOperation();
-            UnloadScene(name);
-            op.Finish();
-            return op;
+            return EngineLoop.Objects.Where(go => !go.destroyed && go.transform.parent == null && !go.keepOnLoad && (name == null || go.sceneName == name)).ToArray();
         }
 
         private static bool Known(string name)
@@ -142,24 +108,17 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        private static void Load(string name, LoadSceneMode mode)
+        private static void Load(string name)
         {
-            if (mode == LoadSceneMode.Single)
-            {
-                foreach (var go in EngineLoop.Objects.ToArray())
-                    if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) go.DestroyNow();
-                Loaded.Clear();
-            }
-            Loaded.Remove(name);
+            foreach (var go in Roots(null)) go.DestroyNow();
+            Loaded.Clear();
             Loaded.Add(name);
             ActiveName = name;
-            LoadedAt = EngineLoop.time;
-            var build = scenes[IndexOf(name)].Value;
-            if (build != null) EngineLoop.Build(build);
             int index = IndexOf(name);
+            var build = scenes[index].Value;
+            if (build != null) EngineLoop.Build(build);
             foreach (var b in EngineLoop.Behaviours.ToArray())
                 if (!b.destroyed && b.awoken && b.owner.activeInHierarchy) EngineLoop.Call(b, "OnLevelWasLoaded", index, true);
-            sceneLoaded?.Invoke(GetActiveScene(), mode);
         }
     }
 }
