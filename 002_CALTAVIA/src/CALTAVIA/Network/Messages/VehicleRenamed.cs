@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Newtonsoft.Json;
-using CALTAVIA.Network.Objects.VehicleMessage;
 
 namespace CALTAVIA.Network.Messages
 {

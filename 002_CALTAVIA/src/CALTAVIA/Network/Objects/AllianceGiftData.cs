@@ -1,6 +1,9 @@
 using System;
 
 namespace CALTAVIA.Network.Objects {
+    public enum AllianceGiftType {
+    }
+
     public class AllianceGiftData {
         
         /// <summary>

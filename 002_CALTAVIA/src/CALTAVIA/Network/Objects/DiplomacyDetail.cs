@@ -1,5 +1,12 @@
 namespace CALTAVIA.Network.Objects
 {
+    public enum DiplomacyStatusType
+    {
+        NONE,
+        FRIEND,
+        FOE
+    }
+
     /// <summary>
     /// Alliance summary used in diplomacy lists: id, display name and tag.
     /// </summary>

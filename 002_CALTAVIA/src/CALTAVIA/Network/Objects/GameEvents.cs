@@ -24,6 +24,65 @@ namespace CALTAVIA.Network.Objects
         public Dictionary<string, string> TitleI18n;
         public Dictionary<ModifierType, Double> Effects;
     }
+
+    public enum GameEventClassType
+    {
+        player,
+        alliance,
+        server
+    }
+
+    public class GameEventHighscoreEntry
+    {
+        public int Position;
+        public object[] Values;
+
+        public GameEventHighscoreEntry(int position, object[] values)
+        {
+            Position = position;
+            Values = values;
+        }
+
+        public long Id
+        {
+            get
+            {
+                return Convert.ToInt64(Values[0]);
+            }
+        }
+
+        public string Name
+        {
+            get
+            {
+                return (string)Values[1];
+            }
+        }
+
+        public long Points
+        {
+            get
+            {
+                return Convert.ToInt64(Values[2]);
+            }
+        }
+
+        public long AllianceId
+        {
+            get
+            {
+                return Convert.ToInt64(Values[3]);
+            }
+        }
+
+        public string AllianceName
+        {
+            get
+            {
+                return (string)Values[4];
+            }
+        }
+    }
     
     
 

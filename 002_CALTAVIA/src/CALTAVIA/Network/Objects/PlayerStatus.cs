@@ -203,6 +203,16 @@ namespace CALTAVIA.Network.Objects {
         }
     }
 
+    public enum RewardType
+    {
+        RESOURCE,
+        ITEM,
+        ALLIANCE_GIFT,
+        CASINO_UNLOCK,
+        MISC,
+        STATUS
+    }
+
     [Serializable]
     public class RewardData
     {

@@ -11,4 +11,9 @@ namespace CALTAVIA.Network.Objects
         public string Key;
         public long Boost;
     }
+
+    public enum EquipmentSlotType
+    {
+        NONE
+    }
 }

@@ -1,10 +1,5 @@
-using CALTAVIA.Events;
 using CALTAVIA.Network;
-using CALTAVIA.Network.Exceptions;
 using CALTAVIA.Network.Objects;
-using CALTAVIA.Network.Configuration;
-using CALTAVIA.Network.Session;
-using CALTAVIA.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -1,0 +1,9 @@
+namespace CALTAVIA.Network.Messages
+{
+    public enum AllianceRoleType
+    {
+        ASSISTANT,
+        CO_LEADER,
+        LEADER
+    }
+}

@@ -1,0 +1,9 @@
+namespace CALTAVIA.Network.Messages
+{
+    public enum TroopsType
+    {
+        ATTACK,
+        SPY,
+        TRANSPORT
+    }
+}

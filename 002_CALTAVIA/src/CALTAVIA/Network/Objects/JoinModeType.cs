@@ -1,0 +1,9 @@
+namespace CALTAVIA.Network.Objects
+{
+    public enum JoinModeType
+    {
+        OPEN,
+        INVITE,
+        CLOSED
+    }
+}

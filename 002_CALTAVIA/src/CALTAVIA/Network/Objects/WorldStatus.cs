@@ -1,0 +1,17 @@
+namespace CALTAVIA.Network.Objects
+{
+    public class WorldStatus
+    {
+        public enum WorldStatusType
+        {
+            OPEN,
+            CLOSED
+        }
+
+        public int Id;
+        public string Name;
+        public long Created;
+        public double Population;
+        public WorldStatusType Status;
+    }
+}

@@ -1,0 +1,15 @@
+namespace CALTAVIA.Network.Requests
+{
+    public class AcknowledgeMessages : AbstractRequest
+    {
+        public AcknowledgeMessages(string[] headerIds)
+        {
+            this.Params["headerIds"] = headerIds;
+        }
+
+        public string action
+        {
+            get { return "acknowledgeMessages"; }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace CALTAVIA.Network.Requests
+{
+    public class BuySoldiers : AbstractRequest
+    {
+        public BuySoldiers()
+        {
+        }
+
+        public string action
+        {
+            get { return "buySoldiers"; }
+        }
+    }
+}

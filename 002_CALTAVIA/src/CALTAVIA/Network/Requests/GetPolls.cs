@@ -1,0 +1,14 @@
+namespace CALTAVIA.Network.Requests
+{
+    public class GetPolls : AbstractRequest
+    {
+        public GetPolls()
+        {
+        }
+
+        public string action
+        {
+            get { return "getPolls"; }
+        }
+    }
+}

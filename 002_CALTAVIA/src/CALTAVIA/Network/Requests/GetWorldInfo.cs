@@ -1,0 +1,14 @@
+namespace CALTAVIA.Network.Requests
+{
+    public class GetWorldInfo : AbstractRequest
+    {
+        public GetWorldInfo()
+        {
+        }
+
+        public string action
+        {
+            get { return "getWorldInfo"; }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+public struct CachedPlayerInfo
+{
+    public string Name;
+    public long HelpCapacity;
+    public long HelpCapacityMax;
+}

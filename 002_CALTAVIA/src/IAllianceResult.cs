@@ -1,0 +1,14 @@
+using CALTAVIA.Network.Objects;
+
+public interface IAllianceResult
+{
+    long GetId();
+
+    string GetDisplayName();
+
+    int GetMembercount();
+
+    long GetPower();
+
+    JoinModeType GetJoinMode();
+}

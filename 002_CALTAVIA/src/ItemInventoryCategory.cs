@@ -1,0 +1,9 @@
+public enum ItemInventoryCategory
+{
+    Special,
+    Legends,
+    Envelopes,
+    War,
+    Resource,
+    Equipment
+}

@@ -1,0 +1,6 @@
+public enum ItemUseTypes
+{
+    ImmediateUserAction,
+    ImmediateSilent,
+    ExplicitTarget
+}

@@ -1,0 +1,5 @@
+public enum PerformanceClass
+{
+    Mid,
+    High
+}

@@ -1,0 +1,8 @@
+public enum UnitCategory
+{
+    Melee,
+    Range,
+    Explosive,
+    Siege,
+    Trap
+}

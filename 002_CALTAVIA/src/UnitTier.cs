@@ -1,0 +1,7 @@
+public enum UnitTier
+{
+    Tier1,
+    Tier2,
+    Tier3,
+    Tier4
+}
