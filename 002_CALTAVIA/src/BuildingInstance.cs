@@ -1,5 +1,4 @@
 using CALTAVIA.Network.Objects;
-using I2.MiniJSON;
 using System.Linq;
 using System;
 

@@ -1,7 +1,6 @@
 using CALTAVIA.Network.Rpc;
 using CALTAVIA.Network.Rpc.Handler;
 using FF.Unity.Converter;
-using I2.Loc;
 using MafiaEmpire.Game.Core;
 using MafiaEmpire.Game.Logic;
 using MafiaEmpire.Network.Rpc;

@@ -3,7 +3,6 @@ using CALTAVIA;
 using CALTAVIA.Network.Rpc;
 using CALTAVIA.Network.Rpc.Handler;
 using FF.Unity.Converter;
-using I2.Loc;
 using MafiaEmpire.Network.Rpc;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using CALTAVIA.Network.Requests;
 using CALTAVIA.Network.Objects;
-using I2.Loc;
 
 /// <summary>
 /// Shows one building's level table, requirements and costs, and starts a normal or paid instant

@@ -1,6 +1,5 @@
 using CALTAVIA.Network.Objects;
 using UnityEngine;
-using NGUI.Meta;
 
 /// <summary>
 /// One view serves both a captured hero (someone else's, with bounty) and a detained hero (your

@@ -1,6 +1,5 @@
 using CALTAVIA.Network.Objects;
 using UnityEngine;
-using NGUI.Meta;
 
 /// <summary>
 /// Fills in the detail text for the three blackmailing report subjects; any other subject leaves

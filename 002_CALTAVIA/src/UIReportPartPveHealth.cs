@@ -1,6 +1,5 @@
 using CALTAVIA.Network.Objects;
 using UnityEngine;
-using NGUI.Meta;
 
 /// <summary>
 /// Shows the PvE target's remaining health as a bar and a percentage.

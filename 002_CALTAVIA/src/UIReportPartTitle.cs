@@ -1,6 +1,5 @@
 using CALTAVIA.Network.Objects;
 using UnityEngine;
-using NGUI.Meta;
 
 /// <summary>
 /// Shows a received title with its item data and, if set up, who granted it.

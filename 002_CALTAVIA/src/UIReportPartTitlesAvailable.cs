@@ -1,6 +1,5 @@
 using CALTAVIA.Network.Objects;
 using UnityEngine;
-using NGUI.Meta;
 
 public class UIReportPartTitlesAvailable : MonoBehaviour {
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CALTAVIA.Network.Objects;
 using UnityEngine;
-using NGUI.Meta;
 
 /// <summary>
 /// Lists received, killed or injured units from a report and sizes itself to fit the rows.

@@ -1,6 +1,5 @@
 using CALTAVIA.Network.Objects;
 using UnityEngine;
-using NGUI.Meta;
 
 /// <summary>
 /// Shows the trade partner's name and map position.
