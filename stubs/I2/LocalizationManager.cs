@@ -4,7 +4,8 @@
 //   { "languages": [ { "name": "English", "code": "en" }, ... ],
 //     "terms": { "term.key": [ "English text", "text of the 2nd language", ... ], ... } }
 // A term's texts follow the order of "languages"; a missing or empty text counts as untranslated.
-// The chosen language is kept in PlayerPrefs under "I2 Language", as I2 does.
+// The chosen language is kept in PlayerPrefs under "I2 Language"; without one the system language
+// is taken if the source has it, else the first language, as I2 does.
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -51,7 +52,8 @@ namespace I2.Loc
                 if (mCurrent < 0 && Source.languages.Count > 0)
                 {
                     int saved = IndexOf(PlayerPrefs.GetString("I2 Language", ""), true);
-                    mCurrent = saved >= 0 ? saved : 0;
+                    int system = IndexOf(Application.systemLanguageName, true);
+                    mCurrent = saved >= 0 ? saved : system >= 0 ? system : 0;
                 }
                 return mCurrent;
             }
