@@ -10,4 +10,13 @@ public static class UnityUtils
                 target.gameObject.SetActive(active);
         }
     }
+
+    public static void SetActive(bool active, params GameObject[] targets)
+    {
+        foreach (var target in targets)
+        {
+            if (target != null)
+                target.SetActive(active);
+        }
+    }
 }
