@@ -6,13 +6,13 @@ public static class UIExtensions
     public static T AddChildPrefab<T>(this UITable table, GameObject prefab) where T : Component
     {
         table.repositionNow = true;
-        return NGUITools.AddChild(table.gameObject, prefab).GetComponentInChildren<T>();
+        return NGUITools.AddChild(table.gameObject, prefab).GetComponentInChildren<T>(true);
     }
 
     public static T AddChildPrefab<T>(this UIGrid grid, GameObject prefab) where T : Component
     {
         grid.repositionNow = true;
-        return NGUITools.AddChild(grid.gameObject, prefab).GetComponentInChildren<T>();
+        return NGUITools.AddChild(grid.gameObject, prefab).GetComponentInChildren<T>(true);
     }
 
     public static void ClearContent(this UITable table)

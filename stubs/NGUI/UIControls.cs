@@ -1,7 +1,10 @@
-// Stand-in for NGUI's input side: UICamera (event delivery; Tap is the stand-in's entry point for a
-// touch), UIButtonColor/UIButton, UIEventTrigger (with the studio's BlockRelease switches), UIInput
-// (Submit is the stand-in's entry point for the keyboard's return key), UIPopupList, UIProgressBar,
-// UISlider, UIScrollView, UICenterOnChild and UITextList, as plain state without rendering.
+// Stand-in for NGUI's input side: UICamera, UIButtonColor/UIButton, UIEventTrigger (with the studio's
+// BlockRelease switches), UIInput, UIPopupList, UIProgressBar, UISlider, UIScrollView,
+// UICenterOnChild and UITextList, as plain state without rendering.
+// Stand-in entry point (no such member in NGUI): UICamera.Tap(go) delivers a touch to go as NGUI
+// does (OnPress(true), OnSelect, OnPress(false), OnClick by SendMessage, hoveredObject = go meanwhile)
+// and returns false when go is inactive, its collider is off or its UIButton is disabled;
+// the keyboard's return key is UIInput.Submit() (runs onSubmit with UIInput.current set).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -36,6 +39,8 @@ public class UICamera : MonoBehaviour
         if (go == null || !go.activeInHierarchy) return false;
         var col = go.GetComponent<Collider>();
         if (col != null && !col.enabled) return false;
+        var button = go.GetComponent<UIButton>();
+        if (button != null && !button.isEnabled) return false;
         var before = mHover;
         mHover = go;
         lastWorldPosition = go.transform.position;
@@ -59,8 +64,6 @@ public class UIButtonColor : MonoBehaviour
     public enum State { Normal, Hover, Pressed, Disabled }
 
     protected State mState = State.Normal;
-
-    public State state { get { return mState; } set { SetState(value, false); } }
 
     public virtual void SetState(State state, bool instant)
     {

@@ -183,8 +183,6 @@ public class UIPanel : UIRect
 
     public float width { get { return baseClipRegion.z > 0f ? baseClipRegion.z : Screen.width; } }
 
-    public float height { get { return baseClipRegion.w > 0f ? baseClipRegion.w : Screen.height; } }
-
     public void SetDirty() { }
 
     public void Refresh() { }
