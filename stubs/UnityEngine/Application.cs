@@ -48,6 +48,8 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 
+        public static string systemLanguageName { get { return System.Globalization.CultureInfo.CurrentCulture.EnglishName; } }
+
         public static string persistentDataPath
         {
             get

@@ -19,6 +19,7 @@ namespace UnityEngine
 
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 1;
+        public int cullingMask { get; set; } = -1;
 
         public float aspect { get { return (float)Screen.width / Screen.height; } set { } }
 
