@@ -17,10 +17,13 @@
 //                                    of type GameObject gets a blank placeholder child object named after the
 //                                    field; of a Component type, the live object of that type if one exists
 //                                    (project types only, never the component itself, never inside a prefab
-//                                    asset), else a placeholder child carrying that component (fields of
-//                                    an abstract type or Transform stay unset). GetComponent<T>() on a
-//                                    placeholder adds T when missing. Arrays and lists stay empty. Against endless recursion: components on placeholders of
-//                                    placeholders (depth 2) get no fields filled.
+//                                    asset), else a placeholder child carrying that component (a Transform
+//                                    field gets the placeholder's transform; abstract types stay unset).
+//                                    GetComponent<T>() on a placeholder adds T when missing. Against endless
+//                                    recursion: components on placeholders of placeholders (depth 2) get no
+//                                    references filled. Whatever the switch, unset serialized strings, arrays
+//                                    and lists of project components become "" and empty, as Unity's
+//                                    deserialization leaves them.
 //   EngineLoop.RethrowExceptions     exceptions thrown by engine messages, invokes and coroutines are logged
 //                                    through Debug.LogException (as Unity does); when set, they are rethrown.
 using System;
@@ -256,26 +259,32 @@ namespace UnityEngine
 
         private static void Fill(Component c)
         {
-            if (!FillSerializedFields || c.GetType().Assembly == typeof(EngineLoop).Assembly || Depth(c.owner) >= 2) return;
-            for (var type = c.GetType(); type != null && type.Assembly != typeof(EngineLoop).Assembly; type = type.BaseType)
+            var standIn = typeof(EngineLoop).Assembly;
+            if (c.GetType().Assembly == standIn) return;
+            bool refs = FillSerializedFields && Depth(c.owner) < 2;
+            for (var type = c.GetType(); type != null && type.Assembly != standIn; type = type.BaseType)
             {
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
-                    if (f.IsDefined(typeof(HideInInspector), true)) continue;
-                    bool isObject = f.FieldType == typeof(GameObject);
-                    if (!isObject && !typeof(Component).IsAssignableFrom(f.FieldType)) continue;
-                    if ((f.GetValue(c) as Object) != null || c.destroyed) continue;
-                    if (!isObject && f.FieldType.Assembly != typeof(EngineLoop).Assembly && !c.owner.isAsset)
+                    var t = f.FieldType;
+                    var value = f.GetValue(c);
+                    if (value == null && t == typeof(string)) f.SetValue(c, "");
+                    else if (value == null && t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+                    else if (value == null && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
+                    if (!refs || c.destroyed || f.IsDefined(typeof(HideInInspector), true)) continue;
+                    bool isObject = t == typeof(GameObject);
+                    if ((!isObject && !typeof(Component).IsAssignableFrom(t)) || (value as Object) != null) continue;
+                    if (!isObject && t.Assembly != standIn && !c.owner.isAsset)
                     {
-                        var live = Object.FindObjectsOfType(f.FieldType).FirstOrDefault(o => o != c);
+                        var live = Object.FindObjectsOfType(t).FirstOrDefault(o => o != c);
                         if (live != null) { f.SetValue(c, live); continue; }
                     }
-                    if (!isObject && (f.FieldType.IsAbstract || f.FieldType == typeof(Transform))) continue;
+                    if (t.IsAbstract) continue;
                     var holder = new GameObject(f.Name);
                     holder.placeholder = true;
                     holder.transform.SetParentInternal(c.owner.transform, false);
-                    f.SetValue(c, isObject ? (object)holder : holder.AddComponent(f.FieldType));
+                    f.SetValue(c, isObject ? holder : t == typeof(Transform) ? holder.transform : (object)holder.AddComponent(t));
                 }
             }
         }

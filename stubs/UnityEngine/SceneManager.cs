@@ -27,7 +27,7 @@ namespace UnityEngine.SceneManagement
         private static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
         internal static readonly List<string> Loaded = new List<string>();
         private static readonly List<KeyValuePair<AsyncOperation, Action>> queued = new List<KeyValuePair<AsyncOperation, Action>>();
-        internal static string ActiveName;
+        internal static string ActiveName = "";
 
         public static void RegisterScene(string name, Action build)
         {
@@ -43,7 +43,7 @@ namespace UnityEngine.SceneManagement
             scenes.Clear();
             Loaded.Clear();
             queued.Clear();
-            ActiveName = null;
+            ActiveName = "";
         }
 
         public static Scene GetActiveScene() { return new Scene { sceneName = ActiveName }; }
@@ -81,7 +81,7 @@ namespace UnityEngine.SceneManagement
             if (!Loaded.Contains(name)) return false;
             foreach (var go in Roots(name)) go.DestroyNow();
             Loaded.Remove(name);
-            if (ActiveName == name) ActiveName = Loaded.LastOrDefault();
+            if (ActiveName == name) ActiveName = Loaded.LastOrDefault() ?? "";
             return true;
         }
 
