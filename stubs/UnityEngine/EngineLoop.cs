@@ -371,6 +371,7 @@ namespace UnityEngine
                 case WaitForSeconds _: return time >= c.resumeAt;
                 case Coroutine other: return other.done;
                 case AsyncOperation op: return op.isDone;
+                case WWW www: return www.isDone;
                 default: return true;
             }
         }

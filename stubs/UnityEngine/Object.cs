@@ -124,8 +124,9 @@ namespace UnityEngine
                 if (pair.Key is Component c && !(c is Transform)) fields.Add(new KeyValuePair<Component, Component>(c, (Component)pair.Value));
             foreach (var pair in fields) CopyFields(pair.Key, pair.Value, map, typeof(Component));
             if (parent != null) copy.transform.SetParentInternal(parent, false);
-            else copy.transform.CopyLocal(go.transform);
+            else { copy.transform.position = go.transform.position; copy.transform.rotation = go.transform.rotation; }
             EngineLoop.Appear(copy);
+            if (parent != null) parent.gameObject.Send("OnTransformChildrenChanged", null);
             return map[original];
         }
 
