@@ -1,7 +1,5 @@
 using DisableLogging;
-using FF.Claims;
 using UnityEngine;
-using UnityEngine.UI;
 using CALTAVIA.Network;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;

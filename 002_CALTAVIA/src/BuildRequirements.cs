@@ -1,7 +1,5 @@
-using EnhancedUI.EnhancedScroller;
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 using static BuildRequirements;
 
 /// <summary>

@@ -1,6 +1,3 @@
-using Crosstales.BWF.Model;
-using Facebook.Unity;
-using SHSM;
 using UnityEngine;
 using static IBuildableComponent;
 

@@ -1,6 +1,4 @@
-using SHSM;
 using UnityEngine;
-using UnityEngine.Rendering.PostProcessing;
 
 /// <summary>
 /// Unity stores enum fields by index, so keep existing values in order.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using FF.UI;
 using CALTAVIA.Network.Objects;
 
 /// <summary>

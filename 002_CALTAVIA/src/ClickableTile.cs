@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using DisableLogging;
 using CALTAVIA.Network.Messages;
-using UnityEngine.UI;
 
 public class ClickableTile : MonoBehaviour, ITileInfoProvider
 {

@@ -3,15 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
-using Facebook.Unity;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Requests;
-using FF.UI.InsufficientFundsView.Model;
 using GameAnalyticsSDK;
 using I2.Loc;
-using SA.iOS.StoreKit;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class ClientPlatform : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using DisableLogging;
 using Newtonsoft.Json;
-using UnityEngine.UI;
 
 public class CredentialStorage : MonoBehaviour
 {

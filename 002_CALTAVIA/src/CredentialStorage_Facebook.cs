@@ -1,6 +1,5 @@
 using UnityEngine;
 using Newtonsoft.Json;
-using UnityEngine.UI;
 using DisableLogging;
 
 public class CredentialStorage_Facebook : CredentialStorage

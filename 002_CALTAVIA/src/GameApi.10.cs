@@ -1,11 +1,8 @@
 using System;
 using System.Linq;
-using Tweening;
-using Garnetec.Libs;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 
 using CALTAVIA.Network;
 using CALTAVIA.Network.Objects;
@@ -13,14 +10,11 @@ using CALTAVIA.Network.Requests;
 using CALTAVIA.Network.Messages;
 
 using GameAnalyticsSDK;
-using P31FroggerPlus;
 
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using DisableLogging;
-using UnityEngine.Purchasing;
 
-using EvoAPISDK;
 
 
 public partial class GameApi : MonoBehaviour {

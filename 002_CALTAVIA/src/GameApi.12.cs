@@ -5,9 +5,6 @@ using UnityEngine;
 using CALTAVIA.Network;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
-using ICSharpCode.SharpZipLib.GZip;
-using UnityEngine.SocialPlatforms;
-using com.adjust.sdk;
 using Newtonsoft.Json;
 
 public partial class GameApi : MonoBehaviour

@@ -2,11 +2,6 @@ using System.Collections.Generic;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using CALTAVIA.Network.Requests;
-using CALTAVIA.Network.Messages.Battle;
-using CALTAVIA.Network.Responses;
-using Facebook.Unity;
-using FF.Client.Content.Game;
-using FF.Client.Scenes;
 using DisableLogging;
 
 public partial class GameApi : UnityEngine.MonoBehaviour {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using CALTAVIA.Network;
-using CALTAVIA.Network.Events;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using CALTAVIA.Network.Requests;

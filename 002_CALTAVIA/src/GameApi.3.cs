@@ -2,12 +2,7 @@ using System;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using CALTAVIA.Network.Requests;
-using CALTAVIA.Network.Messages.Battle;
-using CALTAVIA.Network.Responses;
-using Facebook.Unity;
 using System.Linq;
-using FF.Client.Content.Game;
-using FF.Client.Scenes;
 using DisableLogging;
 
 public partial class GameApi : UnityEngine.MonoBehaviour {

@@ -1,5 +1,4 @@
 using CALTAVIA.Network;
-using CALTAVIA.Network.Events;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Requests;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using CALTAVIA.Network;
-using CALTAVIA.Network.Events;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using CALTAVIA.Network.Requests;

@@ -8,12 +8,10 @@ using Newtonsoft;
 using Newtonsoft.Json;
 
 using CALTAVIA.Network;
-using CALTAVIA.Network.Exceptions;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using CALTAVIA.Network.Requests;
 
-using FF.Event;
 
 public partial class GameApi : MonoBehaviour {
   #region mission

@@ -7,14 +7,12 @@ using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using CALTAVIA.Network.Requests;
 
-using HiddenLives.Utility;
 
 using UnityEngine;
 
 
 using DisableLogging;
 
-using Facebook.Unity;
 
 public partial class GameApi : MonoBehaviour
 {

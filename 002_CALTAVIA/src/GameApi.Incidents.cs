@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CALTAVIA.Network.Events;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using CALTAVIA.Network.Requests;
@@ -8,7 +7,6 @@ using Newtonsoft.Json.Linq;
 using DisableLogging;
 using UnityEngine;
 using System.Collections;
-using ArabicSupport;
 
 public partial class GameApi
 {

@@ -1,6 +1,5 @@
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
-using HiddenLives.Utility;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using UnityEngine;

@@ -6,7 +6,6 @@ using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using CALTAVIA.Network.Requests;
 
-using HiddenLives.Utility;
 
 using UnityEngine;
 

@@ -1,11 +1,8 @@
 using DisableLogging;
-using Facebook.Unity;
 using CALTAVIA;
-using FF.Game.Notification;
 using CALTAVIA.Network;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
-using FF.Utilities;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

@@ -1,4 +1,3 @@
-using CALTAVIA.Network.Rpc;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

@@ -1,4 +1,3 @@
-using MafiaEmpire.UI;
 using System;
 using UnityEngine;
 

@@ -1,9 +1,3 @@
-using CALTAVIA.Network.Rpc;
-using CALTAVIA.Network.Rpc.Handler;
-using FF.Unity.Converter;
-using MafiaEmpire.Game.Core;
-using MafiaEmpire.Game.Logic;
-using MafiaEmpire.Network.Rpc;
 using UnityEngine;
 
 public class GarnetecConnectMainComponent : MonoBehaviour {

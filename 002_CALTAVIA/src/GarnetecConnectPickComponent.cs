@@ -1,9 +1,5 @@
 using Facebook.Unity;
 using CALTAVIA;
-using CALTAVIA.Network.Rpc;
-using CALTAVIA.Network.Rpc.Handler;
-using FF.Unity.Converter;
-using MafiaEmpire.Network.Rpc;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FortySeven.Coroutines;
 using Newtonsoft.Json.Linq;
 using DisableLogging;
 

@@ -1,5 +1,4 @@
 using CALTAVIA.Network.Requests;
-using CALTAVIA.Network.Responses;
 using UnityEngine;
 using CALTAVIA.Network.Objects;
 

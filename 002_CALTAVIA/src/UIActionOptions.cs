@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using CALTAVIA.Network.Common;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using DisableLogging;

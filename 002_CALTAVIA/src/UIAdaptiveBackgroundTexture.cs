@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SuperBlur;
 
 /// <summary>
 /// Dynamically adjusts the UITexture to be used as background of a single view.

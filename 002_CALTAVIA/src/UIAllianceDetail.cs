@@ -4,7 +4,6 @@ using DisableLogging;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using CALTAVIA.Network.Requests;
-using CALTAVIA.Network.Responses;
 
 /// <summary>
 /// Detail screen for one alliance. Shows name, tag, size and power passed in at once, then fills

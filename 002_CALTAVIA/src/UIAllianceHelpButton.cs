@@ -1,7 +1,6 @@
 using UnityEngine;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
-using CALTAVIA.Network.Responses;
 using DisableLogging;
 
 public class UIAllianceHelpButton : MonoBehaviour {

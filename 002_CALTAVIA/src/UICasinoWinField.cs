@@ -1,5 +1,4 @@
 using UnityEngine;
-using StateShifter;
 
 public class UICasinoWinField : MonoBehaviour
 {

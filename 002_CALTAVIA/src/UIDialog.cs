@@ -2,7 +2,6 @@ using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using CALTAVIA.Network.Requests;
 using UnityEngine;
-using CALTAVIA.Network.Messages.Specials;
 
 /// <summary>
 /// Reusable UIDialog with text and sprite

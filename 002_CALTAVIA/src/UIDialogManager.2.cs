@@ -1,7 +1,5 @@
-using Libraries;
 using System;
 using UnityEngine;
-using DesignUtils;
 using CALTAVIA.Network.Objects;
 
 public partial class UIDialogManager : MonoBehaviour

@@ -1,7 +1,5 @@
 using System;
-using FF.Model.Units;
 using UnityEngine;
-using FF.Utils;
 using CALTAVIA.Network.Objects;
 
 public partial class UIDialogManager : MonoBehaviour

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
-using Facebook.Unity;
 using Newtonsoft.Json;
 using UnityEngine;
 using DisableLogging;

@@ -1,5 +1,4 @@
 using CALTAVIA.Network.Messages;
-using CALTAVIA.Network.Messages.Specials;
 using CALTAVIA.Network.Objects;
 using CALTAVIA.Network.Requests;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using CALTAVIA.Network.Objects;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// One mission row: status text, action button, and a collapsible reward list.

@@ -1,10 +1,8 @@
-using ExitGames.Client.Photon;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using CALTAVIA.Network.Enums;
 
 /// <summary>
 /// One row in the march list. It redraws itself whenever the server updates the troop it watches.

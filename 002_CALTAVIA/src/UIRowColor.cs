@@ -1,7 +1,6 @@
 using UnityEngine;
 using CALTAVIA.Network.Messages;
 using System.Collections.Generic;
-using UnityEngine.UI;
 
 /// <summary>
 /// Gives alternate rows in the same group OddColor, based on the order Start runs. Groups is static

@@ -1,5 +1,4 @@
 using CALTAVIA;
-using Assets.Scripts.Game.GlobalData;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using CALTAVIA.Network.Requests;

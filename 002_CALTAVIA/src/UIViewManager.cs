@@ -1,4 +1,3 @@
-using GarnetecExt.Modules.Objects;
 using CALTAVIA.Network;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;

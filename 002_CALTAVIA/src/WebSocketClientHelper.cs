@@ -1,8 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
-using DarkTonic.MasterAudio;
-using Spine;
-using SimpleJSON;
 using Newtonsoft.Json;
 
 /// <summary>

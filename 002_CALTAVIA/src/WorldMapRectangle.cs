@@ -1,5 +1,4 @@
 using CALTAVIA.Network.Messages;
-using SimpleJson;
 using System;
 using UnityEngine;
 using Newtonsoft.Json;
