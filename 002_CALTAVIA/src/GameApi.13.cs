@@ -941,8 +941,8 @@ public partial class GameApi : MonoBehaviour
 	public delegate void LoginStatusHandler(bool loggedIn);
 	public delegate void LongPropertyChangeHandler(string key, long quantity, long oldQuantity);
 	public delegate void MessageAnnouncementHandler(MessageAnnouncement announcement);
-	public delegate void MessageBodyHandler(MessageBody body, string headerId);
-	public delegate void MessageHeaderHandle(MessageHeader header);
+	public delegate void MessageBodyHandler(CALTAVIA.Network.Objects.MessageBody body, string headerId);
+	public delegate void MessageHeaderHandle(CALTAVIA.Network.Objects.MessageHeader header);
 	public delegate void MessageReceivedHandler(string id, string sender, string subject);
 	public delegate void MessageUpdatedHandler(string id, long read, bool replied);
 	public delegate void MessagesCountHandler(int count);
