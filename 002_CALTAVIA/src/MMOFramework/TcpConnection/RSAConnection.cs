@@ -39,10 +39,11 @@ namespace MMOFramework.TcpConnection
             } else
             {
                 int pages = (int)Math.Ceiling((float)bytes.Length / (float)ClientKeyBytes);
-                byte[] inBuff = new byte[ClientKeyBytes];
                 for (int i = 0; i < pages; i++)
                 {
-                    Array.Copy(bytes, (i * ClientKeyBytes), inBuff, 0, ClientKeyBytes);
+                    int count = Math.Min(ClientKeyBytes, bytes.Length - i * ClientKeyBytes);
+                    byte[] inBuff = new byte[ClientKeyBytes];
+                    Array.Copy(bytes, (i * ClientKeyBytes), inBuff, ClientKeyBytes - count, count);
                     yield return Client.Decrypt(inBuff, true);
                 }
             }
@@ -57,15 +58,15 @@ namespace MMOFramework.TcpConnection
                 int bytesToCopy = Math.Min(SendBuffer.Length, numBytes);
                 numBytes -= bytesToCopy;
                 Array.Copy(bytes, bytesOffset, SendBuffer, 0, bytesToCopy);
+                Debug.LogFormat("Encoding {0},{1}", bytesOffset, bytesToCopy);
                 bytesOffset += bytesToCopy;
-                Debug.LogFormat("Encoding {0},{1}", 0, bytesToCopy);
                 yield return Server.Encrypt(SendBuffer, true);
             }
             if (numBytes > 0)
             {
                 byte[] buffer = new byte[numBytes];
                 Array.Copy(bytes, bytesOffset, buffer, 0, numBytes);
-                Debug.LogFormat("Encoding {0},{1}", 0, numBytes);
+                Debug.LogFormat("Encoding {0},{1}", bytesOffset, numBytes);
                 yield return Server.Encrypt(buffer, true);
             }
         }

@@ -72,10 +72,10 @@ namespace MMOFramework.TcpConnection
                     return anchored;
                 }
                 bool ret = false;
-                if (xc.ChainStatus[xc.ChainStatus.Length - 1].Status == X509ChainStatusFlags.UntrustedRoot)
+                if (xc.ChainStatus[0].Status == X509ChainStatusFlags.UntrustedRoot)
                 {
                     DisableLogging.Logger.Log("ValidateServerCertificateCustom UntrustedRoot?");
-                    ret = matching != null;
+                    ret = anchored;
                 } else
                 {
                     ret = anchored && xc.ChainStatus[0].Status == X509ChainStatusFlags.NoError;

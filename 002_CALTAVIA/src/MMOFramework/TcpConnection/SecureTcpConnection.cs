@@ -58,7 +58,7 @@ namespace MMOFramework.TcpConnection
                 if (chain.ChainStatus[0].Status == X509ChainStatusFlags.UntrustedRoot)
                 {
                     DisableLogging.Logger.Log("ValidateServerCertificateCustom UntrustedRoot?");
-                    ret = matching != null;
+                    ret = anchored;
                 } else
                 {
                     ret = anchored && chain.ChainStatus[0].Status == X509ChainStatusFlags.NoError;
