@@ -1,8 +1,5 @@
-using EnhancedUI.EnhancedScroller;
 using System;
 using UnityEngine;
-using UnityEngine.UI;
-using static BuildRequirements;
 
 /// <summary>
 /// Unity serializes these as integers, so add new values only at the end.
@@ -15,6 +12,7 @@ public enum BuildRequirementType
     HERO_SKILL,
     RESEARCH_LEVEL,
     ACTIVE_SKILL,
+    NONE,
 }
 
 [Serializable]

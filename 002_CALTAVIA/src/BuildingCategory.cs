@@ -1,8 +1,4 @@
-using Crosstales.BWF.Model;
-using Facebook.Unity;
-using SHSM;
 using UnityEngine;
-using static IBuildableComponent;
 
 /// <summary>
 /// Unity saves this by index; reordering changes categories already stored.

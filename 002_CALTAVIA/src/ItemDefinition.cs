@@ -3,6 +3,55 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
+public enum ItemTypes
+{
+    Envelope,
+    Title,
+    Equipment,
+    EquipmentBox,
+    MarchSpeed,
+    SpeedUp,
+    TYPE_1,
+    TYPE_2,
+    TYPE_3,
+    TYPE_4,
+    TYPE_5,
+    HeroXp,
+    Professional,
+    AttackBoost,
+    WorkersHelmet,
+    DefenseBoost,
+    GatheringBoost,
+    HeroXpBoost,
+    MarchSizeBoost,
+    Shield,
+    FoodUpkeepReduction,
+    Production_TYPE_1,
+    Production_TYPE_2,
+    Production_TYPE_3,
+    Production_TYPE_4,
+    Production_TYPE_5,
+    VipPoints,
+    VipTime,
+}
+
+public enum ItemUseTypes
+{
+    ExplicitTarget,
+    ImmediateSilent,
+    ImmediateUserAction,
+}
+
+public enum ItemInventoryCategory
+{
+    Special,
+    Legends,
+    Envelopes,
+    War,
+    Resource,
+    Equipment,
+}
+
 [Serializable]
 public class ItemModifierEntry
 {
@@ -192,6 +241,19 @@ public class ItemDefinition
         {
             return GarnetecLocalization.GetFormattedValue(RawDescription, LocalizationArgs);
         }
+    }
+
+    public bool CanUseMultipleItemsAtOnce
+    {
+        get { return UsageType == ItemUseTypes.ImmediateSilent && !IsLegend; }
+    }
+
+    public string GetMultipliedDisplayName(long count)
+    {
+        LocalizableString[] args = LocalizationArgs;
+        foreach (var arg in args)
+            arg.Value = Convert.ToInt64(arg.Value) * count;
+        return GarnetecLocalization.GetFormattedValue(RawDisplayName, args);
     }
 
     public LocalizableString[] LocalizationArgs

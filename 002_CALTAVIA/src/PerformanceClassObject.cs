@@ -1,5 +1,12 @@
 using UnityEngine;
 
+public enum PerformanceClass
+{
+	Low,
+	Mid,
+	High,
+}
+
 public class PerformanceClassObject : MonoBehaviour 
 {
 	public PerformanceClass RequiredClass;

@@ -1,7 +1,5 @@
 using UnityEngine;
-using FortySeven.Coroutines;
 using Newtonsoft.Json.Linq;
-using DisableLogging;
 
 public sealed class RequirementResult
 {

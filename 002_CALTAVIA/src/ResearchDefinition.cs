@@ -3,6 +3,16 @@ using System.Collections.Generic;
 using UnityEngine;
 using DisableLogging;
 
+public enum ResearchCategory
+{
+	Economy,
+	Offensive,
+	Defensive,
+	Hero,
+	ActiveSkill,
+	ActiveSkillUpgrade,
+}
+
 [Serializable]
 public class ResearchLevelDefinition
 {

@@ -17,7 +17,7 @@ public class UIAnimateUv : MonoBehaviour
 	void Start()
 	{
 		// Outside the editor, lower device classes skip the scrolling animation entirely.
-		if (!Application.isEditor && GameApi.DeviceClass < EquipmentState.Level3) {
+		if (!Application.isEditor && GameApi.DeviceClass < PerformanceClass.High) {
 			enabled = false;
 		}
 

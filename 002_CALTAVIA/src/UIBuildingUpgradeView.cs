@@ -334,7 +334,7 @@ public class UIBuildingUpgradeView : MonoBehaviour {
                     passed = false;
                     // Failed resource requirements do not block the premium button even when they
                     // are not overridable.
-                    if (!result.IsOverrideable && result.Type != RequirementType.Resources)
+                    if (!result.IsOverrideable && result.Type != BuildRequirementType.RESOURCE)
                         notPurchasableReqs++;
                 }
 

@@ -115,7 +115,7 @@ public class UIRequirementWidget : MonoBehaviour {
             RequirementIcon.spriteName = "city_icon";
         } else if (Requirement.Type == BuildRequirementType.RESEARCH_LEVEL) {
             RequirementIcon.spriteName = "lab_icon";
-        } else if (Requirement.Type == BuildRequirementType.CONSTRUCTION_QUEUE_FILLED) {
+        } else if (Requirement.Type == BuildRequirementType.TASK_AVAILABLE) {
             RequirementIcon.spriteName = "construction_icon";
         } else {
             RequirementIcon.spriteName = UIDefinitions.GetRequirementIcon(Requirement.Key);

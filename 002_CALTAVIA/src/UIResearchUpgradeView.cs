@@ -195,7 +195,7 @@ public class UIResearchUpgradeView : MonoBehaviour
 		List<RequirementResult> fixableRequirements = new List<RequirementResult>();
 		foreach (BuildRequirements requirement in definition.Requirements)
 		{
-			if(requirement.Type == BuildRequirementType.HAS_TASK)
+			if(requirement.Type == BuildRequirementType.TASK_AVAILABLE)
 			{
                 // dont use task of this research
                 PlayerTask task = GameApi.Instance.GetTaskWithType(requirement.Key);
@@ -215,7 +215,7 @@ public class UIResearchUpgradeView : MonoBehaviour
                 requirementsUnsatisfied = false;
 				// Counts failures that premium cannot override; a busy task slot is excluded
 				// because instant buy bypasses it.
-				if(!scenarioResult.IsOverrideable && scenarioResult.Type != BuildRequirementType.HAS_TASK)
+				if(!scenarioResult.IsOverrideable && scenarioResult.Type != BuildRequirementType.TASK_AVAILABLE)
 				{
 					premiumReasonCount++;
 				}

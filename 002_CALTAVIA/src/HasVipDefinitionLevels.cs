@@ -1,0 +1,4 @@
+public interface HasVipDefinitionLevels
+{
+	void SetLevels(VipLevelDefinition[] levels);
+}
