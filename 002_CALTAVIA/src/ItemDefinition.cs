@@ -3,55 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-public enum ItemTypes
-{
-    Envelope,
-    Title,
-    Equipment,
-    EquipmentBox,
-    MarchSpeed,
-    SpeedUp,
-    TYPE_1,
-    TYPE_2,
-    TYPE_3,
-    TYPE_4,
-    TYPE_5,
-    HeroXp,
-    Professional,
-    AttackBoost,
-    WorkersHelmet,
-    DefenseBoost,
-    GatheringBoost,
-    HeroXpBoost,
-    MarchSizeBoost,
-    Shield,
-    FoodUpkeepReduction,
-    Production_TYPE_1,
-    Production_TYPE_2,
-    Production_TYPE_3,
-    Production_TYPE_4,
-    Production_TYPE_5,
-    VipPoints,
-    VipTime,
-}
-
-public enum ItemUseTypes
-{
-    ExplicitTarget,
-    ImmediateSilent,
-    ImmediateUserAction,
-}
-
-public enum ItemInventoryCategory
-{
-    Special,
-    Legends,
-    Envelopes,
-    War,
-    Resource,
-    Equipment,
-}
-
 [Serializable]
 public class ItemModifierEntry
 {

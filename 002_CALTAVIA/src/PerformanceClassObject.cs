@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum PerformanceClass
-{
-	Low,
-	Mid,
-	High,
-}
-
 public class PerformanceClassObject : MonoBehaviour 
 {
 	public PerformanceClass RequiredClass;

@@ -1,21 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public enum UnitCategory {
-	Melee,
-	Range,
-	Explosive,
-	Siege,
-	Trap,
-}
-
-public enum UnitTier {
-	Tier1,
-	Tier2,
-	Tier3,
-	Tier4,
-}
-
 public class UnitDefinition: ScriptableObject {
 
 	public string Key;
