@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using static BuildRequirements;
 
 /// <summary>
 /// Unity serializes these as integers, so add new values only at the end.
