@@ -13,6 +13,7 @@ public enum BuildRequirementType
     HERO_SKILL,
     RESEARCH_LEVEL,
     ACTIVE_SKILL,
+    NONE,
 }
 
 [Serializable]

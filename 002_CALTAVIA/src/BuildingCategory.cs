@@ -1,5 +1,4 @@
 using UnityEngine;
-using static IBuildableComponent;
 
 /// <summary>
 /// Unity saves this by index; reordering changes categories already stored.

@@ -194,6 +194,19 @@ public class ItemDefinition
         }
     }
 
+    public bool CanUseMultipleItemsAtOnce
+    {
+        get { return UsageType == ItemUseTypes.ImmediateSilent && !IsLegend; }
+    }
+
+    public string GetMultipliedDisplayName(long count)
+    {
+        LocalizableString[] args = LocalizationArgs;
+        foreach (var arg in args)
+            arg.Value = Convert.ToInt64(arg.Value) * count;
+        return GarnetecLocalization.GetFormattedValue(RawDisplayName, args);
+    }
+
     public LocalizableString[] LocalizationArgs
     {
         get

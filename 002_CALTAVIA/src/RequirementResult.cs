@@ -1,6 +1,5 @@
 using UnityEngine;
 using Newtonsoft.Json.Linq;
-using DisableLogging;
 
 public sealed class RequirementResult
 {
