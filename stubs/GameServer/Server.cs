@@ -19,7 +19,7 @@ namespace GameServer
     public class Server
     {
         private readonly X509Certificate2 certificate;
-        private readonly Dictionary<string, JObject> accounts = new Dictionary<string, JObject> { { "dev-token", new JObject { { "UserId", 1 }, { "UserName", "dev" } } } };
+        private readonly Dictionary<string, JObject> accounts = new Dictionary<string, JObject>();
         private readonly List<Stream> clients = new List<Stream>();
         private TcpListener listener;
 
