@@ -329,6 +329,14 @@ public class ClientPlatform : MonoBehaviour
         PlayerPrefs.Save();
     }
 
+    public static void StorageSet(string key, bool value) => StorageSet(key, value ? 1 : 0);
+
+    public static bool StorageGetBool(string key) => StorageGet(key, 0) == 1;
+
+    public static bool StorageHasKey(string key) => PlayerPrefs.HasKey(key);
+
+    public static bool DeviceHasNotch() => Screen.safeArea.height < Screen.height || Screen.safeArea.width < Screen.width;
+
     public static int StorageGet(string key, int defaultValue = -1) => PlayerPrefs.GetInt(key, defaultValue);
 
     /// <summary>

@@ -8,6 +8,8 @@ using CALTAVIA.Network;
 using CALTAVIA.Network.Objects;
 using CALTAVIA.Network.Requests;
 using CALTAVIA.Network.Messages;
+using Signup = CALTAVIA.Network.Requests.Signup;
+using Ping = CALTAVIA.Network.Requests.Ping;
 
 using GameAnalyticsSDK;
 
@@ -692,6 +694,7 @@ public partial class GameApi : MonoBehaviour {
 		StartFeatureDiplomacy ();
 
 		StartFeatureGarnetecConnect();
+		StartFeatureTerms();
 		
 
 

@@ -44,6 +44,8 @@ public partial class GameApi : MonoBehaviour
 		return 100.0 / (100.0 - bonusValue);
 	}
 
+	public readonly int[,] MinimumWorldAge = new int[,] { { 22, 365 }, { 16, 192 }, { 10, 96 }, { 7, 48 } };
+
 	public int GetMinimumWorldAge()
 	{
 		var hq = GetBuildingByKey("hq").Level;

@@ -60,7 +60,7 @@ public partial class GameApi : MonoBehaviour
 					// Only defense dispatches whose intention is listed in
 					// FeatureIncomingCollisionIntents take part in collisions. Allied troops of
 					// other players are skipped, so they never count as enemy.
-					if (troops.Type == IncomingTroopsType.DEFENSE && troops.Action == ActionType.DISPATCHED && Array.IndexOf<string>(GameApi.FeatureIncomingCollisionIntents, troops.Intention) >= 0)
+					if (troops.Type == TroopsType.ATTACK && troops.Action == ActionType.DISPATCHED && Array.IndexOf<string>(GameApi.FeatureIncomingCollisionIntents, troops.Intention) >= 0)
 					{
 						// Created lazily, so colliding stays null unless a matching troop exists;
 						// the sort below only runs when both flags are set, which guarantees at

@@ -159,6 +159,11 @@ public partial class GameApi : MonoBehaviour
 		}
 	}
 
+	public int EquipmentRetrieveCredits
+	{
+		get { return GetCreditsForEqPoints(EquipmentRetrieveCost); }
+	}
+
 	public int EquipmentRetrieveCost
 	{
 		get

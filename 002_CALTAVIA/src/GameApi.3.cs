@@ -85,7 +85,7 @@ public partial class GameApi : UnityEngine.MonoBehaviour {
 			if (OnHelpRequestsChanged != null)
 				OnHelpRequestsChanged(0);
 		};
-		AllianceDetails   .OnEvent += (data) => { 
+		CALTAVIA.Network.Messages.AllianceDetails.OnEvent += (data) => { 
             // The leader cache is filled only inside this check, so it stays stale while nothing
             // is subscribed to alliance details.
             if (OnAllianceDetails != null)
@@ -187,7 +187,7 @@ public partial class GameApi : UnityEngine.MonoBehaviour {
 			if (OnInvitationRemoved != null)
 				OnInvitationRemoved(data.Data.Id);
 		};
-		InvitationData.OnEvent += (data) => {
+		CALTAVIA.Network.Messages.InvitationData.OnEvent += (data) => {
 			if (OnInvitationData != null)
 				OnInvitationData(data.Data);
 		};

@@ -30,7 +30,7 @@ public partial class GameApi : MonoBehaviour
 	void StartFeatureFacebook()
 	{
 		// When we log in, cache the id
-		Login.OnEvent += delegate(Login login)
+		CALTAVIA.Network.Messages.Login.OnEvent += delegate(CALTAVIA.Network.Messages.Login login)
 		{
 			FacebookId = login.Data.FacebookId;
 		};
@@ -59,6 +59,14 @@ public partial class GameApi : MonoBehaviour
 			
 			if(OnFacebookAccessToken != null)
 				OnFacebookAccessToken(data.Data.Token, fid);
+		};
+
+		CALTAVIA.Network.Messages.FacebookDisconnect.OnEvent += delegate(CALTAVIA.Network.Messages.FacebookDisconnect data)
+		{
+			string fid = FacebookId;
+			FacebookId = null;
+			if(OnFacebookConnected != null)
+				OnFacebookConnected(null, fid);
 		};
 	}
 	#endregion

@@ -35,7 +35,7 @@ public partial class GameApi : MonoBehaviour
 	// Bootup function
 	private void StartFeatureGarnetecConnect()
 	{
-		Login.OnEvent += delegate(Login login)
+		CALTAVIA.Network.Messages.Login.OnEvent += delegate(CALTAVIA.Network.Messages.Login login)
 		{
 			// A null id from login leaves IsGarnetecConnected false.
 			this.GarnetecId = login.Data.GarnetecId;

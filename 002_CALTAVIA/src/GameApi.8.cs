@@ -386,7 +386,7 @@ public partial class GameApi : MonoBehaviour {
 
     // detailed information
     IncomingTroopsDetails.OnEvent += (data) => {
-      if (OnIncomingTroopsDetails != null) { OnIncomingTroopsDetails(data.Data); }
+      if (OnIncomingTroopsDetails != null) { OnIncomingTroopsDetails(data); }
     };
   }
   #endregion

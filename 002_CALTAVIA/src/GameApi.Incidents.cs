@@ -55,7 +55,7 @@ public partial class GameApi
             }
         };
 
-        HeroDispatched.OnEvent += data =>
+        CALTAVIA.Network.Messages.HeroDispatched.OnEvent += data =>
         {
             // Only troops whose flag actually changes raise an update, so the troop losing the
             // hero and the one gaining it each fire once.

@@ -46,7 +46,7 @@ public partial class GameApi
 		// is stored as the alliance package.
 		CALTAVIA.Network.Messages.QuestPackage.OnEvent += data => {
 			QuestPackage package;
-			if(data.Data.Type == QuestType.Player) {
+			if(data.Data.Type == QuestType.PlayerQuests) {
 				package = PlayerQuests;
 			} else {
 				package = AllianceQuests;
@@ -64,7 +64,7 @@ public partial class GameApi
 		
 		QuestStatusUpdate.OnEvent += data => {
 			QuestPackage package;
-			if(data.Data.Type == QuestType.Player) {
+			if(data.Data.Type == QuestType.PlayerQuests) {
 				package = PlayerQuests;
 			} else {
 				package = AllianceQuests;
@@ -93,7 +93,7 @@ public partial class GameApi
 		QuestComplete.OnEvent += data => {
 			QuestPackage package;
 			
-			if(data.Data.Type == QuestType.Player) {
+			if(data.Data.Type == QuestType.PlayerQuests) {
 				package = PlayerQuests;
 			} else {
 				package = AllianceQuests;

@@ -23,7 +23,7 @@ public partial class GameApi
 		Research = new Dictionary<string, int>();
 		
 		// Full update.
-		Login.OnEvent += login => {
+		CALTAVIA.Network.Messages.Login.OnEvent += login => {
 			Research = login.Data.Research;
 			if(OnApiPropertyChanged != null) {
 				OnApiPropertyChanged(ApiPropertyType.research);

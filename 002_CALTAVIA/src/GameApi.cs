@@ -46,7 +46,7 @@ using UnityEngine;
         /// These static arrays are public and mutable. Any writer changes the table for every
         /// instance at once, and a caller can replace the array reference outright.
         /// </summary>
-        public static int[] RetentionGiftLevel;
+        public static int[] RetentionGiftLevel = new int[] { 100, 250, 500 };
 
         private int _HelpRequests;
 
@@ -385,6 +385,28 @@ using UnityEngine;
         private string _PlayerName;
 
         private AllianceStatus _Alliance;
+
+        private long _UserId;
+
+        private int _PreselectedGoalId = -1;
+
+        private Dictionary<long, CALTAVIA.Network.Messages.Blacklist.BlockedMetaData> _Blacklist = new Dictionary<long, CALTAVIA.Network.Messages.Blacklist.BlockedMetaData>();
+
+        public GameApiConfig Config = new GameApiConfig();
+
+        private static readonly int[,] EquipmentSlotData = new int[,] { { 0, 1 }, { 0, 2 }, { 0, 3 } };
+
+        private static readonly int[,] CreditsForEqPoints = new int[,] { { 10, 100 }, { 50, 1000 }, { 250, 10000 } };
+
+        private static readonly int[][] EquipmentRecycleData = new int[][] { new int[] { 10, 20, 40, 80, 160 }, new int[] { 20, 40, 80, 160, 320 }, new int[] { 40, 80, 160, 320, 640 } };
+
+        private static readonly int[][] EquipmentBoostData = new int[][] { new int[] { 20, 40, 80, 160, 320 }, new int[] { 40, 80, 160, 320, 640 }, new int[] { 80, 160, 320, 640, 1280 } };
+
+        private static readonly int[][] EquipmentUpgradeData = new int[][] { new int[] { 100, 5, 200, 10, 400, 20, 800, 40, 1600, 80 }, new int[] { 200, 10, 400, 20, 800, 40, 1600, 80, 3200, 160 }, new int[] { 400, 20, 800, 40, 1600, 80, 3200, 160, 6400, 320 } };
+
+        private const long RetrieveIntervalMs = 24 * 60 * 60 * 1000L;
+
+        private static readonly int[] EquipmentRetrievePoints = new int[] { 100, 200, 400, 800 };
 
         private PlayerStatus _PlayerStatus;
 

@@ -279,7 +279,7 @@ public class NumberFormatter
         ModifierType.dispatched_vehicleTransportResourceRateBonus, 
         ModifierType.dispatched_explosiveAttackBonus, 
         ModifierType.dispatched_vehicleTroopsResourceRateBonus, 
-        ModifierType.dispatched_rangeAttackBonusmodifier, 
+        ModifierType.dispatched_rangeAttackBonus, 
         ModifierType.district_meleeDefenseBonus,
         ModifierType.district_rangeAttackBonus,
         ModifierType.district_siegeDefenseBonus,

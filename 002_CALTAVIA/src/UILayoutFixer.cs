@@ -44,7 +44,7 @@ public class UILayoutFixer : MonoBehaviour
 			{
 				if (styleConditions == StyleConditions.DeviceHasNotch)
 				{
-                    if (!FFClientConfig.DeviceHasNotch())
+                    if (!ClientPlatform.DeviceHasNotch())
 					{
 						result = false;
 						break;

@@ -63,7 +63,7 @@ public class UIMissionCompleteAnimator : MonoBehaviour
         Label.text = item;
 		// Sound plays unless the stored "sound_on" value is not 1. When it is missing, the default
 		// of 1 means sound on.
-		if (FFClientConfig.StorageGet("sound_on", 1) == 1)
+		if (ClientPlatform.StorageGet("sound_on", 1) == 1)
 			Audio.Play();
 		Tweens.Play();
 

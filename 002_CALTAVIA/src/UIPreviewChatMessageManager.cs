@@ -56,11 +56,11 @@ public class UIPreviewChatMessageManager : MonoBehaviour
 		// Alliance chat gets a plain preview. Any other channel is shown only when the text
 		// contains the player's name, ignoring case. Nothing is queued while the messaging panel
 		// is open or the sender is null.
-		if (FFClientConfig.StorageGet("chat_preview_bubble", 1) == 1 && message.Channel == "alliance" && message.Sender != null && !UIMessagingToggleButton.Visible)
+		if (ClientPlatform.StorageGet("chat_preview_bubble", 1) == 1 && message.Channel == "alliance" && message.Sender != null && !UIMessagingToggleButton.Visible)
 		{
 			this.AddMessage(message.Sender.Label, message.Text);
 		}
-		else if (FFClientConfig.StorageGet("chat_mention_bubble", 1) == 1 && message.Sender != null && !UIMessagingToggleButton.Visible)
+		else if (ClientPlatform.StorageGet("chat_mention_bubble", 1) == 1 && message.Sender != null && !UIMessagingToggleButton.Visible)
 		{
 			Debug.Log("Check of message contains " + GameApi.Instance.PlayerName.ToLower());
 			if (message.Text != null && message.Text.ToLower().Contains(GameApi.Instance.PlayerName.ToLower()))

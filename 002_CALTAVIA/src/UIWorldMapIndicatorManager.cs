@@ -39,7 +39,7 @@ public class UIWorldMapIndicatorManager : MonoBehaviour
     {
         // The feature is off unless the stored setting is 1; disabling only hides the panel,
         // markers stay.
-        if (FFClientConfig.StorageGet(SETTINGS_STORAGE_KEY, 0) == 0)
+        if (ClientPlatform.StorageGet(SETTINGS_STORAGE_KEY, 0) == 0)
         {
             DisableFeature();
         }
@@ -48,12 +48,12 @@ public class UIWorldMapIndicatorManager : MonoBehaviour
             EnableFeature();
         }
 
-        FFClientConfig.OnStorageEntryChanged += ClientPlatform_OnStorageEntryChanged;
+        ClientPlatform.OnStorageEntryChanged += ClientPlatform_OnStorageEntryChanged;
     }
 
     private void OnDestroy()
     {
-        FFClientConfig.OnStorageEntryChanged -= ClientPlatform_OnStorageEntryChanged;
+        ClientPlatform.OnStorageEntryChanged -= ClientPlatform_OnStorageEntryChanged;
 
         if (ActiveIndicators != null)
             ActiveIndicators.Clear();

@@ -92,6 +92,7 @@ namespace UnityEngine
         public static int height { get; set; } = 1080;
         public static float dpi { get; set; } = 320;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {

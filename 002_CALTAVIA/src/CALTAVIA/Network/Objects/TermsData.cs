@@ -52,7 +52,7 @@ namespace CALTAVIA.Network.Objects
                     break;
             }
             // Writes even for an unknown key, although no field changes in that case.
-            FFClientConfig.StorageSet("term_" + key, value);
+            ClientPlatform.StorageSet("term_" + key, value);
             return (newValue);
         }
 
@@ -66,9 +66,9 @@ namespace CALTAVIA.Network.Objects
             if (value == State.UNSET)
             {
                 string key = "term_" + term;
-                if (FFClientConfig.StorageHasKey(key))
+                if (ClientPlatform.StorageHasKey(key))
                 {
-                    return FFClientConfig.StorageGetBool("term_" + term);
+                    return ClientPlatform.StorageGetBool("term_" + term);
                 }
             }
             return (value == State.UNSET) ? defaultValue : (value == State.TRUE);

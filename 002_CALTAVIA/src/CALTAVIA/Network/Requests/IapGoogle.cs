@@ -1,7 +1,11 @@
 namespace CALTAVIA.Network.Requests
 {
-    public class IapGoogle : AbstractRequest
+    public class IapGoogle : AbstractRequest, TorriRio.ServerPurchase
     {
+        public IapGoogle()
+        {
+        }
+
         public IapGoogle(string token, string data, string signature, string price, string currency, string id)
         {
             this.Params["token"] = token;
@@ -10,6 +14,11 @@ namespace CALTAVIA.Network.Requests
             this.Params["price"] = price;
             this.Params["currency"] = currency;
             this.Params["id"] = id;
+        }
+
+        public void SetPurchaseParameter(string key, object value)
+        {
+            this.Params[key] = value;
         }
 
         public string action

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ClickableWorldBuilding : MonoBehaviour
+{
+    public int ResourcesLeft;
+}

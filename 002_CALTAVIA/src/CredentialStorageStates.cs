@@ -1,0 +1,8 @@
+public enum CredentialStorageStates
+{
+    WAITING,
+    READY,
+    FAILED,
+    NO_CREDENTIALS,
+    HAS_CREDENTIALS
+}

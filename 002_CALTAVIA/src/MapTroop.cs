@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MapTroop : MonoBehaviour
+{
+    public long StartTime;
+    public long EndTime;
+}
