@@ -6,6 +6,9 @@ using CALTAVIA.Network.Objects;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Requests;
 using DisableLogging;
+using MessageHeader = CALTAVIA.Network.Objects.MessageHeader;
+using MessageBody = CALTAVIA.Network.Objects.MessageBody;
+using CasinoBox = CALTAVIA.Network.Objects.CasinoBox;
 
 public class ConnectionTestUI : MonoBehaviour
 {

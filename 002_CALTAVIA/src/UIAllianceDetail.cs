@@ -4,6 +4,7 @@ using DisableLogging;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using CALTAVIA.Network.Requests;
+using AllianceDetails = CALTAVIA.Network.Objects.AllianceDetails;
 
 /// <summary>
 /// Detail screen for one alliance. Shows name, tag, size and power passed in at once, then fills

@@ -1,4 +1,4 @@
-using CALTAVIA.Network.Messages.AllianceSearchResults;
+using static CALTAVIA.Network.Messages.AllianceSearchResults;
 using CALTAVIA.Network.Objects;
 using UnityEngine;
 

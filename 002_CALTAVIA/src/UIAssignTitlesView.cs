@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CALTAVIA.Network.Messages;
-using CALTAVIA.Network.Messages.PlayerTitleInfo;
 using CALTAVIA.Network.Requests;
 using UnityEngine;
 

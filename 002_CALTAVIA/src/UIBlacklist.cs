@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CALTAVIA.Network.Messages.Blacklist;
+using static CALTAVIA.Network.Messages.Blacklist;
 using UnityEngine;
 
 public class UIBlacklist : MonoBehaviour {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using CALTAVIA.Network.Messages.GameEventHistory;
+using static CALTAVIA.Network.Messages.GameEventHistory;
 
 public class UIEventHistory : MonoBehaviour
 {

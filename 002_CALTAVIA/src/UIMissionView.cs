@@ -5,6 +5,7 @@ using System.Linq;
 using DisableLogging;
 using CALTAVIA.Network.Objects;
 using UnityEngine;
+using ResourceType = CALTAVIA.Network.Messages.ResourceType;
 
 /// <summary>
 /// Lists daily, alliance and achievement entries and keeps the refresh countdowns current; all

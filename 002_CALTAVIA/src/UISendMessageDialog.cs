@@ -1,6 +1,7 @@
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using UnityEngine;
+using MessageHeader = CALTAVIA.Network.Objects.MessageHeader;
 
 /// <summary>
 /// Composes mail to one player, as a reply, or to the player's alliance or its leaders.

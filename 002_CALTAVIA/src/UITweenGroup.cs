@@ -12,7 +12,9 @@ public class UITweenGroup : MonoBehaviour
 	public bool EndState = false;
 	public bool TweenFinished = false;
 
+	public delegate void OnTweensStartedHandler();
 	public delegate void OnTweensFinishedHandler();
+	public event OnTweensStartedHandler OnTweensStarted;
 	public event OnTweensFinishedHandler OnTweensFinished;
 
 	public bool IsRunning
@@ -79,6 +81,10 @@ public class UITweenGroup : MonoBehaviour
 			// to zero.
 			ActiveTweens++;
 		}
+
+		if (OnTweensStarted != null)
+			OnTweensStarted();
+
 		EndState = true;
 	}
 

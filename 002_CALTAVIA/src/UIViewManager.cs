@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using MessageHeader = CALTAVIA.Network.Objects.MessageHeader;
 
 public class UIViewManager : MonoBehaviour
 {

@@ -8,17 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-public class WorldMapRectangle
-{
-	public int AreaX;
-	public int AreaY;
-	public Vector3 Min;
-	public Vector3 Max;
-	public bool Accessible;
-    public int Id;
-    public string Name;
-}
-
 public class WorldMap : MonoBehaviour
 {
 	public delegate void OnCellChangedHandler(WorldMapCell cell);

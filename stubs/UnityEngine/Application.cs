@@ -35,6 +35,7 @@ namespace UnityEngine
 
 
         public static string version { get; set; } = "1.0";
+        public static string absoluteURL { get; set; } = string.Empty;
 
         public static string unityVersion { get { return "2017.4.0f1"; } }
 
