@@ -56,7 +56,7 @@ public class CredentialStorage_Editor : CredentialStorage
 	{
 		get
 		{
-			return State == CredentialStorageStates.HAS_CREDENTIALS &&
+			return State == CredentialStorageStates.HAS_CREDENTIALS ||
 			State == CredentialStorageStates.NO_CREDENTIALS;
 		}
 	}

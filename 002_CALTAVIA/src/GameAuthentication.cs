@@ -63,7 +63,7 @@ public class GameAuthentication : MonoBehaviour
         if (UrlHandler == null)
         {
             DisableLogging.Logger.LogWarning("No instance of FFUrlHandler found!");
-            StartCoroutine(CheckProvider(true));
+            StartCoroutine(LoginOrCreateAccount());
         }
         else
         {
@@ -767,10 +767,11 @@ public class GameAuthentication : MonoBehaviour
                     // Until and server time are subtracted and divided by 1000, so they are taken
                     // as milliseconds; the result is whole seconds. Example: Until 1,060,000 and
                     // server time 1,000,000 gives 60 seconds.
-                    remainingTime = (System.Convert.ToInt64(login.ErrorDetails["Until"]) - GameApi.Instance.GetServerTime()) / 1000;
+                    long until = System.Convert.ToInt64(login.ErrorDetails["Until"]);
+                    remainingTime = (until - GameApi.Instance.GetServerTime()) / 1000;
 
-                    // Picks the permanent-ban text only when the difference comes to exactly -1.
-                    ServerDownMessage = GarnetecLocalization.GetFormattedValue((remainingTime != -1 ? "ui.error.banned" : "ui.error.banned_forever"), (int)remainingTime);
+                    // A ban without an end (Until 0 or less) picks the permanent-ban text.
+                    ServerDownMessage = GarnetecLocalization.GetFormattedValue((until > 0 ? "ui.error.banned" : "ui.error.banned_forever"), (int)remainingTime);
                     GameApi.Instance.Client.Connection.ShouldEstablish = false;
                     IsBusy = false;
                     yield break;
