@@ -1,0 +1,7 @@
+public enum ChatMessageType
+{
+    Default,
+    System,
+    SharedCoords,
+    SharedReport
+}

@@ -1,0 +1,18 @@
+public enum GuideType
+{
+    Building,
+    BuildingCount,
+    Research,
+    ResourceRate,
+    HireUnit,
+    HireDefenseUnit,
+    Spy,
+    AttackPvP,
+    AttackRaid,
+    AttackRaidStory,
+    HeroLevel,
+    Missions,
+    JoinAlliance,
+    CollectPackages,
+    Craft
+}

@@ -1,0 +1,6 @@
+public enum SendMessageMode
+{
+    User,
+    Alliance,
+    AllianceLeader
+}

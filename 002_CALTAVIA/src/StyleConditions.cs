@@ -1,0 +1,6 @@
+public enum StyleConditions
+{
+    DeviceHasNotch,
+    LandscapeModeLeft,
+    LandscapeModeRight
+}

@@ -1,0 +1,7 @@
+public enum StyleExecution
+{
+    Awake,
+    Start,
+    LateStart,
+    OnOrientationChanged
+}
