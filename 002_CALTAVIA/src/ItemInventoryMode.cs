@@ -1,0 +1,6 @@
+public enum ItemInventoryMode
+{
+    MyItems,
+    UserInput,
+    Store
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class PreviewMapping
+{
+    public string BuildingKey;
+    public Sprite PreviewSprite;
+}

@@ -1,0 +1,10 @@
+public enum RateDisplayMode
+{
+    All,
+    Base,
+    Boost,
+    Hero,
+    Research,
+    Upkeep,
+    AllWithoutUpkeep
+}

@@ -1,0 +1,9 @@
+public enum WatchModifierCategory
+{
+    All,
+    Vip,
+    Research,
+    Hero,
+    Buildings,
+    Boosts
+}
