@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ActionOptionButtons
+{
+    public ActionOption Option;
+    public GameObject Prefab;
+}

@@ -1,0 +1,8 @@
+public enum MarchType
+{
+    Resource,
+    AttackPVP,
+    AttackPVE,
+    Reinforce,
+    CampPosition
+}
