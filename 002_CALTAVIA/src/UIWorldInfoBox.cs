@@ -1,5 +1,4 @@
 using CALTAVIA;
-using CALTAVIA.Math;
 using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Objects;
 using DisableLogging;
