@@ -8,6 +8,7 @@ public class BuildingInstance
     public string Type;
     public int SlotId;
     public int Level;
+    public string Name;
 
     public BuildingDefinition Definition;
     public PlayerBuilding.SlotEntry[] Equipment;
@@ -18,6 +19,7 @@ public class BuildingInstance
         Type = playerBuilding.Type;
         SlotId = playerBuilding.Slot;
         Level = playerBuilding.Level;
+        Name = playerBuilding.Name;
         Equipment = playerBuilding.Equipment;
 
         Definition = GameMetaData.FindBuilding(playerBuilding.Type);

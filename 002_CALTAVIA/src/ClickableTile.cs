@@ -184,7 +184,7 @@ public class ClickableTile : MonoBehaviour, ITileInfoProvider
         BookmarkObject.SetActive(false);
         foreach (var mark in GameApi.Instance.Bookmarks)
         {
-            if ((mark.Value.Type == BookmarkType.TILE) && mark.Value.X == clampedCoordX && mark.Value.Y == clampedCoordY)
+            if ((mark.Value.Type == CALTAVIA.Network.Objects.PlayerBookmark.BookmarkType.USER) && mark.Value.X == clampedCoordX && mark.Value.Y == clampedCoordY)
             {
                 // A bookmark with W of zero or less matches tiles of the current world; a positive
                 // W must equal this tile's world id.

@@ -7,7 +7,10 @@ using CALTAVIA.Network.Messages;
 using CALTAVIA.Network.Requests;
 using GameAnalyticsSDK;
 using I2.Loc;
+using CALTAVIA.Network.Objects;
+using Newtonsoft.Json;
 using UnityEngine;
+using UnityEngine.Networking;
 
 public class ClientPlatform : MonoBehaviour
 {
@@ -30,6 +33,51 @@ public class ClientPlatform : MonoBehaviour
     public static event OnPurchaseFinishedHandler OnPurchaseFinished;
 
     public static event OnStorageEntryChangedHandler OnStorageEntryChanged;
+
+    public static event Action OnScreenOrientationChanged;
+
+    private static RuntimeConfig _RuntimeConfig;
+
+    private ScreenOrientation LastOrientation;
+
+    /// <summary>
+    /// The build's settings, read once from the RuntimeConfig file under Resources.
+    /// </summary>
+    public static RuntimeConfig RuntimeConfig
+    {
+        get
+        {
+            if (_RuntimeConfig == null)
+                _RuntimeConfig = JsonConvert.DeserializeObject<RuntimeConfig>(Resources.Load<TextAsset>("RuntimeConfig").text);
+            return _RuntimeConfig;
+        }
+    }
+
+    public static string CurrentGameId => RuntimeConfig.GameId;
+
+    public static bool AnalyticsEnabled() => (GameApi.Instance != null && GameApi.Instance.Terms != null ? GameApi.Instance.Terms : new TermsData()).IsAccepted(TermsData.TermsType.Analytics);
+
+    /// <summary>
+    /// A POST of the body to the publisher's web service; the path is appended to its base URL.
+    /// </summary>
+    public static UnityWebRequest CreateReportRequest(string body, string path, string contentType)
+    {
+        UnityWebRequest request = new UnityWebRequest(RuntimeConfig.GarnetecConnect.BaseUrl + path, "POST");
+        request.uploadHandler = new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(body));
+        request.downloadHandler = new DownloadHandlerBuffer();
+        request.SetRequestHeader("Content-Type", contentType);
+        return request;
+    }
+
+    private void Update()
+    {
+        if (Screen.orientation != LastOrientation)
+        {
+            LastOrientation = Screen.orientation;
+            if (OnScreenOrientationChanged != null)
+                OnScreenOrientationChanged();
+        }
+    }
 
     /// <summary>
     /// The country is read once from the Java default Locale and cached for the process. Later

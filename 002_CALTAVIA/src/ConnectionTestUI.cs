@@ -430,7 +430,7 @@ public class ConnectionTestUI : MonoBehaviour
 	string bmY = string.Empty;
 	void DoBookmarks ()
 	{
-		using (System.Collections.Generic.Dictionary<string, PlayerBookmark>.ValueCollection.Enumerator enumerator = this.Api.Bookmarks.Values.GetEnumerator())
+		using (System.Collections.Generic.Dictionary<long, PlayerBookmark>.ValueCollection.Enumerator enumerator = this.Api.Bookmarks.Values.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
@@ -467,7 +467,7 @@ public class ConnectionTestUI : MonoBehaviour
 	}
 	void DoBoosts ()
 	{
-		using (System.Collections.Generic.List<PlayerBoost>.Enumerator enumerator = this.Api.Boosts.GetEnumerator())
+		using (System.Collections.Generic.IEnumerator<PlayerBoost> enumerator = this.Api.Boosts.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{

@@ -38,6 +38,26 @@ public class FacebookLogin : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Logs in with the SDK (initializing it first when needed) and hands on the access token, or
+    /// the login error.
+    /// </summary>
+    public void DoWithFacebook(Action<string> onAccessToken, Action<string> onError)
+    {
+        FacebookDelegate<ILoginResult> handler = result =>
+        {
+            if (String.IsNullOrEmpty(result.Error))
+                onAccessToken(result.AccessToken.TokenString);
+            else
+                onError(result.Error);
+        };
+        var permissions = new List<string> { "email" };
+        if (FB.IsInitialized)
+            FB.LogInWithReadPermissions(permissions, handler);
+        else
+            FB.Init(() => FB.LogInWithReadPermissions(permissions, handler), null, null);
+    }
+
     private void OnInitComplete()
     {
         DisableLogging.Logger.Log("Facebook init complete.");

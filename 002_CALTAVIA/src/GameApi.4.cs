@@ -513,6 +513,20 @@ public partial class GameApi : MonoBehaviour
       }
     };
 
+    VehicleRenamed.OnEvent += delegate (VehicleRenamed data)
+    {
+      PlayerBuilding building;
+      _Buildings.TryGetValue(data.Data.VehicleId, out building);
+
+      if (building != null)
+      {
+        building.Name = data.Data.Name;
+
+        if (OnBuildingUpdated != null)
+          OnBuildingUpdated(building);
+      }
+    };
+
     DispatchedChange.OnEvent += delegate (DispatchedChange data)
     {
       PlayerBuilding building;

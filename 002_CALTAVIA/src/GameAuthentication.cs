@@ -960,7 +960,7 @@ public class GameAuthentication : MonoBehaviour
         );
     }
 
-    private void DoWipe()
+    public void DoWipe()
     {
         // Wipe was clicked, delete local config and retry
         foreach (CredentialStorage provider in CredentialProvider)

@@ -33,6 +33,11 @@ public static class GarnetecLocalization
         }
     }
 
+    public static string GetFormattedValue(ModifierType key, params object[] args)
+    {
+        return GetFormattedValue("modifier." + key, args);
+    }
+
     public static string StripAllianceName(string name)
     {
         if (string.IsNullOrEmpty(name) || !name.StartsWith("["))

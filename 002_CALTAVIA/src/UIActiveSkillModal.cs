@@ -60,7 +60,7 @@ public class UIActiveSkillModal : MonoBehaviour
         double cooldown = -1;
         foreach (var modifier in modifiersLevel)
         {
-            if (modifier.Key == CALTAVIA.Network.Objects.ModifierType.act_cooldown)
+            if (modifier.Key == ModifierType.act_cooldown)
             {
                 cooldown = modifier.Value;
             }

@@ -164,7 +164,7 @@ public class UIAllianceDetail : MonoBehaviour
 				}
 				else
 				{
-					if (details.JoinMode == AllianceInfoType.OPEN)
+					if (details.JoinMode == JoinModeType.OPEN)
 					{
 						JoinButton.isEnabled = true;
 					}

@@ -68,7 +68,7 @@ public class UIAllianceStoreEntry : MonoBehaviour {
         UpdateBuySelfButton();
         UpdateBuyAllianceButton();
 
-        if(this.CurrentDefinition.UsageType == ItemDefinition.ItemUsageType.SelfUsable){
+        if(this.CurrentDefinition.UsageType == ItemUseTypes.ImmediateUserAction){
             UseItemButtonLabel.text = GarnetecLocalization.GetFormattedValue("ui.item_use");
             UseItemButton.isEnabled = true;
         } else {

@@ -674,21 +674,21 @@ public class UIBoostOverview : MonoBehaviour
     {
       // The buttons change as soon as the request is sent, before any reward arrives, so only one
       // choice can be made per box.
-      UIViewManager.Instance.WatchRequest(GameApi.Instance.OpenCasinoBox(0), (System.Action) null);
+      UIViewManager.Instance.WatchRequest(GameApi.Instance.OpenCasinoBox(0), null);
       this.PremiumButton.isEnabled = false;
       this.CloseButton.SetActive(true);
     }
 
     public void ChooseSlot1()
     {
-      UIViewManager.Instance.WatchRequest(GameApi.Instance.OpenCasinoBox(1), (System.Action) null);
+      UIViewManager.Instance.WatchRequest(GameApi.Instance.OpenCasinoBox(1), null);
       this.PremiumButton.isEnabled = false;
       this.CloseButton.SetActive(true);
     }
 
     public void ChooseSlot2()
     {
-      UIViewManager.Instance.WatchRequest(GameApi.Instance.OpenCasinoBox(2), (System.Action) null);
+      UIViewManager.Instance.WatchRequest(GameApi.Instance.OpenCasinoBox(2), null);
       this.PremiumButton.isEnabled = false;
       this.CloseButton.SetActive(true);
     }
@@ -704,7 +704,7 @@ public class UIBoostOverview : MonoBehaviour
       {
         if (!result)
           return;
-        UIViewManager.Instance.WatchRequest(GameApi.Instance.OpenCasinoBox(-1), (System.Action) null);
+        UIViewManager.Instance.WatchRequest(GameApi.Instance.OpenCasinoBox(-1), null);
         this.PremiumButton.isEnabled = false;
         this.CloseButton.SetActive(true);
       }), false);

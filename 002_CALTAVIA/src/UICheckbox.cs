@@ -41,6 +41,8 @@ public class UICheckbox : MonoBehaviour
 
 	public event HandleValueChanged OnValueChanged;
 
+	public event HandleValueChanged OnValueChangedByInput;
+
 	private void Awake()
 	{
 		Sprite = GetComponent<UISprite>();
@@ -75,5 +77,9 @@ public class UICheckbox : MonoBehaviour
 			NGUITools.PlaySound(SoundClicked, 0.8f);
 		}
 		IsChecked = !IsChecked;
+		if (this.OnValueChangedByInput != null)
+		{
+			this.OnValueChangedByInput(IsChecked);
+		}
 	}
 }

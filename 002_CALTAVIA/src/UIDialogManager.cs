@@ -20,4 +20,11 @@ public partial class UIDialogManager : MonoBehaviour
     /// </summary>
     private bool CheckTiles;
     public bool _TutorialEnabled;
+    private static UIDialogManager.UISubDialogDefinition.Handler biw;
+    private static System.Action<bool> bnx;
+    private static System.Action<bool> bny;
+    private static System.Action<bool> bnz;
+    private static System.Action<bool> boa;
+    private static System.Action<bool> bob;
+    private static System.Action<bool> boc;
 }

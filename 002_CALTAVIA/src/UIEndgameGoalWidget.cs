@@ -77,7 +77,7 @@ public class UIEndgameGoalWidget : MonoBehaviour
                         FullStateLabel.color = LockedColor;
                         FullStateLabel.text = GarnetecLocalization.GetFormattedValue("ui.endgame_progress_noprogress");
                     }
-                    else if (endgameGoal.CurrentState(GameApi.Instance.GetServerTime()) == CALTAVIA.Network.Objects.EndgameGoal.EndgameStateType.FREE || endgameGoal.CurrentState(GameApi.Instance.GetServerTime()) == CALTAVIA.Network.Objects.EndgameGoal.EndgameStateType.LOCKED)
+                    else if (endgameGoal.CurrentState(GameApi.Instance.GetServerTime()) == CALTAVIA.Network.Objects.EndgameGoal.EndgameStateType.VACANT || endgameGoal.CurrentState(GameApi.Instance.GetServerTime()) == CALTAVIA.Network.Objects.EndgameGoal.EndgameStateType.LOCKED)
                     {
                         FullStateLabel.color = LockedColor;
                         FullStateLabel.text = GarnetecLocalization.GetFormattedValue("ui.endgame_progress_state_" + endgameGoal.CurrentState(GameApi.Instance.GetServerTime()), endgameGoal.OwnerName);
@@ -97,9 +97,9 @@ public class UIEndgameGoalWidget : MonoBehaviour
                 }
             }
 
-            // The && binds tighter than ||, so the bar shows whenever the goal is not FREE, or in
+            // The && binds tighter than ||, so the bar shows whenever the goal is not VACANT, or in
             // persistent mode when an occupation time exists.
-            if (ShowPersistentAllianceProgress && info.OccupationMs > 0 || (endgameGoal.CurrentState(GameApi.Instance.GetServerTime()) != CALTAVIA.Network.Objects.EndgameGoal.EndgameStateType.FREE))
+            if (ShowPersistentAllianceProgress && info.OccupationMs > 0 || (endgameGoal.CurrentState(GameApi.Instance.GetServerTime()) != CALTAVIA.Network.Objects.EndgameGoal.EndgameStateType.VACANT))
             {
                 if (ProgressBarParent != null)
                 {

@@ -187,7 +187,7 @@ public class UIEquipmentSelectDialog : UIEquipmentBaseDialog
 		};
 		
 		BoostDialog.ShowForItem(item, delegate(UIEquipmentBoostDialog.ConfirmType result, int credits) {
-			if (result == UIEquipmentBoostDialog.ConfirmType.CONFIRM_POINTS) {
+			if (result == UIEquipmentBoostDialog.ConfirmType.CONFIRM) {
 				proceed(result);
 			} else if (result == UIEquipmentBoostDialog.ConfirmType.CONFIRM_CREDITS) {
 				// Credit boosts run only after the gold precheck passes; other dialog results do

@@ -35,7 +35,7 @@ public class UIMemberlistEntry : UISortableByRole {
 			// alliance; otherwise it is hidden.
 			if (overrideShowActivityIndicator && GameApi.Instance.Alliance != null)
 			{
-				if (member.Active != ActivityState.OFFLINE)
+				if (member.Active != AllianceMember.RetentionActiveType.INACTIVE)
 				{
 					LoginIndicator.enabled = true;
 					// Sprite names follow the activity enum, e.g. "login_" plus the state name.

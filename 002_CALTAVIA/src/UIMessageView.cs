@@ -111,7 +111,7 @@ public class UIMessageView : MonoBehaviour, FFListViewDataSource {
 		ProcessedInFrame++;
 		// Bodies for a header no longer selected are dropped. A null body marks the end of the
 		// stream.
-		if (body != null && CurrentHeader._id == headerId) {
+		if (body != null && CurrentHeader.Id == headerId) {
 			PersonalMessageBodyTable.AddChildPrefab<UIMessageBodyEntry>(BodyPrefab).Initialize(body);
 		} else if (body == null) {
             PersonalMessageBodyTable.Reposition();

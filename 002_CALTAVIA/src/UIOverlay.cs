@@ -178,13 +178,13 @@ public class UIOverlay : MonoBehaviour
 		HideDialog();
 	}
 	
-	public void ShowPointer(GameObject targetObject, Vector3? Offset = null, float rotation = 0f, string text = "")
+	public void ShowPointer(GameObject targetObject, Vector3? Offset = null, float angle = 0f, string dialog = "")
 	{
 		Pointer.gameObject.SetActive(true);
 		Pointer.Attach(targetObject);
 		Pointer.SetOffset(Offset);
-		Pointer.SetText(text);
-		Pointer.SetRotation(rotation);
+		Pointer.SetText(dialog);
+		Pointer.SetRotation(angle);
 	}
 
 	public void HidePointer()

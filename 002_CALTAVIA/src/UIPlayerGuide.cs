@@ -122,7 +122,7 @@ public class UIPlayerGuide : MonoBehaviour {
 				slot.SelectSlot();
 				ScrollToSlot(slot);
 				// Unique buildings skip the upgrade view and the upgrade menu highlight.
-				if(!b.Unique)UIViewManager.Instance.ShowBuildingUpgradeView(b);
+				if(!b.Unique)UIViewManager.Instance.ShowBuildingUpgradeView(b, 1);
 			}
 			else
 			{

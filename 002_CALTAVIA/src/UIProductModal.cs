@@ -170,7 +170,7 @@ public class UIProductModal : MonoBehaviour
         {
             LazyLoadedTextureLeft.SetActive(true);
             UITexture textureLeft = LazyLoadedTextureLeft.GetComponent<UITexture>();
-            LazyLoadedTextureLeft.GetComponent<LazyTextureLoader>().FileName = "itemsale/" + style.ImageLeft;
+            LazyLoadedTextureLeft.GetComponent<UILazyTextureLoader>().SetTexture("itemsale/" + style.ImageLeft);
             textureLeft.keepAspectRatio = UITexture.AspectRatioSource.BasedOnHeight;
             textureLeft.aspectRatio = style.ImageLeftAspectRatio;
             textureLeft.bottomAnchor.absolute = 0;
@@ -186,7 +186,7 @@ public class UIProductModal : MonoBehaviour
         {
             LazyLoadedTextureRight.SetActive(true);
             UITexture textureRight = LazyLoadedTextureRight.GetComponent<UITexture>();
-            LazyLoadedTextureRight.GetComponent<LazyTextureLoader>().FileName = "itemsale/" + style.ImageRight;
+            LazyLoadedTextureRight.GetComponent<UILazyTextureLoader>().SetTexture("itemsale/" + style.ImageRight);
             textureRight.keepAspectRatio = UITexture.AspectRatioSource.BasedOnHeight;
             textureRight.aspectRatio = style.ImageRightAspectRatio;
             textureRight.bottomAnchor.absolute = 0;

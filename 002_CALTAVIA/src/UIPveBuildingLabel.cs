@@ -56,7 +56,7 @@ public class UIPveBuildingLabel : MonoBehaviour
                 long serverTime = GameApi.Instance.GetServerTime();
                 // ProgressPercent runs 0 to 100, and the bar needs 0 to 1.
                 this.ProgressBar.fillAmount = endgameGoal.ProgressPercent(serverTime) / 100f;
-                if (endgameGoal.CurrentState(serverTime) == EndgameGoal.EndgameStateType.UNTOUCHED)
+                if (endgameGoal.CurrentState(serverTime) == EndgameGoal.EndgameStateType.VACANT)
                 {
                     this.LabelName.text = GarnetecLocalization.GetFormattedValue("ui.selected_EndgameGoal");
                     // An untouched goal shows only its name, with the bar and background hidden.

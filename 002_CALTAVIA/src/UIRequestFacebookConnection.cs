@@ -38,7 +38,7 @@ public class UIRequestFacebookConnection : MonoBehaviour {
             }
             else
             {
-                UIViewManager.Instance.ShowModal("ui.facebook.recovered.title", "ui.facebook.recovered.body", true, (bool obj) => { FindObjectOfType<DalteZoConnection>().SendRaw("quit"); });
+                UIViewManager.Instance.ShowModal("ui.facebook.recovered.title", "ui.facebook.recovered.body", true, (bool obj) => { FindObjectOfType<FFClientConnection>().SendRaw("quit"); });
             }
         }
     }
@@ -79,7 +79,7 @@ public class UIRequestFacebookConnection : MonoBehaviour {
                     // Label refresh happens before the quit modal so it already reads as unlinked.
                     HandleOnFacebookConnected();
                     
-                    UIViewManager.Instance.ShowModal("ui.facebook.disconnected.title", "ui.facebook.disconnected.body", true, (bool obj) => { FindObjectOfType<DalteZoConnection>().SendRaw("quit");  }, NGUIText.Alignment.Center);
+                    UIViewManager.Instance.ShowModal("ui.facebook.disconnected.title", "ui.facebook.disconnected.body", true, (bool obj) => { FindObjectOfType<FFClientConnection>().SendRaw("quit");  }, NGUIText.Alignment.Center);
 
                     
                 }

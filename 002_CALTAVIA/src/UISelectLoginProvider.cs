@@ -164,7 +164,7 @@ public class UISelectLoginProvider : MonoBehaviour
 		return self.PushComponent(self.PickComponent.gameObject, onClose);
 	}
 
-	public static GameObjectWithCloseHandler ShowMessage(string title, string body, string okText, string cancelText, Action<bool> onClose = null)
+	public static GameObjectWithCloseHandler ShowMessage(string title, string body, string okText, string cancelText = null, Action<bool> onClose = null)
     {
         Show();
         var self = CurrentWindow.GetComponent<UISelectLoginProvider>();

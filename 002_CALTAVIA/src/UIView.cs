@@ -27,6 +27,7 @@ public class UIView : MonoBehaviour
     public bool CloseOther;
     public bool IgnoreManagement;
     public bool HideGoldWidget;
+    public bool HideBottomMenuBar;
     public bool ForceMoveGoldWidget;
     public string TrackEventKey;
 

@@ -85,6 +85,7 @@ public class UIViewManager : MonoBehaviour
 
     public UIPlayerGuide PlayerGuide;
     public UIEquipmentUpgradeDialog EquipmentUpgradeDialog;
+    public UIUseMultipleItems UseMultipleItemsView;
     public UIVehicleEquipmentView VehicleEquipmentView;
 
     public UILevelsTable LevelsTable;
@@ -1025,7 +1026,7 @@ public class UIViewManager : MonoBehaviour
         DemolishView.Toggle();
     }
 
-    public void ShowSendResourcesView(string memberName, long memberId, int targetX, int targetY)
+    public void ShowSendResourcesView(string memberName, long memberId, int targetX = 0, int targetY = 0)
     {
         if (GameApi.Instance.OperationLimitReached)
         {
@@ -1412,6 +1413,12 @@ public class UIViewManager : MonoBehaviour
     {
         EquipmentUpgradeDialog.SetItem(key);
         EquipmentUpgradeDialog.GetComponent<UIView>().Show();
+    }
+
+    public void UseMultipleItems(string itemKey)
+    {
+        UseMultipleItemsView.Initialize(itemKey);
+        UseMultipleItemsView.GetComponent<UIView>().Show();
     }
 
     public void ShowVehicleEquipmentView(long vehicleId)

@@ -842,7 +842,7 @@ public class UIWorldInfoBox : MonoBehaviour
         {
             EndgameGoal goal = GameApi.Instance.GetEndgameGoal(this.GoalId);
             long time = GameApi.Instance.GetServerTime();
-            if (goal.CurrentState(time) == EndgameGoal.EndgameStateType.UNSPAWNED)
+            if (goal.CurrentState(time) == EndgameGoal.EndgameStateType.VACANT)
             {
                 SetTypeLabel("", Color.white, true);
             }

@@ -23,12 +23,6 @@ public static class ValueExtensions
         return NumberFormatter.Number(value);
     }
 
-    public static string ToHex(this Color color)
-    {
-        Color32 c = color;
-        return string.Format("{0:x2}{1:x2}{2:x2}", c.r, c.g, c.b);
-    }
-
     public static string BBCodeColorize(this string text, Color color)
     {
         return string.Format("[{0}]{1}[-]", color.ToHex(), text);

@@ -160,6 +160,8 @@ namespace UnityEngine
 
         public byte[] bytes { get { return isDone ? download.data : new byte[0]; } }
 
+        public string text { get { return isDone ? System.Text.Encoding.UTF8.GetString(download.data ?? new byte[0]) : string.Empty; } }
+
         public AssetBundle assetBundle { get { return isDone && download.error == null ? new AssetBundle { name = Path.GetFileName(url) } : null; } }
 
         public void LoadImageIntoTexture(Texture2D texture) { texture.LoadImage(bytes); }

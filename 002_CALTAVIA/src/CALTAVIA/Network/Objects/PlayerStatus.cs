@@ -154,6 +154,7 @@ namespace CALTAVIA.Network.Objects {
         public string Type;
         public int Level;
         public int Slot;
+        public string Name;
         public string Dispatched;
         public SlotEntry[] Equipment;
     }
