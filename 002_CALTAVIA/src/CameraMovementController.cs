@@ -43,6 +43,7 @@ public class CameraMovementController : MonoBehaviour
     public float LimitVelocity;
     public bool IsBaseCamera;
     public WorldMap WorldMapRef;
+    public SuperBlurBlitToTexture BlurScript;
     #endregion
 
     #region private member variables
@@ -71,6 +72,25 @@ public class CameraMovementController : MonoBehaviour
                 return WorldCamera.AttachedCamera;
             }
             return BaseCamera.AttachedCamera;
+        }
+    }
+
+    /// <summary>
+    /// The controller of ActiveCamera.
+    /// </summary>
+    public static CameraMovementController ActiveCameraController
+    {
+        get
+        {
+            if (WorldCamera == null || BaseCamera == null)
+            {
+                return Camera.main != null ? Camera.main.GetComponent<CameraMovementController>() : null;
+            }
+            if (WorldCamera.gameObject.activeSelf)
+            {
+                return WorldCamera;
+            }
+            return BaseCamera;
         }
     }
 

@@ -45,4 +45,40 @@ public partial class UIDialogManager : MonoBehaviour {
 			return view != null && (SubCondition == null || SubCondition(view));
 		}
 	}
+	
+	public class UIDialogTaskTrigger : UIDialogTrigger {
+		public bool ShouldApply;
+		public string TaskType;
+		public System.Predicate<CALTAVIA.Network.Objects.PlayerTask> Predicate;
+		
+		/// <summary>
+		/// Task changes are rechecked under the trigger type TaskTrigger routes them to: Research
+		/// and HireUnits tasks under their own types, every other task under BUILDING.
+		/// </summary>
+		public override UIDialogTriggerType TriggerType {
+			get {
+				switch(TaskType) {
+				case "Research":
+					return UIDialogTriggerType.RESEARCH;
+				case "HireUnits":
+					return UIDialogTriggerType.UNIT_COUNT;
+				default:
+					return UIDialogTriggerType.BUILDING;
+				}
+			}
+		}
+		
+		/// <summary>
+		/// True when a task of TaskType matches Predicate (no Predicate matches any) and ShouldApply
+		/// is true. With no such task, the result is !ShouldApply.
+		/// </summary>
+		public override bool Applies(GameApi api) {
+			foreach(var task in api.Tasks.Values) {
+				if(task.Type == TaskType && (Predicate == null || Predicate(task))) {
+					return ShouldApply;
+				}
+			}
+			return !ShouldApply;
+		}
+	}
 }

@@ -10,6 +10,8 @@ using System.Linq;
 
 public class WorldMap : MonoBehaviour
 {
+	public static WorldMap Instance;
+
 	public delegate void OnCellChangedHandler(WorldMapCell cell);
 	public delegate void OnSubscribeCountHandler(int count);
 	public delegate void TileChangedHandler(ITileInfoProvider tile);
@@ -53,6 +55,11 @@ public class WorldMap : MonoBehaviour
 
 	private bool ShouldRecalculate;
 	
+	void Awake()
+	{
+		Instance = this;
+	}
+
 	/// <summary>
 	/// Sets up the driving grid, the cell layout and the map event
 	/// subscriptions of the world map.
