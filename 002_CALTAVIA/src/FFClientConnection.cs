@@ -65,6 +65,11 @@ public class FFClientConnection : MonoBehaviour
     void Awake()
     {
         Wrapper = new FFClientConnectionWrapper(this);
+        GameApi api = GetComponent<GameApi>();
+        if (api != null)
+        {
+            api.Client = Wrapper;
+        }
     }
 
     public void SetHost(string host, int port)
