@@ -68,6 +68,10 @@ public class FFClientConnectionWrapper
         PlayerPrefs.SetString("host", host);
         PlayerPrefs.SetInt("port", port);
         PlayerPrefs.Save();
+        if (Connected && host == Hostname && port == Port)
+        {
+            return;
+        }
         Connection.SetHost(host, port);
         Connection.Drop();
     }

@@ -8,6 +8,8 @@
 //   EngineLoop.Reset()               destroys every object (DontDestroyOnLoad ones too), drops coroutines,
 //                                    invokes, registered scenes and loaded assets, and sets time and frame count to zero;
 //                                    the switches below and Application/Screen settings stay as set.
+//   EngineLoop.Prefab(build)         runs build with every GameObject it creates made a prefab asset (no Awake,
+//                                    not found by Find), e.g. for a component's prefab field; Instantiate copies it.
 //   EngineLoop.Focus(hasFocus)       sends OnApplicationFocus(hasFocus) and OnApplicationPause(!hasFocus).
 //   EngineLoop.Build(action)         runs action (e.g. adding a scene's root objects) with Awake/OnEnable held
 //                                    back until it returns, as a scene load does; SceneManager uses it.
@@ -146,6 +148,13 @@ namespace UnityEngine
             foreach (var c in added) if (!c.destroyed) Fill(c);
             foreach (var c in added)
                 if (c is MonoBehaviour m && !m.destroyed && m.owner.activeInHierarchy) Wake(m);
+        }
+
+        public static GameObject Prefab(Func<GameObject> build)
+        {
+            CreatingAssets++;
+            try { return build(); }
+            finally { CreatingAssets--; }
         }
 
         public static void Focus(bool hasFocus)

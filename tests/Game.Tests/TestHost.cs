@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Threading;
 using GameServer;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace Game.Tests
 {
@@ -36,6 +37,18 @@ namespace Game.Tests
                         field.SetValue(null, null);
                 }
             }
+        }
+
+        // The start's sequence: the scenes the start registers, the server setting pointed at the
+        // test's server, the first scene loaded, frames run until GameMain is loaded after login.
+        public void StartGame()
+        {
+            Start.Scenes.Register();
+            PlayerPrefs.SetString("host", "127.0.0.1");
+            PlayerPrefs.SetInt("port", Server.Port);
+            SceneManager.LoadScene(0);
+            if (!Run(() => SceneManager.GetActiveScene().name == "GameMain" && GameApi.Instance != null && GameApi.Instance.ConnectionStatus == GameApi.ConnectionStatusType.LOGIN, 5000))
+                throw new InvalidOperationException("the game did not reach GameMain logged in");
         }
 
         public static bool Run(Func<bool> condition, int frames = 2000)

@@ -1,0 +1,67 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+namespace Start
+{
+    // The stand-ins of the touch screen and the renderer: "screen" prints what is visible (the
+    // active views and their labels' text), "tap NAME" touches the named object as NGUI delivers a
+    // touch, "type NAME TEXT" enters text into an input and submits it, "push JSON" has the
+    // stand-in server push a message.
+    public static class Player
+    {
+        public static void Execute(string command, GameServer.Server server)
+        {
+            string[] parts = command.Trim().Split(new[] { ' ' }, 3);
+            switch (parts[0])
+            {
+                case "screen":
+                    Console.WriteLine(Screen());
+                    break;
+                case "tap":
+                    GameObject target = parts.Length > 1 ? Find(command.Trim().Substring(4)) : null;
+                    Console.WriteLine(target != null && UICamera.Tap(target) ? "tapped " + target.name : "nothing to tap");
+                    break;
+                case "type":
+                    UIInput field = parts.Length > 2 ? Find(parts[1])?.GetComponent<UIInput>() : null;
+                    if (field == null)
+                    {
+                        Console.WriteLine("no input " + (parts.Length > 1 ? parts[1] : ""));
+                        break;
+                    }
+                    field.value = parts[2];
+                    field.Submit();
+                    break;
+                case "push":
+                    server.Push(command.Trim().Substring(4).Trim());
+                    break;
+                case "":
+                    break;
+                default:
+                    Console.WriteLine("commands: screen | tap NAME | type NAME TEXT | push JSON");
+                    break;
+            }
+        }
+
+        public static GameObject Find(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>()
+                .Select(t => t.gameObject)
+                .FirstOrDefault(go => go.name == name && go.activeInHierarchy);
+        }
+
+        public static string Screen()
+        {
+            var lines = new System.Text.StringBuilder();
+            foreach (UIView view in UIView.ActiveViews.Where(v => v != null && v.gameObject.activeInHierarchy))
+            {
+                lines.AppendLine("[" + view.name + "]");
+                foreach (UILabel label in view.GetComponentsInChildren<UILabel>())
+                {
+                    if (!string.IsNullOrEmpty(label.text)) lines.AppendLine("  " + label.name + ": " + label.text);
+                }
+            }
+            return lines.Length > 0 ? lines.ToString().TrimEnd() : "(no view is shown)";
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Start
+{
+    // The start: the stand-in server on 127.0.0.1, the scenes, and the frame loop; the console
+    // takes the player's part (see Player).
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+            var server = new GameServer.Server();
+            server.Start(args.Length > 0 ? int.Parse(args[0]) : 7000);
+            if (args.Length > 0)
+            {
+                PlayerPrefs.SetString("host", "127.0.0.1");
+                PlayerPrefs.SetInt("port", server.Port);
+            }
+
+            var input = new BlockingCollection<string>();
+            var reader = new Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null) input.Add(line);
+                input.CompleteAdding();
+            }) { IsBackground = true };
+            reader.Start();
+
+            Scenes.Register();
+            SceneManager.LoadScene(0);
+            while (!input.IsCompleted)
+            {
+                string command;
+                while (input.TryTake(out command)) Player.Execute(command, server);
+                EngineLoop.Step();
+                Thread.Sleep(33);
+            }
+            server.Stop();
+        }
+    }
+}
