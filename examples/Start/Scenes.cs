@@ -36,10 +36,33 @@ namespace Start
             });
         }
 
+        // GameMain's root objects; each part of the game adds its own in the partial method of
+        // its file (Scenes.<Part>.cs).
         public static void BuildGameMain()
         {
-            new GameObject("UI Root").AddComponent<UIRoot>();
-            new GameObject("UIViewManager").AddComponent<UIViewManager>();
+            var uiRoot = new GameObject("UI Root");
+            uiRoot.AddComponent<UIRoot>();
+            BuildCore(uiRoot);
+            BuildBase(uiRoot);
+            BuildHero(uiRoot);
+            BuildEconomy(uiRoot);
+            BuildWorldMap(uiRoot);
+            BuildAlliance(uiRoot);
+            BuildCommunication(uiRoot);
+            BuildProgression(uiRoot);
+            BuildAccount(uiRoot);
+            new GameObject("UIViewManager").transform.SetParent(uiRoot.transform);
+            uiRoot.transform.Find("UIViewManager").gameObject.AddComponent<UIViewManager>();
         }
+
+        static partial void BuildCore(GameObject uiRoot);
+        static partial void BuildBase(GameObject uiRoot);
+        static partial void BuildHero(GameObject uiRoot);
+        static partial void BuildEconomy(GameObject uiRoot);
+        static partial void BuildWorldMap(GameObject uiRoot);
+        static partial void BuildAlliance(GameObject uiRoot);
+        static partial void BuildCommunication(GameObject uiRoot);
+        static partial void BuildProgression(GameObject uiRoot);
+        static partial void BuildAccount(GameObject uiRoot);
     }
 }
