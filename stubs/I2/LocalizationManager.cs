@@ -4,6 +4,7 @@
 //   { "languages": [ { "name": "English", "code": "en" }, ... ],
 //     "terms": { "term.key": [ "English text", "text of the 2nd language", ... ], ... } }
 // A term's texts follow the order of "languages"; a missing or empty text counts as untranslated.
+// More sources in the folder "I2Languages/" (same format, "languages" may be left out) add their terms.
 // The chosen language is kept in PlayerPrefs under "I2 Language"; without one the system language
 // is taken if the source has it, else the first language, as I2 does.
 using System.Collections.Generic;
@@ -40,6 +41,11 @@ namespace I2.Loc
                     var asset = Resources.Load<TextAsset>("I2Languages");
                     mSource = asset != null ? JsonConvert.DeserializeObject<SourceData>(asset.text) : new SourceData();
                     if (asset == null) Debug.LogWarning("I2 Localization: no language source 'I2Languages' in Resources");
+                    foreach (var extra in Resources.LoadAll<TextAsset>("I2Languages"))
+                    {
+                        foreach (var term in JsonConvert.DeserializeObject<SourceData>(extra.text).terms)
+                            mSource.terms[term.Key] = term.Value;
+                    }
                 }
                 return mSource;
             }
