@@ -53,15 +53,27 @@ namespace Start
         public static string Screen()
         {
             var lines = new System.Text.StringBuilder();
+            UISwitchMapView map = UISwitchMapView.Instance;
+            if (map != null)
+                Section(lines, map.IsWorldView ? "world map" : "base view", map.IsWorldView ? map.WorldUiRootObject : map.BaseUiRootObject);
             foreach (UIView view in UIView.ActiveViews.Where(v => v != null && v.gameObject.activeInHierarchy))
-            {
-                lines.AppendLine("[" + view.name + "]");
-                foreach (UILabel label in view.GetComponentsInChildren<UILabel>())
-                {
-                    if (!string.IsNullOrEmpty(label.text)) lines.AppendLine("  " + label.name + ": " + label.text);
-                }
-            }
+                Section(lines, view.name, view.gameObject);
+            if (UIOverlay.Instance != null && UIOverlay.Instance.IsShowing)
+                Section(lines, "dialog", UIOverlay.Instance.gameObject);
+            UINotificationController notifications = UnityEngine.Object.FindObjectOfType<UINotificationController>();
+            if (notifications != null && notifications.transform.childCount > 0)
+                Section(lines, "notifications", notifications.gameObject);
             return lines.Length > 0 ? lines.ToString().TrimEnd() : "(no view is shown)";
+        }
+
+        static void Section(System.Text.StringBuilder lines, string title, GameObject root)
+        {
+            if (root == null || !root.activeInHierarchy) return;
+            lines.AppendLine("[" + title + "]");
+            foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
+            {
+                if (!string.IsNullOrEmpty(label.text)) lines.AppendLine("  " + label.name + ": " + label.text);
+            }
         }
     }
 }

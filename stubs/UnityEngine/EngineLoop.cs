@@ -16,8 +16,11 @@
 //   EngineLoop.FillSerializedFields  scene references (default on): when a component of a project type (not
 //                                    of the stand-in assembly) is added, each of its unset serialized fields
 //                                    (public or [SerializeField], not [HideInInspector], not [NonSerialized])
-//                                    of type GameObject gets a blank placeholder child object named after the
-//                                    field; of a Component type, the live object of that type if one exists
+//                                    of type GameObject or a Component type gets the scene object named after
+//                                    the field (of that type, active or not, not a placeholder): first in the
+//                                    component's own hierarchy, then, for project component types, anywhere in
+//                                    the scene. Else a GameObject field gets a blank placeholder child object
+//                                    named after the field; a Component field the live object of that type if one exists
 //                                    (project types only, never the component itself, never inside a prefab
 //                                    asset), else a placeholder child carrying that component (a Transform
 //                                    field gets the placeholder's transform; abstract types stay unset).
@@ -284,6 +287,8 @@ namespace UnityEngine
                     if (!refs || c.destroyed || f.IsDefined(typeof(HideInInspector), true)) continue;
                     bool isObject = t == typeof(GameObject);
                     if ((!isObject && !typeof(Component).IsAssignableFrom(t)) || (value as Object) != null) continue;
+                    var named = Named(c, f.Name, t, isObject);
+                    if (named != null) { f.SetValue(c, named); continue; }
                     if (!isObject && t.Assembly != standIn && !c.owner.isAsset)
                     {
                         var live = Object.FindObjectsOfType(t).FirstOrDefault(o => o != c);
@@ -296,6 +301,16 @@ namespace UnityEngine
                     f.SetValue(c, isObject ? holder : t == typeof(Transform) ? holder.transform : (object)holder.AddComponent(t));
                 }
             }
+        }
+
+        private static object Named(Component c, string name, Type t, bool isObject)
+        {
+            Func<GameObject, object> pick = go => go.name != name || go.placeholder || go.destroyed ? null
+                : isObject ? go : (object)go.components.FirstOrDefault(o => o != c && !o.destroyed && t.IsInstanceOfType(o));
+            var found = c.owner.Tree(true).Select(pick).FirstOrDefault(o => o != null);
+            if (found == null && !isObject && t.Assembly != typeof(EngineLoop).Assembly && !c.owner.isAsset)
+                found = Objects.Where(go => !go.isAsset).Select(pick).FirstOrDefault(o => o != null);
+            return found;
         }
 
         internal static MethodInfo Find(Type type, string name)
