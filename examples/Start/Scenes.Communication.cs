@@ -127,7 +127,12 @@ namespace Start
             var report = View(uiRoot, "ReportDetailView").gameObject.AddComponent<UIReportDetail>();
             Close(report);
             report.Table = Child(report.gameObject, "Parts").AddComponent<UITable>();
-            T Part<T>(string name) where T : Component => Child(report.Table.gameObject, name).AddComponent<T>();
+            T Part<T>(string name) where T : Component
+            {
+                var part = Child(report.Table.gameObject, name);
+                part.AddComponent<UIWidget>();
+                return part.AddComponent<T>();
+            }
             report.ResourcesDetail = Part<UIReportPartResources>("ResourcesDetail");
             report.ScoutedDetail = Part<UIReportPartScout>("ScoutedDetail");
             report.WarPveDetail = Part<UIReportPartWarPve>("WarPveDetail");
@@ -140,6 +145,8 @@ namespace Start
             report.UnitsKilledDetail = Part<UIReportPartUnits>("UnitsKilledDetail");
             report.UnitsInjuredDetail = Part<UIReportPartUnits>("UnitsInjuredDetail");
             report.PackageReceivedDetail = Part<UIReportPartPackage>("PackageReceivedDetail");
+            report.UnitsKilledDetail.Mode = UIReportPartUnits.ModeType.KILLED;
+            report.UnitsInjuredDetail.Mode = UIReportPartUnits.ModeType.INJURED;
             report.ReportPartHealth = Part<UIReportPartPveHealth>("ReportPartHealth");
             report.ReportErrorDetail = Part<UIReportPartError>("ReportErrorDetail");
             report.ReportBlackmailingDetail = Part<UIReportPartBlackmailing>("ReportBlackmailingDetail");
