@@ -16,6 +16,12 @@ namespace Game.Tests
             + "\"AttackerReport\":{\"Name\":\"Me\",\"X\":10,\"Y\":20,\"Units\":100,\"UnitsKilled\":5},"
             + "\"DefenderReport\":{\"Name\":\"Carlo\",\"X\":30,\"Y\":40,\"Units\":50,\"UnitsKilled\":50}}";
 
+        // A fresh start: the bar's static state does not outlive the app.
+        public CommunicationTests()
+        {
+            UIMessagingToggleButton.Visible = false;
+        }
+
         static long Now
         {
             get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); }
@@ -64,7 +70,7 @@ namespace Game.Tests
 
         static void JoinAlliance(TestHost host)
         {
-            Push(host, "AllianceJoined", "{\"Id\":5,\"Name\":\"Famiglia\",\"Role\":\"LEADER\"}");
+            Push(host, "AllianceJoined", "{\"Id\":5,\"Name\":\"[FAM] Famiglia\",\"Role\":\"LEADER\"}");
             Assert.True(TestHost.Run(() => GameApi.Instance.Alliance != null));
         }
 
@@ -227,6 +233,209 @@ namespace Game.Tests
                 Push(host, "ForeignReport", "{\"Report\":" + AttackReport + "}");
                 Assert.True(Shows("EnemyName: Carlo"));
                 Assert.False(Start.Player.Find("ShareButton").GetComponent<UIButton>().isEnabled);
+            }
+        }
+        [Fact]
+        public void PushIsRegisteredAndRewardsAndNewMailAreShown()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                JObject push = Request(host, "registerServerNotifications");
+                Assert.Equal("google", (string)push["type"]);
+                Assert.True((bool)push["disabled"]);
+
+                Push(host, "RewardsReceived", "{\"Type\":\"presentClaimed\",\"Args\":[],\"Rewards\":[{\"Type\":\"RESOURCE\",\"Key\":\"CREDITS\",\"Value\":20}]}");
+                Assert.True(Shows("[RewardsScreen]"));
+                Assert.Contains("Title: Present received", Start.Player.Screen());
+                Assert.Contains("SingleRewardLabel: 20 Gold", Start.Player.Screen());
+                Tap("RewardsScreenClose");
+
+                Push(host, "MessageReceived", "{\"Alliance\":false,\"Id\":\"h3\",\"Sender\":\"Vito\",\"Subject\":\"Hi\"}");
+                Assert.True(Shows("New message from Vito: Hi"));
+                Assert.Equal(1, GameApi.Instance.UnreadMessages);
+            }
+        }
+
+        [Fact]
+        public void RewardTitlesAndLayoutsFollowTheRewardKind()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "RewardsReceived", "{\"Type\":\"presentClaimed\",\"Args\":[\"daily\",null,\"Day {0} present\",3],\"Rewards\":[]}");
+                Assert.True(Shows("Title: Day 3 present"));
+                Assert.Contains("SingleRewardLabel: No rewards this time.", Start.Player.Screen());
+                Tap("RewardsScreenClose");
+
+                Push(host, "RewardsReceived", "{\"Type\":\"presentClaimed\",\"Args\":[],\"Rewards\":[{\"Type\":\"RESOURCE\",\"Key\":\"CREDITS\",\"Value\":20},{\"Type\":\"MISC\",\"Key\":\"LOYALTY\",\"Value\":5}]}");
+                Assert.True(Shows("NameLabel: Gold"));
+                Assert.Contains("ValueLabel: 20", Start.Player.Screen());
+                Assert.DoesNotContain("SingleRewardLabel", Start.Player.Screen());
+                Tap("RewardsScreenClose");
+                Assert.True(TestHost.Run(() => UIView.ActiveViewForName("RewardsScreen") == null));
+
+                Push(host, "RewardsReceived", "{\"Type\":\"casinoItem\",\"Args\":[],\"Rewards\":[{\"Type\":\"RESOURCE\",\"Key\":\"CREDITS\",\"Value\":1}]}");
+                Push(host, "RewardsReceived", "{\"Type\":\"AchievementClaimed\",\"Args\":[],\"Rewards\":[{\"Type\":\"RESOURCE\",\"Key\":\"TYPE_XP\",\"Value\":40}]}");
+                Assert.True(Shows("40 XP"));
+                Assert.Null(UIView.ActiveViewForName("RewardsScreen"));
+            }
+        }
+        [Fact]
+        public void ChatHistoryKeepsTheNewest25OfAChannel()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                for (int i = 1; i <= 27; i++) ChatMessage(host, "global", "message " + i);
+                ChatMessage(host, "other", "elsewhere");
+                Assert.True(TestHost.Run(() => ChatClientManager.Instance.ChatMessageHistory["global"].LastOrDefault()?.Text == "message 27"));
+                Assert.Equal(25, ChatClientManager.Instance.ChatMessageHistory["global"].Count);
+                Assert.Equal("message 3", ChatClientManager.Instance.ChatMessageHistory["global"][0].Text);
+                Assert.False(ChatClientManager.Instance.ChatMessageHistory.ContainsKey("other"));
+            }
+        }
+
+        [Fact]
+        public void AllianceMembersShowOnlineWhileInTheAllianceChannel()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                JoinAlliance(host);
+                Tap("MainMenuButtonMessaging");
+                Tap("TabAllianceChat");
+                Push(host, "ChatChannelJoined", "{\"Channel\":\"global\",\"Member\":" + Vito + ",\"Time\":1}");
+                Push(host, "ChatChannelJoined", "{\"Channel\":\"alliance\",\"Member\":" + Vito + ",\"Time\":1}");
+                Assert.True(Shows("OnlineStatus: Vito is now online."));
+                Assert.True(GameApi.Instance.GetOnlineState(77));
+                Assert.True(GameApi.Instance.GetOnlineState(GameApi.Instance.PlayerId));
+
+                Push(host, "ChatChannelLeft", "{\"Channel\":\"alliance\",\"Member\":" + Vito + ",\"Time\":2}");
+                Assert.True(Shows("OnlineStatus: Vito is now offline."));
+                Assert.False(GameApi.Instance.GetOnlineState(77));
+
+                Push(host, "ChatChannelJoined", "{\"Channel\":\"alliance\",\"Member\":" + Vito + ",\"Time\":3}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.GetOnlineState(77)));
+                Push(host, "AllianceLeft", "{}");
+                Assert.True(TestHost.Run(() => !GameApi.Instance.GetOnlineState(77)));
+                Assert.True(Shows("Join an alliance to chat with its members."));
+            }
+        }
+
+        [Fact]
+        public void AdminNoticesShowOnlyInTheirLanguageAndPopUpWhileRecent()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "ChatEvent", "{\"Channel\":\"global\",\"Event\":\"adminMessage\",\"Values\":[\"Wartung\",\"de\",true],\"Time\":" + Now + "}");
+                Push(host, "ChatEvent", "{\"Channel\":\"global\",\"Event\":\"adminMessage\",\"Values\":[\"Old notice\",\"en\",true],\"Time\":1}");
+                Push(host, "ChatEvent", "{\"Channel\":\"global\",\"Event\":\"adminMessage\",\"Values\":[\"Restart at noon\",\"en\",true],\"Time\":" + Now + "}");
+                Assert.True(Shows("Restart at noon"));
+                Assert.Equal(new[] { "Old notice", "Restart at noon" }, ChatClientManager.Instance.ChatMessageHistory["global"].Select(m => m.Text));
+                Assert.DoesNotContain("Old notice", Start.Player.Screen());
+            }
+        }
+
+        [Fact]
+        public void PreviewTickerShowsAllianceChatAndMentionsWhileTheBarIsClosed()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                JoinAlliance(host);
+                ChatMessage(host, "alliance", "attack at dawn");
+                ChatMessage(host, "global", "hey " + GameApi.Instance.PlayerName.ToUpper());
+                ChatMessage(host, "global", "nobody meant");
+                Func<string[]> previews = () => UnityEngine.Object.FindObjectsOfType<UIPreviewChatMessage>().Select(p => p.LabelName.text + ": " + p.LabelPreviewText.text).ToArray();
+                Assert.True(TestHost.Run(() => previews().Length == 2, 400));
+                Assert.Equal(new[] { "Vito: attack at dawn", "Mention by Vito: \"hey " + GameApi.Instance.PlayerName.ToUpper() + "\"" }, previews());
+
+                Tap("MainMenuButtonMessaging");
+                Assert.True(TestHost.Run(() => previews().Length == 0));
+            }
+        }
+        [Fact]
+        public void AllianceMailGoesToTheLeadersAndIsAnsweredFromItsEntry()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                JoinAlliance(host);
+                UIViewManager.Instance.SendAllianceMessage(true);
+                Assert.True(Shows("ToLabel: Leaders of Famiglia"));
+                Type("MessageSubject", "War");
+                Type("MessageText", "Who is in?");
+                Tap("MessageSendButton");
+                JObject mail = Request(host, "sendMessageToAlliance");
+                Assert.True((bool)mail["toLeaders"]);
+                Assert.Equal("Who is in?", (string)mail["body"]);
+
+                Tap("MainMenuButtonMessaging");
+                Tap("TabMessages");
+                Push(host, "MessageHeader", "{\"Header\":{\"Id\":\"a1\",\"MessageId\":\"am1\",\"Subject\":\"Rally\",\"Sender\":{\"Label\":\"Vito\",\"PlayerId\":77},\"Sent\":1,\"SourceType\":\"ALLIANCE\"}}");
+                Assert.Equal("a1", (string)Request(host, "getMessageBodies", 1)["headerId"]);
+                Push(host, "MessageBody", "{\"Id\":\"a1\",\"Body\":{\"Id\":\"am1\",\"Body\":\"Meet at the docks.\",\"Sender\":{\"Label\":\"Vito\",\"PlayerId\":77},\"Sent\":1}}");
+                Assert.True(Shows("Body: Meet at the docks."));
+
+                Tap("AllianceMessageReply");
+                Assert.True(Shows("ToLabel: Vito"));
+                Type("MessageText", "On my way.");
+                Tap("MessageSendButton");
+                JObject reply = Request(host, "sendMessageToPlayer");
+                Assert.Equal("a1", (string)reply["headerId"]);
+            }
+        }
+
+        [Fact]
+        public void NewReportsOpenAreAcknowledgedAndCountedUnread()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Tap("MainMenuButtonMessaging");
+                Tap("TabReports");
+                Push(host, "UnreadReports", "{\"Count\":3}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.UnreadReports == 3));
+                Push(host, "ReportAdded", "{\"IsNew\":true,\"Report\":" + AttackReport + "}");
+                Assert.True(Shows("VictoryObject: Victory"));
+                JObject ack = Request(host, "acknowledgeReports");
+                Assert.Equal("r1", (string)ack["reportId"]);
+                Assert.Null(ack["all"]);
+                Tap("ReportDetailViewClose");
+
+                Push(host, "ReportAdded", "{\"IsNew\":false,\"Report\":{\"Id\":\"r2\",\"Subject\":\"trade\",\"Created\":2,\"Unread\":true}}");
+                Assert.True(TestHost.Run(() => Start.Player.Find("r2") != null));
+                Tap("r2");
+                Assert.Equal(2, GameApi.Instance.UnreadReports);
+                Tap("ReportDetailViewClose");
+                Tap("MessagingClose");
+                Assert.Equal("r2", (string)Request(host, "acknowledgeReports", 2)["reportId"]);
+                Assert.Equal(0, GameApi.Instance.UnreadReports);
+            }
+        }
+
+        [Fact]
+        public void AnnouncementsListNewestFirstAndAreAcknowledgedOnce()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "Announcement", "{\"Id\":3,\"Subject\":\"Welcome\",\"Message\":\"Have fun.\",\"Read\":true,\"ValidFrom\":1}");
+                Push(host, "Announcement", "{\"Id\":4,\"Subject\":\"Maintenance\",\"Message\":\"Servers restart at noon.\",\"Read\":false,\"ValidFrom\":2}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.Announcements.Count == 2));
+                Tap("MainMenuButtonMessaging");
+                Tap("TabSupport");
+                Assert.Equal(new[] { "Maintenance", "Welcome" }, UnityEngine.Object.FindObjectsOfType<UIAnnouncementHeaderEntry>().Select(e => e.SubjectLabel.text));
+
+                Tap<UIAnnouncementHeaderEntry>(e => e.SubjectLabel.text == "Maintenance");
+                Assert.True(Shows("BodyLabel: Servers restart at noon."));
+                Assert.Equal(4, (long)Request(host, "acknowledgeAnnouncement")["id"]);
+                Tap<UIAnnouncementHeaderEntry>(e => e.SubjectLabel.text == "Maintenance");
+                Tap<UIAnnouncementHeaderEntry>(e => e.SubjectLabel.text == "Welcome");
+                Assert.True(Shows("BodyLabel: Have fun."));
+                Assert.Single(host.Server.Received("acknowledgeAnnouncement"));
             }
         }
     }
