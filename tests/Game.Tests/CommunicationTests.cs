@@ -438,5 +438,25 @@ namespace Game.Tests
                 Assert.Single(host.Server.Received("acknowledgeAnnouncement"));
             }
         }
+        [Fact]
+        public void SharedLocationShowsInTheAllianceChatAndOpensTheWorldMapThere()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                JoinAlliance(host);
+                Tap("MainMenuButtonMessaging");
+                Tap("TabAllianceChat");
+                string tile = "{\"X\":30,\"Y\":40,\"Tile\":\"Enemy\",\"Name\":\"Carlo\",\"Level\":3,\"Value\":1200}";
+                Push(host, "ChatEvent", "{\"Channel\":\"alliance\",\"Event\":\"share_coords\",\"Values\":[" + Newtonsoft.Json.JsonConvert.ToString(tile) + ",\"Vito\",77],\"Time\":" + Now + "}");
+                Assert.True(Shows("LabelCoords: X:30 Y:40"));
+                Assert.Contains("LabelAlliance: Shared by Vito", Start.Player.Screen());
+                Assert.Contains("LabelName: Carlo", Start.Player.Screen());
+
+                Tap("SharedLocation(Clone)");
+                Assert.True(UISwitchMapView.Instance.IsWorldView);
+                Assert.Null(UIView.ActiveViewForName("Messaging"));
+            }
+        }
     }
 }
