@@ -7,7 +7,7 @@ namespace Start
     // The stand-ins of the touch screen and the renderer: "screen" prints what is visible (the
     // active views and their labels' text), "tap NAME" touches the named object as NGUI delivers a
     // touch, "type NAME TEXT" enters text into an input and submits it, "push JSON" has the
-    // stand-in server push a message.
+    // stand-in server push a message, "back" presses the device's back key.
     public static class Player
     {
         public static void Execute(string command, GameServer.Server server)
@@ -32,13 +32,17 @@ namespace Start
                     field.value = parts[2];
                     field.Submit();
                     break;
+                case "back":
+                    Input.Press(KeyCode.Escape);
+                    Input.Release(KeyCode.Escape);
+                    break;
                 case "push":
                     server.Push(command.Trim().Substring(4).Trim());
                     break;
                 case "":
                     break;
                 default:
-                    Console.WriteLine("commands: screen | tap NAME | type NAME TEXT | push JSON");
+                    Console.WriteLine("commands: screen | tap NAME | type NAME TEXT | back | push JSON");
                     break;
             }
         }
