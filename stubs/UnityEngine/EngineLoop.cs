@@ -435,7 +435,9 @@ namespace UnityEngine
         public static float deltaTime { get { return EngineLoop.deltaTime; } }
         public static float time { get { return EngineLoop.time; } }
         public static float unscaledTime { get { return EngineLoop.time; } }
-        public static float realtimeSinceStartup { get { return EngineLoop.time; } }
+        private static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+
+        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
         public static int frameCount { get { return EngineLoop.frameCount; } }
     }
 }
