@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -57,10 +58,33 @@ namespace Game.Tests
             host.Server.Push("{\"Type\":\"EVENT\",\"Key\":\"" + key + "\",\"Data\":" + data + "}");
         }
 
-        static JObject Request(TestHost host, string action, int count = 1)
+        // What the stand-in server received, from the start of the game on.
+        sealed class Requests
         {
-            Assert.True(TestHost.Run(() => host.Server.Received(action).Length >= count, 200), "no request " + action);
-            return (JObject)host.Server.Received(action)[count - 1]["Params"];
+            private readonly List<JObject> all = new List<JObject>();
+
+            public Requests(TestHost host)
+            {
+                host.Server.Received += request => { lock (all) all.Add(request); };
+            }
+
+            public JObject[] Of(string action)
+            {
+                lock (all) return all.Where(r => (string)r["action"] == action).ToArray();
+            }
+
+            public JObject Params(string action, int count = 1)
+            {
+                Assert.True(TestHost.Run(() => Of(action).Length >= count, 200), "no request " + action);
+                return (JObject)Of(action)[count - 1]["Params"];
+            }
+        }
+
+        static Requests Play(TestHost host)
+        {
+            var requests = new Requests(host);
+            host.StartGame();
+            return requests;
         }
 
         static void ChatMessage(TestHost host, string channel, string text)
@@ -79,10 +103,10 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
+                var server = Play(host);
                 Tap("MainMenuButtonMessaging");
                 Type("GlobalChatInput", "you idiot, hello");
-                Assert.Equal("you ###, hello", (string)Request(host, "chatGlobal")["message"]);
+                Assert.Equal("you ###, hello", (string)server.Params("chatGlobal")["message"]);
 
                 ChatMessage(host, "global", "hello there");
                 Assert.True(Shows("LabelTextMessage: hello there"));
@@ -96,15 +120,15 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
+                var server = Play(host);
                 Tap("MainMenuButtonMessaging");
                 Tap("TabMessages");
-                Request(host, "getMessageHeaders");
+                server.Params("getMessageHeaders");
                 Push(host, "MessageHeader", "{\"Header\":{\"Id\":\"h1\",\"MessageId\":\"m1\",\"Subject\":\"Deal?\",\"Sender\":{\"Label\":\"Vito\",\"PlayerId\":77},\"Sent\":1,\"Read\":0,\"SourceType\":\"PLAYER\"}}");
                 Assert.True(Shows("SubjectLabel: Deal?"));
 
                 Tap("MessageHeader(Clone)");
-                JObject bodies = Request(host, "getMessageBodies");
+                JObject bodies = server.Params("getMessageBodies");
                 Assert.Equal("h1", (string)bodies["headerId"]);
                 Assert.True((bool)bodies["acknowledge"]);
                 Push(host, "MessageBody", "{\"Id\":\"h1\",\"Body\":{\"Id\":\"m1\",\"Body\":\"Want a deal?\",\"Sender\":{\"Label\":\"Vito\",\"PlayerId\":77},\"Sent\":1}}");
@@ -112,7 +136,7 @@ namespace Game.Tests
                 Assert.True(Shows("TextLabel: Want a deal?"));
 
                 Type("ReplyInput", "Sure.");
-                JObject reply = Request(host, "sendMessageToPlayer");
+                JObject reply = server.Params("sendMessageToPlayer");
                 Assert.Equal("h1", (string)reply["headerId"]);
                 Assert.Equal("Sure.", (string)reply["body"]);
             }
@@ -123,7 +147,7 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
+                var server = Play(host);
                 ChatMessage(host, "global", "write me");
                 Tap("MainMenuButtonMessaging");
                 Tap<UIChatEntry>(e => e.UserId == 77);
@@ -133,12 +157,12 @@ namespace Game.Tests
                 Type("MessageText", "Let us talk.");
                 Tap("MessageSendButton");
                 Assert.True(Shows("Please enter a subject and a text."));
-                Assert.Empty(host.Server.Received("sendMessageToPlayer"));
+                Assert.Empty(server.Of("sendMessageToPlayer"));
 
                 Tap("ButtonOkay");
                 Type("MessageSubject", "Offer");
                 Tap("MessageSendButton");
-                JObject mail = Request(host, "sendMessageToPlayer");
+                JObject mail = server.Params("sendMessageToPlayer");
                 Assert.Equal(77, (long)mail["playerId"]);
                 Assert.Equal("Offer", (string)mail["subject"]);
                 Assert.True(Shows("Message sent."));
@@ -151,13 +175,13 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
+                var server = Play(host);
                 ChatMessage(host, "global", "first");
                 Tap("MainMenuButtonMessaging");
                 Tap<UIChatEntry>(e => e.UserId == 77);
                 Tap("BlockButton");
                 Tap("ButtonConfirm");
-                Assert.Equal("Vito", (string)Request(host, "addToBlacklist")["playerName"]);
+                Assert.Equal("Vito", (string)server.Params("addToBlacklist")["playerName"]);
                 Assert.True(Shows("Vito is blocked."));
 
                 Push(host, "Blacklist", "{\"Update\":true,\"Ids\":[77],\"Meta\":[{\"Date\":1,\"Name\":\"Vito\"}]}");
@@ -172,7 +196,7 @@ namespace Game.Tests
                 Assert.DoesNotContain(ChatClientManager.Instance.ChatMessageHistory["global"], m => m.Text == "second");
 
                 Tap("UnblockButton");
-                Assert.Equal(77, (long)Request(host, "removeFromBlacklist")["playerId"]);
+                Assert.Equal(77, (long)server.Params("removeFromBlacklist")["playerId"]);
                 Assert.True(Shows("Vito is no longer blocked."));
                 Push(host, "Blacklist", "{\"Update\":false,\"Ids\":[]}");
                 Assert.True(TestHost.Run(() => !GameApi.Instance.IsBlacklisted(77) && !Start.Player.Screen().Contains("Name: Vito")));
@@ -184,10 +208,10 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
+                var server = Play(host);
                 Tap("MainMenuButtonMessaging");
                 Tap("TabReports");
-                Assert.Equal(30, (int)Request(host, "getReports")["limit"]);
+                Assert.Equal(30, (int)server.Params("getReports")["limit"]);
                 Push(host, "ReportAdded", "{\"IsNew\":false,\"Report\":" + AttackReport + "}");
                 Push(host, "ReportAdded", "{\"IsNew\":false,\"Report\":{\"Id\":\"r0\",\"Subject\":\"trade\",\"Created\":0,\"Unread\":true,\"TradeTarget\":{\"Name\":\"Vito\",\"X\":3,\"Y\":4}}}");
                 Assert.True(Shows("Victory against Carlo at X:30 Y:40 S:1"));
@@ -199,7 +223,7 @@ namespace Game.Tests
                 Assert.False(Start.Player.Find("ShareButton").GetComponent<UIButton>().isEnabled);
 
                 Tap("MessagingClose");
-                Assert.Equal("r1", (string)Request(host, "acknowledgeReports")["reportId"]);
+                Assert.Equal("r1", (string)server.Params("acknowledgeReports")["reportId"]);
                 Assert.Equal(0, GameApi.Instance.UnreadReports);
             }
         }
@@ -209,7 +233,7 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
+                var server = Play(host);
                 JoinAlliance(host);
                 Tap("MainMenuButtonMessaging");
                 Tap("TabReports");
@@ -218,7 +242,7 @@ namespace Game.Tests
                 Tap("r1");
                 Tap("ShareButton");
                 Tap("ButtonConfirm");
-                JObject share = Request(host, "shareForeignReport");
+                JObject share = server.Params("shareForeignReport");
                 Assert.Equal("r1", (string)share["reportId"]);
                 Assert.Equal("alliance", (string)share["channelName"]);
                 Assert.Equal("Carlo", (string)JObject.Parse((string)share["data"])["AdditionalInfo"]);
@@ -229,7 +253,7 @@ namespace Game.Tests
                 Push(host, "ChatEvent", "{\"Channel\":\"alliance\",\"Event\":\"share_report\",\"Values\":[\"tok-r1\"," + Newtonsoft.Json.JsonConvert.ToString((string)share["data"]) + ",\"Vito\",77],\"Time\":" + Now + "}");
                 Assert.True(Shows("LabelTitle: Our attack on Carlo"));
                 Tap("SharedReport(Clone)");
-                Assert.Equal("tok-r1", (string)Request(host, "getForeignReport")["token"]);
+                Assert.Equal("tok-r1", (string)server.Params("getForeignReport")["token"]);
                 Push(host, "ForeignReport", "{\"Report\":" + AttackReport + "}");
                 Assert.True(Shows("EnemyName: Carlo"));
                 Assert.False(Start.Player.Find("ShareButton").GetComponent<UIButton>().isEnabled);
@@ -240,8 +264,8 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
-                JObject push = Request(host, "registerServerNotifications");
+                var server = Play(host);
+                JObject push = server.Params("registerServerNotifications");
                 Assert.Equal("google", (string)push["type"]);
                 Assert.True((bool)push["disabled"]);
 
@@ -262,7 +286,7 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
+                var server = Play(host);
                 Push(host, "RewardsReceived", "{\"Type\":\"presentClaimed\",\"Args\":[\"daily\",null,\"Day {0} present\",3],\"Rewards\":[]}");
                 Assert.True(Shows("Title: Day 3 present"));
                 Assert.Contains("SingleRewardLabel: No rewards this time.", Start.Player.Screen());
@@ -286,7 +310,7 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
+                var server = Play(host);
                 for (int i = 1; i <= 27; i++) ChatMessage(host, "global", "message " + i);
                 ChatMessage(host, "other", "elsewhere");
                 Assert.True(TestHost.Run(() => ChatClientManager.Instance.ChatMessageHistory["global"].LastOrDefault()?.Text == "message 27"));
@@ -301,7 +325,7 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
+                var server = Play(host);
                 JoinAlliance(host);
                 Tap("MainMenuButtonMessaging");
                 Tap("TabAllianceChat");
@@ -328,7 +352,7 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
+                var server = Play(host);
                 Push(host, "ChatEvent", "{\"Channel\":\"global\",\"Event\":\"adminMessage\",\"Values\":[\"Wartung\",\"de\",true],\"Time\":" + Now + "}");
                 Push(host, "ChatEvent", "{\"Channel\":\"global\",\"Event\":\"adminMessage\",\"Values\":[\"Old notice\",\"en\",true],\"Time\":1}");
                 Push(host, "ChatEvent", "{\"Channel\":\"global\",\"Event\":\"adminMessage\",\"Values\":[\"Restart at noon\",\"en\",true],\"Time\":" + Now + "}");
@@ -343,7 +367,7 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
+                var server = Play(host);
                 JoinAlliance(host);
                 ChatMessage(host, "alliance", "attack at dawn");
                 ChatMessage(host, "global", "hey " + GameApi.Instance.PlayerName.ToUpper());
@@ -361,21 +385,21 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
+                var server = Play(host);
                 JoinAlliance(host);
                 UIViewManager.Instance.SendAllianceMessage(true);
                 Assert.True(Shows("ToLabel: Leaders of Famiglia"));
                 Type("MessageSubject", "War");
                 Type("MessageText", "Who is in?");
                 Tap("MessageSendButton");
-                JObject mail = Request(host, "sendMessageToAlliance");
+                JObject mail = server.Params("sendMessageToAlliance");
                 Assert.True((bool)mail["toLeaders"]);
                 Assert.Equal("Who is in?", (string)mail["body"]);
 
                 Tap("MainMenuButtonMessaging");
                 Tap("TabMessages");
                 Push(host, "MessageHeader", "{\"Header\":{\"Id\":\"a1\",\"MessageId\":\"am1\",\"Subject\":\"Rally\",\"Sender\":{\"Label\":\"Vito\",\"PlayerId\":77},\"Sent\":1,\"SourceType\":\"ALLIANCE\"}}");
-                Assert.Equal("a1", (string)Request(host, "getMessageBodies", 1)["headerId"]);
+                Assert.Equal("a1", (string)server.Params("getMessageBodies", 1)["headerId"]);
                 Push(host, "MessageBody", "{\"Id\":\"a1\",\"Body\":{\"Id\":\"am1\",\"Body\":\"Meet at the docks.\",\"Sender\":{\"Label\":\"Vito\",\"PlayerId\":77},\"Sent\":1}}");
                 Assert.True(Shows("Body: Meet at the docks."));
 
@@ -383,7 +407,7 @@ namespace Game.Tests
                 Assert.True(Shows("ToLabel: Vito"));
                 Type("MessageText", "On my way.");
                 Tap("MessageSendButton");
-                JObject reply = Request(host, "sendMessageToPlayer");
+                JObject reply = server.Params("sendMessageToPlayer");
                 Assert.Equal("a1", (string)reply["headerId"]);
             }
         }
@@ -393,14 +417,14 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
+                var server = Play(host);
                 Tap("MainMenuButtonMessaging");
                 Tap("TabReports");
                 Push(host, "UnreadReports", "{\"Count\":3}");
                 Assert.True(TestHost.Run(() => GameApi.Instance.UnreadReports == 3));
                 Push(host, "ReportAdded", "{\"IsNew\":true,\"Report\":" + AttackReport + "}");
                 Assert.True(Shows("VictoryObject: Victory"));
-                JObject ack = Request(host, "acknowledgeReports");
+                JObject ack = server.Params("acknowledgeReports");
                 Assert.Equal("r1", (string)ack["reportId"]);
                 Assert.Null(ack["all"]);
                 Tap("ReportDetailViewClose");
@@ -411,7 +435,7 @@ namespace Game.Tests
                 Assert.Equal(2, GameApi.Instance.UnreadReports);
                 Tap("ReportDetailViewClose");
                 Tap("MessagingClose");
-                Assert.Equal("r2", (string)Request(host, "acknowledgeReports", 2)["reportId"]);
+                Assert.Equal("r2", (string)server.Params("acknowledgeReports", 2)["reportId"]);
                 Assert.Equal(0, GameApi.Instance.UnreadReports);
             }
         }
@@ -421,7 +445,7 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
+                var server = Play(host);
                 Push(host, "Announcement", "{\"Id\":3,\"Subject\":\"Welcome\",\"Message\":\"Have fun.\",\"Read\":true,\"ValidFrom\":1}");
                 Push(host, "Announcement", "{\"Id\":4,\"Subject\":\"Maintenance\",\"Message\":\"Servers restart at noon.\",\"Read\":false,\"ValidFrom\":2}");
                 Assert.True(TestHost.Run(() => GameApi.Instance.Announcements.Count == 2));
@@ -431,11 +455,11 @@ namespace Game.Tests
 
                 Tap<UIAnnouncementHeaderEntry>(e => e.SubjectLabel.text == "Maintenance");
                 Assert.True(Shows("BodyLabel: Servers restart at noon."));
-                Assert.Equal(4, (long)Request(host, "acknowledgeAnnouncement")["id"]);
+                Assert.Equal(4, (long)server.Params("acknowledgeAnnouncement")["id"]);
                 Tap<UIAnnouncementHeaderEntry>(e => e.SubjectLabel.text == "Maintenance");
                 Tap<UIAnnouncementHeaderEntry>(e => e.SubjectLabel.text == "Welcome");
                 Assert.True(Shows("BodyLabel: Have fun."));
-                Assert.Single(host.Server.Received("acknowledgeAnnouncement"));
+                Assert.Single(server.Of("acknowledgeAnnouncement"));
             }
         }
         [Fact]
@@ -443,7 +467,7 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                host.StartGame();
+                var server = Play(host);
                 JoinAlliance(host);
                 Tap("MainMenuButtonMessaging");
                 Tap("TabAllianceChat");
