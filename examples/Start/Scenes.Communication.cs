@@ -45,7 +45,6 @@ namespace Start
             });
 
             var messaging = View(uiRoot, "Messaging");
-            Close(messaging);
             var tabs = Child(messaging.gameObject, "Tabs").AddComponent<UITabManager>();
             var chatEntry = Entry<UIChatEntry>("ChatEntry", "ClickEntry");
             var sharedLocation = Entry<UIShareMessageEntry>("SharedLocation", "ClickShareEntry");
@@ -105,6 +104,7 @@ namespace Start
             toggle.TweenGroupMessagingBar = messaging.GetComponent<UITweenGroup>();
             toggle.AllianceTab = allianceChat;
             Button(toggle.gameObject, null, new EventDelegate(toggle, "ToggleState"), new EventDelegate(messaging, "Toggle"));
+            Button(messaging.gameObject, "MessagingClose", new EventDelegate(toggle, "ToggleState"), new EventDelegate(messaging, "Hide"));
 
             var send = View(uiRoot, "SendMessageDialog").gameObject.AddComponent<UISendMessageDialog>();
             Close(send);

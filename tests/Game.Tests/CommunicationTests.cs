@@ -354,6 +354,11 @@ namespace Game.Tests
 
                 Tap("MainMenuButtonMessaging");
                 Assert.True(TestHost.Run(() => previews().Length == 0));
+                ChatMessage(host, "alliance", "while open");
+                Tap("MessagingClose");
+                ChatMessage(host, "alliance", "after closing");
+                Assert.True(TestHost.Run(() => previews().Length == 1, 400));
+                Assert.Equal("Vito: after closing", previews()[0]);
             }
         }
         [Fact]
