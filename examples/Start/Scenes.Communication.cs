@@ -11,14 +11,14 @@ namespace Start
         static partial void BuildCommunication(GameObject uiRoot)
         {
             // An entry prefab of a list: a sprite-backed row; with a method, tapping the row calls it.
-            GameObject Entry<T>(string name, string click = null) where T : MonoBehaviour
+            GameObject Entry<T>(string name, string click = null, System.Type with = null) where T : MonoBehaviour
             {
                 return EngineLoop.Prefab(() =>
                 {
                     var go = new GameObject(name);
                     go.AddComponent<UISprite>();
                     var entry = go.AddComponent<T>();
-                    if (entry is UIChatEntry) go.AddComponent<UILabelWithIcons>();
+                    if (with != null) go.AddComponent(with);
                     if (click != null) Button(go, null, new EventDelegate(entry, click));
                     return go;
                 });
@@ -46,9 +46,9 @@ namespace Start
 
             var messaging = View(uiRoot, "Messaging");
             var tabs = Child(messaging.gameObject, "Tabs").AddComponent<UITabManager>();
-            var chatEntry = Entry<UIChatEntry>("ChatEntry", "ClickEntry");
-            var sharedLocation = Entry<UIShareMessageEntry>("SharedLocation", "ClickShareEntry");
-            var sharedReport = Entry<UIShareReportMessageEntry>("SharedReport", "ClickShareEntry");
+            var chatEntry = Entry<UIChatEntry>("ChatEntry", "ClickEntry", typeof(UILabelWithIcons));
+            var sharedLocation = Entry<UIShareMessageEntry>("SharedLocation", "ClickShareEntry", typeof(UILabelWithIcons));
+            var sharedReport = Entry<UIShareReportMessageEntry>("SharedReport", "ClickShareEntry", typeof(UILabelWithIcons));
             UIChatTab ChatTab(GameObject parent, string name, string channel)
             {
                 var tab = Child(parent, name).AddComponent<UIChatTab>();
@@ -145,13 +145,13 @@ namespace Start
             report.UnitsKilledDetail = Part<UIReportPartUnits>("UnitsKilledDetail");
             report.UnitsInjuredDetail = Part<UIReportPartUnits>("UnitsInjuredDetail");
             report.PackageReceivedDetail = Part<UIReportPartPackage>("PackageReceivedDetail");
-            report.UnitsKilledDetail.Mode = UIReportPartUnits.ModeType.KILLED;
-            report.UnitsInjuredDetail.Mode = UIReportPartUnits.ModeType.INJURED;
             report.ReportPartHealth = Part<UIReportPartPveHealth>("ReportPartHealth");
             report.ReportErrorDetail = Part<UIReportPartError>("ReportErrorDetail");
             report.ReportBlackmailingDetail = Part<UIReportPartBlackmailing>("ReportBlackmailingDetail");
             report.ReportTitleDetail = Part<UIReportPartTitle>("ReportTitleDetail");
             report.ReportTitlesAvailableDetail = Part<UIReportPartTitlesAvailable>("ReportTitlesAvailableDetail");
+            report.UnitsKilledDetail.Mode = UIReportPartUnits.ModeType.KILLED;
+            report.UnitsInjuredDetail.Mode = UIReportPartUnits.ModeType.INJURED;
             report.ShareButton = Button(report.gameObject, "ShareButton", new EventDelegate(report, "ShareReport"));
             var item = Entry<UIRewardItem>("ReportItem");
             var unit = Entry<UIRewardUnit>("ReportUnit");
@@ -160,8 +160,7 @@ namespace Start
 
             var rewards = View(uiRoot, "RewardsScreen").gameObject.AddComponent<UIRewardsReceived>();
             Close(rewards);
-            rewards.RewardPrefab = Entry<UIRewardWidget>("Reward");
-            rewards.RewardPrefab.AddComponent<UIAnimatedRewardWidget>();
+            rewards.RewardPrefab = Entry<UIRewardWidget>("Reward", null, typeof(UIAnimatedRewardWidget));
             rewards.SingleContainer = Child(rewards.gameObject, "SingleContainer");
             rewards.SingleRewardIcon = Child(rewards.SingleContainer, "SingleRewardIcon").AddComponent<UISprite>();
             rewards.SingleRewardLabel = Label(rewards.SingleContainer, "SingleRewardLabel");

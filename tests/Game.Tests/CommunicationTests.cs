@@ -29,15 +29,24 @@ namespace Game.Tests
 
         static void Tap(string name)
         {
+            Tap(Start.Player.Find(name));
+        }
+
+        static void Tap(GameObject target)
+        {
             TestHost.Run(() => false, 2);
-            Assert.True(UICamera.Tap(Start.Player.Find(name)), "nothing to tap: " + name);
+            Assert.True(UICamera.Tap(target), "nothing to tap: " + target);
             TestHost.Run(() => false, 5);
+        }
+
+        static UIUserInteractionMenu UserMenu
+        {
+            get { return UIViewManager.Instance.UserInteractionMenu.GetComponent<UIUserInteractionMenu>(); }
         }
 
         static void Tap<T>(Func<T, bool> which) where T : Component
         {
-            Assert.True(UICamera.Tap(UnityEngine.Object.FindObjectsOfType<T>().First(which).gameObject));
-            TestHost.Run(() => false, 5);
+            Tap(UnityEngine.Object.FindObjectsOfType<T>().First(which).gameObject);
         }
 
         static void Type(string name, string text)
@@ -127,7 +136,7 @@ namespace Game.Tests
                 ChatMessage(host, "global", "write me");
                 Tap("MainMenuButtonMessaging");
                 Tap<UIChatEntry>(e => e.UserId == 77);
-                Tap("SendMessageButton");
+                Tap(UserMenu.SendMessageButton);
                 Assert.True(Shows("ToLabel: Vito"));
 
                 Type("MessageText", "Let us talk.");
@@ -155,7 +164,7 @@ namespace Game.Tests
                 ChatMessage(host, "global", "first");
                 Tap("MainMenuButtonMessaging");
                 Tap<UIChatEntry>(e => e.UserId == 77);
-                Tap("BlockButton");
+                Tap(UserMenu.BlockButton);
                 Tap("ButtonConfirm");
                 Assert.Equal("Vito", (string)Request(host, "addToBlacklist")["playerName"]);
                 Assert.True(Shows("Vito is blocked."));
