@@ -19,5 +19,7 @@ public enum ActionOption
     SpeedUpMarch,
     SendResources,
     SendResourcesDirect,
-    Bookmark
+    Bookmark,
+    Hospital,
+    DefenseUnits
 }

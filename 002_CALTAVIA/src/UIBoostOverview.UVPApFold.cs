@@ -355,7 +355,6 @@ public class UIBoostOverview : MonoBehaviour
     protected void Start()
     {
       // With no key set, nothing is shown until Initialize is called directly.
-      // OnBuildingUpgradeClicked relies on CurrentBuilding, which only Start assigns.
       if (string.IsNullOrEmpty(this.BuildingKey))
         return;
       this.CurrentBuilding = GameApi.Instance.GetBuildingByKey(this.BuildingKey);
@@ -367,6 +366,7 @@ public class UIBoostOverview : MonoBehaviour
 
     public virtual void Initialize(BuildingInstance building)
     {
+      this.CurrentBuilding = building;
       this.LevelLabel.text = string.Format("{0}/{1}", (object) building.Level, (object) building.Definition.MaxLevel);
       this.NameTitleLabel.text = building.Definition.DisplayName;
       this.NameLabel.text = building.Definition.DisplayName;

@@ -1,7 +1,8 @@
 // Stand-in for the game server: listens on 127.0.0.1, reads frames (4-byte big-endian length + UTF-8
 // JSON), answers signup with a token, login with the pushes the client waits for (Login,
 // LoginComplete), ping with Pong, every other request with a plain success, and pushes whatever
-// message it is handed to every connected client. It keeps no game rules.
+// message it is handed to every connected client. It keeps no game rules; it keeps the requests it
+// received (Requests(action)).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +22,7 @@ namespace GameServer
         private readonly X509Certificate2 certificate;
         private readonly Dictionary<string, JObject> accounts = new Dictionary<string, JObject>();
         private readonly List<Stream> clients = new List<Stream>();
+        private readonly List<JObject> requests = new List<JObject>();
         private TcpListener listener;
 
         public Server(X509Certificate2 certificate = null)
@@ -45,6 +47,15 @@ namespace GameServer
             {
                 clients.ForEach(c => c.Dispose());
                 clients.Clear();
+            }
+        }
+
+        // The parameters of each request received with that action, oldest first.
+        public JObject[] Requests(string action)
+        {
+            lock (requests)
+            {
+                return requests.FindAll(r => (string)r["action"] == action).ConvertAll(r => r["Params"] as JObject ?? new JObject()).ToArray();
             }
         }
 
@@ -107,7 +118,12 @@ namespace GameServer
                 while ((text = ReadFrame(stream)) != null && text != "quit")
                 {
                     Console.WriteLine("<- " + text);
-                    Answer(stream, JObject.Parse(text));
+                    var request = JObject.Parse(text);
+                    lock (requests)
+                    {
+                        requests.Add(request);
+                    }
+                    Answer(stream, request);
                 }
             }
             catch (Exception e)

@@ -3,7 +3,9 @@
 // UICenterOnChild and UITextList, as plain state without rendering.
 // Stand-in entry point (no such member in NGUI): UICamera.Tap(go) delivers a touch to go as NGUI
 // does (OnPress(true), OnSelect, OnPress(false), OnClick by SendMessage, hoveredObject = go meanwhile)
-// and returns false when go is inactive, its collider is off or its UIButton is disabled;
+// and returns false when go is inactive, its collider is off or its UIButton is disabled; a touch on an
+// object outside the UI Root falls through NGUI (hoveredObject = fallThrough) to the engine's
+// OnMouseDown/OnMouseUp/OnMouseUpAsButton;
 // the keyboard's return key is UIInput.Submit() (runs onSubmit with UIInput.current set).
 using System.Collections.Generic;
 using UnityEngine;
@@ -42,6 +44,21 @@ public class UICamera : MonoBehaviour
         var button = go.GetComponent<UIButton>();
         if (button != null && !button.isEnabled) return false;
         var before = mHover;
+        if (go.GetComponentInParent<UIRoot>() == null)
+        {
+            mHover = null;
+            try
+            {
+                go.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+                if (go != null) go.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+                if (go != null) go.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+            }
+            finally
+            {
+                mHover = before;
+            }
+            return true;
+        }
         mHover = go;
         lastWorldPosition = go.transform.position;
         try

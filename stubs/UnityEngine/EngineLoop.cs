@@ -17,10 +17,11 @@
 //                                    of the stand-in assembly) is added, each of its unset serialized fields
 //                                    (public or [SerializeField], not [HideInInspector], not [NonSerialized])
 //                                    of type GameObject gets a blank placeholder child object named after the
-//                                    field; of a Component type, the live object of that type if one exists
-//                                    (project types only, never the component itself, never inside a prefab
-//                                    asset), else a placeholder child carrying that component (a Transform
-//                                    field gets the placeholder's transform; abstract types stay unset).
+//                                    field; of a Component type, the live object of that type if it is the only
+//                                    one (project types only, never the component itself, never a placeholder,
+//                                    never inside a prefab asset), else a placeholder child carrying that component
+//                                    (a Transform field gets the placeholder's transform; abstract types and the
+//                                    component's own kind, a link to another like it, stay unset).
 //                                    GetComponent<T>() on a placeholder adds T when missing. Against endless
 //                                    recursion: components on placeholders of placeholders (depth 2) get no
 //                                    references filled. Whatever the switch, unset serialized strings, arrays
@@ -284,10 +285,11 @@ namespace UnityEngine
                     if (!refs || c.destroyed || f.IsDefined(typeof(HideInInspector), true)) continue;
                     bool isObject = t == typeof(GameObject);
                     if ((!isObject && !typeof(Component).IsAssignableFrom(t)) || (value as Object) != null) continue;
+                    if (!isObject && (t.IsAssignableFrom(c.GetType()) || c.GetType().IsAssignableFrom(t))) continue;
                     if (!isObject && t.Assembly != standIn && !c.owner.isAsset)
                     {
-                        var live = Object.FindObjectsOfType(t).FirstOrDefault(o => o != c);
-                        if (live != null) { f.SetValue(c, live); continue; }
+                        var live = Object.FindObjectsOfType(t).Where(o => o != c && !((Component)o).owner.placeholder).Take(2).ToArray();
+                        if (live.Length == 1) { f.SetValue(c, live[0]); continue; }
                     }
                     if (t.IsAbstract) continue;
                     var holder = new GameObject(f.Name);

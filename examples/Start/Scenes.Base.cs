@@ -1,0 +1,407 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CALTAVIA.Network.Messages;
+using UnityEngine;
+
+namespace Start
+{
+    // The base: the map with its building slots, the action menu over a selected building, the
+    // resource bar, the task list, and the views of building, research, recruitment and hospital.
+    public static partial class Scenes
+    {
+        static readonly string[] BuildingTypes = { "hq", "resource_type1", "resource_type2", "resource_type3", "resource_type4", "resource_type5", "unit_factory", "unit_recovery", "trap_factory", "research_lab", "intelligence_agency", "resource_protection", "guest_troops_lodging", "resource_transfer", "boost_storage", "hero_recovery", "equipment_factory" };
+
+        static partial void BuildBase(GameObject uiRoot)
+        {
+            var buildings = BuildingTypes.Select(BuildingPrefab).ToArray();
+            var map = new GameObject("BaseMap");
+            map.AddComponent<BaseMap>();
+            var slots = new[] { BuildingCategory.MainBuilding, BuildingCategory.Other, BuildingCategory.Other, BuildingCategory.Other, BuildingCategory.Traps, BuildingCategory.Lodging, BuildingCategory.Transfer, BuildingCategory.Boosts, BuildingCategory.Resource, BuildingCategory.Resource, BuildingCategory.Resource, BuildingCategory.Resource, BuildingCategory.Resource, BuildingCategory.HeroRecovery, BuildingCategory.EquipmentFactory, BuildingCategory.Research };
+            for (int i = 0; i < slots.Length; i++)
+            {
+                int id = slots[i] == BuildingCategory.Research ? 50 : i + 1;
+                var slot = Child(map, "EmptySlot_" + id, typeof(BaseBuildingSlot)).GetComponent<BaseBuildingSlot>();
+                slot.Slot = slot;
+                slot.Renderer = Renderer(slot.gameObject, "EmptySlot");
+                slot.Id = id;
+                slot.Category = slots[i];
+                slot.BuildingPrefabs = buildings;
+                slot.transform.localPosition = new Vector3(i % 4 * 5f - 7.5f, i / 4 * 4f - 6f, 0f);
+            }
+
+            var camera = GameObject.Find("BaseCamera");
+            if (camera == null)
+            {
+                camera = new GameObject("BaseCamera", typeof(Camera), typeof(CameraTouchMovement), typeof(CameraMovementController));
+                camera.tag = "MainCamera";
+                camera.transform.position = new Vector3(0f, 0f, -10f);
+                var movement = camera.GetComponent<CameraMovementController>();
+                movement.IsBaseCamera = true;
+                movement.MinPosition = new Vector3(-20f, -15f, 0f);
+                movement.MaxPosition = new Vector3(20f, 15f, 0f);
+                movement.OrthoSizeMin = 3f;
+                movement.OrthoSizeMax = 8f;
+                movement.DistanceEventTrigger = 20f;
+            }
+            var baseUi = GameObject.FindGameObjectWithTag("UIBaseView");
+            if (baseUi == null)
+            {
+                baseUi = Child(uiRoot, "UIBaseView", typeof(UIPanel), typeof(UITweenGroup));
+                baseUi.tag = "UIBaseView";
+            }
+            var switcher = UnityEngine.Object.FindObjectOfType<UISwitchMapView>() ?? Child(uiRoot, "MapSwitch", typeof(UISwitchMapView)).GetComponent<UISwitchMapView>();
+            switcher.BaseRootObject = switcher.BaseRootObject ?? map;
+            switcher.BaseUiRootObject = switcher.BaseUiRootObject ?? baseUi;
+            switcher.BaseCamera = switcher.BaseCamera ?? camera;
+            if (GameObject.Find("/UI Root/BottomMenu/MainMenu/MainMenuButtonSwitch") == null)
+                Button(GameObject.Find("/UI Root/BottomMenu/MainMenu") ?? Child(Child(uiRoot, "BottomMenu"), "MainMenu"), "MainMenuButtonSwitch", switcher, "Switch");
+
+            var options = Child(baseUi, "ActionOptions", typeof(UIFollowTarget), typeof(UITweenGroup), typeof(UIActionOptions)).GetComponent<UIActionOptions>();
+            options.Grid = Child(options.gameObject, "Grid", typeof(UIGrid)).GetComponent<UIGrid>();
+            options.Tween = options.GetComponent<UITweenGroup>();
+            options.OptionMapping = new[]
+            {
+                Option(ActionOption.Upgrade, "ButtonUpgrade", "ShowUpgradeMenu"),
+                Option(ActionOption.Info, "ButtonInfo", "ClickInfo"),
+                Option(ActionOption.Recruit, "ButtonRecruit", "ClickBuildingRecruit"),
+                Option(ActionOption.Research, "ButtonResearch", "ClickResearch"),
+                Option(ActionOption.Destroy, "ButtonDestroy", "ClickBuildingDestroy"),
+                Option(ActionOption.Hospital, "ButtonHospital", "ClickBuildingHospital"),
+                Option(ActionOption.DefenseUnits, "ButtonTraps", "ClickShowDefenseUnits"),
+            };
+            Child(baseUi, "LabelPool").tag = "UILabelPool";
+
+            BuildResourceBar(uiRoot);
+            BuildTaskList(uiRoot);
+
+            var modifierPrefab = EngineLoop.Prefab(() => new GameObject("Modifier", typeof(UIModifierWidget)));
+            var requirementPrefab = EngineLoop.Prefab(() => new GameObject("Requirement", typeof(UIRequirementWidget)));
+
+            var list = View(uiRoot, "BuildingList", typeof(UIBuildingListView)).GetComponent<UIBuildingListView>();
+            list.TableRoot = Child(list.gameObject, "Table", typeof(UITable)).GetComponent<UITable>();
+            list.ItemPrefab = EngineLoop.Prefab(() =>
+            {
+                var entry = new GameObject("BuildingEntry", typeof(UIBuildingListEntry)).GetComponent<UIBuildingListEntry>();
+                entry.BuildButton = Button(entry.gameObject, "ButtonBuild", entry, "ClickBuildButton");
+                entry.BuildingSprite = BuildingSprite(entry.gameObject);
+                return entry.gameObject;
+            });
+
+            var upgrade = View(uiRoot, "BuildUpgrade", typeof(UIBuildingUpgradeView)).GetComponent<UIBuildingUpgradeView>();
+            upgrade.BuildButton = Button(upgrade.gameObject, "Button", upgrade, "StartBuild");
+            upgrade.PremiumButton = Button(upgrade.gameObject, "ButtonInstant", upgrade, "StartBuildInstant");
+            upgrade.BuildingSprite = BuildingSprite(upgrade.gameObject);
+            upgrade.ModifierPrefab = modifierPrefab;
+            upgrade.RequirementPrefab = requirementPrefab;
+            upgrade.DetailRowPrefab = EngineLoop.Prefab(() => new GameObject("LevelRow", typeof(UISpecialTableRow)));
+
+            var levels = View(uiRoot, "LevelsTable", typeof(UILevelsTable), typeof(UIWorldAgeInfo)).GetComponent<UILevelsTable>();
+            levels.Header = Child(levels.gameObject, "Header", typeof(UIWidget)).GetComponent<UIWidget>();
+            Child(levels.Header.gameObject, "Grid", typeof(UIGrid));
+            levels.ScrollView = Child(levels.gameObject, "ScrollView", typeof(UIPanel), typeof(UIScrollView)).GetComponent<UIScrollView>();
+            levels.HeaderCellPrefab = EngineLoop.Prefab(() => new GameObject("HeaderCell", typeof(UILabel)));
+            levels.TableCellPrefab = EngineLoop.Prefab(() => new GameObject("Cell", typeof(UILabel)));
+            levels.TableRowPrefab = EngineLoop.Prefab(() =>
+            {
+                var row = new GameObject("Row", typeof(UISprite));
+                Child(row, "Level", typeof(UILabel));
+                Child(row, "Cells", typeof(UIGrid));
+                return row;
+            });
+            levels.GetComponent<UIWorldAgeInfo>().View = levels.GetComponent<UIView>();
+            levels.GetComponent<UIWorldAgeInfo>().Table = levels;
+
+            var info = View(uiRoot, "BuildingInfo", typeof(UIBuildingDetailView)).GetComponent<UIBuildingDetailView>();
+            Button(info.gameObject, "Button", info, "OnBuildingUpgradeClicked");
+            info.InfoContent = Child(info.gameObject, "InfoContent").transform;
+            Button(Child(info.InfoContent.gameObject, "hq"), "ButtonWorldAge", levels.GetComponent<UIWorldAgeInfo>(), "Show");
+
+            var demolish = View(uiRoot, "Demolish", typeof(UIDemolishDialog)).GetComponent<UIDemolishDialog>();
+            demolish.DestroyButton = Button(demolish.gameObject, "ButtonDestroy", demolish, "OnClickTask");
+            Button(demolish.gameObject, "ButtonInstantItem", demolish, "OnClickInstantItem");
+            Button(demolish.gameObject, "ButtonInstantGold", demolish, "OnClickInstantGold");
+
+            var research = BuildResearch(uiRoot, modifierPrefab, requirementPrefab);
+            var units = UnitsView(uiRoot, "UnitsOverview", false);
+            Button(units, "ButtonBuySoldiers", units.AddComponent<UIBuySoldiers>(), "Buy");
+            var traps = UnitsView(uiRoot, "DefenseOverview", true);
+            var recruit = BuildRecruitment(uiRoot, research);
+            var hospital = BuildHospital(uiRoot);
+
+            new GameObject("BaseViewLinks").AddComponent<ViewLinks>().Link = views =>
+            {
+                views.BuildingListView = list.GetComponent<UIView>();
+                views.BuildingUpgradeView = upgrade.GetComponent<UIView>();
+                views.BuildingInfoView = info.GetComponent<UIView>();
+                views.LevelsTable = levels;
+                views.DemolishView = demolish.GetComponent<UIView>();
+                views.ResearchDetailView = research[0];
+                views.ResearchOverview = research[1];
+                views.ResearchUpgradeView = research[2];
+                views.RecruitmentListView = units.GetComponent<UIView>();
+                views.DefensiveUnitsView = traps.GetComponent<UIView>();
+                views.RecruitmentTaskView = recruit;
+                views.HospitalView = hospital;
+            };
+        }
+
+        static GameObject BuildingPrefab(string type)
+        {
+            return EngineLoop.Prefab(() =>
+            {
+                var go = new GameObject(type, typeof(BaseViewBuildingLabel), typeof(ClickableBaseBuilding));
+                go.GetComponent<ClickableBaseBuilding>().Renderer = Renderer(go, type);
+                go.GetComponent<BaseViewBuildingLabel>().LabelPrefab = EngineLoop.Prefab(() => new GameObject("BuildingLabel", typeof(UIFollowTarget), typeof(UIBaseBuildingLabel)));
+                var options = new List<ActionOption> { ActionOption.Info, ActionOption.Upgrade };
+                if (type == "unit_factory") options.Add(ActionOption.Recruit);
+                if (type == "research_lab") options.Add(ActionOption.Research);
+                if (type == "unit_recovery") options.Add(ActionOption.Hospital);
+                if (type == "trap_factory") options.Add(ActionOption.DefenseUnits);
+                if (type != "hq") options.Add(ActionOption.Destroy);
+                go.GetComponent<ClickableBaseBuilding>().OptionList = options;
+                return go;
+            });
+        }
+
+        static BaseBuildingRenderer Renderer(GameObject go, string sprite)
+        {
+            var renderer = go.AddComponent<BaseBuildingRenderer>();
+            renderer.Renderer = go.AddComponent<SpriteRenderer>();
+            renderer.Levels = new[] { Sprite.Create(new Texture2D(1, 1) { name = sprite }, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f)) };
+            return renderer;
+        }
+
+        static ActionOptionButtons Option(ActionOption option, string name, string method)
+        {
+            var prefab = EngineLoop.Prefab(() =>
+            {
+                var go = new GameObject(name, typeof(UISprite), typeof(TweenScale), typeof(UIActionButtons));
+                go.AddComponent<UIButton>().onClick.Add(new EventDelegate(go.GetComponent<UIActionButtons>(), method));
+                return go;
+            });
+            return new ActionOptionButtons { Option = option, Prefab = prefab };
+        }
+
+        static void BuildResourceBar(GameObject uiRoot)
+        {
+            var details = View(uiRoot, "ResourceDetails");
+            var bar = Child(uiRoot, "ResourceBar");
+            Button(bar, "ButtonResources", details.GetComponent<UIView>(), "Toggle");
+            foreach (var type in new[] { ResourceType.TYPE_1, ResourceType.TYPE_2, ResourceType.TYPE_3, ResourceType.TYPE_4, ResourceType.TYPE_5, ResourceType.CREDITS })
+            {
+                Child(bar, type.ToString(), typeof(UILabel), typeof(UIResourceProperty)).GetComponent<UIResourceProperty>().Resource = type;
+                if (type == ResourceType.CREDITS) continue;
+                var row = Child(details, type.ToString());
+                Child(row, "Capacity", typeof(UIResourceCapacityBar)).GetComponent<UIResourceCapacityBar>().WatchedResource = type;
+                Child(row, "Protected", typeof(UIProtectedResourceBar)).GetComponent<UIProtectedResourceBar>().WatchedResource = type;
+                var rate = Child(row, "Rate", typeof(UILabel), typeof(UIResourceRateDisplay)).GetComponent<UIResourceRateDisplay>();
+                rate.InfoType = type;
+                rate.Label = rate.GetComponent<UILabel>();
+                var upkeep = Child(row, "Upkeep", typeof(UILabel), typeof(UIResourceRateDisplay)).GetComponent<UIResourceRateDisplay>();
+                upkeep.InfoType = type;
+                upkeep.Mode = RateDisplayMode.Upkeep;
+                upkeep.Label = upkeep.GetComponent<UILabel>();
+                var capacity = Child(row, "CapacityBuildings", typeof(UILabel), typeof(UIModifierValue)).GetComponent<UIModifierValue>();
+                capacity.GetModifier = (ModifierType)Enum.Parse(typeof(ModifierType), "type" + type.ToString().Substring(5) + "Capacity");
+                capacity.Category = WatchModifierCategory.Buildings;
+                capacity.Label = capacity.GetComponent<UILabel>();
+            }
+        }
+
+        static void BuildTaskList(GameObject uiRoot)
+        {
+            var tasks = Child(uiRoot, "TaskList", typeof(UIWidget), typeof(UITaskList)).GetComponent<UITaskList>();
+            tasks.TaskTable = Child(tasks.gameObject, "Tasks", typeof(UITable)).GetComponent<UITable>();
+            tasks.MoreButton = Button(tasks.gameObject, "ButtonMore", tasks, "Toggle").gameObject;
+            tasks.TaskPrefab = EngineLoop.Prefab(() => TaskWidget(new GameObject("Task")));
+        }
+
+        static GameObject TaskWidget(GameObject go)
+        {
+            var widget = go.AddComponent<UITaskWidget>();
+            widget.HelpButton = Button(go, "ButtonHelp", widget, "StartHelpRequest").gameObject;
+            widget.SpeedupButton = Button(go, "ButtonSpeedup", widget, "StartSpeedupRequest").gameObject;
+            widget.InstantButton = Button(go, "ButtonInstant", widget, "StartInstantSpeedup").gameObject;
+            return go;
+        }
+
+        static UIView[] BuildResearch(GameObject uiRoot, GameObject modifierPrefab, GameObject requirementPrefab)
+        {
+            var details = View(uiRoot, "Details", typeof(UIResearchDetailModal)).GetComponent<UIResearchDetailModal>();
+            details.ButtonUpgrade = Button(details.gameObject, "ButtonUpgrade", details, "StartUpgrade");
+            details.ButtonUpgradeText = details.ButtonUpgrade.GetComponentInChildren<UILabel>();
+            details.DetailsTableRowPrefab = EngineLoop.Prefab(() =>
+            {
+                var row = new GameObject("Row", typeof(UISprite));
+                Child(row, "Level", typeof(UILabel));
+                Child(row, "Text", typeof(UILabel));
+                return row;
+            });
+
+            var overview = View(uiRoot, "Research", typeof(UIResearchView)).GetComponent<UIResearchView>();
+            overview.DetailModal = details.GetComponent<UIView>();
+            var tabs = Child(overview.gameObject, "Tabs", typeof(UITabManager)).GetComponent<UITabManager>();
+            var entry = EngineLoop.Prefab(() =>
+            {
+                var go = new GameObject("ResearchEntry", typeof(UIWidget), typeof(UIArrowConnection), typeof(UIResearchEntry));
+                Button(go, "ButtonDetails", go.GetComponent<UIResearchEntry>(), "ShowDetails");
+                return go;
+            });
+            var categories = new[] { "Economy", "Offensive", "Defensive" };
+            var buttons = new UITabButton[categories.Length];
+            var contents = new UIScrollView[categories.Length];
+            for (int i = 0; i < categories.Length; i++)
+            {
+                contents[i] = Child(tabs.gameObject, categories[i], typeof(UIScrollView)).GetComponent<UIScrollView>();
+                var tree = Child(contents[i].gameObject, "Tree", typeof(UISkillTree)).GetComponent<UISkillTree>();
+                tree.TreeStructure = Resources.Load<TreeStructureDefinition>("ResearchTrees/" + categories[i]);
+                tree.EntryPrefab = entry;
+                tree.EntryHeight = 160f;
+                tree.EntryWidth = 200f;
+                buttons[i] = Child(overview.gameObject, "Tab" + categories[i], typeof(UISprite), typeof(UITabButton)).GetComponent<UITabButton>();
+                buttons[i].Manager = tabs;
+                buttons[i].TabContentIndex = i;
+                Button(buttons[i].gameObject, "Button", buttons[i], "SelectTabIndex");
+            }
+            tabs.TabContentObject = contents.Select(c => c.gameObject).ToArray();
+            tabs.TabButtons = buttons;
+            overview.ScrollViewEconomic = contents[0];
+            overview.ScrollViewOffensive = contents[1];
+            overview.ScrollViewDefensive = contents[2];
+            overview.TabButtonEconomic = buttons[0];
+            overview.TabButtonOffensive = buttons[1];
+            overview.TabButtonDefensive = buttons[2];
+
+            var chooser = View(uiRoot, "ResearchDetails");
+            foreach (var pair in new[] { "ECONOMY", "ATTACK", "DEFENSE" }.Zip(buttons, (name, tab) => new { name, tab }))
+            {
+                var jump = Child(chooser, pair.name, typeof(UIJumpToView)).GetComponent<UIJumpToView>();
+                jump.TargetView = overview.GetComponent<UIView>();
+                jump.PreselectTab = pair.tab;
+                Button(jump.gameObject, "Button" + pair.name, jump, "JumpTo");
+            }
+
+            var upgrade = View(uiRoot, "ResearchUpgrade", typeof(UIResearchUpgradeView)).GetComponent<UIResearchUpgradeView>();
+            upgrade.BuildButton = Button(upgrade.gameObject, "Button", upgrade, "StartResearch");
+            upgrade.PremiumButton = Button(upgrade.gameObject, "ButtonInstant", upgrade, "StartResearchInstant");
+            upgrade.ModifierPrefab = modifierPrefab;
+            upgrade.RequirementPrefab = requirementPrefab;
+            return new[] { chooser.GetComponent<UIView>(), overview.GetComponent<UIView>(), upgrade.GetComponent<UIView>() };
+        }
+
+        static GameObject UnitsView(GameObject uiRoot, string name, bool traps)
+        {
+            var view = View(uiRoot, name);
+            foreach (var unit in Resources.LoadAll<UnitDefinition>("Meta/Units").Where(u => u.Trap == traps))
+            {
+                var entry = Child(view, unit.Key, typeof(UIUnitGridEntry)).GetComponent<UIUnitGridEntry>();
+                entry.DisplayUnitDefinition = unit;
+                Button(entry.gameObject, "Button" + unit.Key, entry, "OnUnitSelected");
+            }
+            return view;
+        }
+
+        static UIView BuildRecruitment(GameObject uiRoot, UIView[] research)
+        {
+            var recruit = View(uiRoot, "UnitsRecruitment", typeof(UIRecruitSoldiers)).GetComponent<UIRecruitSoldiers>();
+            var costs = Costs(recruit.gameObject);
+            recruit.RequirementType1 = costs[0];
+            recruit.RequirementType2 = costs[1];
+            recruit.RequirementType3 = costs[2];
+            recruit.RequirementType4 = costs[3];
+            recruit.RecruitButton = Button(recruit.gameObject, "ButtonRecruit", recruit, "BuySelected");
+            recruit.InstantRecruitButton = Button(recruit.gameObject, "ButtonInstant", recruit, "BuySelectedInstant");
+            recruit.DismissButton = Button(recruit.gameObject, "ButtonDismiss", recruit, "DismissSelected");
+            recruit.RecruitSlider = Child(recruit.gameObject, "RecruitSlider", typeof(UILabeledSlider), typeof(UIPassRecruitCountValue)).GetComponent<UILabeledSlider>();
+            recruit.RecruitSlider.GetComponent<UIPassRecruitCountValue>().RecruitView = recruit;
+            recruit.TaskWidget = TaskWidget(Child(recruit.gameObject, "TaskWidget")).AddComponent<UIUndockedTaskWidget>();
+            recruit.ResearchView = research[1];
+            var bonuses = Child(recruit.gameObject, "Bonuses", typeof(UITroopBonuses)).GetComponent<UITroopBonuses>();
+            bonuses.EntryPrefab = EngineLoop.Prefab(() =>
+            {
+                var row = new GameObject("Bonus");
+                Child(row, "Name", typeof(UILabel));
+                Child(row, "Value", typeof(UILabel));
+                return row;
+            });
+            recruit.BonusTable = bonuses;
+            return recruit.GetComponent<UIView>();
+        }
+
+        static UIView BuildHospital(GameObject uiRoot)
+        {
+            var hospital = View(uiRoot, "Hospital", typeof(UIHospitalView)).GetComponent<UIHospitalView>();
+            var costs = Costs(hospital.gameObject);
+            hospital.RequirementType1 = costs[0];
+            hospital.RequirementType2 = costs[1];
+            hospital.RequirementType3 = costs[2];
+            hospital.RequirementType4 = costs[3];
+            hospital.HealButton = Button(hospital.gameObject, "ButtonHeal", hospital, "HealSelected");
+            hospital.InstantHealButton = Button(hospital.gameObject, "ButtonInstant", hospital, "HealSelectedInstant");
+            Button(hospital.gameObject, "ButtonSelectAll", hospital, "SelectAll");
+            hospital.TaskWidget = TaskWidget(Child(hospital.gameObject, "TaskWidget")).GetComponent<UITaskWidget>();
+            hospital.PrefabUnityEntry = EngineLoop.Prefab(() =>
+            {
+                var go = new GameObject("InjuredUnit", typeof(UILabeledSlider), typeof(UIPassSoldierCountValue));
+                go.GetComponent<UIPassSoldierCountValue>().Slider = go.GetComponent<UILabeledSlider>();
+                return go;
+            });
+            return hospital.GetComponent<UIView>();
+        }
+
+        static UIRequirementWidget[] Costs(GameObject parent)
+        {
+            return new[] { "TYPE_1", "TYPE_2", "TYPE_3", "TYPE_4" }.Select(key =>
+            {
+                var cost = Child(parent, "Cost" + key, typeof(UIRequirementWidget)).GetComponent<UIRequirementWidget>();
+                cost.Requirement = new BuildRequirements { Type = BuildRequirementType.RESOURCE, Key = key };
+                return cost;
+            }).ToArray();
+        }
+
+        static UIBuildingSprite BuildingSprite(GameObject parent)
+        {
+            var sprite = Child(parent, "BuildingSprite", typeof(UI2DSprite), typeof(UIBuildingSprite)).GetComponent<UIBuildingSprite>();
+            sprite.BuildingSprites = new Sprite[BuildingTypes.Length + 3];
+            return sprite;
+        }
+
+        static GameObject Child(GameObject parent, string name, params Type[] components)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            foreach (var type in components) go.AddComponent(type);
+            return go;
+        }
+
+        // A screen: hidden until UIView.Show, its tween group empty.
+        static GameObject View(GameObject uiRoot, string name, params Type[] components)
+        {
+            var go = Child(uiRoot, name, new[] { typeof(UITweenGroup), typeof(UIView) }.Concat(components).ToArray());
+            go.SetActive(false);
+            return go;
+        }
+
+        // A button with its caption, wired as a prefab wires its onClick list.
+        static UIButton Button(GameObject parent, string name, MonoBehaviour target, string method)
+        {
+            var button = Child(parent, name, typeof(UIButton)).GetComponent<UIButton>();
+            Child(button.gameObject, "Label", typeof(UILabel));
+            button.onClick.Add(new EventDelegate(target, method));
+            return button;
+        }
+
+        // The scene's references into UIViewManager, which Scenes.BuildGameMain adds after the parts:
+        // set before it wakes.
+        sealed class ViewLinks : MonoBehaviour
+        {
+            public Action<UIViewManager> Link;
+
+            void Awake()
+            {
+                Link(FindObjectOfType<UIViewManager>());
+            }
+        }
+    }
+}
