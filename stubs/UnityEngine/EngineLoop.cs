@@ -16,12 +16,15 @@
 //   EngineLoop.FillSerializedFields  scene references (default on): when a component of a project type (not
 //                                    of the stand-in assembly) is added, each of its unset serialized fields
 //                                    (public or [SerializeField], not [HideInInspector], not [NonSerialized])
-//                                    of type GameObject gets a blank placeholder child object named after the
-//                                    field; of a Component type, the live object of that type if it is the only
-//                                    one (project types only, never the component itself, never a placeholder,
-//                                    never inside a prefab asset), else a placeholder child carrying that component
-//                                    (a Transform field gets the placeholder's transform; abstract types and the
-//                                    component's own kind, a link to another like it, stay unset).
+//                                    of type GameObject or a Component type gets the scene object named after
+//                                    the field (of that type, active or not, not a placeholder): first in the
+//                                    component's own hierarchy, then, for project component types, anywhere in
+//                                    the scene. Else a GameObject field gets a blank placeholder child object
+//                                    named after the field; a Component field the live object of that type if it
+//                                    is the only one (project types only, never the component itself, never a
+//                                    placeholder, never inside a prefab asset), else a placeholder child carrying
+//                                    that component (a Transform field gets the placeholder's transform; abstract
+//                                    types and the component's own kind, a link to another like it, stay unset).
 //                                    GetComponent<T>() on a placeholder adds T when missing. Against endless
 //                                    recursion: components on placeholders of placeholders (depth 2) get no
 //                                    references filled. Whatever the switch, unset serialized strings, arrays
@@ -285,6 +288,8 @@ namespace UnityEngine
                     if (!refs || c.destroyed || f.IsDefined(typeof(HideInInspector), true)) continue;
                     bool isObject = t == typeof(GameObject);
                     if ((!isObject && !typeof(Component).IsAssignableFrom(t)) || (value as Object) != null) continue;
+                    var named = Named(c, f.Name, t, isObject);
+                    if (named != null) { f.SetValue(c, named); continue; }
                     if (!isObject && (t.IsAssignableFrom(c.GetType()) || c.GetType().IsAssignableFrom(t))) continue;
                     if (!isObject && t.Assembly != standIn && !c.owner.isAsset)
                     {
@@ -298,6 +303,16 @@ namespace UnityEngine
                     f.SetValue(c, isObject ? holder : t == typeof(Transform) ? holder.transform : (object)holder.AddComponent(t));
                 }
             }
+        }
+
+        private static object Named(Component c, string name, Type t, bool isObject)
+        {
+            Func<GameObject, object> pick = go => go.name != name || go.placeholder || go.destroyed ? null
+                : isObject ? go : (object)go.components.FirstOrDefault(o => o != c && !o.destroyed && t.IsInstanceOfType(o));
+            var found = c.owner.Tree(true).Select(pick).FirstOrDefault(o => o != null);
+            if (found == null && !isObject && t.Assembly != typeof(EngineLoop).Assembly && !c.owner.isAsset)
+                found = Objects.Where(go => !go.isAsset).Select(pick).FirstOrDefault(o => o != null);
+            return found;
         }
 
         internal static MethodInfo Find(Type type, string name)
@@ -422,7 +437,9 @@ namespace UnityEngine
         public static float deltaTime { get { return EngineLoop.deltaTime; } }
         public static float time { get { return EngineLoop.time; } }
         public static float unscaledTime { get { return EngineLoop.time; } }
-        public static float realtimeSinceStartup { get { return EngineLoop.time; } }
+        private static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+
+        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
         public static int frameCount { get { return EngineLoop.frameCount; } }
     }
 }
