@@ -15,7 +15,7 @@ namespace Start
         static partial void BuildBase(GameObject uiRoot)
         {
             var buildings = BuildingTypes.Select(BuildingPrefab).ToArray();
-            var map = new GameObject("BaseMap");
+            var map = GameObject.Find("BaseMap");
             map.AddComponent<BaseMap>();
             var slots = new[] { BuildingCategory.MainBuilding, BuildingCategory.Other, BuildingCategory.Other, BuildingCategory.Other, BuildingCategory.Traps, BuildingCategory.Lodging, BuildingCategory.Transfer, BuildingCategory.Boosts, BuildingCategory.Resource, BuildingCategory.Resource, BuildingCategory.Resource, BuildingCategory.Resource, BuildingCategory.Resource, BuildingCategory.HeroRecovery, BuildingCategory.EquipmentFactory, BuildingCategory.Research };
             for (int i = 0; i < slots.Length; i++)
@@ -31,31 +31,15 @@ namespace Start
             }
 
             var camera = GameObject.Find("BaseCamera");
-            if (camera == null)
-            {
-                camera = new GameObject("BaseCamera", typeof(Camera), typeof(CameraTouchMovement), typeof(CameraMovementController));
-                camera.tag = "MainCamera";
-                camera.transform.position = new Vector3(0f, 0f, -10f);
-                var movement = camera.GetComponent<CameraMovementController>();
-                movement.IsBaseCamera = true;
-                movement.MinPosition = new Vector3(-20f, -15f, 0f);
-                movement.MaxPosition = new Vector3(20f, 15f, 0f);
-                movement.OrthoSizeMin = 3f;
-                movement.OrthoSizeMax = 8f;
-                movement.DistanceEventTrigger = 20f;
-            }
-            var baseUi = GameObject.FindGameObjectWithTag("UIBaseView");
-            if (baseUi == null)
-            {
-                baseUi = Child(uiRoot, "UIBaseView", typeof(UIPanel), typeof(UITweenGroup));
-                baseUi.tag = "UIBaseView";
-            }
-            var switcher = UnityEngine.Object.FindObjectOfType<UISwitchMapView>() ?? Child(uiRoot, "MapSwitch", typeof(UISwitchMapView)).GetComponent<UISwitchMapView>();
-            switcher.BaseRootObject = switcher.BaseRootObject ?? map;
-            switcher.BaseUiRootObject = switcher.BaseUiRootObject ?? baseUi;
-            switcher.BaseCamera = switcher.BaseCamera ?? camera;
-            if (GameObject.Find("/UI Root/BottomMenu/MainMenu/MainMenuButtonSwitch") == null)
-                Button(GameObject.Find("/UI Root/BottomMenu/MainMenu") ?? Child(Child(uiRoot, "BottomMenu"), "MainMenu"), "MainMenuButtonSwitch", switcher, "Switch");
+            camera.tag = "MainCamera";
+            camera.transform.position = new Vector3(0f, 0f, -10f);
+            var movement = camera.GetComponent<CameraMovementController>();
+            movement.MinPosition = new Vector3(-20f, -15f, 0f);
+            movement.MaxPosition = new Vector3(20f, 15f, 0f);
+            movement.OrthoSizeMin = 3f;
+            movement.OrthoSizeMax = 8f;
+            movement.DistanceEventTrigger = 20f;
+            var baseUi = GameObject.Find("UI Root/BaseView");
 
             var options = Child(baseUi, "ActionOptions", typeof(UIFollowTarget), typeof(UITweenGroup), typeof(UIActionOptions)).GetComponent<UIActionOptions>();
             options.Grid = Child(options.gameObject, "Grid", typeof(UIGrid)).GetComponent<UIGrid>();
@@ -83,14 +67,15 @@ namespace Start
             list.ItemPrefab = EngineLoop.Prefab(() =>
             {
                 var entry = new GameObject("BuildingEntry", typeof(UIBuildingListEntry)).GetComponent<UIBuildingListEntry>();
-                entry.BuildButton = Button(entry.gameObject, "ButtonBuild", entry, "ClickBuildButton");
+                entry.BuildButton = Button(entry.gameObject, "ButtonBuild", new EventDelegate(entry, "ClickBuildButton"));
                 entry.BuildingSprite = BuildingSprite(entry.gameObject);
                 return entry.gameObject;
             });
 
             var upgrade = View(uiRoot, "BuildUpgrade", typeof(UIBuildingUpgradeView)).GetComponent<UIBuildingUpgradeView>();
-            upgrade.BuildButton = Button(upgrade.gameObject, "Button", upgrade, "StartBuild");
-            upgrade.PremiumButton = Button(upgrade.gameObject, "ButtonInstant", upgrade, "StartBuildInstant");
+            upgrade.BuildButton = Button(upgrade.gameObject, "Button", new EventDelegate(upgrade, "StartBuild"));
+            Label(upgrade.BuildButton.gameObject, "Label");
+            upgrade.PremiumButton = Button(upgrade.gameObject, "ButtonInstant", new EventDelegate(upgrade, "StartBuildInstant"));
             upgrade.BuildingSprite = BuildingSprite(upgrade.gameObject);
             upgrade.ModifierPrefab = modifierPrefab;
             upgrade.RequirementPrefab = requirementPrefab;
@@ -113,18 +98,18 @@ namespace Start
             levels.GetComponent<UIWorldAgeInfo>().Table = levels;
 
             var info = View(uiRoot, "BuildingInfo", typeof(UIBuildingDetailView)).GetComponent<UIBuildingDetailView>();
-            Button(info.gameObject, "Button", info, "OnBuildingUpgradeClicked");
+            Button(info.gameObject, "Button", new EventDelegate(info, "OnBuildingUpgradeClicked"));
             info.InfoContent = Child(info.gameObject, "InfoContent").transform;
-            Button(Child(info.InfoContent.gameObject, "hq"), "ButtonWorldAge", levels.GetComponent<UIWorldAgeInfo>(), "Show");
+            Button(Child(info.InfoContent.gameObject, "hq"), "ButtonWorldAge", new EventDelegate(levels.GetComponent<UIWorldAgeInfo>(), "Show"));
 
             var demolish = View(uiRoot, "Demolish", typeof(UIDemolishDialog)).GetComponent<UIDemolishDialog>();
-            demolish.DestroyButton = Button(demolish.gameObject, "ButtonDestroy", demolish, "OnClickTask");
-            Button(demolish.gameObject, "ButtonInstantItem", demolish, "OnClickInstantItem");
-            Button(demolish.gameObject, "ButtonInstantGold", demolish, "OnClickInstantGold");
+            demolish.DestroyButton = Button(demolish.gameObject, "ButtonDestroy", new EventDelegate(demolish, "OnClickTask"));
+            Button(demolish.gameObject, "ButtonInstantItem", new EventDelegate(demolish, "OnClickInstantItem"));
+            Button(demolish.gameObject, "ButtonInstantGold", new EventDelegate(demolish, "OnClickInstantGold"));
 
             var research = BuildResearch(uiRoot, modifierPrefab, requirementPrefab);
             var units = UnitsView(uiRoot, "UnitsOverview", false);
-            Button(units, "ButtonBuySoldiers", units.AddComponent<UIBuySoldiers>(), "Buy");
+            Button(units, "ButtonBuySoldiers", new EventDelegate(units.AddComponent<UIBuySoldiers>(), "Buy"));
             var traps = UnitsView(uiRoot, "DefenseOverview", true);
             var recruit = BuildRecruitment(uiRoot, research);
             var hospital = BuildHospital(uiRoot);
@@ -185,9 +170,9 @@ namespace Start
 
         static void BuildResourceBar(GameObject uiRoot)
         {
-            var details = View(uiRoot, "ResourceDetails");
+            var details = View(uiRoot, "ResourceDetails").gameObject;
             var bar = Child(uiRoot, "ResourceBar");
-            Button(bar, "ButtonResources", details.GetComponent<UIView>(), "Toggle");
+            Button(bar, "ButtonResources", new EventDelegate(details.GetComponent<UIView>(), "Toggle"));
             foreach (var type in new[] { ResourceType.TYPE_1, ResourceType.TYPE_2, ResourceType.TYPE_3, ResourceType.TYPE_4, ResourceType.TYPE_5, ResourceType.CREDITS })
             {
                 Child(bar, type.ToString(), typeof(UILabel), typeof(UIResourceProperty)).GetComponent<UIResourceProperty>().Resource = type;
@@ -213,24 +198,24 @@ namespace Start
         {
             var tasks = Child(uiRoot, "TaskList", typeof(UIWidget), typeof(UITaskList)).GetComponent<UITaskList>();
             tasks.TaskTable = Child(tasks.gameObject, "Tasks", typeof(UITable)).GetComponent<UITable>();
-            tasks.MoreButton = Button(tasks.gameObject, "ButtonMore", tasks, "Toggle").gameObject;
+            tasks.MoreButton = Button(tasks.gameObject, "ButtonMore", new EventDelegate(tasks, "Toggle")).gameObject;
             tasks.TaskPrefab = EngineLoop.Prefab(() => TaskWidget(new GameObject("Task")));
         }
 
         static GameObject TaskWidget(GameObject go)
         {
             var widget = go.AddComponent<UITaskWidget>();
-            widget.HelpButton = Button(go, "ButtonHelp", widget, "StartHelpRequest").gameObject;
-            widget.SpeedupButton = Button(go, "ButtonSpeedup", widget, "StartSpeedupRequest").gameObject;
-            widget.InstantButton = Button(go, "ButtonInstant", widget, "StartInstantSpeedup").gameObject;
+            widget.HelpButton = Button(go, "ButtonHelp", new EventDelegate(widget, "StartHelpRequest")).gameObject;
+            widget.SpeedupButton = Button(go, "ButtonSpeedup", new EventDelegate(widget, "StartSpeedupRequest")).gameObject;
+            widget.InstantButton = Button(go, "ButtonInstant", new EventDelegate(widget, "StartInstantSpeedup")).gameObject;
             return go;
         }
 
         static UIView[] BuildResearch(GameObject uiRoot, GameObject modifierPrefab, GameObject requirementPrefab)
         {
             var details = View(uiRoot, "Details", typeof(UIResearchDetailModal)).GetComponent<UIResearchDetailModal>();
-            details.ButtonUpgrade = Button(details.gameObject, "ButtonUpgrade", details, "StartUpgrade");
-            details.ButtonUpgradeText = details.ButtonUpgrade.GetComponentInChildren<UILabel>();
+            details.ButtonUpgrade = Button(details.gameObject, "ButtonUpgrade", new EventDelegate(details, "StartUpgrade"));
+            details.ButtonUpgradeText = Label(details.ButtonUpgrade.gameObject, "Label");
             details.DetailsTableRowPrefab = EngineLoop.Prefab(() =>
             {
                 var row = new GameObject("Row", typeof(UISprite));
@@ -245,7 +230,7 @@ namespace Start
             var entry = EngineLoop.Prefab(() =>
             {
                 var go = new GameObject("ResearchEntry", typeof(UIWidget), typeof(UIArrowConnection), typeof(UIResearchEntry));
-                Button(go, "ButtonDetails", go.GetComponent<UIResearchEntry>(), "ShowDetails");
+                Button(go, "ButtonDetails", new EventDelegate(go.GetComponent<UIResearchEntry>(), "ShowDetails"));
                 return go;
             });
             var categories = new[] { "Economy", "Offensive", "Defensive" };
@@ -256,13 +241,14 @@ namespace Start
                 contents[i] = Child(tabs.gameObject, categories[i], typeof(UIScrollView)).GetComponent<UIScrollView>();
                 var tree = Child(contents[i].gameObject, "Tree", typeof(UISkillTree)).GetComponent<UISkillTree>();
                 tree.TreeStructure = Resources.Load<TreeStructureDefinition>("ResearchTrees/" + categories[i]);
+                tree.RootElement = Child(tree.gameObject, "Entries");
                 tree.EntryPrefab = entry;
                 tree.EntryHeight = 160f;
                 tree.EntryWidth = 200f;
-                buttons[i] = Child(overview.gameObject, "Tab" + categories[i], typeof(UISprite), typeof(UITabButton)).GetComponent<UITabButton>();
+                buttons[i] = Child(overview.gameObject, "Tab" + categories[i], typeof(UISprite), typeof(UITabButton), typeof(UIButton)).GetComponent<UITabButton>();
                 buttons[i].Manager = tabs;
                 buttons[i].TabContentIndex = i;
-                Button(buttons[i].gameObject, "Button", buttons[i], "SelectTabIndex");
+                buttons[i].GetComponent<UIButton>().onClick.Add(new EventDelegate(buttons[i], "SelectTabIndex"));
             }
             tabs.TabContentObject = contents.Select(c => c.gameObject).ToArray();
             tabs.TabButtons = buttons;
@@ -273,18 +259,19 @@ namespace Start
             overview.TabButtonOffensive = buttons[1];
             overview.TabButtonDefensive = buttons[2];
 
-            var chooser = View(uiRoot, "ResearchDetails");
+            var chooser = View(uiRoot, "ResearchDetails").gameObject;
             foreach (var pair in new[] { "ECONOMY", "ATTACK", "DEFENSE" }.Zip(buttons, (name, tab) => new { name, tab }))
             {
                 var jump = Child(chooser, pair.name, typeof(UIJumpToView)).GetComponent<UIJumpToView>();
                 jump.TargetView = overview.GetComponent<UIView>();
                 jump.PreselectTab = pair.tab;
-                Button(jump.gameObject, "Button" + pair.name, jump, "JumpTo");
+                Button(jump.gameObject, "Button" + pair.name, new EventDelegate(jump, "JumpTo"));
             }
 
             var upgrade = View(uiRoot, "ResearchUpgrade", typeof(UIResearchUpgradeView)).GetComponent<UIResearchUpgradeView>();
-            upgrade.BuildButton = Button(upgrade.gameObject, "Button", upgrade, "StartResearch");
-            upgrade.PremiumButton = Button(upgrade.gameObject, "ButtonInstant", upgrade, "StartResearchInstant");
+            upgrade.BuildButton = Button(upgrade.gameObject, "Button", new EventDelegate(upgrade, "StartResearch"));
+            Label(upgrade.BuildButton.gameObject, "Label");
+            upgrade.PremiumButton = Button(upgrade.gameObject, "ButtonInstant", new EventDelegate(upgrade, "StartResearchInstant"));
             upgrade.ModifierPrefab = modifierPrefab;
             upgrade.RequirementPrefab = requirementPrefab;
             return new[] { chooser.GetComponent<UIView>(), overview.GetComponent<UIView>(), upgrade.GetComponent<UIView>() };
@@ -292,12 +279,12 @@ namespace Start
 
         static GameObject UnitsView(GameObject uiRoot, string name, bool traps)
         {
-            var view = View(uiRoot, name);
+            var view = View(uiRoot, name).gameObject;
             foreach (var unit in Resources.LoadAll<UnitDefinition>("Meta/Units").Where(u => u.Trap == traps))
             {
                 var entry = Child(view, unit.Key, typeof(UIUnitGridEntry)).GetComponent<UIUnitGridEntry>();
                 entry.DisplayUnitDefinition = unit;
-                Button(entry.gameObject, "Button" + unit.Key, entry, "OnUnitSelected");
+                Button(entry.gameObject, "Button" + unit.Key, new EventDelegate(entry, "OnUnitSelected"));
             }
             return view;
         }
@@ -310,9 +297,9 @@ namespace Start
             recruit.RequirementType2 = costs[1];
             recruit.RequirementType3 = costs[2];
             recruit.RequirementType4 = costs[3];
-            recruit.RecruitButton = Button(recruit.gameObject, "ButtonRecruit", recruit, "BuySelected");
-            recruit.InstantRecruitButton = Button(recruit.gameObject, "ButtonInstant", recruit, "BuySelectedInstant");
-            recruit.DismissButton = Button(recruit.gameObject, "ButtonDismiss", recruit, "DismissSelected");
+            recruit.RecruitButton = Button(recruit.gameObject, "ButtonRecruit", new EventDelegate(recruit, "BuySelected"));
+            recruit.InstantRecruitButton = Button(recruit.gameObject, "ButtonInstant", new EventDelegate(recruit, "BuySelectedInstant"));
+            recruit.DismissButton = Button(recruit.gameObject, "ButtonDismiss", new EventDelegate(recruit, "DismissSelected"));
             recruit.RecruitSlider = Child(recruit.gameObject, "RecruitSlider", typeof(UILabeledSlider), typeof(UIPassRecruitCountValue)).GetComponent<UILabeledSlider>();
             recruit.RecruitSlider.GetComponent<UIPassRecruitCountValue>().RecruitView = recruit;
             recruit.TaskWidget = TaskWidget(Child(recruit.gameObject, "TaskWidget")).AddComponent<UIUndockedTaskWidget>();
@@ -337,9 +324,9 @@ namespace Start
             hospital.RequirementType2 = costs[1];
             hospital.RequirementType3 = costs[2];
             hospital.RequirementType4 = costs[3];
-            hospital.HealButton = Button(hospital.gameObject, "ButtonHeal", hospital, "HealSelected");
-            hospital.InstantHealButton = Button(hospital.gameObject, "ButtonInstant", hospital, "HealSelectedInstant");
-            Button(hospital.gameObject, "ButtonSelectAll", hospital, "SelectAll");
+            hospital.HealButton = Button(hospital.gameObject, "ButtonHeal", new EventDelegate(hospital, "HealSelected"));
+            hospital.InstantHealButton = Button(hospital.gameObject, "ButtonInstant", new EventDelegate(hospital, "HealSelectedInstant"));
+            Button(hospital.gameObject, "ButtonSelectAll", new EventDelegate(hospital, "SelectAll"));
             hospital.TaskWidget = TaskWidget(Child(hospital.gameObject, "TaskWidget")).GetComponent<UITaskWidget>();
             hospital.PrefabUnityEntry = EngineLoop.Prefab(() =>
             {
@@ -369,27 +356,16 @@ namespace Start
 
         static GameObject Child(GameObject parent, string name, params Type[] components)
         {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
+            var go = Child(parent, name);
             foreach (var type in components) go.AddComponent(type);
             return go;
         }
 
-        // A screen: hidden until UIView.Show, its tween group empty.
         static GameObject View(GameObject uiRoot, string name, params Type[] components)
         {
-            var go = Child(uiRoot, name, new[] { typeof(UITweenGroup), typeof(UIView) }.Concat(components).ToArray());
-            go.SetActive(false);
+            var go = View(uiRoot, name).gameObject;
+            foreach (var type in components) go.AddComponent(type);
             return go;
-        }
-
-        // A button with its caption, wired as a prefab wires its onClick list.
-        static UIButton Button(GameObject parent, string name, MonoBehaviour target, string method)
-        {
-            var button = Child(parent, name, typeof(UIButton)).GetComponent<UIButton>();
-            Child(button.gameObject, "Label", typeof(UILabel));
-            button.onClick.Add(new EventDelegate(target, method));
-            return button;
         }
 
         // The scene's references into UIViewManager, which Scenes.BuildGameMain adds after the parts:

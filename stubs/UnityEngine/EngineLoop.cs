@@ -330,10 +330,20 @@ namespace UnityEngine
             }
         }
 
+        private static MethodInfo Overload(Type type, string name, Type argType)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+                foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (m.Name == name && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsAssignableFrom(argType)) return m;
+            return null;
+        }
+
         internal static bool Call(MonoBehaviour b, string name, object arg, bool hasArg)
         {
             var m = Find(b.GetType(), name);
             if (m == null) return false;
+            if (arg != null && m.GetParameters().Length == 1 && !m.GetParameters()[0].ParameterType.IsInstanceOfType(arg))
+                m = Overload(b.GetType(), name, arg.GetType()) ?? m;
             var ps = m.GetParameters();
             object[] args = new object[0];
             if (ps.Length == 1)
