@@ -58,6 +58,12 @@ namespace GameServer
             }
         }
 
+        // The parameters of each request received with that action, oldest first.
+        public JObject[] Requests(string action)
+        {
+            return Array.ConvertAll(Received(action), r => r["Params"] as JObject ?? new JObject());
+        }
+
         public void Push(string json)
         {
             JObject message;
