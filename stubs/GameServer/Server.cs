@@ -1,7 +1,8 @@
 // Stand-in for the game server: listens on 127.0.0.1, reads frames (4-byte big-endian length + UTF-8
 // JSON), answers signup with a token, login with the pushes the client waits for (Login,
 // LoginComplete), ping with Pong, every other request with a plain success, and pushes whatever
-// message it is handed to every connected client. It keeps no game rules.
+// message it is handed to every connected client. It keeps no game rules; the requests it received
+// are kept in Received.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,6 +30,8 @@ namespace GameServer
         }
 
         public int Port { get; private set; }
+
+        public readonly List<JObject> Received = new List<JObject>();
 
         public void Start(int port)
         {
@@ -129,6 +132,10 @@ namespace GameServer
             long count = (long?)request["messageCount"] ?? 0;
             JObject parameters = request["Params"] as JObject ?? new JObject();
             string error = null;
+            lock (Received)
+            {
+                Received.Add(request);
+            }
             if (action == "signup")
             {
                 string token = "tok-" + Guid.NewGuid().ToString("N");

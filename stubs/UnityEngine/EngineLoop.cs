@@ -17,7 +17,8 @@
 //                                    of the stand-in assembly) is added, each of its unset serialized fields
 //                                    (public or [SerializeField], not [HideInInspector], not [NonSerialized])
 //                                    of type GameObject gets a blank placeholder child object named after the
-//                                    field; of a Component type, the live object of that type if one exists
+//                                    field; of a Component type, a sibling object named after the field (active
+//                                    or not) carrying that type, else the live object of that type if one exists
 //                                    (project types only, never the component itself, never inside a prefab
 //                                    asset), else a placeholder child carrying that component (a Transform
 //                                    field gets the placeholder's transform; abstract types stay unset).
@@ -286,6 +287,8 @@ namespace UnityEngine
                     if ((!isObject && !typeof(Component).IsAssignableFrom(t)) || (value as Object) != null) continue;
                     if (!isObject && t.Assembly != standIn && !c.owner.isAsset)
                     {
+                        var named = c.owner.transform.parent?.children.Where(s => s.name == f.Name).SelectMany(s => s.gameObject.GetComponents(t)).FirstOrDefault();
+                        if (named != null) { f.SetValue(c, named); continue; }
                         var live = Object.FindObjectsOfType(t).FirstOrDefault(o => o != c);
                         if (live != null) { f.SetValue(c, live); continue; }
                     }

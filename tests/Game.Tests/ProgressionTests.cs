@@ -1,0 +1,75 @@
+using System.Linq;
+using CALTAVIA.Network.Objects;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("EngineLoop")]
+    public class ProgressionTests
+    {
+        // The active object of that name inside the active view of that name.
+        static GameObject Find(string view, string name)
+        {
+            var root = Start.Player.Find(view);
+            return root == null ? null : root.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(go => go.name == name);
+        }
+
+        static bool Tap(string view, string name)
+        {
+            var go = view == null ? Start.Player.Find(name) : Find(view, name);
+            return go != null && UICamera.Tap(go) && TestHost.Run(() => false, 3) == false;
+        }
+
+        static JObject Request(TestHost host, string action)
+        {
+            JObject found = null;
+            TestHost.Run(() =>
+            {
+                lock (host.Server.Received) found = host.Server.Received.LastOrDefault(r => (string)r["action"] == action);
+                return found != null;
+            });
+            return found;
+        }
+
+        static void Push(TestHost host, string key, string data)
+        {
+            host.Server.Push("{\"Type\":\"EVENT\",\"Key\":\"" + key + "\",\"Data\":" + data + "}");
+        }
+
+        static string Label(string view, string name)
+        {
+            var go = Find(view, name);
+            return go != null ? go.GetComponent<UILabel>().text : null;
+        }
+
+        const string Missions = "MissionOverview";
+        const string Quests = "{\"Type\":\"PlayerQuests\",\"Expires\":9999999999999,\"Quests\":[{\"Task\":0,\"Status\":\"READY\",\"Rarity\":\"BASIC\",\"Duration\":60,\"Rewards\":[{\"Type\":\"RESOURCE\",\"Key\":\"TYPE_1\",\"Value\":100}]}]}";
+
+        [Fact]
+        public void MissionIsStartedAndClaimedFromTheMissionOverview()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "QuestPackage", Quests);
+                Assert.True(Tap(null, "MainMenuButtonMission"));
+                Assert.True(Tap(Missions, "TabMissions"));
+                Assert.True(TestHost.Run(() => Label(Missions, "DurationLabel") == "Start (60 min)"));
+
+                Assert.True(Tap(Missions, "ButtonMission"));
+                JObject start = Request(host, "startQuest");
+                Assert.Equal("PlayerQuests", (string)start["Params"]["type"]);
+                Assert.Equal(0, (int)start["Params"]["index"]);
+                Push(host, "QuestStatusUpdate", "{\"Type\":\"PlayerQuests\",\"Index\":0,\"Expires\":9999999999999,\"Task\":5,\"Status\":\"COMPLETED\"}");
+                Assert.True(TestHost.Run(() => Label(Missions, "DurationLabel") == "Completed: claim the reward"));
+
+                Assert.True(Tap(Missions, "ButtonMission"));
+                Assert.NotNull(Request(host, "claimQuest"));
+                Push(host, "QuestComplete", "{\"Type\":\"PlayerQuests\",\"Index\":0,\"Expires\":9999999999999,\"Rewards\":{\"TYPE_1\":100}}");
+                Assert.True(TestHost.Run(() => Find(Missions, "ButtonMission") == null));
+            }
+        }
+    }
+}
