@@ -7,7 +7,8 @@ namespace Start
     // The stand-ins of the touch screen and the renderer: "screen" prints what is visible (the
     // active views and their labels' text), "tap NAME" touches the named object as NGUI delivers a
     // touch, "type NAME TEXT" enters text into an input and submits it, "push JSON" has the
-    // stand-in server push a message.
+    // stand-in server push a message, "answer ACTION JSON" has it push the message in answer to
+    // the next request of that action, before its reply.
     public static class Player
     {
         public static void Execute(string command, GameServer.Server server)
@@ -35,10 +36,13 @@ namespace Start
                 case "push":
                     server.Push(command.Trim().Substring(4).Trim());
                     break;
+                case "answer":
+                    if (parts.Length > 2) server.PushOnRequest(parts[1], parts[2]);
+                    break;
                 case "":
                     break;
                 default:
-                    Console.WriteLine("commands: screen | tap NAME | type NAME TEXT | push JSON");
+                    Console.WriteLine("commands: screen | tap NAME | type NAME TEXT | push JSON | answer ACTION JSON");
                     break;
             }
         }

@@ -9,6 +9,7 @@ namespace Start
         static partial void BuildProgression(GameObject uiRoot)
         {
             Progression.Missions(uiRoot);
+            Progression.Suggestion(uiRoot);
         }
 
         static class Progression
@@ -86,6 +87,13 @@ namespace Start
                 var animator = new GameObject("MissionCompleteAnimator");
                 animator.transform.SetParent(uiRoot.transform);
                 animator.AddComponent<UIMissionCompleteAnimator>();
+            }
+
+            public static void Suggestion(GameObject uiRoot)
+            {
+                var suggestion = Button(uiRoot, "QuestSuggestion", () => UIViewManager.Instance.ShowGuideForRecommendedAchievement());
+                suggestion.gameObject.AddComponent<UILabel>();
+                suggestion.gameObject.AddComponent<UIQuestSuggestion>();
             }
 
             static GameObject RewardRow()

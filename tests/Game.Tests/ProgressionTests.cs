@@ -12,13 +12,14 @@ namespace Game.Tests
         // The active object of that name inside the active view of that name.
         static GameObject Find(string view, string name)
         {
+            if (view == null) return Start.Player.Find(name);
             var root = Start.Player.Find(view);
             return root == null ? null : root.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(go => go.name == name);
         }
 
         static bool Tap(string view, string name)
         {
-            var go = view == null ? Start.Player.Find(name) : Find(view, name);
+            var go = Find(view, name);
             return go != null && UICamera.Tap(go) && TestHost.Run(() => false, 3) == false;
         }
 
@@ -69,6 +70,36 @@ namespace Game.Tests
                 Assert.NotNull(Request(host, "claimQuest"));
                 Push(host, "QuestComplete", "{\"Type\":\"PlayerQuests\",\"Index\":0,\"Expires\":9999999999999,\"Rewards\":{\"TYPE_1\":100}}");
                 Assert.True(TestHost.Run(() => Find(Missions, "ButtonMission") == null));
+            }
+        }
+
+        static string Details(string category, string rows)
+        {
+            return "{\"Type\":\"EVENT\",\"Key\":\"AchievementDetails\",\"Data\":{\"Category\":\"" + category + "\",\"SequenceId\":1,\"Buffer\":" + rows + "}}";
+        }
+
+        [Fact]
+        public void AchievementIsClaimedAndTheSuggestionGuidesToTheMissions()
+        {
+            using (var host = new TestHost())
+            {
+                host.Server.PushOnRequest("achievementGet", Details("completed", "[[7,\"count\",\"unit_factory\",1,100,0,0,0,0,10,5,\"buildings\"]]"));
+                host.Server.PushOnRequest("achievementGet", Details("other", "[[8,\"completed\",\"\",3,0,100,0,0,0,0,0,\"other\"]]"));
+                host.StartGame();
+                Assert.True(TestHost.Run(() => Label(null, "QuestSuggestion") == "Complete 3 missions"));
+
+                Assert.True(Tap(null, "MainMenuButtonMission"));
+                Assert.Equal("Build 1 unit_factory", Find(Missions, "ButtonClaim").GetComponentInParent<UIAchievementEntry>().Title.text);
+                host.Server.PushOnRequest("achievementGet", Details("completed", "null"));
+                host.Server.PushOnRequest("achievementGet", Details("other", "[[8,\"completed\",\"\",3,0,100,0,0,0,0,0,\"other\"]]"));
+                Assert.True(Tap(Missions, "ButtonClaim"));
+                Assert.Equal(7, (int)Request(host, "achievementClaim")["Params"]["achievementId"]);
+                Assert.True(TestHost.Run(() => Find(Missions, "ButtonClaim") == null && Find(Missions, "ButtonGoto") != null));
+
+                Assert.True(Tap(Missions, "ButtonClose"));
+                Assert.True(TestHost.Run(() => Start.Player.Find(Missions) == null));
+                Assert.True(Tap(null, "QuestSuggestion"));
+                Assert.True(TestHost.Run(() => Find(Missions, "Missions") != null && Find(Missions, "Achievements") == null));
             }
         }
     }
