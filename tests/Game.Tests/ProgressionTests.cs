@@ -46,6 +46,7 @@ namespace Game.Tests
         }
 
         const string Missions = "MissionOverview";
+        const string Events = "EventOverview";
         const string Quests = "{\"Type\":\"PlayerQuests\",\"Expires\":9999999999999,\"Quests\":[{\"Task\":0,\"Status\":\"READY\",\"Rarity\":\"BASIC\",\"Duration\":60,\"Rewards\":[{\"Type\":\"RESOURCE\",\"Key\":\"TYPE_1\",\"Value\":100}]}]}";
 
         [Fact]
@@ -100,6 +101,34 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => Start.Player.Find(Missions) == null));
                 Assert.True(Tap(null, "QuestSuggestion"));
                 Assert.True(TestHost.Run(() => Find(Missions, "Missions") != null && Find(Missions, "Achievements") == null));
+            }
+        }
+
+        [Fact]
+        public void EventOverviewShowsTheRunningEventClaimsRewardsAndOpensItsHighscore()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                long now = GameApi.Instance.GetServerTime();
+                Push(host, "GameEventStatus", "{\"Schedule\":[],\"Claim\":[4]}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.ClaimableEvents.Count == 1));
+                Assert.True(Tap(null, "MainMenuButtonEvents"));
+                Assert.Equal("4", (string)Request(host, "claimEventRewards")["Params"]["eventIds"]);
+                Assert.Equal("player", (string)Request(host, "eventOverview")["Params"]["eventClass"]);
+                Push(host, "GameEventOverview", "{\"EventClass\":\"player\",\"Values\":["
+                    + "{\"Id\":5,\"EventKey\":\"gathering\",\"Start\":" + (now - 3600000) + ",\"End\":" + (now + 3600000) + ",\"Points\":150,\"Position\":3},"
+                    + "{\"Id\":4,\"EventKey\":\"gathering\",\"Start\":" + (now - 9600000) + ",\"End\":" + (now - 7200000) + ",\"Points\":600,\"Position\":2}]}");
+                Assert.True(TestHost.Run(() => Label(Events, "EventCurrentPointsLabel") == "150 points"));
+                Assert.Equal("Gathering", Label(Events, "EventTaskLabel"));
+                Assert.Equal("Rank 2", Label(Events, "LastEventRankLabel"));
+                Assert.Equal(new[] { "Reached", "Not reached yet" }, Start.Player.Find(Events).GetComponentsInChildren<UIPointRewardEntry>().Select(r => r.UnlockedLabel.text));
+
+                Assert.True(Tap(Events, "ButtonHighscore"));
+                Assert.Equal(5, (long)Request(host, "eventHighscore")["Params"]["id"]);
+                Push(host, "GameEventHighscore", "{\"Id\":5,\"Values\":[[9,\"Vito\",900,0,\"\"],[1,\"Player1\",150,0,\"\"]]}");
+                Assert.True(TestHost.Run(() => Find("EventHighscoreView", "2") != null));
+                Assert.Equal("Player1", Find("EventHighscoreView", "2").GetComponent<UIHighscoreEntry>().NameLabel.text);
             }
         }
     }
