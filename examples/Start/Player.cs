@@ -8,7 +8,7 @@ namespace Start
     // active views and their labels' text), "tap NAME" touches the named object as NGUI delivers a
     // touch, "type NAME TEXT" enters text into an input and submits it, "push JSON" has the
     // stand-in server push a message, "answer ACTION JSON" has it push the message in answer to
-    // the next request of that action, before its reply.
+    // the next request of that action, before its reply; "back" presses the device's back key.
     public static class Player
     {
         public static void Execute(string command, GameServer.Server server)
@@ -33,6 +33,10 @@ namespace Start
                     field.value = parts[2];
                     field.Submit();
                     break;
+                case "back":
+                    Input.Press(KeyCode.Escape);
+                    Input.Release(KeyCode.Escape);
+                    break;
                 case "push":
                     server.Push(command.Trim().Substring(4).Trim());
                     break;
@@ -42,7 +46,7 @@ namespace Start
                 case "":
                     break;
                 default:
-                    Console.WriteLine("commands: screen | tap NAME | type NAME TEXT | push JSON | answer ACTION JSON");
+                    Console.WriteLine("commands: screen | tap NAME | type NAME TEXT | back | push JSON | answer ACTION JSON");
                     break;
             }
         }
@@ -57,15 +61,27 @@ namespace Start
         public static string Screen()
         {
             var lines = new System.Text.StringBuilder();
+            UISwitchMapView map = UISwitchMapView.Instance;
+            if (map != null)
+                Section(lines, map.IsWorldView ? "world map" : "base view", map.IsWorldView ? map.WorldUiRootObject : map.BaseUiRootObject);
             foreach (UIView view in UIView.ActiveViews.Where(v => v != null && v.gameObject.activeInHierarchy))
-            {
-                lines.AppendLine("[" + view.name + "]");
-                foreach (UILabel label in view.GetComponentsInChildren<UILabel>())
-                {
-                    if (!string.IsNullOrEmpty(label.text)) lines.AppendLine("  " + label.name + ": " + label.text);
-                }
-            }
+                Section(lines, view.name, view.gameObject);
+            if (UIOverlay.Instance != null && UIOverlay.Instance.IsShowing)
+                Section(lines, "dialog", UIOverlay.Instance.gameObject);
+            UINotificationController notifications = UnityEngine.Object.FindObjectOfType<UINotificationController>();
+            if (notifications != null && notifications.transform.childCount > 0)
+                Section(lines, "notifications", notifications.gameObject);
             return lines.Length > 0 ? lines.ToString().TrimEnd() : "(no view is shown)";
+        }
+
+        static void Section(System.Text.StringBuilder lines, string title, GameObject root)
+        {
+            if (root == null || !root.activeInHierarchy) return;
+            lines.AppendLine("[" + title + "]");
+            foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
+            {
+                if (!string.IsNullOrEmpty(label.text)) lines.AppendLine("  " + label.name + ": " + label.text);
+            }
         }
     }
 }
