@@ -198,7 +198,7 @@ namespace Start
                 Button(go, "ButtonClose", new EventDelegate(titles, "Hide"));
                 titles.Table = Table(go, "Table");
                 titles.ScrollView = titles.Table.transform.parent.GetComponent<UIScrollView>();
-                titles.EntryPrefab = EngineLoop.Prefab(() => TitleRow(new GameObject("Title")));
+                titles.EntryPrefab = EngineLoop.Prefab(() => TitleRow(new GameObject("Title")).gameObject);
                 titles.TitlePositive = TitleRow(Child(go, "TitlePositive"));
                 titles.TitleNegative = TitleRow(Child(go, "TitleNegative"));
             }
