@@ -131,5 +131,35 @@ namespace Game.Tests
                 Assert.Equal("Player1", Find("EventHighscoreView", "2").GetComponent<UIHighscoreEntry>().NameLabel.text);
             }
         }
+
+        [Fact]
+        public void HighscoresShowTheRanksAndMostWantedTheBounties()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Assert.True(Tap(null, "MainMenuButtonHighscore"));
+                Assert.Equal("alliance", (string)Request(host, "getHighScore")["Params"]["type"]);
+                Push(host, "HighscoreRealtime", "{\"Type\":\"alliance\",\"Region\":\"all\",\"Snapshot\":7,\"Records\":[{\"AllianceId\":3,\"AllianceName\":\"Corleone\",\"MemberCount\":12,\"Position\":1,\"LastPosition\":2,\"Power\":5000}]}");
+                Assert.True(TestHost.Run(() => Find("HighscoreView", "1") != null));
+                var alliance = Find("HighscoreView", "1").GetComponent<UIHighscoreEntryAlliance>();
+                Assert.Equal("Corleone", alliance.AllianceLabel.text);
+                Assert.Equal("12/100", alliance.AllianceMemberLabel.text);
+                Assert.Equal("+1", alliance.DeltaLabel.text);
+
+                Assert.True(Tap("HighscoreView", "TabOwn"));
+                Assert.NotNull(Request(host, "getPersonalHighScore"));
+                Push(host, "HighscorePersonal", "{\"Region\":\"all\",\"Data\":[[1,42,900,\"Player1\",0,\"\"]]}");
+                Assert.True(TestHost.Run(() => Find("HighscoreView", "42") != null));
+                Assert.Equal("Player1", Find("HighscoreView", "42").GetComponent<UIHighscoreEntry>().NameLabel.text);
+
+                Assert.True(Tap(null, "MainMenuButtonMostWanted"));
+                Assert.Null(Request(host, "getMostWantedList")["Params"]["coequal"]);
+                Push(host, "MostWantedList", "{\"Coequal\":false,\"Entries\":[{\"Id\":9,\"Name\":\"Vito\",\"Portrait\":1,\"Power\":100,\"WantedPoints\":30,\"BountyTypeAll\":2500,\"X\":4,\"Y\":5}]}");
+                Assert.True(TestHost.Run(() => Label("MostWanted", "CoordsLabel") == "X: 4 Y: 5"));
+                Assert.Equal("1.", Label("MostWanted", "RankLabel"));
+                Assert.Equal("Bounty: 2,500", Label("MostWanted", "BountyLabel"));
+            }
+        }
     }
 }
