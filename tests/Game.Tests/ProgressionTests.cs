@@ -161,5 +161,36 @@ namespace Game.Tests
                 Assert.Equal("Bounty: 2,500", Label("MostWanted", "BountyLabel"));
             }
         }
+
+        static string Poll(long now, bool voted, int votesA)
+        {
+            return "{\"Id\":3,\"Title\":\"Best car\",\"Description\":\"Which car is the best?\",\"Start\":" + (now - 3600000) + ",\"End\":" + (now + 3600000)
+                + ",\"DidVote\":" + (voted ? "true" : "false") + ",\"Options\":[{\"Label\":\"Sedan\",\"Votes\":" + votesA + "},{\"Label\":\"Coupe\",\"Votes\":1}],\"Rewards\":[]}";
+        }
+
+        [Fact]
+        public void PollIsVotedOnAndShowsTheResult()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                long now = GameApi.Instance.GetServerTime();
+                Push(host, "PollCurrent", "{\"Update\":false,\"Polls\":[" + Poll(now, false, 2) + "]}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.Polls.Length == 1));
+                Assert.True(Tap(null, "MainMenuButtonPolls"));
+                Assert.Equal("Best car", Label("PollView", "PollTitle"));
+                Assert.False(Find("PollView", "ButtonVote").GetComponent<UIButton>().isEnabled);
+
+                Assert.True(Tap("PollView", "Option(Clone)"));
+                Assert.True(Tap("PollView", "ButtonVote"));
+                JObject vote = Request(host, "voteOnPoll");
+                Assert.Equal(3, (long)vote["Params"]["pollId"]);
+                Assert.Equal(0, (int)vote["Params"]["optionIndex"]);
+                Push(host, "PollCurrent", "{\"Update\":true,\"Polls\":[" + Poll(now, true, 3) + "]}");
+                Assert.True(TestHost.Run(() => Find("PollView", "VotedLabel") != null));
+                Assert.Null(Find("PollView", "ButtonVote"));
+                Assert.Equal(new[] { "75%", "25%" }, Start.Player.Find("PollView").GetComponentsInChildren<UIPollOption>().Select(o => o.PercentLabel.text));
+            }
+        }
     }
 }
