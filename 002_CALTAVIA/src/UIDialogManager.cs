@@ -27,4 +27,14 @@ public partial class UIDialogManager : MonoBehaviour
     private static System.Action<bool> boa;
     private static System.Action<bool> bob;
     private static System.Action<bool> boc;
+
+    public UIDialogManager()
+    {
+        UIRootDialogDefinition[] definitions = new UIRootDialogDefinition[22];
+        for (int i = 0; i < definitions.Length; i++)
+        {
+            definitions[i] = CreatePveStory(i + 1);
+        }
+        Definitions = definitions;
+    }
 }

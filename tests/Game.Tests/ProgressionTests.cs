@@ -192,5 +192,24 @@ namespace Game.Tests
                 Assert.Equal(new[] { "75%", "25%" }, Start.Player.Find("PollView").GetComponentsInChildren<UIPollOption>().Select(o => o.PercentLabel.text));
             }
         }
+
+        [Fact]
+        public void StoryDialogShowsOnStoryProgressAndIsAcknowledgedOnTheServer()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "StoryProgress", "{\"Id\":\"pve_1\"}");
+                Assert.True(TestHost.Run(() => UIOverlay.Instance.IsShowing));
+                Assert.Equal("A new face in town. Show the street what you can do.", UIOverlay.Instance.Dialog.Label.text);
+
+                Assert.True(TestHost.Run(() => UIOverlay.Instance.Dialog.TweenSpeechbubble.EndState));
+                Assert.True(Tap("Overlay", "Dialog"));
+                JObject acknowledge = Request(host, "acknowledgeDialog");
+                Assert.Equal("story_1", (string)acknowledge["Params"]["key"]);
+                Push(host, "DialogChanged", "{\"Key\":\"story_1\",\"Deleted\":false}");
+                Assert.True(TestHost.Run(() => !UIOverlay.Instance.IsShowing && GameApi.Instance.IsDialogAcknowledged("story_1")));
+            }
+        }
     }
 }
