@@ -23,12 +23,12 @@ namespace Game.Tests
             return go != null && UICamera.Tap(go) && TestHost.Run(() => false, 3) == false;
         }
 
-        static JObject Request(TestHost host, string action)
+        static JObject Request(TestHost host, string action, string param = null)
         {
             JObject found = null;
             TestHost.Run(() =>
             {
-                lock (host.Server.Received) found = host.Server.Received.LastOrDefault(r => (string)r["action"] == action);
+                lock (host.Server.Received) found = host.Server.Received.LastOrDefault(r => (string)r["action"] == action && (param == null || r["Params"][param] != null));
                 return found != null;
             });
             return found;
@@ -50,7 +50,7 @@ namespace Game.Tests
         const string Quests = "{\"Type\":\"PlayerQuests\",\"Expires\":9999999999999,\"Quests\":[{\"Task\":0,\"Status\":\"READY\",\"Rarity\":\"BASIC\",\"Duration\":60,\"Rewards\":[{\"Type\":\"RESOURCE\",\"Key\":\"TYPE_1\",\"Value\":100}]}]}";
 
         [Fact]
-        public void MissionIsStartedAndClaimedFromTheMissionOverview()
+        public void MissionIsStartedClaimedAndRefreshedWithAnItem()
         {
             using (var host = new TestHost())
             {
@@ -71,6 +71,14 @@ namespace Game.Tests
                 Assert.NotNull(Request(host, "claimQuest"));
                 Push(host, "QuestComplete", "{\"Type\":\"PlayerQuests\",\"Index\":0,\"Expires\":9999999999999,\"Rewards\":{\"TYPE_1\":100}}");
                 Assert.True(TestHost.Run(() => Find(Missions, "ButtonMission") == null));
+
+                Push(host, "ItemChange", "{\"UserId\":" + GameApi.Instance.PlayerId + ",\"Key\":\"daily_quest_refresh\",\"NewValue\":1,\"OldValue\":0}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.GetInventoryItemCount("daily_quest_refresh") == 1));
+                Assert.True(Tap(Missions, "ButtonRefreshMissions"));
+                Assert.True(Tap("ModalConfirmation", "ButtonConfirm"));
+                Assert.Equal("daily_quest_refresh", (string)Request(host, "refreshQuests", "overrideItem")["Params"]["overrideItem"]);
+                Push(host, "QuestPackage", Quests.Replace("9999999999999", "9999999999998"));
+                Assert.True(TestHost.Run(() => Label(Missions, "DurationLabel") == "Start (60 min)"));
             }
         }
 
@@ -209,6 +217,122 @@ namespace Game.Tests
                 Assert.Equal("story_1", (string)acknowledge["Params"]["key"]);
                 Push(host, "DialogChanged", "{\"Key\":\"story_1\",\"Deleted\":false}");
                 Assert.True(TestHost.Run(() => !UIOverlay.Instance.IsShowing && GameApi.Instance.IsDialogAcknowledged("story_1")));
+            }
+        }
+
+        [Fact]
+        public void QuestUpdatesOfAReplacedPackageAreDroppedAndARunningMissionWaitsForItsTask()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "QuestPackage", Quests);
+                Assert.True(Tap(null, "MainMenuButtonMission"));
+                Assert.True(Tap(Missions, "TabMissions"));
+                Push(host, "QuestStatusUpdate", "{\"Type\":\"PlayerQuests\",\"Index\":0,\"Expires\":1234,\"Task\":5,\"Status\":\"COMPLETED\"}");
+                Push(host, "QuestStatusUpdate", "{\"Type\":\"PlayerQuests\",\"Index\":0,\"Expires\":9999999999999,\"Task\":5,\"Status\":\"RUNNING\"}");
+                long end = GameApi.Instance.GetServerTime() + 600000;
+                Push(host, "TaskAdded", "{\"Id\":5,\"Type\":\"QuestPlayerQuests\",\"Start\":0,\"Speedup\":0,\"End\":" + end + ",\"Params\":[]}");
+                Assert.True(TestHost.Run(() => Label(Missions, "DurationLabel").StartsWith("Running: ")));
+                Assert.Equal(QuestStatusType.RUNNING, GameApi.Instance.PlayerQuests.Quests[0].Status);
+                Assert.False(Find(Missions, "ButtonMission").GetComponent<UIButton>().isEnabled);
+                Assert.Equal("", Label("MainMenuButtonMission", "Count"));
+
+                Push(host, "QuestStatusUpdate", "{\"Type\":\"PlayerQuests\",\"Index\":0,\"Expires\":9999999999999,\"Task\":5,\"Status\":\"COMPLETED\"}");
+                Assert.True(TestHost.Run(() => Label("MainMenuButtonMission", "Count") == "1"));
+                Assert.True(Find(Missions, "ButtonMission").GetComponent<UIButton>().isEnabled);
+            }
+        }
+
+        [Fact]
+        public void AchievementSuggestionIsTheLowestPriorityAndOnlyARequestedListIsPublished()
+        {
+            using (var host = new TestHost())
+            {
+                host.Server.PushOnRequest("achievementGet", Details("buildings", "[[1,\"level\",\"hq\",2,0,0,0,0,0,0,0,\"buildings\",5]]"));
+                host.Server.PushOnRequest("achievementGet", Details("research", "[[2,\"level\",\"spying\",1,0,0,0,0,0,0,0,\"research\",3]]"));
+                host.StartGame();
+                Assert.True(TestHost.Run(() => GameApi.Instance.Achievements.SuggestedId == 2));
+                Assert.Equal("Research spying to level 1", Label(null, "QuestSuggestion"));
+
+                Push(host, "AchievementDetails", "{\"Category\":\"other\",\"SequenceId\":2,\"Buffer\":[[3,\"completed\",\"\",3,0,0,0,0,0,0,0,\"other\",1]]}");
+                Push(host, "QuestPackage", Quests);
+                Assert.True(TestHost.Run(() => GameApi.Instance.PlayerQuests.Quests.Length == 1));
+                Assert.Equal(2, GameApi.Instance.Achievements.SuggestedId);
+                host.Server.PushOnRequest("achievementGet", Details("other", "[[3,\"completed\",\"\",3,0,0,0,0,0,0,0,\"other\",1]]"));
+                Push(host, "AchievementUnlocked", "{\"Id\":2,\"Category\":\"research\",\"Key\":\"spying\",\"Type\":\"level\",\"Value\":1}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.Achievements.SuggestedId == 3));
+                Assert.Equal("Complete 3 missions", Label(null, "QuestSuggestion"));
+                Assert.Empty(GameApi.Instance.Achievements.Research);
+            }
+        }
+
+        [Fact]
+        public void EventClaimsFollowTheStatusUpdatesAndRankRewardsAreGroupedInRanges()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "GameEventStatusUpdated", "{\"Id\":7,\"Level\":2,\"ClaimedLevel\":1,\"Rank\":0,\"ClaimedRank\":0}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.ClaimableEvents.Contains(7)));
+                Push(host, "GameEventStatusUpdated", "{\"Id\":7,\"Level\":2,\"ClaimedLevel\":2,\"Rank\":0,\"ClaimedRank\":0}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.ClaimableEvents.Count == 0));
+
+                long now = GameApi.Instance.GetServerTime();
+                string running = "{\"Id\":5,\"EventKey\":\"gathering\",\"Start\":" + (now - 3600000) + ",\"End\":" + (now + 3600000) + ",\"Points\":150,\"Position\":3}";
+                Assert.True(Tap(null, "MainMenuButtonEvents"));
+                Push(host, "GameEventOverview", "{\"EventClass\":\"alliance\",\"Values\":[" + running.Replace("gathering", "alliance_power") + "]}");
+                Assert.True(TestHost.Run(() => Find(Events, "NoEventObject") != null));
+                Push(host, "GameEventOverview", "{\"EventClass\":\"player\",\"Values\":[" + running + "]}");
+                Assert.True(TestHost.Run(() => Find(Events, "NoEventObject") == null));
+                Assert.True(Tap(Events, "ButtonRankRewards"));
+                Assert.Equal(new[] { "Ranks 1 to 9", "Rank 10" }, Start.Player.Find("EventRewardsDetail").GetComponentsInChildren<Transform>().Where(t => t.name == "Ranks(Clone)").Select(t => t.GetComponentInChildren<UILabel>().text));
+            }
+        }
+
+        [Fact]
+        public void StoriesShowOnlyAtTheirProgressAndTutorialsAreSwitchedOffOnTheServer()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                var dialogs = Object.FindObjectOfType<UIDialogManager>();
+                Assert.True(TestHost.Run(() => dialogs.TutorialEnabled));
+                Push(host, "StoryProgress", "{\"Id\":\"pve_1\"}");
+                Push(host, "StoryProgress", "{\"Id\":\"pve_2\"}");
+                Assert.True(TestHost.Run(() => UIDialogManager.UIRootDialogDefinition.Current != null && UIDialogManager.UIRootDialogDefinition.Current.Key == "story_2"));
+                Assert.True(TestHost.Run(() => UIOverlay.Instance.Dialog.Label.text == "The gang next door noticed you. Teach them some respect."));
+
+                dialogs.TutorialEnabled = false;
+                JObject off = Request(host, "acknowledgeDialog");
+                Assert.Equal("__no_tut", (string)off["Params"]["key"]);
+                Push(host, "DialogChanged", "{\"Key\":\"__no_tut\",\"Deleted\":false}");
+                Push(host, "DialogChanged", "{\"Key\":\"story_2\",\"Deleted\":false}");
+                Assert.True(TestHost.Run(() => UIDialogManager.UIRootDialogDefinition.Current == null));
+                Assert.False(dialogs.TutorialEnabled);
+                Push(host, "DialogChanged", "{\"Key\":\"__no_tut\",\"Deleted\":true}");
+                Assert.True(TestHost.Run(() => dialogs.TutorialEnabled));
+            }
+        }
+
+        [Fact]
+        public void AnOpenPollIsShownBeforeAClosedOne()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                long now = GameApi.Instance.GetServerTime();
+                string closed = Poll(now - 7200000, false, 2).Replace("\"Id\":3", "\"Id\":4").Replace("Best car", "Best gun");
+                Push(host, "PollCurrent", "{\"Update\":false,\"Polls\":[" + closed + "," + Poll(now, false, 2) + "]}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.Polls.Length == 2));
+                Assert.True(Tap(null, "MainMenuButtonPolls"));
+                Assert.Equal("Best car", Label("PollView", "PollTitle"));
+                Assert.Equal("Poll 2 of 2", Label("PollView", "PagerLabel"));
+
+                Assert.True(Tap("PollView", "ButtonNext"));
+                Assert.Equal("Best gun", Label("PollView", "PollTitle"));
+                Assert.Equal("This poll is closed.", Label("PollView", "StatusLabel"));
+                Assert.Null(Find("PollView", "ButtonVote"));
             }
         }
     }
