@@ -2,7 +2,7 @@
 // JSON), answers signup with a token, login with the pushes the client waits for (Login,
 // LoginComplete), ping with Pong, every other request with a plain success, and pushes whatever
 // message it is handed to every connected client, or to the client of the next request of an
-// action before the reply to it. It keeps no game rules; the requests it received are kept in Received.
+// action before the reply to it; it keeps the requests it received (Received). It keeps no game rules.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +22,7 @@ namespace GameServer
         private readonly X509Certificate2 certificate;
         private readonly Dictionary<string, JObject> accounts = new Dictionary<string, JObject>();
         private readonly List<Stream> clients = new List<Stream>();
+        private readonly List<JObject> received = new List<JObject>();
         private TcpListener listener;
 
         public Server(X509Certificate2 certificate = null)
@@ -31,7 +32,6 @@ namespace GameServer
 
         public int Port { get; private set; }
 
-        public readonly List<JObject> Received = new List<JObject>();
         private readonly List<KeyValuePair<string, JObject>> onRequest = new List<KeyValuePair<string, JObject>>();
 
         public void Start(int port)
@@ -49,6 +49,15 @@ namespace GameServer
             {
                 clients.ForEach(c => c.Dispose());
                 clients.Clear();
+            }
+        }
+
+        // The requests received so far with this action, oldest first.
+        public JObject[] Received(string action)
+        {
+            lock (received)
+            {
+                return received.FindAll(r => (string)r["action"] == action).ToArray();
             }
         }
 
@@ -131,7 +140,12 @@ namespace GameServer
                 while ((text = ReadFrame(stream)) != null && text != "quit")
                 {
                     Console.WriteLine("<- " + text);
-                    Answer(stream, JObject.Parse(text));
+                    JObject request = JObject.Parse(text);
+                    lock (received)
+                    {
+                        received.Add(request);
+                    }
+                    Answer(stream, request);
                 }
             }
             catch (Exception e)
@@ -153,10 +167,6 @@ namespace GameServer
             long count = (long?)request["messageCount"] ?? 0;
             JObject parameters = request["Params"] as JObject ?? new JObject();
             string error = null;
-            lock (Received)
-            {
-                Received.Add(request);
-            }
             if (action == "signup")
             {
                 string token = "tok-" + Guid.NewGuid().ToString("N");

@@ -28,7 +28,7 @@ namespace Game.Tests
             JObject found = null;
             TestHost.Run(() =>
             {
-                lock (host.Server.Received) found = host.Server.Received.LastOrDefault(r => (string)r["action"] == action && (param == null || r["Params"][param] != null));
+                found = host.Server.Received(action).LastOrDefault(r => param == null || r["Params"][param] != null);
                 return found != null;
             });
             return found;
