@@ -30,6 +30,8 @@ namespace GameServer
 
         public int Port { get; private set; }
 
+        public event Action<JObject> OnRequest;
+
         public void Start(int port)
         {
             listener = new TcpListener(IPAddress.Loopback, port);
@@ -125,6 +127,7 @@ namespace GameServer
 
         private void Answer(Stream stream, JObject request)
         {
+            if (OnRequest != null) OnRequest(request);
             string action = (string)request["action"];
             long count = (long?)request["messageCount"] ?? 0;
             JObject parameters = request["Params"] as JObject ?? new JObject();

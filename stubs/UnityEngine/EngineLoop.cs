@@ -17,7 +17,9 @@
 //                                    of the stand-in assembly) is added, each of its unset serialized fields
 //                                    (public or [SerializeField], not [HideInInspector], not [NonSerialized])
 //                                    of type GameObject gets a blank placeholder child object named after the
-//                                    field; of a Component type, the live object of that type if one exists
+//                                    field; of a Component type, a scene object (active or not; within a prefab
+//                                    asset, of that asset) named after the field carrying that type (project
+//                                    types only, the owner's own children first), else the live object of that type if one exists
 //                                    (project types only, never the component itself, never inside a prefab
 //                                    asset), else a placeholder child carrying that component (a Transform
 //                                    field gets the placeholder's transform; abstract types stay unset).
@@ -284,18 +286,39 @@ namespace UnityEngine
                     if (!refs || c.destroyed || f.IsDefined(typeof(HideInInspector), true)) continue;
                     bool isObject = t == typeof(GameObject);
                     if ((!isObject && !typeof(Component).IsAssignableFrom(t)) || (value as Object) != null) continue;
+                    if (!isObject && t.Assembly != standIn)
+                    {
+                        var named = Named(c, f.Name, t);
+                        if (named != null) { f.SetValue(c, named); continue; }
+                    }
                     if (!isObject && t.Assembly != standIn && !c.owner.isAsset)
                     {
                         var live = Object.FindObjectsOfType(t).FirstOrDefault(o => o != c);
                         if (live != null) { f.SetValue(c, live); continue; }
                     }
                     if (t.IsAbstract) continue;
-                    var holder = new GameObject(f.Name);
+                    var holder = c.owner.isAsset ? Prefab(() => new GameObject(f.Name)) : new GameObject(f.Name);
                     holder.placeholder = true;
                     holder.transform.SetParentInternal(c.owner.transform, false);
                     f.SetValue(c, isObject ? holder : t == typeof(Transform) ? holder.transform : (object)holder.AddComponent(t));
                 }
             }
+        }
+
+        private static Component Named(Component c, string name, Type t)
+        {
+            var root = c.owner.transform;
+            while (root.parent != null) root = root.parent;
+            var scope = c.owner.isAsset ? root.gameObject.Tree(true) : Objects.Where(go => !go.destroyed);
+            return scope.Where(go => go.name == name && !go.placeholder)
+                .OrderBy(go => Within(go.transform, c.owner.transform) ? 0 : 1)
+                .Select(go => go.GetComponent(t)).FirstOrDefault(o => o != null && o != c);
+        }
+
+        private static bool Within(Transform t, Transform ancestor)
+        {
+            for (; t != null; t = t.parent) if (t == ancestor) return true;
+            return false;
         }
 
         internal static MethodInfo Find(Type type, string name)

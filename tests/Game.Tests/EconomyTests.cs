@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("EngineLoop")]
+    public class EconomyTests
+    {
+        [Fact]
+        public void InventoryListsOwnedItemsByCategoryAndUsesOneOrMany()
+        {
+            using (var host = new TestHost())
+            {
+                var requests = Requests(host);
+                host.StartGame();
+                Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "type1_1000", NewValue = 5, OldValue = 0 });
+                Assert.True(TestHost.Run(() => GameApi.Instance.GetInventoryItemCount("type1_1000") == 5));
+
+                Tap("MainMenuButtonInventory");
+                Tap("TabMyItems");
+                Tap("TabResource");
+                GameObject cell = null;
+                Assert.True(TestHost.Run(() => (cell = Start.Player.Find("type1_1000")) != null));
+                Assert.Equal("5", cell.transform.Find("ItemCountLabel").GetComponent<UILabel>().text);
+
+                Assert.True(UICamera.Tap(cell.transform.Find("UseButton").gameObject));
+                Assert.Equal(1, (int)Request(requests, "useItem", r => (string)r["itemKey"] == "type1_1000")["count"]);
+
+                var use = cell.transform.Find("UseButton").gameObject;
+                use.SendMessage("OnPress", true);
+                UIUseMultipleItems many = null;
+                Assert.True(TestHost.Run(() => (many = UnityEngine.Object.FindObjectOfType<UIUseMultipleItems>()) != null));
+                EngineLoop.Step();
+                many.ValueSlider.Slider.value = 1f;
+                Tap("UseButton", many.gameObject);
+                Assert.Equal(5, (int)Request(requests, "useItem", r => (int)r["count"] > 1)["count"]);
+            }
+        }
+
+        static ConcurrentQueue<JObject> Requests(TestHost host)
+        {
+            var requests = new ConcurrentQueue<JObject>();
+            host.Server.OnRequest += r => requests.Enqueue(r);
+            return requests;
+        }
+
+        static JObject Request(ConcurrentQueue<JObject> requests, string action, Func<JObject, bool> match = null)
+        {
+            JObject found = null;
+            TestHost.Run(() => (found = requests.Where(r => (string)r["action"] == action).Select(r => (JObject)r["Params"]).FirstOrDefault(p => match == null || match(p))) != null);
+            Assert.True(found != null, "no request " + action);
+            return found;
+        }
+
+        static void Push(TestHost host, string key, object data)
+        {
+            host.Server.Push(JsonConvert.SerializeObject(new { Type = "EVENT", Key = key, Data = data }));
+        }
+
+        static void Tap(string name, GameObject within = null)
+        {
+            GameObject target = null;
+            EngineLoop.Step();
+            TestHost.Run(() => (target = within != null ? within.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(go => go.name == name) : Start.Player.Find(name)) != null, 100);
+            Assert.True(target != null && UICamera.Tap(target), "cannot tap " + name);
+        }
+    }
+}
