@@ -11,6 +11,7 @@ namespace Start
         {
             var menu = Menu(uiRoot);
             MenuButton(menu, "MainMenuButtonInventory", () => UIViewManager.Instance.ShowInventory());
+            MenuButton(menu, "MainMenuButtonStore", () => UIViewManager.Instance.ShowPremiumStore());
 
             var inventory = View(uiRoot, "InventoryView", true, typeof(UIUserInventoryList)).GetComponent<UIUserInventoryList>();
             inventory.ItemCellHeight = 200;
@@ -46,6 +47,20 @@ namespace Start
             var confirm = Child(confirmation, "ConfirmButton");
             Button(confirm, new EventDelegate(confirmation.GetComponent<UIModalPurchaseConfirmation>(), "BuyItem"), new EventDelegate(confirm.AddComponent<UIViewCloseButton>(), "CloseParentView"));
             CloseButton(confirmation);
+
+            var store = View(uiRoot, "PremiumStore", true, typeof(UIPremiumStore)).GetComponent<UIPremiumStore>();
+            store.ProductsTable = Child(Child(store.gameObject, "ScrollView").AddComponent<UIScrollView>().gameObject, "ProductsTable").AddComponent<UITable>();
+            store.ProductPrefab = EngineLoop.Prefab(() =>
+            {
+                var product = new GameObject("Product").AddComponent<UIStoreProduct>();
+                Button(Child(product.gameObject, "BuyButton"), new EventDelegate(product, "BuyProduct"));
+                return product.gameObject;
+            });
+            CloseButton(store.gameObject);
+
+            var productModal = View(uiRoot, "ModalPremiumProduct", false, typeof(UIProductModal));
+            Button(Child(productModal, "BuyButton"), new EventDelegate(productModal.GetComponent<UIProductModal>(), "BuyProduct"));
+            CloseButton(productModal);
         }
 
         static GameObject ItemCell(string name)

@@ -42,6 +42,48 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void BuyingAnItemWithGoldAsksForConfirmationFromTwoHundredGold()
+        {
+            using (var host = new TestHost())
+            {
+                var requests = Requests(host);
+                host.StartGame();
+                Push(host, "ResourceChange", new { UserId = GameApi.Instance.PlayerId, Resource = "CREDITS", NewValue = 1000 });
+                Assert.True(TestHost.Run(() => GameApi.Instance.Credits == 1000));
+
+                Tap("MainMenuButtonInventory");
+                GameObject cell = null;
+                Assert.True(TestHost.Run(() => (cell = Start.Player.Find("final_upgrade")) != null));
+                Tap("BuyButton", cell);
+                Tap("ConfirmButton");
+                Request(requests, "buyItem", r => (string)r["key"] == "final_upgrade");
+                Assert.True(TestHost.Run(() => !UIViewManager.Instance.ModalPurchaseConfirmation.gameObject.activeSelf));
+            }
+        }
+
+        [Fact]
+        public void AGoldPackBoughtInTheStoreIsValidatedByTheServer()
+        {
+            using (var host = new TestHost())
+            {
+                var requests = Requests(host);
+                UM_InAppPurchaseManager.TestCompletePurchase("gold_500", 4.99f, "EUR");
+                host.StartGame();
+                Push(host, "PaymentProducts", new { Products = new[] { new { key = "gold_500", credits = 500, display = new { slot = 2 } } }, Expires = 0 });
+                Assert.True(TestHost.Run(() => GameApi.Instance.Store.Products.Length == 1));
+
+                Tap("MainMenuButtonStore");
+                GameObject product = null;
+                Assert.True(TestHost.Run(() => (product = UnityEngine.Object.FindObjectOfType<UIStoreProduct>()?.gameObject) != null));
+                Assert.Equal("4.99 EUR", product.GetComponent<UIStoreProduct>().LabelPrice.text);
+                Tap("BuyButton", product);
+                var receipt = Request(requests, "iapGoogle");
+                Assert.Equal("gold_500", (string)receipt["id"]);
+                Assert.Equal("EUR", (string)receipt["currency"]);
+            }
+        }
+
         static ConcurrentQueue<JObject> Requests(TestHost host)
         {
             var requests = new ConcurrentQueue<JObject>();
