@@ -43,6 +43,7 @@ public class FFInAppPurchaseManager : MonoBehaviour {
 	}
 
 	void Start() {
+		TorriRio.Instance.Init (config => { });
 		RestartPurchaseService ();
 	}
 	#endregion

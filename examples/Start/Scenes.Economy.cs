@@ -58,6 +58,10 @@ namespace Start
             });
             CloseButton(store.gameObject);
 
+            var billing = new GameObject("TorriRio");
+            billing.AddComponent<TorriRio>().ConfigJson = Resources.Load<TextAsset>("TorriRio");
+            billing.AddComponent<FFInAppPurchaseManager>();
+
             var productModal = View(uiRoot, "ModalPremiumProduct", false, typeof(UIProductModal));
             Button(Child(productModal, "BuyButton"), new EventDelegate(productModal.GetComponent<UIProductModal>(), "BuyProduct"));
             CloseButton(productModal);

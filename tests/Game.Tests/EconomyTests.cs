@@ -79,8 +79,37 @@ namespace Game.Tests
                 Assert.Equal("4.99 EUR", product.GetComponent<UIStoreProduct>().LabelPrice.text);
                 Tap("BuyButton", product);
                 var receipt = Request(requests, "iapGoogle");
-                Assert.Equal("gold_500", (string)receipt["id"]);
+                Assert.Equal("gold_500", (string)receipt["productId"]);
                 Assert.Equal("EUR", (string)receipt["currency"]);
+            }
+        }
+
+        [Fact]
+        public void ABillingPlugInPurchaseIsConsumedOnceTheServerAcceptsIt()
+        {
+            using (var host = new TestHost())
+            {
+                var requests = Requests(host);
+                Java.com.garnetec_plugins.push.TorriRio.TestCompletePurchase("gold_500", "4,99 €", 4990000, "EUR");
+                try
+                {
+                    host.StartGame();
+                    Assert.True(TestHost.Run(() => FFInAppPurchaseManager.Instance.PurchaseServiceConnected));
+                    FFInAppPurchaseManager.Instance.Purchase("gold_500");
+                    var receipt = Request(requests, "iapGoogle");
+                    Assert.Equal("gold_500", (string)receipt["productId"]);
+                    Assert.Equal("4,99 €", (string)receipt["price"]);
+                    int owned = -1;
+                    Assert.True(TestHost.Run(() =>
+                    {
+                        TorriRio.Instance.CheckPurchases(purchases => owned = purchases.Count, error => { });
+                        return owned == 0;
+                    }, 200));
+                }
+                finally
+                {
+                    Java.com.garnetec_plugins.push.TorriRio.TestCompletePurchase(null, null, 0, null);
+                }
             }
         }
 

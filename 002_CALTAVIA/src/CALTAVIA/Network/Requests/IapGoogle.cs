@@ -13,7 +13,7 @@ namespace CALTAVIA.Network.Requests
             this.Params["signature"] = signature;
             this.Params["price"] = price;
             this.Params["currency"] = currency;
-            this.Params["id"] = id;
+            this.Params["productId"] = id;
         }
 
         public void SetPurchaseParameter(string key, object value)
