@@ -64,10 +64,12 @@ public class UIProfessionalDetails : MonoBehaviour
     private void OnViewHide() => this.StopAllCoroutines();
 
     /// <summary>
-    /// Refreshes every 0.5 s while shown. OnViewHide stops it.
+    /// Refreshes every 0.5 s while shown, from the frame after the show, once Initialize has set
+    /// the boost. OnViewHide stops it.
     /// </summary>
     private IEnumerator UpdateTimeLabel()
     {
+        yield return null;
         while (this.CurrentBoost != null)
         {
             this.TimeLeftLabel.text = NumberFormatter.DurationByEndTime(this.CurrentBoost.End);

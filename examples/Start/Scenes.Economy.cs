@@ -10,14 +10,17 @@ namespace Start
         static partial void BuildEconomy(GameObject uiRoot)
         {
             var menu = Menu(uiRoot);
+            var views = Find(uiRoot, "UIViewManager");
             MenuButton(menu, "MainMenuButtonInventory", () => UIViewManager.Instance.ShowInventory());
             MenuButton(menu, "MainMenuButtonStore", () => UIViewManager.Instance.ShowPremiumStore());
 
-            var inventory = View(uiRoot, "InventoryView", true, typeof(UIUserInventoryList)).GetComponent<UIUserInventoryList>();
+            var itemCell = EngineLoop.Prefab(() => ItemCell("ItemCell"));
+            var professionalCell = EngineLoop.Prefab(() => ItemCell("ProfessionalCell"));
+            var inventory = View(views, "InventoryView", true, typeof(UIUserInventoryList)).GetComponent<UIUserInventoryList>();
             inventory.ItemCellHeight = 200;
             inventory.ProfessionalCellHeight = 300;
-            inventory.ItemCellPrefab = EngineLoop.Prefab(() => ItemCell("ItemCell"));
-            inventory.ProfessionalCellPrefab = EngineLoop.Prefab(() => ItemCell("ProfessionalCell"));
+            inventory.ItemCellPrefab = itemCell;
+            inventory.ProfessionalCellPrefab = professionalCell;
             foreach (ItemInventoryMode mode in Enum.GetValues(typeof(ItemInventoryMode)))
             {
                 if (mode == ItemInventoryMode.UserInput) continue;
@@ -35,20 +38,20 @@ namespace Start
             }
             CloseButton(inventory.gameObject);
 
-            var useMultiple = View(uiRoot, "UseMultipleItemsView", false, typeof(UIUseMultipleItems)).GetComponent<UIUseMultipleItems>();
+            var useMultiple = View(views, "UseMultipleItemsView", false, typeof(UIUseMultipleItems)).GetComponent<UIUseMultipleItems>();
             Button(Child(useMultiple.gameObject, "UseButton"), new EventDelegate(useMultiple, "SendUseRequest"));
             CloseButton(useMultiple.gameObject);
 
-            var buyItem = View(uiRoot, "ModalBuyDialogView", false, typeof(UIModalBuyItem));
+            var buyItem = View(views, "ModalBuyDialogView", false, typeof(UIModalBuyItem));
             Button(Child(buyItem, "BuyButton"), new EventDelegate(buyItem.GetComponent<UIModalBuyItem>(), "BuyItem"));
             CloseButton(buyItem);
 
-            var confirmation = View(uiRoot, "ModalPurchaseConfirmation", false, typeof(UIModalPurchaseConfirmation));
+            var confirmation = View(views, "ModalPurchaseConfirmation", false, typeof(UIModalPurchaseConfirmation));
             var confirm = Child(confirmation, "ConfirmButton");
             Button(confirm, new EventDelegate(confirmation.GetComponent<UIModalPurchaseConfirmation>(), "BuyItem"), new EventDelegate(confirm.AddComponent<UIViewCloseButton>(), "CloseParentView"));
             CloseButton(confirmation);
 
-            var store = View(uiRoot, "PremiumStore", true, typeof(UIPremiumStore)).GetComponent<UIPremiumStore>();
+            var store = View(views, "PremiumStore", true, typeof(UIPremiumStore)).GetComponent<UIPremiumStore>();
             store.ProductsTable = Child(Child(store.gameObject, "ScrollView").AddComponent<UIScrollView>().gameObject, "ProductsTable").AddComponent<UITable>();
             store.ProductPrefab = EngineLoop.Prefab(() =>
             {
@@ -62,9 +65,62 @@ namespace Start
             billing.AddComponent<TorriRio>().ConfigJson = Resources.Load<TextAsset>("TorriRio");
             billing.AddComponent<FFInAppPurchaseManager>();
 
-            var productModal = View(uiRoot, "ModalPremiumProduct", false, typeof(UIProductModal));
+            BuildBoosts(menu, views, itemCell, professionalCell);
+
+            var productModal = View(views, "ModalPremiumProduct", false, typeof(UIProductModal));
             Button(Child(productModal, "BuyButton"), new EventDelegate(productModal.GetComponent<UIProductModal>(), "BuyProduct"));
             CloseButton(productModal);
+        }
+
+        static void BuildBoosts(GameObject menu, GameObject views, GameObject itemCell, GameObject professionalCell)
+        {
+            MenuButton(menu, "MainMenuButtonBoosts", () => UIViewManager.Instance.BoostsOverview.Show());
+            var legendDetail = View(views, "LegendDetail", false, typeof(UIProfessionalDetails));
+            Button(Child(legendDetail, "DismissButton"), new EventDelegate(legendDetail.GetComponent<UIProfessionalDetails>(), "DismissBoost"));
+            CloseButton(legendDetail);
+
+            var overview = View(views, "BoostsOverview", true, typeof(UIBoostOverview)).GetComponent<UIBoostOverview>();
+            overview.ItemEntryPrefab = itemCell;
+            overview.BoostEntryPrefab = EngineLoop.Prefab(() => Entry<UIBoostEntry>("BoostEntry", "ShowDetails"));
+            overview.ShieldEntryPrefab = EngineLoop.Prefab(() => Entry<UIShieldEntry>("ShieldEntry", null));
+            overview.ActiveSkillPrefab = EngineLoop.Prefab(() => Entry<UIActiveSkillEntry>("ActiveSkillEntry", null));
+            overview.DetailView = View(views, "BoostDetail", false).GetComponent<UIView>();
+            overview.DetailTitle = Child(overview.DetailView.gameObject, "DetailTitle").AddComponent<UILabel>();
+            overview.DetailLabel = Child(overview.DetailView.gameObject, "DetailLabel").AddComponent<UILabel>();
+            overview.DetailTimeLeft = Child(overview.DetailView.gameObject, "DetailTimeLeft").AddComponent<UILabel>();
+            CloseButton(overview.DetailView.gameObject);
+            for (int position = 0; position < 3; position++)
+            {
+                var slot = Child(overview.gameObject, "BoostSlot" + position).AddComponent<UIBoostSlot>();
+                slot.SlotPosition = position;
+                slot.DetailView = legendDetail.GetComponent<UIView>();
+                Button(slot.gameObject, new EventDelegate(slot, "OnSlotClicked"));
+            }
+            var storage = Child(overview.gameObject, "BoostStorage").AddComponent<UIBoostStorage>();
+            storage.HireButton = Button(Child(storage.gameObject, "HireButton"), new EventDelegate(storage, "ShowBoosts"));
+            CloseButton(overview.gameObject);
+
+            var store = View(views, "LegendsStore", false, typeof(UIBoostInventory)).GetComponent<UIBoostInventory>();
+            store.ItemEntryPrefab = itemCell;
+            store.ProfessionalItemEntryPrefab = professionalCell;
+            CloseButton(store.gameObject);
+
+            var worldBoosts = View(views, "WorldBoosts", false, typeof(UIWorldBoosts));
+            CloseButton(worldBoosts);
+            var effects = Child(menu, "ServerEffects");
+            effects.AddComponent<UIWidget>();
+            effects.AddComponent<UIServerEffects>();
+            Button(effects, new EventDelegate(effects.AddComponent<UIJumpToView>(), "JumpTo"));
+            effects.GetComponent<UIJumpToView>().TargetView = worldBoosts.GetComponent<UIView>();
+        }
+
+        static GameObject Entry<T>(string name, string onClick) where T : MonoBehaviour
+        {
+            var entry = new GameObject(name);
+            entry.AddComponent<UISprite>();
+            var component = entry.AddComponent<T>();
+            if (onClick != null) Button(entry, new EventDelegate(component, onClick));
+            return entry;
         }
 
         static GameObject ItemCell(string name)
@@ -81,10 +137,13 @@ namespace Start
         // The main menu at the bottom of the screen ("UI Root/BottomMenu/MainMenu").
         static GameObject Menu(GameObject uiRoot)
         {
-            var bottom = uiRoot.transform.Find("BottomMenu");
-            if (bottom == null) bottom = Child(uiRoot, "BottomMenu").transform;
-            var menu = bottom.Find("MainMenu");
-            return menu != null ? menu.gameObject : Child(bottom.gameObject, "MainMenu");
+            return Find(Find(uiRoot, "BottomMenu"), "MainMenu");
+        }
+
+        static GameObject Find(GameObject parent, string name)
+        {
+            var found = parent.transform.Find(name);
+            return found != null ? found.gameObject : Child(parent, name);
         }
 
         static void MenuButton(GameObject menu, string name, EventDelegate.Callback onClick)

@@ -113,6 +113,31 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void AHiredProfessionalShowsInItsSlotAndCanBeDismissed()
+        {
+            using (var host = new TestHost())
+            {
+                var requests = Requests(host);
+                host.StartGame();
+                long now = GameApi.Instance.GetServerTime();
+                Push(host, "BuildingCreated", new { Id = 1, Type = "boost_storage", Level = 1, Slot = 5 });
+                Push(host, "BoostAdded", new { Id = 7, Key = "professional1Boost_1", Start = now, End = now + 3600000 });
+                Assert.True(TestHost.Run(() => GameApi.Instance.LegendAtSlot(0) != null));
+
+                Tap("MainMenuButtonBoosts");
+                Tap("BoostSlot0");
+                var details = UIViewManager.Instance.LegendsStore.transform.parent.Find("LegendDetail").GetComponent<UIProfessionalDetails>();
+                Assert.True(TestHost.Run(() => details.gameObject.activeInHierarchy && details.TimeLeftLabel.text.Length > 0));
+                Assert.StartsWith("item.professional1Boost_1", details.TitleLabel.text);
+                Tap("DismissButton");
+                Assert.Equal(7, (int)Request(requests, "discardBoost")["boostId"]);
+                Push(host, "BoostRemoved", new { Id = 7 });
+                var slot = GameObject.Find("BoostSlot0").GetComponent<UIBoostSlot>();
+                Assert.True(TestHost.Run(() => slot.SlotLabel.text == "ui.legends_free_slot"));
+            }
+        }
+
         static ConcurrentQueue<JObject> Requests(TestHost host)
         {
             var requests = new ConcurrentQueue<JObject>();
