@@ -66,6 +66,7 @@ namespace Start
             billing.AddComponent<FFInAppPurchaseManager>();
 
             BuildBoosts(menu, views, itemCell, professionalCell);
+            BuildCasino(menu, views);
 
             var productModal = View(views, "ModalPremiumProduct", false, typeof(UIProductModal));
             Button(Child(productModal, "BuyButton"), new EventDelegate(productModal.GetComponent<UIProductModal>(), "BuyProduct"));
@@ -112,6 +113,41 @@ namespace Start
             effects.AddComponent<UIServerEffects>();
             Button(effects, new EventDelegate(effects.AddComponent<UIJumpToView>(), "JumpTo"));
             effects.GetComponent<UIJumpToView>().TargetView = worldBoosts.GetComponent<UIView>();
+        }
+
+        static void BuildCasino(GameObject menu, GameObject views)
+        {
+            var freeSpin = Child(menu, "MainMenuButtonCasino").AddComponent<UICasinoFreeSpin>();
+            Button(freeSpin.gameObject, new EventDelegate(freeSpin, "RedirectToFreeSpin"));
+
+            var casino = View(views, "CasinoView", true, typeof(UICasinoViewWheel)).GetComponent<UICasinoViewWheel>();
+            casino.SpinButton = Button(Child(casino.gameObject, "SpinButton"), new EventDelegate(casino, "Spin"));
+            casino.HighstakesButton = Button(Child(casino.gameObject, "HighstakesButton"), new EventDelegate(casino, "ToggleHighstakes"));
+            casino.WheelController = Child(casino.gameObject, "WheelController").AddComponent<UIWheelOfFortuneController>();
+            var wheel = casino.WheelController.Wheel = Child(casino.WheelController.gameObject, "Wheel").AddComponent<UIWheelOfFortune>();
+            wheel.SpinButton = casino.SpinButton;
+            wheel.SoundWin = new[] { new AudioClip(), new AudioClip(), new AudioClip() };
+            wheel.IndicatorsPrimary = new UISprite[8];
+            wheel.IndicatorsSecondary = new UISprite[3];
+            for (int i = 0; i < 8; i++)
+            {
+                wheel.IndicatorsPrimary[i] = Child(wheel.gameObject, "Light" + (WheelSlotsPrimary)i).AddComponent<UISprite>();
+                if (i < 3) wheel.IndicatorsSecondary[i] = Child(wheel.gameObject, "Light" + (WheelSlotsSecondary)i).AddComponent<UISprite>();
+            }
+            CloseButton(casino.gameObject);
+
+            var box = View(views, "SelectBoxModal", false, typeof(UICasinoOpenBox)).GetComponent<UICasinoOpenBox>();
+            box.BoxSprites = new UISprite[3];
+            box.RewardDisplays = new UICasinoReward[3];
+            for (int i = 0; i < 3; i++)
+            {
+                box.BoxSprites[i] = Child(box.gameObject, "Box" + i).AddComponent<UISprite>();
+                Button(box.BoxSprites[i].gameObject, new EventDelegate(box, "ChooseSlot" + i));
+                box.RewardDisplays[i] = Child(box.gameObject, "Reward" + i).AddComponent<UICasinoReward>();
+            }
+            box.PremiumButton = Button(Child(box.gameObject, "OpenAllButton"), new EventDelegate(box, "ChooseSlotAll"));
+            CloseButton(box.gameObject);
+            box.CloseButton = box.transform.Find("CloseButton").gameObject;
         }
 
         static GameObject Entry<T>(string name, string onClick) where T : MonoBehaviour

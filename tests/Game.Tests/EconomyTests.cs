@@ -138,6 +138,38 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void AFreeSpinStopsTheWheelOnTheWonFieldAndTheBoxPickedIsOpened()
+        {
+            using (var host = new TestHost())
+            {
+                var requests = Requests(host);
+                host.StartGame();
+                long now = GameApi.Instance.GetServerTime();
+                Push(host, "BuildingCreated", new { Id = 1, Type = "hq", Level = 2, Slot = 0 });
+
+                Tap("MainMenuButtonCasino");
+                Tap("SpinButton");
+                Assert.Null(Request(requests, "casinoPlay")["highStakes"]);
+                var credits = new { Type = "RESOURCE", Key = "CREDITS", Value = 10 };
+                Push(host, "RewardsReceived", new { Type = "casinoItem", Args = new object[] { 3, now + 86400000 }, Rewards = new[] { credits } });
+                Push(host, "CasinoBox", new { Index = 3, NextFreeSpin = now + 86400000, Type = "random", HighStakes = false });
+                var casino = UIViewManager.Instance.CasinoView.GetComponent<UICasinoViewWheel>();
+                Assert.True(TestHost.Run(() => UIViewManager.Instance.CasinoView.transform.parent.Find("SelectBoxModal").gameObject.activeSelf));
+                Assert.Equal(WheelSlotsPrimary.Credits, casino.WheelController.TargetPrimary);
+                Assert.StartsWith("10 x", casino.RewardDisplay.RewardLabel.text);
+
+                Tap("Box1");
+                Assert.Equal(1, (int)Request(requests, "casinoBoxOpen")["index"]);
+                var item = new { Type = "ITEM", Key = "type1_1000", Value = 2 };
+                Push(host, "RewardsReceived", new { Type = "casinoBox", Args = new object[] { 1 }, Rewards = new[] { credits, item, credits } });
+                var won = GameObject.Find("Reward1").GetComponent<UICasinoReward>();
+                Assert.True(TestHost.Run(() => won.RewardLabel.text.StartsWith("2 x")));
+                Assert.Equal(0.33f, GameObject.Find("Reward0").GetComponent<UICasinoReward>().RewardLabel.alpha);
+                Assert.Null(GameApi.Instance.CasinoBox);
+            }
+        }
+
         static ConcurrentQueue<JObject> Requests(TestHost host)
         {
             var requests = new ConcurrentQueue<JObject>();
