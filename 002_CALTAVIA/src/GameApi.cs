@@ -329,7 +329,7 @@ using UnityEngine;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private TroopsRemovedHandler OnTroopsRemoved;
 
-        public static int[] VipPointsTable;
+        public static int[] VipPointsTable = new int[] { 0, 500, 1500, 3500, 7000, 12000, 20000, 35000, 60000, 100000, 150000 };
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private VipStreakHandler OnVipStreakChanged;

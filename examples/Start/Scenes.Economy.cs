@@ -67,6 +67,7 @@ namespace Start
 
             BuildBoosts(menu, views, itemCell, professionalCell);
             BuildCasino(menu, views);
+            BuildGiftAndVip(menu, views);
 
             var productModal = View(views, "ModalPremiumProduct", false, typeof(UIProductModal));
             Button(Child(productModal, "BuyButton"), new EventDelegate(productModal.GetComponent<UIProductModal>(), "BuyProduct"));
@@ -148,6 +149,38 @@ namespace Start
             box.PremiumButton = Button(Child(box.gameObject, "OpenAllButton"), new EventDelegate(box, "ChooseSlotAll"));
             CloseButton(box.gameObject);
             box.CloseButton = box.transform.Find("CloseButton").gameObject;
+        }
+
+        static void BuildGiftAndVip(GameObject menu, GameObject views)
+        {
+            var gift = Child(menu, "MainMenuButtonGift").AddComponent<UIFreeGift>();
+            gift.TweenActive = gift.gameObject.AddComponent<TweenScale>();
+            Button(gift.gameObject, new EventDelegate(gift, "ClickClaim"));
+            gift.NotReadyModal = View(views, "FreeGiftNotReady", false).GetComponent<UIView>();
+            CloseButton(gift.NotReadyModal.gameObject);
+
+            var vip = View(views, "VipView", true, typeof(UIVipOverview)).GetComponent<UIVipOverview>();
+            vip.LevelLockImages = new GameObject[10];
+            for (int level = 1; level <= 10; level++)
+            {
+                var button = Child(vip.gameObject, "Level" + level).AddComponent<UIVipButton>();
+                button.Level = level;
+                button.gameObject.AddComponent<UISprite>();
+                Button(button.gameObject, new EventDelegate(button, "ShowDetails"));
+                vip.LevelLockImages[level - 1] = button.gameObject;
+            }
+            vip.DetailView = View(views, "VipDetail", false).GetComponent<UIView>();
+            vip.DetailTable = Child(vip.DetailView.gameObject, "DetailTable").AddComponent<UITable>();
+            vip.DetailRowPrefab = EngineLoop.Prefab(() => new GameObject("DetailRow", typeof(UIModifierWidget)));
+            CloseButton(vip.DetailView.gameObject);
+            CloseButton(vip.gameObject);
+
+            var icon = Child(menu, "VipIcon");
+            icon.AddComponent<UISprite>();
+            icon.AddComponent<UIVipIcon>();
+            Button(icon, new EventDelegate(icon.AddComponent<UIJumpToView>(), "JumpTo"));
+            icon.GetComponent<UIJumpToView>().TargetView = vip.GetComponent<UIView>();
+            Child(icon, "VipLevel").AddComponent<UILabel>().gameObject.AddComponent<UIVipLevelLabel>();
         }
 
         static GameObject Entry<T>(string name, string onClick) where T : MonoBehaviour

@@ -177,7 +177,7 @@ namespace GameServer
         {
             string name = (string)account["UserName"];
             long now = Now();
-            var status = new JObject { { "Money", 0 }, { "MoneyTime", now } };
+            var status = new JObject { { "Money", 0 }, { "MoneyTime", now }, { "VipLevel", 1 } };
             for (int i = 1; i <= 5; i++)
             {
                 status["Type" + i] = 0;

@@ -170,6 +170,54 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void TheFreeGiftIsClaimedWhenItsTimerEndsOrASpecialPresentWaits()
+        {
+            using (var host = new TestHost())
+            {
+                var requests = Requests(host);
+                host.StartGame();
+                Tap("MainMenuButtonGift");
+                Request(requests, "claimPresent");
+                Push(host, "NextPresentUpdated", new { Timestamp = GameApi.Instance.GetServerTime() + 3600000 });
+                var gift = UnityEngine.Object.FindObjectOfType<UIFreeGift>();
+                Assert.True(TestHost.Run(() => gift.TimeLabel.text == "59m 59s" || gift.TimeLabel.text == "1h"));
+                Tap("MainMenuButtonGift");
+                Assert.True(gift.NotReadyModal.IsActive);
+                Assert.Single(requests, r => (string)r["action"] == "claimPresent");
+
+                Push(host, "SpecialPresentsUpdated", new { Count = 1, Ids = new[] { "6day_retention" } });
+                Assert.True(TestHost.Run(() => gift.TimeLabel.text == "ui.claim_gift_special"));
+                Tap("MainMenuButtonGift");
+                Assert.True(TestHost.Run(() => requests.Count(r => (string)r["action"] == "claimPresent") == 2));
+            }
+        }
+
+        [Fact]
+        public void OpeningTheVipViewClaimsTheDailyLoginAndShowsTheStreakAndLevel()
+        {
+            using (var host = new TestHost())
+            {
+                var requests = Requests(host);
+                host.StartGame();
+                Tap("VipIcon");
+                Request(requests, "dailyLogin");
+                long now = GameApi.Instance.GetServerTime();
+                Push(host, "VipTimeUpdated", new { NewValue = now + 86400000, OldValue = now });
+                Push(host, "VipStreakUpdated", new { NewValue = 3, OldValue = 2 });
+                Push(host, "VipPointsUpdated", new { NewLevel = 2, OldLevel = 1, NewPoints = 100, OldPoints = 0 });
+                var vip = UnityEngine.Object.FindObjectOfType<UIVipOverview>();
+                Assert.True(TestHost.Run(() => vip.StreakLabel.text == "3" && GameObject.Find("VipLevel").GetComponent<UILabel>().text == "2"));
+                Assert.Equal("600", vip.VipPointsTotal.text);
+                Assert.Single(requests, r => (string)r["action"] == "dailyLogin");
+
+                Tap("Level3");
+                var row = vip.DetailTable.GetComponentInChildren<UIModifierWidget>();
+                Assert.Equal(ModifierType.constructionSpeedBonus, row.ActiveModifier.Key);
+                Assert.Equal(15, row.ActiveModifier.Value);
+            }
+        }
+
         static ConcurrentQueue<JObject> Requests(TestHost host)
         {
             var requests = new ConcurrentQueue<JObject>();
