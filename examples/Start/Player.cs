@@ -7,7 +7,7 @@ namespace Start
     // The stand-ins of the touch screen and the renderer: "screen" prints what is visible (the
     // active views and their labels' text), "tap NAME" touches the named object as NGUI delivers a
     // touch, "type NAME TEXT" enters text into an input and submits it, "push JSON" has the
-    // stand-in server push a message.
+    // stand-in server push a message, "back" presses the device's back key.
     public static class Player
     {
         public static void Execute(string command, GameServer.Server server)
@@ -32,13 +32,17 @@ namespace Start
                     field.value = parts[2];
                     field.Submit();
                     break;
+                case "back":
+                    Input.Press(KeyCode.Escape);
+                    Input.Release(KeyCode.Escape);
+                    break;
                 case "push":
                     server.Push(command.Trim().Substring(4).Trim());
                     break;
                 case "":
                     break;
                 default:
-                    Console.WriteLine("commands: screen | tap NAME | type NAME TEXT | push JSON");
+                    Console.WriteLine("commands: screen | tap NAME | type NAME TEXT | back | push JSON");
                     break;
             }
         }
@@ -53,15 +57,27 @@ namespace Start
         public static string Screen()
         {
             var lines = new System.Text.StringBuilder();
+            UISwitchMapView map = UISwitchMapView.Instance;
+            if (map != null)
+                Section(lines, map.IsWorldView ? "world map" : "base view", map.IsWorldView ? map.WorldUiRootObject : map.BaseUiRootObject);
             foreach (UIView view in UIView.ActiveViews.Where(v => v != null && v.gameObject.activeInHierarchy))
-            {
-                lines.AppendLine("[" + view.name + "]");
-                foreach (UILabel label in view.GetComponentsInChildren<UILabel>())
-                {
-                    if (!string.IsNullOrEmpty(label.text)) lines.AppendLine("  " + label.name + ": " + label.text);
-                }
-            }
+                Section(lines, view.name, view.gameObject);
+            if (UIOverlay.Instance != null && UIOverlay.Instance.IsShowing)
+                Section(lines, "dialog", UIOverlay.Instance.gameObject);
+            UINotificationController notifications = UnityEngine.Object.FindObjectOfType<UINotificationController>();
+            if (notifications != null && notifications.transform.childCount > 0)
+                Section(lines, "notifications", notifications.gameObject);
             return lines.Length > 0 ? lines.ToString().TrimEnd() : "(no view is shown)";
+        }
+
+        static void Section(System.Text.StringBuilder lines, string title, GameObject root)
+        {
+            if (root == null || !root.activeInHierarchy) return;
+            lines.AppendLine("[" + title + "]");
+            foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
+            {
+                if (!string.IsNullOrEmpty(label.text)) lines.AppendLine("  " + label.name + ": " + label.text);
+            }
         }
     }
 }

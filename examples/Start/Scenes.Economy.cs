@@ -9,14 +9,14 @@ namespace Start
     {
         static partial void BuildEconomy(GameObject uiRoot)
         {
-            var menu = Menu(uiRoot);
+            var menu = uiRoot.transform.Find("BottomMenu/MainMenu").gameObject;
             var views = Find(uiRoot, "UIViewManager");
             MenuButton(menu, "MainMenuButtonInventory", () => UIViewManager.Instance.ShowInventory());
             MenuButton(menu, "MainMenuButtonStore", () => UIViewManager.Instance.ShowPremiumStore());
 
             var itemCell = EngineLoop.Prefab(() => ItemCell("ItemCell"));
             var professionalCell = EngineLoop.Prefab(() => ItemCell("ProfessionalCell"));
-            var inventory = View(views, "InventoryView", true, typeof(UIUserInventoryList)).GetComponent<UIUserInventoryList>();
+            var inventory = View<UIUserInventoryList>(views, "InventoryView", true);
             inventory.ItemCellHeight = 200;
             inventory.ProfessionalCellHeight = 300;
             inventory.ItemCellPrefab = itemCell;
@@ -26,37 +26,37 @@ namespace Start
                 if (mode == ItemInventoryMode.UserInput) continue;
                 var tab = Child(inventory.gameObject, "Tab" + mode);
                 tab.AddComponent<UISprite>();
-                Button(tab, new EventDelegate(tab.AddComponent<UIChangeInventoryFilter>(), "ApplyMode"));
+                Button(tab, null, new EventDelegate(tab.AddComponent<UIChangeInventoryFilter>(), "ApplyMode"));
                 tab.GetComponent<UIChangeInventoryFilter>().Mode = mode;
             }
             foreach (ItemInventoryCategory category in Enum.GetValues(typeof(ItemInventoryCategory)))
             {
                 var tab = Child(inventory.gameObject, "Tab" + category);
                 tab.AddComponent<UISprite>();
-                Button(tab, new EventDelegate(tab.AddComponent<UIChangeInventoryCategory>(), "ApplyCategory"));
+                Button(tab, null, new EventDelegate(tab.AddComponent<UIChangeInventoryCategory>(), "ApplyCategory"));
                 tab.GetComponent<UIChangeInventoryCategory>().Category = category;
             }
             CloseButton(inventory.gameObject);
 
-            var useMultiple = View(views, "UseMultipleItemsView", false, typeof(UIUseMultipleItems)).GetComponent<UIUseMultipleItems>();
-            Button(Child(useMultiple.gameObject, "UseButton"), new EventDelegate(useMultiple, "SendUseRequest"));
+            var useMultiple = View<UIUseMultipleItems>(views, "UseMultipleItemsView", false);
+            Button(useMultiple.gameObject, "UseButton", new EventDelegate(useMultiple, "SendUseRequest"));
             CloseButton(useMultiple.gameObject);
 
-            var buyItem = View(views, "ModalBuyDialogView", false, typeof(UIModalBuyItem));
-            Button(Child(buyItem, "BuyButton"), new EventDelegate(buyItem.GetComponent<UIModalBuyItem>(), "BuyItem"));
+            var buyItem = View<UIModalBuyItem>(views, "ModalBuyDialogView", false).gameObject;
+            Button(buyItem, "BuyButton", new EventDelegate(buyItem.GetComponent<UIModalBuyItem>(), "BuyItem"));
             CloseButton(buyItem);
 
-            var confirmation = View(views, "ModalPurchaseConfirmation", false, typeof(UIModalPurchaseConfirmation));
+            var confirmation = View<UIModalPurchaseConfirmation>(views, "ModalPurchaseConfirmation", false).gameObject;
             var confirm = Child(confirmation, "ConfirmButton");
-            Button(confirm, new EventDelegate(confirmation.GetComponent<UIModalPurchaseConfirmation>(), "BuyItem"), new EventDelegate(confirm.AddComponent<UIViewCloseButton>(), "CloseParentView"));
+            Button(confirm, null, new EventDelegate(confirmation.GetComponent<UIModalPurchaseConfirmation>(), "BuyItem"), new EventDelegate(confirm.AddComponent<UIViewCloseButton>(), "CloseParentView"));
             CloseButton(confirmation);
 
-            var store = View(views, "PremiumStore", true, typeof(UIPremiumStore)).GetComponent<UIPremiumStore>();
+            var store = View<UIPremiumStore>(views, "PremiumStore", true);
             store.ProductsTable = Child(Child(store.gameObject, "ScrollView").AddComponent<UIScrollView>().gameObject, "ProductsTable").AddComponent<UITable>();
             store.ProductPrefab = EngineLoop.Prefab(() =>
             {
                 var product = new GameObject("Product").AddComponent<UIStoreProduct>();
-                Button(Child(product.gameObject, "BuyButton"), new EventDelegate(product, "BuyProduct"));
+                Button(product.gameObject, "BuyButton", new EventDelegate(product, "BuyProduct"));
                 return product.gameObject;
             });
             CloseButton(store.gameObject);
@@ -69,24 +69,24 @@ namespace Start
             BuildCasino(menu, views);
             BuildGiftAndVip(menu, views);
 
-            var productModal = View(views, "ModalPremiumProduct", false, typeof(UIProductModal));
-            Button(Child(productModal, "BuyButton"), new EventDelegate(productModal.GetComponent<UIProductModal>(), "BuyProduct"));
+            var productModal = View<UIProductModal>(views, "ModalPremiumProduct", false).gameObject;
+            Button(productModal, "BuyButton", new EventDelegate(productModal.GetComponent<UIProductModal>(), "BuyProduct"));
             CloseButton(productModal);
         }
 
         static void BuildBoosts(GameObject menu, GameObject views, GameObject itemCell, GameObject professionalCell)
         {
             MenuButton(menu, "MainMenuButtonBoosts", () => UIViewManager.Instance.BoostsOverview.Show());
-            var legendDetail = View(views, "LegendDetail", false, typeof(UIProfessionalDetails));
-            Button(Child(legendDetail, "DismissButton"), new EventDelegate(legendDetail.GetComponent<UIProfessionalDetails>(), "DismissBoost"));
+            var legendDetail = View<UIProfessionalDetails>(views, "LegendDetail", false).gameObject;
+            Button(legendDetail, "DismissButton", new EventDelegate(legendDetail.GetComponent<UIProfessionalDetails>(), "DismissBoost"));
             CloseButton(legendDetail);
 
-            var overview = View(views, "BoostsOverview", true, typeof(UIBoostOverview)).GetComponent<UIBoostOverview>();
+            var overview = View<UIBoostOverview>(views, "BoostsOverview", true);
             overview.ItemEntryPrefab = itemCell;
             overview.BoostEntryPrefab = EngineLoop.Prefab(() => Entry<UIBoostEntry>("BoostEntry", "ShowDetails"));
             overview.ShieldEntryPrefab = EngineLoop.Prefab(() => Entry<UIShieldEntry>("ShieldEntry", null));
             overview.ActiveSkillPrefab = EngineLoop.Prefab(() => Entry<UIActiveSkillEntry>("ActiveSkillEntry", null));
-            overview.DetailView = View(views, "BoostDetail", false).GetComponent<UIView>();
+            overview.DetailView = View(views, "BoostDetail");
             overview.DetailTitle = Child(overview.DetailView.gameObject, "DetailTitle").AddComponent<UILabel>();
             overview.DetailLabel = Child(overview.DetailView.gameObject, "DetailLabel").AddComponent<UILabel>();
             overview.DetailTimeLeft = Child(overview.DetailView.gameObject, "DetailTimeLeft").AddComponent<UILabel>();
@@ -96,34 +96,34 @@ namespace Start
                 var slot = Child(overview.gameObject, "BoostSlot" + position).AddComponent<UIBoostSlot>();
                 slot.SlotPosition = position;
                 slot.DetailView = legendDetail.GetComponent<UIView>();
-                Button(slot.gameObject, new EventDelegate(slot, "OnSlotClicked"));
+                Button(slot.gameObject, null, new EventDelegate(slot, "OnSlotClicked"));
             }
             var storage = Child(overview.gameObject, "BoostStorage").AddComponent<UIBoostStorage>();
-            storage.HireButton = Button(Child(storage.gameObject, "HireButton"), new EventDelegate(storage, "ShowBoosts"));
+            storage.HireButton = Button(storage.gameObject, "HireButton", new EventDelegate(storage, "ShowBoosts"));
             CloseButton(overview.gameObject);
 
-            var store = View(views, "LegendsStore", false, typeof(UIBoostInventory)).GetComponent<UIBoostInventory>();
+            var store = View<UIBoostInventory>(views, "LegendsStore", false);
             store.ItemEntryPrefab = itemCell;
             store.ProfessionalItemEntryPrefab = professionalCell;
             CloseButton(store.gameObject);
 
-            var worldBoosts = View(views, "WorldBoosts", false, typeof(UIWorldBoosts));
+            var worldBoosts = View<UIWorldBoosts>(views, "WorldBoosts", false).gameObject;
             CloseButton(worldBoosts);
             var effects = Child(menu, "ServerEffects");
             effects.AddComponent<UIWidget>();
             effects.AddComponent<UIServerEffects>();
-            Button(effects, new EventDelegate(effects.AddComponent<UIJumpToView>(), "JumpTo"));
+            Button(effects, null, new EventDelegate(effects.AddComponent<UIJumpToView>(), "JumpTo"));
             effects.GetComponent<UIJumpToView>().TargetView = worldBoosts.GetComponent<UIView>();
         }
 
         static void BuildCasino(GameObject menu, GameObject views)
         {
             var freeSpin = Child(menu, "MainMenuButtonCasino").AddComponent<UICasinoFreeSpin>();
-            Button(freeSpin.gameObject, new EventDelegate(freeSpin, "RedirectToFreeSpin"));
+            Button(freeSpin.gameObject, null, new EventDelegate(freeSpin, "RedirectToFreeSpin"));
 
-            var casino = View(views, "CasinoView", true, typeof(UICasinoViewWheel)).GetComponent<UICasinoViewWheel>();
-            casino.SpinButton = Button(Child(casino.gameObject, "SpinButton"), new EventDelegate(casino, "Spin"));
-            casino.HighstakesButton = Button(Child(casino.gameObject, "HighstakesButton"), new EventDelegate(casino, "ToggleHighstakes"));
+            var casino = View<UICasinoViewWheel>(views, "CasinoView", true);
+            casino.SpinButton = Button(casino.gameObject, "SpinButton", new EventDelegate(casino, "Spin"));
+            casino.HighstakesButton = Button(casino.gameObject, "HighstakesButton", new EventDelegate(casino, "ToggleHighstakes"));
             casino.WheelController = Child(casino.gameObject, "WheelController").AddComponent<UIWheelOfFortuneController>();
             var wheel = casino.WheelController.Wheel = Child(casino.WheelController.gameObject, "Wheel").AddComponent<UIWheelOfFortune>();
             wheel.SpinButton = casino.SpinButton;
@@ -137,16 +137,16 @@ namespace Start
             }
             CloseButton(casino.gameObject);
 
-            var box = View(views, "SelectBoxModal", false, typeof(UICasinoOpenBox)).GetComponent<UICasinoOpenBox>();
+            var box = View<UICasinoOpenBox>(views, "SelectBoxModal", false);
             box.BoxSprites = new UISprite[3];
             box.RewardDisplays = new UICasinoReward[3];
             for (int i = 0; i < 3; i++)
             {
                 box.BoxSprites[i] = Child(box.gameObject, "Box" + i).AddComponent<UISprite>();
-                Button(box.BoxSprites[i].gameObject, new EventDelegate(box, "ChooseSlot" + i));
+                Button(box.BoxSprites[i].gameObject, null, new EventDelegate(box, "ChooseSlot" + i));
                 box.RewardDisplays[i] = Child(box.gameObject, "Reward" + i).AddComponent<UICasinoReward>();
             }
-            box.PremiumButton = Button(Child(box.gameObject, "OpenAllButton"), new EventDelegate(box, "ChooseSlotAll"));
+            box.PremiumButton = Button(box.gameObject, "OpenAllButton", new EventDelegate(box, "ChooseSlotAll"));
             CloseButton(box.gameObject);
             box.CloseButton = box.transform.Find("CloseButton").gameObject;
         }
@@ -155,21 +155,21 @@ namespace Start
         {
             var gift = Child(menu, "MainMenuButtonGift").AddComponent<UIFreeGift>();
             gift.TweenActive = gift.gameObject.AddComponent<TweenScale>();
-            Button(gift.gameObject, new EventDelegate(gift, "ClickClaim"));
-            gift.NotReadyModal = View(views, "FreeGiftNotReady", false).GetComponent<UIView>();
+            Button(gift.gameObject, null, new EventDelegate(gift, "ClickClaim"));
+            gift.NotReadyModal = View(views, "FreeGiftNotReady");
             CloseButton(gift.NotReadyModal.gameObject);
 
-            var vip = View(views, "VipView", true, typeof(UIVipOverview)).GetComponent<UIVipOverview>();
+            var vip = View<UIVipOverview>(views, "VipView", true);
             vip.LevelLockImages = new GameObject[10];
             for (int level = 1; level <= 10; level++)
             {
                 var button = Child(vip.gameObject, "Level" + level).AddComponent<UIVipButton>();
                 button.Level = level;
                 button.gameObject.AddComponent<UISprite>();
-                Button(button.gameObject, new EventDelegate(button, "ShowDetails"));
+                Button(button.gameObject, null, new EventDelegate(button, "ShowDetails"));
                 vip.LevelLockImages[level - 1] = button.gameObject;
             }
-            vip.DetailView = View(views, "VipDetail", false).GetComponent<UIView>();
+            vip.DetailView = View(views, "VipDetail");
             vip.DetailTable = Child(vip.DetailView.gameObject, "DetailTable").AddComponent<UITable>();
             vip.DetailRowPrefab = EngineLoop.Prefab(() => new GameObject("DetailRow", typeof(UIModifierWidget)));
             CloseButton(vip.DetailView.gameObject);
@@ -178,7 +178,7 @@ namespace Start
             var icon = Child(menu, "VipIcon");
             icon.AddComponent<UISprite>();
             icon.AddComponent<UIVipIcon>();
-            Button(icon, new EventDelegate(icon.AddComponent<UIJumpToView>(), "JumpTo"));
+            Button(icon, null, new EventDelegate(icon.AddComponent<UIJumpToView>(), "JumpTo"));
             icon.GetComponent<UIJumpToView>().TargetView = vip.GetComponent<UIView>();
             Child(icon, "VipLevel").AddComponent<UILabel>().gameObject.AddComponent<UIVipLevelLabel>();
         }
@@ -188,7 +188,7 @@ namespace Start
             var entry = new GameObject(name);
             entry.AddComponent<UISprite>();
             var component = entry.AddComponent<T>();
-            if (onClick != null) Button(entry, new EventDelegate(component, onClick));
+            if (onClick != null) Button(entry, null, new EventDelegate(component, onClick));
             return entry;
         }
 
@@ -197,18 +197,14 @@ namespace Start
             var cell = new GameObject(name);
             cell.AddComponent<UISprite>();
             var item = cell.AddComponent<UIInventoryItem>();
-            item.UseButton = Button(Child(cell, "UseButton"), new EventDelegate(item, "OnRequestUsage"));
+            item.UseButton = Button(cell, "UseButton", new EventDelegate(item, "OnRequestUsage"));
             item.UseButton.gameObject.AddComponent<UIMultipleItemsButton>().ItemEntry = item;
-            item.BuyButton = Button(Child(cell, "BuyButton"), new EventDelegate(item, "OnRequestBuy"));
+            item.BuyButton = Button(cell, "BuyButton", new EventDelegate(item, "OnRequestBuy"));
             return cell;
         }
 
-        // The main menu at the bottom of the screen ("UI Root/BottomMenu/MainMenu").
-        static GameObject Menu(GameObject uiRoot)
-        {
-            return Find(Find(uiRoot, "BottomMenu"), "MainMenu");
-        }
-
+        // The child of that name, made when missing (UIBoostOverview finds its LegendDetail view
+        // among the children of UIViewManager's object, which is made after the parts).
         static GameObject Find(GameObject parent, string name)
         {
             var found = parent.transform.Find(name);
@@ -217,38 +213,21 @@ namespace Start
 
         static void MenuButton(GameObject menu, string name, EventDelegate.Callback onClick)
         {
-            Button(Child(menu, name), new EventDelegate(onClick));
+            Button(menu, name, new EventDelegate(onClick));
         }
 
-        static GameObject Child(GameObject parent, string name)
+        // A screen of the economy: a view (see View) carrying the screen component T.
+        static T View<T>(GameObject parent, string name, bool mainView) where T : Component
         {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
-        // A screen as a scene holds it: hidden until shown, with its tween group and components.
-        static GameObject View(GameObject parent, string name, bool mainView, params Type[] components)
-        {
-            var go = Child(parent, name);
-            go.SetActive(false);
-            go.AddComponent<UITweenGroup>();
-            go.AddComponent<UIView>().MainView = mainView;
-            foreach (var type in components) go.AddComponent(type);
-            return go;
-        }
-
-        static UIButton Button(GameObject go, params EventDelegate[] onClick)
-        {
-            var button = go.AddComponent<UIButton>();
-            button.onClick.AddRange(onClick);
-            return button;
+            var view = View(parent, name);
+            view.MainView = mainView;
+            return view.gameObject.AddComponent<T>();
         }
 
         static void CloseButton(GameObject view)
         {
             var close = Child(view, "CloseButton");
-            Button(close, new EventDelegate(close.AddComponent<UIViewCloseButton>(), "CloseParentView"));
+            Button(close, null, new EventDelegate(close.AddComponent<UIViewCloseButton>(), "CloseParentView"));
         }
     }
 }
