@@ -394,7 +394,7 @@ using UnityEngine;
 
         public GameApiConfig Config = new GameApiConfig();
 
-        private static readonly int[,] EquipmentSlotData = new int[,] { { 0, 1 }, { 0, 2 }, { 0, 3 } };
+        private static readonly int[,] EquipmentSlotData = new int[,] { { 0, 1 }, { 1, 2 }, { 2, 3 }, { 3, 4 } };
 
         private static readonly int[,] CreditsForEqPoints = new int[,] { { 10, 100 }, { 50, 1000 }, { 250, 10000 } };
 

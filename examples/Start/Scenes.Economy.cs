@@ -68,6 +68,7 @@ namespace Start
             BuildBoosts(menu, views, itemCell, professionalCell);
             BuildCasino(menu, views);
             BuildGiftAndVip(menu, views);
+            BuildWorkshop(menu, views);
 
             var productModal = View<UIProductModal>(views, "ModalPremiumProduct", false).gameObject;
             Button(productModal, "BuyButton", new EventDelegate(productModal.GetComponent<UIProductModal>(), "BuyProduct"));
@@ -181,6 +182,127 @@ namespace Start
             Button(icon, null, new EventDelegate(icon.AddComponent<UIJumpToView>(), "JumpTo"));
             icon.GetComponent<UIJumpToView>().TargetView = vip.GetComponent<UIView>();
             Child(icon, "VipLevel").AddComponent<UILabel>().gameObject.AddComponent<UIVipLevelLabel>();
+        }
+
+        static void BuildWorkshop(GameObject menu, GameObject views)
+        {
+            MenuButton(menu, "MainMenuButtonWorkshop", () => UIViewManager.Instance.ShowWorkshopView());
+            var row = EngineLoop.Prefab(EquipmentRow);
+
+            var workshop = View<UIWorkshopView>(views, "WorkshopView", true);
+            workshop.Columns = 4;
+            workshop.EquipmentCellHeight = 200;
+            workshop.EquipmentCellPrefab = row;
+            workshop.TabManager = Tabs(workshop.gameObject, "WorkshopReceive", "WorkshopCreate", "WorkshopRecycle");
+            var receive = workshop.TabManager.TabContentObject[0];
+            workshop.ReceiveButton = Button(receive, "ReceiveButton", new EventDelegate(workshop, "OnReceiveButton"));
+            workshop.ReceiveCreditsButton = Button(receive, "ReceiveCreditsButton", new EventDelegate(workshop, "OnReceiveCreditsButton"));
+            workshop.FilterSection = Child(workshop.gameObject, "FilterSection");
+            workshop.FilterButtonLabel = Label(Button(workshop.FilterSection, "FilterButton", new EventDelegate(workshop, "ToggleFilter")).gameObject, "Label");
+            workshop.RecycleSection = Child(workshop.gameObject, "RecycleSection");
+            workshop.RecycleButton = Button(workshop.RecycleSection, "RecycleButton", new EventDelegate(workshop, "OnRecycleButtonClicked"));
+            workshop.RecycleButtonLabel = Label(workshop.RecycleButton.gameObject, "Label");
+            workshop.RecycleResetButton = Button(workshop.RecycleSection, "RecycleResetButton", new EventDelegate(workshop, "OnResetButtonClicked"));
+            workshop.EquipmentFilter = Child(workshop.gameObject, "EquipmentFilter").AddComponent<UIEquipmentFilter>();
+            for (int type = 0; type < 4; type++)
+            {
+                Child(workshop.EquipmentFilter.gameObject, "FilterSlot" + type).AddComponent<UIEquipmentFilterItem>().EquipmentSlot = (CALTAVIA.Network.Objects.EquipmentSlotType)type;
+                Child(workshop.EquipmentFilter.gameObject, "FilterQuality" + type).AddComponent<UIEquipmentFilterQuality>().Quality = type;
+            }
+            CloseButton(workshop.gameObject);
+
+            var upgrade = View<UIEquipmentUpgradeDialog>(views, "EquipmentUpgradeDialog", false);
+            Dialog(upgrade);
+            upgrade.UpgradeButton = Button(upgrade.gameObject, "UpgradeButton", new EventDelegate(upgrade, "OnUpgradeButton")).gameObject;
+            upgrade.CreditsButton = Button(upgrade.gameObject, "CreditsButton", new EventDelegate(upgrade, "OnCreditsButton")).gameObject;
+            CloseButton(upgrade.gameObject);
+
+            var vehicle = View<UIVehicleEquipmentView>(views, "VehicleEquipmentView", true);
+            vehicle.Columns = 4;
+            vehicle.EquipmentCellHeight = 200;
+            vehicle.EquipmentCellPrefab = row;
+            vehicle.TabManager = Tabs(vehicle.gameObject, "VehicleOverview", "VehicleInventory");
+            vehicle.Slots = new UIEquipmentSlot[4];
+            for (int i = 0; i < vehicle.Slots.Length; i++)
+            {
+                var slot = vehicle.Slots[i] = Child(vehicle.TabManager.TabContentObject[0], "Slot" + i).AddComponent<UIEquipmentSlot>();
+                slot.gameObject.AddComponent<UISprite>();
+                slot.QualityColors = RewardItem.RarityColors;
+                var click = new EventDelegate(vehicle, "OnSlotClicked");
+                click.parameters[0].value = i;
+                click.parameters[1].value = false;
+                Button(slot.gameObject, null, click);
+            }
+            vehicle.PropertiesRowPrefab = EngineLoop.Prefab(() =>
+            {
+                var property = new GameObject("Property");
+                Label(property, "Name");
+                Label(property, "Value");
+                return property;
+            });
+            Button(vehicle.gameObject, "BackButton", new EventDelegate(vehicle, "OnViewBack"));
+
+            var select = vehicle.SelectDialog = View<UIEquipmentSelectDialog>(views, "EquipmentSelectDialog", false);
+            Dialog(select);
+            select.ParentView = vehicle;
+            select.CurrentBonusLabels = Labels(select.gameObject, "CurrentBonus");
+            select.ReplaceButton = Button(select.gameObject, "ReplaceButton", new EventDelegate(select, "OnReplaceButtonClick")).gameObject;
+            select.ConfirmButton = Button(select.gameObject, "ConfirmButton", new EventDelegate(select, "OnReplaceButtonClick")).gameObject;
+            select.RemoveButton = Button(select.gameObject, "RemoveButton", new EventDelegate(select, "OnRemoveButtonClick")).gameObject;
+            select.BoostButton = Button(select.gameObject, "BoostButton", new EventDelegate(select, "OnBoostButtonClick")).gameObject;
+            CloseButton(select.gameObject);
+
+            var boost = select.BoostDialog = View<UIEquipmentBoostDialog>(views, "EquipmentBoostDialog", false);
+            boost.BoostButton = Button(boost.gameObject, "ConfirmBoostButton", new EventDelegate(boost, "OnConfirmButton")).gameObject;
+            boost.CreditsButton = Button(boost.gameObject, "CreditsBoostButton", new EventDelegate(boost, "OnCreditsButton")).gameObject;
+            CloseButton(boost.gameObject);
+        }
+
+        // A row of the equipment grids: four tiles, each opening its item.
+        static GameObject EquipmentRow()
+        {
+            var row = new GameObject("EquipmentRow").AddComponent<UIEquipmentRow>();
+            row.Grid = row.gameObject.AddComponent<UIGrid>();
+            for (int i = 0; i < 4; i++)
+            {
+                var entry = Child(row.gameObject, "Equipment" + i).AddComponent<UIEquipmentEntry>();
+                entry.gameObject.AddComponent<UISprite>();
+                entry.QualityColors = RewardItem.RarityColors;
+                Button(entry.gameObject, null, new EventDelegate(entry, "HandleClick"));
+                row.EntryPrefab = entry.gameObject;
+            }
+            return row.gameObject;
+        }
+
+        static UITabManager Tabs(GameObject view, params string[] ids)
+        {
+            var tabs = Child(view, "Tabs").AddComponent<UITabManager>();
+            tabs.TabContentObject = new GameObject[ids.Length];
+            tabs.TabButtons = new UITabButton[ids.Length];
+            for (int i = 0; i < ids.Length; i++)
+            {
+                var content = tabs.TabContentObject[i] = Child(tabs.gameObject, ids[i]);
+                var shown = content.AddComponent<UIOnTabShowContent>();
+                shown.Id = ids[i];
+                shown.Receiver = view;
+                var button = tabs.TabButtons[i] = Child(view, "Tab" + ids[i]).AddComponent<UITabButton>();
+                button.Manager = tabs;
+                button.TabContentIndex = i;
+                button.Sprite = button.gameObject.AddComponent<UISprite>();
+                Button(button.gameObject, null, new EventDelegate(button, "SelectTabIndex"));
+            }
+            return tabs;
+        }
+
+        static void Dialog(UIEquipmentBaseDialog dialog)
+        {
+            dialog.QualityColors = RewardItem.RarityColors;
+            dialog.InfoBonusLabels = Labels(dialog.gameObject, "InfoBonus");
+        }
+
+        static UILabel[] Labels(GameObject parent, string name)
+        {
+            return new[] { Label(parent, name + "0"), Label(parent, name + "1"), Label(parent, name + "2") };
         }
 
         static GameObject Entry<T>(string name, string onClick) where T : MonoBehaviour

@@ -218,6 +218,38 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void TheWorkshopReceivesUpgradesAndRecyclesEquipment()
+        {
+            using (var host = new TestHost())
+            {
+                var requests = Requests(host);
+                host.StartGame();
+                Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "eq_engine_0_1", NewValue = 2, OldValue = 0 });
+                Push(host, "ResourceChange", new { UserId = GameApi.Instance.PlayerId, Resource = "TYPE_EQ", NewValue = 150 });
+                Assert.True(TestHost.Run(() => GameApi.Instance.EquipmentPoints == 150));
+
+                Tap("MainMenuButtonWorkshop");
+                Tap("ReceiveButton");
+                Assert.Null(Request(requests, "equipmentReceive")["useCredits"]);
+
+                Tap("TabWorkshopCreate");
+                var entry = UIViewManager.Instance.WorkshopView.GetComponentsInChildren<UIEquipmentEntry>().First();
+                Assert.Equal("2 / 2", entry.BarLabel.text);
+                Tap("Equipment0", UIViewManager.Instance.WorkshopView.gameObject);
+                Assert.True(TestHost.Run(() => UIViewManager.Instance.EquipmentUpgradeDialog.UpgradeButton.activeInHierarchy));
+                Tap("UpgradeButton");
+                Assert.Equal("eq_engine_0_1", (string)Request(requests, "equipmentCreate")["key"]);
+
+                Tap("TabWorkshopRecycle");
+                Tap("Equipment0", UIViewManager.Instance.WorkshopView.gameObject);
+                Tap("Equipment0", UIViewManager.Instance.WorkshopView.gameObject);
+                Tap("RecycleButton");
+                Tap("ButtonConfirm");
+                Assert.Equal(2, (int)Request(requests, "equipmentRecycle")["dict"]["eq_engine_0_1"]);
+            }
+        }
+
         static ConcurrentQueue<JObject> Requests(TestHost host)
         {
             var requests = new ConcurrentQueue<JObject>();

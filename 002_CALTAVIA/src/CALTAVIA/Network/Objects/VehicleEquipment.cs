@@ -14,6 +14,10 @@ namespace CALTAVIA.Network.Objects
 
     public enum EquipmentSlotType
     {
-        NONE
+        NONE = -1,
+        Engine,
+        Armor,
+        Tires,
+        Trunk
     }
 }
