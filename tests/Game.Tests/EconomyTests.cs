@@ -250,6 +250,37 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void EquipmentIsFittedToAVehicleSlotOfItsTypeAndRemoved()
+        {
+            using (var host = new TestHost())
+            {
+                var requests = Requests(host);
+                host.StartGame();
+                Push(host, "BuildingCreated", new { Id = 9, Type = "vehicle_speed", Level = 2, Slot = 53, Equipment = new object[0] });
+                Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "eq_armor_0_1", NewValue = 1, OldValue = 0 });
+                Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "eq_engine_0_1", NewValue = 1, OldValue = 0 });
+                Assert.True(TestHost.Run(() => GameApi.Instance.GetInventoryItemCount("eq_engine_0_1") == 1 && GameApi.Instance.GetAllVehicles()[0] != null));
+
+                UIViewManager.Instance.ShowVehicleEquipmentView(9);
+                var view = UIViewManager.Instance.VehicleEquipmentView;
+                Tap("Slot1");
+                Assert.True(TestHost.Run(() => view.TabManager.ActiveTabIndex == 1));
+                Assert.Single(view.GetComponentsInChildren<UIEquipmentEntry>());
+                Tap("Equipment0", view.gameObject);
+                Tap("ConfirmButton");
+                var assign = Request(requests, "equipmentAssign");
+                Assert.Equal(1, (int)assign["slotIndex"]);
+                Assert.Equal("eq_armor_0_1", (string)assign["itemKey"]);
+
+                Push(host, "EquipmentAssigned", new { VehicleId = 9, Index = 1, Key = "eq_armor_0_1" });
+                Assert.True(TestHost.Run(() => view.Slots[1].LevelLabel.text == "1" && view.TabManager.ActiveTabIndex == 0));
+                Tap("Slot1");
+                Tap("RemoveButton");
+                Assert.Equal(1, (int)Request(requests, "equipmentRemove")["slotIndex"]);
+            }
+        }
+
         static ConcurrentQueue<JObject> Requests(TestHost host)
         {
             var requests = new ConcurrentQueue<JObject>();
