@@ -29,6 +29,11 @@ namespace Start
                 inventory.ProfessionalCellHeight = 300;
                 inventory.ItemCellPrefab = itemCell;
                 inventory.ProfessionalCellPrefab = professionalCell;
+                inventory.TitleLabel = Label(inventory.gameObject, "TitleLabel", "ui.store_title");
+                Child(inventory.gameObject, "ResourceCapacity").AddComponent<UIModifierValue>().gameObject.SetActive(false);
+                Child(inventory.gameObject, "ResourceCurrent").AddComponent<UIResourceProperty>().gameObject.SetActive(false);
+                Child(inventory.gameObject, "ResourceRate").AddComponent<UIResourceRateDisplay>().gameObject.SetActive(false);
+                Child(inventory.gameObject, "TaskContainer").SetActive(false);
                 foreach (ItemInventoryMode mode in Enum.GetValues(typeof(ItemInventoryMode)))
                 {
                     if (mode == ItemInventoryMode.UserInput) continue;
@@ -166,6 +171,7 @@ namespace Start
                 gift.TweenActive = gift.gameObject.AddComponent<TweenScale>();
                 Button(gift.gameObject, null, new EventDelegate(gift, "ClickClaim"));
                 gift.NotReadyModal = View(views, "FreeGiftNotReady");
+                Label(gift.NotReadyModal.gameObject, "Text", "ui.free_gift_not_ready");
                 CloseButton(gift.NotReadyModal.gameObject);
 
                 var vip = Page<UIVipOverview>(views, "VipView", true);
@@ -182,6 +188,7 @@ namespace Start
                 vip.DetailTable = Child(vip.DetailView.gameObject, "DetailTable").AddComponent<UITable>();
                 vip.DetailRowPrefab = EngineLoop.Prefab(() => new GameObject("DetailRow", typeof(UIModifierWidget)));
                 CloseButton(vip.DetailView.gameObject);
+                Button(vip.gameObject, "InfoButton", new EventDelegate(vip, "ShowInfo"));
                 CloseButton(vip.gameObject);
 
                 var icon = Child(menu, "VipIcon");

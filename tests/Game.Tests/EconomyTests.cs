@@ -129,12 +129,12 @@ namespace Game.Tests
                 Tap("BoostSlot0");
                 var details = UIViewManager.Instance.LegendsStore.transform.parent.Find("LegendDetail").GetComponent<UIProfessionalDetails>();
                 Assert.True(TestHost.Run(() => details.gameObject.activeInHierarchy && details.TimeLeftLabel.text.Length > 0));
-                Assert.StartsWith("item.professional1Boost_1", details.TitleLabel.text);
+                Assert.Equal("Accountant (level 1)", details.TitleLabel.text);
                 Tap("DismissButton");
                 Assert.Equal(7, (int)Request(requests, "discardBoost")["boostId"]);
                 Push(host, "BoostRemoved", new { Id = 7 });
                 var slot = GameObject.Find("BoostSlot0").GetComponent<UIBoostSlot>();
-                Assert.True(TestHost.Run(() => slot.SlotLabel.text == "ui.legends_free_slot"));
+                Assert.True(TestHost.Run(() => slot.SlotLabel.text == "Free"));
             }
         }
 
@@ -187,7 +187,7 @@ namespace Game.Tests
                 Assert.Single(requests, r => (string)r["action"] == "claimPresent");
 
                 Push(host, "SpecialPresentsUpdated", new { Count = 1, Ids = new[] { "6day_retention" } });
-                Assert.True(TestHost.Run(() => gift.TimeLabel.text == "ui.claim_gift_special"));
+                Assert.True(TestHost.Run(() => gift.TimeLabel.text == "Special gift!"));
                 Tap("MainMenuButtonGift");
                 Assert.True(TestHost.Run(() => requests.Count(r => (string)r["action"] == "claimPresent") == 2));
             }
