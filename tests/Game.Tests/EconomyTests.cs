@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -16,7 +15,6 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                var requests = Requests(host);
                 host.StartGame();
                 Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "type1_1000", NewValue = 5, OldValue = 0 });
                 Assert.True(TestHost.Run(() => GameApi.Instance.GetInventoryItemCount("type1_1000") == 5));
@@ -29,7 +27,7 @@ namespace Game.Tests
                 Assert.Equal("5", cell.transform.Find("ItemCountLabel").GetComponent<UILabel>().text);
 
                 Assert.True(UICamera.Tap(cell.transform.Find("UseButton").gameObject));
-                Assert.Equal(1, (int)Request(requests, "useItem", r => (string)r["itemKey"] == "type1_1000")["count"]);
+                Assert.Equal(1, (int)Request(host, "useItem", r => (string)r["itemKey"] == "type1_1000")["count"]);
 
                 var use = cell.transform.Find("UseButton").gameObject;
                 use.SendMessage("OnPress", true);
@@ -38,7 +36,7 @@ namespace Game.Tests
                 EngineLoop.Step();
                 many.ValueSlider.Slider.value = 1f;
                 Tap("UseButton", many.gameObject);
-                Assert.Equal(5, (int)Request(requests, "useItem", r => (int)r["count"] > 1)["count"]);
+                Assert.Equal(5, (int)Request(host, "useItem", r => (int)r["count"] > 1)["count"]);
             }
         }
 
@@ -47,7 +45,6 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                var requests = Requests(host);
                 host.StartGame();
                 Push(host, "ResourceChange", new { UserId = GameApi.Instance.PlayerId, Resource = "CREDITS", NewValue = 1000 });
                 Assert.True(TestHost.Run(() => GameApi.Instance.Credits == 1000));
@@ -57,7 +54,7 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => (cell = Start.Player.Find("final_upgrade")) != null));
                 Tap("BuyButton", cell);
                 Tap("ConfirmButton");
-                Request(requests, "buyItem", r => (string)r["key"] == "final_upgrade");
+                Request(host, "buyItem", r => (string)r["key"] == "final_upgrade");
                 Assert.True(TestHost.Run(() => !UIViewManager.Instance.ModalPurchaseConfirmation.gameObject.activeSelf));
             }
         }
@@ -67,7 +64,6 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                var requests = Requests(host);
                 UM_InAppPurchaseManager.TestCompletePurchase("gold_500", 4.99f, "EUR");
                 host.StartGame();
                 Push(host, "PaymentProducts", new { Products = new[] { new { key = "gold_500", credits = 500, display = new { slot = 2 } } }, Expires = 0 });
@@ -78,7 +74,7 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => (product = UnityEngine.Object.FindObjectOfType<UIStoreProduct>()?.gameObject) != null));
                 Assert.Equal("4.99 EUR", product.GetComponent<UIStoreProduct>().LabelPrice.text);
                 Tap("BuyButton", product);
-                var receipt = Request(requests, "iapGoogle");
+                var receipt = Request(host, "iapGoogle");
                 Assert.Equal("gold_500", (string)receipt["productId"]);
                 Assert.Equal("EUR", (string)receipt["currency"]);
             }
@@ -89,14 +85,13 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                var requests = Requests(host);
                 Java.com.garnetec_plugins.push.TorriRio.TestCompletePurchase("gold_500", "4,99 €", 4990000, "EUR");
                 try
                 {
                     host.StartGame();
                     Assert.True(TestHost.Run(() => FFInAppPurchaseManager.Instance.PurchaseServiceConnected));
                     FFInAppPurchaseManager.Instance.Purchase("gold_500");
-                    var receipt = Request(requests, "iapGoogle");
+                    var receipt = Request(host, "iapGoogle");
                     Assert.Equal("gold_500", (string)receipt["productId"]);
                     Assert.Equal("4,99 €", (string)receipt["price"]);
                     int owned = -1;
@@ -118,7 +113,6 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                var requests = Requests(host);
                 host.StartGame();
                 long now = GameApi.Instance.GetServerTime();
                 Push(host, "BuildingCreated", new { Id = 1, Type = "boost_storage", Level = 1, Slot = 5 });
@@ -131,7 +125,7 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => details.gameObject.activeInHierarchy && details.TimeLeftLabel.text.Length > 0));
                 Assert.Equal("Accountant (level 1)", details.TitleLabel.text);
                 Tap("DismissButton");
-                Assert.Equal(7, (int)Request(requests, "discardBoost")["boostId"]);
+                Assert.Equal(7, (int)Request(host, "discardBoost")["boostId"]);
                 Push(host, "BoostRemoved", new { Id = 7 });
                 var slot = GameObject.Find("BoostSlot0").GetComponent<UIBoostSlot>();
                 Assert.True(TestHost.Run(() => slot.SlotLabel.text == "Free"));
@@ -143,14 +137,13 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                var requests = Requests(host);
                 host.StartGame();
                 long now = GameApi.Instance.GetServerTime();
                 Push(host, "BuildingCreated", new { Id = 1, Type = "hq", Level = 2, Slot = 0 });
 
                 Tap("MainMenuButtonCasino");
                 Tap("SpinButton");
-                Assert.Null(Request(requests, "casinoPlay")["highStakes"]);
+                Assert.Null(Request(host, "casinoPlay")["highStakes"]);
                 var credits = new { Type = "RESOURCE", Key = "CREDITS", Value = 10 };
                 Push(host, "RewardsReceived", new { Type = "casinoItem", Args = new object[] { 3, now + 86400000 }, Rewards = new[] { credits } });
                 Push(host, "CasinoBox", new { Index = 3, NextFreeSpin = now + 86400000, Type = "random", HighStakes = false });
@@ -160,7 +153,7 @@ namespace Game.Tests
                 Assert.StartsWith("10 x", casino.RewardDisplay.RewardLabel.text);
 
                 Tap("Box1");
-                Assert.Equal(1, (int)Request(requests, "casinoBoxOpen")["index"]);
+                Assert.Equal(1, (int)Request(host, "casinoBoxOpen")["index"]);
                 var item = new { Type = "ITEM", Key = "type1_1000", Value = 2 };
                 Push(host, "RewardsReceived", new { Type = "casinoBox", Args = new object[] { 1 }, Rewards = new[] { credits, item, credits } });
                 var won = GameObject.Find("Reward1").GetComponent<UICasinoReward>();
@@ -175,21 +168,20 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                var requests = Requests(host);
                 host.StartGame();
                 Tap("MainMenuButtonGift");
-                Request(requests, "claimPresent");
+                Request(host, "claimPresent");
                 Push(host, "NextPresentUpdated", new { Timestamp = GameApi.Instance.GetServerTime() + 3600000 });
                 var gift = UnityEngine.Object.FindObjectOfType<UIFreeGift>();
                 Assert.True(TestHost.Run(() => gift.TimeLabel.text == "59m 59s" || gift.TimeLabel.text == "1h"));
                 Tap("MainMenuButtonGift");
                 Assert.True(gift.NotReadyModal.IsActive);
-                Assert.Single(requests, r => (string)r["action"] == "claimPresent");
+                Assert.Single(host.Server.Received("claimPresent"));
 
                 Push(host, "SpecialPresentsUpdated", new { Count = 1, Ids = new[] { "6day_retention" } });
                 Assert.True(TestHost.Run(() => gift.TimeLabel.text == "Special gift!"));
                 Tap("MainMenuButtonGift");
-                Assert.True(TestHost.Run(() => requests.Count(r => (string)r["action"] == "claimPresent") == 2));
+                Assert.True(TestHost.Run(() => host.Server.Received("claimPresent").Length == 2));
             }
         }
 
@@ -198,10 +190,9 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                var requests = Requests(host);
                 host.StartGame();
                 Tap("VipIcon");
-                Request(requests, "dailyLogin");
+                Request(host, "dailyLogin");
                 long now = GameApi.Instance.GetServerTime();
                 Push(host, "VipTimeUpdated", new { NewValue = now + 86400000, OldValue = now });
                 Push(host, "VipStreakUpdated", new { NewValue = 3, OldValue = 2 });
@@ -209,7 +200,7 @@ namespace Game.Tests
                 var vip = UnityEngine.Object.FindObjectOfType<UIVipOverview>();
                 Assert.True(TestHost.Run(() => vip.StreakLabel.text == "3" && GameObject.Find("VipLevel").GetComponent<UILabel>().text == "2"));
                 Assert.Equal("600", vip.VipPointsTotal.text);
-                Assert.Single(requests, r => (string)r["action"] == "dailyLogin");
+                Assert.Single(host.Server.Received("dailyLogin"));
 
                 Tap("Level3");
                 var row = vip.DetailTable.GetComponentInChildren<UIModifierWidget>();
@@ -223,7 +214,6 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                var requests = Requests(host);
                 host.StartGame();
                 Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "eq_engine_0_1", NewValue = 2, OldValue = 0 });
                 Push(host, "ResourceChange", new { UserId = GameApi.Instance.PlayerId, Resource = "TYPE_EQ", NewValue = 150 });
@@ -231,7 +221,7 @@ namespace Game.Tests
 
                 Tap("MainMenuButtonWorkshop");
                 Tap("ReceiveButton");
-                Assert.Null(Request(requests, "equipmentReceive")["useCredits"]);
+                Assert.Null(Request(host, "equipmentReceive")["useCredits"]);
 
                 Tap("TabWorkshopCreate");
                 var entry = UIViewManager.Instance.WorkshopView.GetComponentsInChildren<UIEquipmentEntry>().First();
@@ -239,14 +229,14 @@ namespace Game.Tests
                 Tap("Equipment0", UIViewManager.Instance.WorkshopView.gameObject);
                 Assert.True(TestHost.Run(() => UIViewManager.Instance.EquipmentUpgradeDialog.UpgradeButton.activeInHierarchy));
                 Tap("UpgradeButton");
-                Assert.Equal("eq_engine_0_1", (string)Request(requests, "equipmentCreate")["key"]);
+                Assert.Equal("eq_engine_0_1", (string)Request(host, "equipmentCreate")["key"]);
 
                 Tap("TabWorkshopRecycle");
                 Tap("Equipment0", UIViewManager.Instance.WorkshopView.gameObject);
                 Tap("Equipment0", UIViewManager.Instance.WorkshopView.gameObject);
                 Tap("RecycleButton");
                 Tap("ButtonConfirm");
-                Assert.Equal(2, (int)Request(requests, "equipmentRecycle")["dict"]["eq_engine_0_1"]);
+                Assert.Equal(2, (int)Request(host, "equipmentRecycle")["dict"]["eq_engine_0_1"]);
             }
         }
 
@@ -255,7 +245,6 @@ namespace Game.Tests
         {
             using (var host = new TestHost())
             {
-                var requests = Requests(host);
                 host.StartGame();
                 Push(host, "BuildingCreated", new { Id = 9, Type = "vehicle_speed", Level = 2, Slot = 53, Equipment = new object[0] });
                 Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "eq_armor_0_1", NewValue = 1, OldValue = 0 });
@@ -269,7 +258,7 @@ namespace Game.Tests
                 Assert.Single(view.GetComponentsInChildren<UIEquipmentEntry>());
                 Tap("Equipment0", view.gameObject);
                 Tap("ConfirmButton");
-                var assign = Request(requests, "equipmentAssign");
+                var assign = Request(host, "equipmentAssign");
                 Assert.Equal(1, (int)assign["slotIndex"]);
                 Assert.Equal("eq_armor_0_1", (string)assign["itemKey"]);
 
@@ -277,21 +266,15 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => view.Slots[1].LevelLabel.text == "1" && view.TabManager.ActiveTabIndex == 0));
                 Tap("Slot1");
                 Tap("RemoveButton");
-                Assert.Equal(1, (int)Request(requests, "equipmentRemove")["slotIndex"]);
+                Assert.Equal(1, (int)Request(host, "equipmentRemove")["slotIndex"]);
             }
         }
 
-        static ConcurrentQueue<JObject> Requests(TestHost host)
-        {
-            var requests = new ConcurrentQueue<JObject>();
-            host.Server.OnRequest += r => requests.Enqueue(r);
-            return requests;
-        }
-
-        static JObject Request(ConcurrentQueue<JObject> requests, string action, Func<JObject, bool> match = null)
+        // The parameters of the first request of that action (and match) the server received.
+        static JObject Request(TestHost host, string action, Func<JObject, bool> match = null)
         {
             JObject found = null;
-            TestHost.Run(() => (found = requests.Where(r => (string)r["action"] == action).Select(r => (JObject)r["Params"]).FirstOrDefault(p => match == null || match(p))) != null);
+            TestHost.Run(() => (found = host.Server.Received(action).Select(r => (JObject)r["Params"]).FirstOrDefault(p => match == null || match(p))) != null);
             Assert.True(found != null, "no request " + action);
             return found;
         }
