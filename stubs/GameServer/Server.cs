@@ -1,7 +1,8 @@
 // Stand-in for the game server: listens on 127.0.0.1, reads frames (4-byte big-endian length + UTF-8
 // JSON), answers signup with a token, login with the pushes the client waits for (Login,
 // LoginComplete), ping with Pong, every other request with a plain success, and pushes whatever
-// message it is handed to every connected client; it keeps the requests it received (Received). It keeps no game rules.
+// message it is handed to every connected client, or to the client of the next request of an
+// action before the reply to it; it keeps the requests it received (Received). It keeps no game rules.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,6 +32,8 @@ namespace GameServer
 
         public int Port { get; private set; }
 
+        private readonly List<KeyValuePair<string, JObject>> onRequest = new List<KeyValuePair<string, JObject>>();
+
         public void Start(int port)
         {
             listener = new TcpListener(IPAddress.Loopback, port);
@@ -58,6 +61,12 @@ namespace GameServer
             }
         }
 
+        // The parameters of each request received with that action, oldest first.
+        public JObject[] Requests(string action)
+        {
+            return Array.ConvertAll(Received(action), r => r["Params"] as JObject ?? new JObject());
+        }
+
         public void Push(string json)
         {
             JObject message;
@@ -77,6 +86,26 @@ namespace GameServer
             lock (clients)
             {
                 clients.ForEach(c => Send(c, message));
+            }
+        }
+
+        // Pushes the message to the client that sends the next request of that action, before the
+        // final reply to it, as the server answers a request with messages.
+        public void PushOnRequest(string action, string json)
+        {
+            JObject message;
+            try
+            {
+                message = JObject.Parse(json);
+            }
+            catch (JsonException e)
+            {
+                Console.WriteLine("not queued, no JSON object: " + e.Message);
+                return;
+            }
+            lock (onRequest)
+            {
+                onRequest.Add(new KeyValuePair<string, JObject>(action, message));
             }
         }
 
@@ -174,6 +203,16 @@ namespace GameServer
             else if (action == "ping")
             {
                 Send(stream, Event("Pong", count, new JObject { { "ClientTime", parameters["clientTime"] } }));
+            }
+            lock (onRequest)
+            {
+                foreach (var push in onRequest.FindAll(p => p.Key == action))
+                {
+                    push.Value["ServerTime"] = push.Value["ServerTime"] ?? Now();
+                    push.Value["messageCount"] = count;
+                    Send(stream, push.Value);
+                }
+                onRequest.RemoveAll(p => p.Key == action);
             }
             var reply = new JObject { { "Type", "API" }, { "messageCount", count }, { "ServerTime", Now() } };
             if (error != null)

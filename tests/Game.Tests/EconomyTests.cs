@@ -274,7 +274,7 @@ namespace Game.Tests
         static JObject Request(TestHost host, string action, Func<JObject, bool> match = null)
         {
             JObject found = null;
-            TestHost.Run(() => (found = host.Server.Received(action).Select(r => (JObject)r["Params"]).FirstOrDefault(p => match == null || match(p))) != null);
+            TestHost.Run(() => (found = host.Server.Requests(action).FirstOrDefault(p => match == null || match(p))) != null);
             Assert.True(found != null, "no request " + action);
             return found;
         }
