@@ -270,6 +270,155 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void TheStoreListsStoreItemsAndMyItemsOnlyOwnedOnes()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "letter_gold", NewValue = 1, OldValue = 0 });
+                Assert.True(TestHost.Run(() => GameApi.Instance.GetInventoryItemCount("letter_gold") == 1));
+
+                Tap("MainMenuButtonInventory");
+                Tap("TabLegends");
+                Assert.True(TestHost.Run(() => ShownItems().SequenceEqual(new[] { "letter_bronze", "letter_silver", "letter_gold", "professional1Boost_1" })));
+                Tap("TabMyItems");
+                Assert.True(TestHost.Run(() => ShownItems().Length == 0));
+                Tap("TabWar");
+                Assert.True(TestHost.Run(() => ShownItems().SequenceEqual(new[] { "letter_gold", "shield_holiday" })));
+            }
+        }
+
+        [Fact]
+        public void GoldPurchasesAskFromTwoHundredUnlessSwitchedOffAndTooLittleGoldOpensTheStore()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "ResourceChange", new { UserId = GameApi.Instance.PlayerId, Resource = "CREDITS", NewValue = 100 });
+                Assert.True(TestHost.Run(() => GameApi.Instance.Credits == 100));
+                Tap("MainMenuButtonInventory");
+                Tap("BuyButton", Start.Player.Find("final_upgrade"));
+                Assert.True(TestHost.Run(() => UIViewManager.Instance.PremiumStore.IsActive && UIViewManager.Instance.ModalDialogView.IsActive));
+                Tap("ButtonOkay");
+                Tap("CloseButton", UIViewManager.Instance.PremiumStore.gameObject);
+
+                Push(host, "ResourceChange", new { UserId = GameApi.Instance.PlayerId, Resource = "CREDITS", NewValue = 1000 });
+                Assert.True(TestHost.Run(() => GameApi.Instance.Credits == 1000));
+                Tap("MainMenuButtonInventory");
+                Tap("BuyButton", Start.Player.Find("heroXp_100"));
+                Request(host, "buyItem", r => (string)r["key"] == "heroXp_100");
+                Assert.False(UIViewManager.Instance.ModalPurchaseConfirmation.IsActive);
+
+                ClientPlatform.StorageSet("purchase_gold_confirmation", 0);
+                Tap("BuyButton", Start.Player.Find("final_upgrade"));
+                Request(host, "buyItem", r => (string)r["key"] == "final_upgrade");
+                Assert.False(UIViewManager.Instance.ModalPurchaseConfirmation.IsActive);
+
+                Assert.False(UIViewManager.Instance.PrecheckItemQuantity("shield_8h", 1, true));
+                Tap("BuyButton", UIViewManager.Instance.ModalBuyDialogView.gameObject);
+                Request(host, "buyItem", r => (string)r["key"] == "shield_8h");
+                Assert.Equal(1, (int)Request(host, "useItem", r => (string)r["itemKey"] == "shield_8h")["count"]);
+            }
+        }
+
+        [Fact]
+        public void WithoutTheTestHooksPurchasesEndUnpaid()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "PaymentProducts", new { Products = new[] { new { key = "gold_500", credits = 500, currencies = new { usd = 5 }, display = new { slot = 2 } } }, Expires = 0 });
+                Tap("MainMenuButtonStore");
+                GameObject product = null;
+                Assert.True(TestHost.Run(() => (product = UnityEngine.Object.FindObjectOfType<UIStoreProduct>()?.gameObject) != null));
+                Assert.Equal("5$$PRICETAG$$", product.GetComponent<UIStoreProduct>().LabelPrice.text);
+                Tap("BuyButton", product);
+                Request(host, "clientEvent", r => (string)r["key"] == "startPurchase");
+                Assert.True(TestHost.Run(() => Start.Player.Screen().Contains("The purchase was not completed.")));
+
+                bool? paid = null;
+                FFInAppPurchaseManager.Instance.OnPurchaseFinished += success => paid = success;
+                FFInAppPurchaseManager.Instance.Purchase("gold_500");
+                Assert.True(TestHost.Run(() => paid != null));
+                Assert.False(paid);
+                Assert.Empty(host.Server.Requests("iapGoogle"));
+            }
+        }
+
+        [Fact]
+        public void HighStakesNeedTheUnlockAndABoxOpenedWholeCostsTenTimesMore()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "BuildingCreated", new { Id = 1, Type = "hq", Level = 2, Slot = 0 });
+                Tap("MainMenuButtonCasino");
+                Tap("HighstakesButton");
+                Assert.True(TestHost.Run(() => UIViewManager.Instance.ModalConfirmation.IsActive));
+                Tap("ButtonCancel");
+
+                Push(host, "CasinoUnlocked", new { });
+                Assert.True(TestHost.Run(() => GameApi.Instance.HighStakesUnlocked));
+                Tap("HighstakesButton");
+                Assert.True(UICasinoViewWheel.HighstakesOn);
+                Tap("SpinButton");
+                Assert.True((bool)Request(host, "casinoPlay")["highStakes"]);
+                Push(host, "CasinoBox", new { Index = 11, NextFreeSpin = GameApi.Instance.GetServerTime() + 86400000, Type = "envelope", HighStakes = true });
+                var box = UIViewManager.Instance.CasinoView.transform.parent.Find("SelectBoxModal").GetComponent<UICasinoOpenBox>();
+                Assert.True(TestHost.Run(() => box.gameObject.activeSelf));
+                Assert.Equal("1500", box.PremiumCost.text);
+                Assert.Equal("icon_envelopes", box.BoxSprites[0].spriteName);
+                Tap("OpenAllButton");
+                Assert.True(TestHost.Run(() => UIViewManager.Instance.PremiumStore.IsActive));
+                Assert.Empty(host.Server.Requests("casinoBoxOpen"));
+                UICasinoViewWheel.HighstakesOn = false;
+            }
+        }
+
+        [Fact]
+        public void LockedSlotsStayClosedSlotsListOnlyTheirTypeAndShortPointsAskForGold()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "BuildingCreated", new { Id = 9, Type = "vehicle_troops", Level = 1, Slot = 54 });
+                Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "eq_armor_0_1", NewValue = 2, OldValue = 0 });
+                Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "eq_engine_0_1", NewValue = 1, OldValue = 0 });
+                Assert.True(TestHost.Run(() => GameApi.Instance.GetInventoryItemCount("eq_engine_0_1") == 1 && GameApi.Instance.GetAllVehicles()[1] != null));
+
+                UIViewManager.Instance.ShowVehicleEquipmentView(9);
+                var view = UIViewManager.Instance.VehicleEquipmentView;
+                Tap("Slot1");
+                Assert.Equal(0, view.TabManager.ActiveTabIndex);
+                Assert.Equal("Unlocks at vehicle level 2", view.Slots[1].LockedLabel.text);
+                Tap("Slot0");
+                Assert.True(TestHost.Run(() => view.TabManager.ActiveTabIndex == 1));
+                Assert.Equal("Choose the Engine to fit.", view.InventoryLabel.text);
+                Assert.Single(view.GetComponentsInChildren<UIEquipmentEntry>());
+                Tap("BackButton", view.gameObject);
+                Assert.Equal(0, view.TabManager.ActiveTabIndex);
+                Tap("BackButton", view.gameObject);
+                Assert.False(view.GetComponent<UIView>().IsActive);
+
+                Tap("MainMenuButtonWorkshop");
+                Tap("TabWorkshopCreate");
+                var armor = UIViewManager.Instance.WorkshopView.GetComponentsInChildren<UIEquipmentEntry>().First();
+                Assert.Equal("Lv 1", armor.LevelLabel.text);
+                Tap("Equipment0", UIViewManager.Instance.WorkshopView.gameObject);
+                var upgrade = UIViewManager.Instance.EquipmentUpgradeDialog;
+                Assert.True(TestHost.Run(() => upgrade.CreditsButton.activeInHierarchy));
+                Assert.False(upgrade.UpgradeButton.activeSelf);
+                Assert.Equal("10", upgrade.CreditsLabel.text);
+            }
+        }
+
+        static string[] ShownItems()
+        {
+            return UIViewManager.Instance.InventoryView.GetComponentsInChildren<UIInventoryItem>()
+                .Where(item => item.GetComponent<UISprite>().alpha == 1).Select(item => item.CurrentDefinition.Key).ToArray();
+        }
+
         // The parameters of the first request of that action (and match) the server received.
         static JObject Request(TestHost host, string action, Func<JObject, bool> match = null)
         {
