@@ -58,7 +58,7 @@ namespace Game.Tests
 
         static bool Shows(string text)
         {
-            return TestHost.Run(() => Start.Player.Screen().Contains(text), 200);
+            return TestHost.Run(() => Start.Player.Screen().Contains(text));
         }
 
         static void Push(TestHost host, string key, string data)
@@ -68,7 +68,7 @@ namespace Game.Tests
 
         static JObject Request(TestHost host, string action, int count = 1)
         {
-            Assert.True(TestHost.Run(() => host.Server.Received(action).Length >= count, 200), "no request " + action);
+            Assert.True(TestHost.Run(() => host.Server.Received(action).Length >= count), "no request " + action);
             return (JObject)host.Server.Received(action)[count - 1]["Params"];
         }
 
@@ -257,7 +257,7 @@ namespace Game.Tests
                 Push(host, "RewardsReceived", "{\"Type\":\"presentClaimed\",\"Args\":[],\"Rewards\":[{\"Type\":\"RESOURCE\",\"Key\":\"CREDITS\",\"Value\":20}]}");
                 Assert.True(Shows("[RewardsScreen]"));
                 Assert.Contains("Title: Present received", Start.Player.Screen());
-                Assert.Contains("SingleRewardLabel: 20 Gold", Start.Player.Screen());
+                Assert.Contains("SingleRewardLabel: 20 gold", Start.Player.Screen());
                 Tap("RewardsScreenClose");
 
                 Push(host, "MessageReceived", "{\"Alliance\":false,\"Id\":\"h3\",\"Sender\":\"Vito\",\"Subject\":\"Hi\"}");
@@ -278,7 +278,7 @@ namespace Game.Tests
                 Tap("RewardsScreenClose");
 
                 Push(host, "RewardsReceived", "{\"Type\":\"presentClaimed\",\"Args\":[],\"Rewards\":[{\"Type\":\"RESOURCE\",\"Key\":\"CREDITS\",\"Value\":20},{\"Type\":\"MISC\",\"Key\":\"LOYALTY\",\"Value\":5}]}");
-                Assert.True(Shows("NameLabel: Gold"));
+                Assert.True(Shows("NameLabel: gold"));
                 Assert.Contains("ValueLabel: 20", Start.Player.Screen());
                 Assert.DoesNotContain("SingleRewardLabel", Start.Player.Screen());
                 Tap("RewardsScreenClose");
@@ -358,7 +358,7 @@ namespace Game.Tests
                 ChatMessage(host, "global", "hey " + GameApi.Instance.PlayerName.ToUpper());
                 ChatMessage(host, "global", "nobody meant");
                 Func<string[]> previews = () => UnityEngine.Object.FindObjectsOfType<UIPreviewChatMessage>().Select(p => p.LabelName.text + ": " + p.LabelPreviewText.text).ToArray();
-                Assert.True(TestHost.Run(() => previews().Length == 2, 400));
+                Assert.True(TestHost.Run(() => previews().Length == 2));
                 Assert.Equal(new[] { "Vito: attack at dawn", "Mention by Vito: \"hey " + GameApi.Instance.PlayerName.ToUpper() + "\"" }, previews());
 
                 Tap("MainMenuButtonMessaging");
@@ -366,7 +366,7 @@ namespace Game.Tests
                 ChatMessage(host, "alliance", "while open");
                 Tap("MessagingClose");
                 ChatMessage(host, "alliance", "after closing");
-                Assert.True(TestHost.Run(() => previews().Length == 1, 400));
+                Assert.True(TestHost.Run(() => previews().Length == 1));
                 Assert.Equal("Vito: after closing", previews()[0]);
             }
         }
