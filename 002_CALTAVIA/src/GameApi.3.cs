@@ -99,11 +99,10 @@ public partial class GameApi : UnityEngine.MonoBehaviour {
                     var m = data.Data.Members.Find(delegate (AllianceMember member) {
                         return member.Role == AllianceRoleType.LEADER;
                     });
-                    
-                    // Find returns null if no member has the leader role, and reading m.Id would
-                    // then throw.
-                    LastAllianceLeaderId = m.Id;
-                    LastAllianceLeaderName = m.Name;
+                    if (m != null) {
+                        LastAllianceLeaderId = m.Id;
+                        LastAllianceLeaderName = m.Name;
+                    }
                 }
             }
 		};

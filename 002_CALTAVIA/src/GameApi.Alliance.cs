@@ -91,6 +91,14 @@ public partial class GameApi : UnityEngine.MonoBehaviour {
 		return Client.Send(new DeclineInvitation(id));
 	}
 
+	public GetInvitations GetInvitations() {
+		return Client.Send(new GetInvitations());
+	}
+
+	public AcknowledgeInvitations AcknowledgeInvitations(string[] ids) {
+		return Client.Send(new AcknowledgeInvitations(ids));
+	}
+
 	public UpdateAllianceName UpdateAllianceName(string tag, string name) {
 		return Client.Send(new UpdateAllianceName(tag, name));
 	}

@@ -46,7 +46,7 @@ using UnityEngine;
         /// These static arrays are public and mutable. Any writer changes the table for every
         /// instance at once, and a caller can replace the array reference outright.
         /// </summary>
-        public static int[] RetentionGiftLevel = new int[] { 100, 250, 500 };
+        public static int[] RetentionGiftLevel = new int[] { 5, 10, 20, 35, 50 };
 
         private int _HelpRequests;
 
@@ -81,7 +81,7 @@ using UnityEngine;
         /// This static table is shared by all instances. Readers depend on it being filled before
         /// the withdraw limit is looked up.
         /// </summary>
-        private static int[] WITHDRAW_LIMITS;
+        private static int[] WITHDRAW_LIMITS = new int[] { 0, 250000, 500000 };
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private GenericHandler<int> OnWithdrawLimitChanged;

@@ -30,6 +30,10 @@ namespace GameServer
 
         public int Port { get; private set; }
 
+        // Raised on the connection's thread for each request before it is answered, so what a
+        // handler pushes reaches the client ahead of the reply, as the real server's pushes do.
+        public event Action<JObject> OnRequest;
+
         public void Start(int port)
         {
             listener = new TcpListener(IPAddress.Loopback, port);
@@ -129,6 +133,7 @@ namespace GameServer
             long count = (long?)request["messageCount"] ?? 0;
             JObject parameters = request["Params"] as JObject ?? new JObject();
             string error = null;
+            OnRequest?.Invoke(request);
             if (action == "signup")
             {
                 string token = "tok-" + Guid.NewGuid().ToString("N");
