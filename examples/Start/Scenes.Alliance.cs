@@ -10,228 +10,179 @@ namespace Start
     {
         static partial void BuildAlliance(GameObject uiRoot)
         {
-            var menu = uiRoot.transform.Find("BottomMenu/MainMenu");
-            var hud = menu != null ? menu.gameObject : uiRoot;
-            AllianceUi.Button(hud, "AllianceButton", "Alliance", () => UIViewManager.Instance.ShowAllianceView());
-            var help = AllianceUi.Add<UISprite>(hud, "AllianceHelpButton").gameObject;
-            help.AddComponent<BoxCollider>();
-            var helpButton = help.AddComponent<UIAllianceHelpButton>();
-            helpButton.Tween = help.AddComponent<UITweenGroup>();
-            helpButton.TweenPoints = AllianceUi.Add<UITweenGroup>(help, "HelpPoints");
-            helpButton.PointsLabel = AllianceUi.Label(helpButton.TweenPoints.gameObject, "PointsLabel");
-            help.AddComponent<UIButton>().onClick.Add(new EventDelegate(helpButton, "ClickHelp"));
+            var menu = uiRoot.transform.Find("BottomMenu/MainMenu").gameObject;
+            Button(menu, "AllianceButton", new EventDelegate(() => UIViewManager.Instance.ShowAllianceView()));
+            var help = Child(menu, "AllianceHelpButton").AddComponent<UIAllianceHelpButton>();
+            help.gameObject.AddComponent<UISprite>();
+            help.Tween = help.gameObject.AddComponent<UITweenGroup>();
+            help.TweenPoints = Child(help.gameObject, "HelpPoints").AddComponent<UITweenGroup>();
+            help.PointsLabel = Label(help.TweenPoints.gameObject, "PointsLabel");
+            Button(help.gameObject, null, AllianceUi.On(help, "ClickHelp"));
 
-            var join = AllianceUi.View(uiRoot, "AllianceJoinView", true);
-            var own = AllianceUi.View(uiRoot, "AllianceView", true);
-            var detail = AllianceUi.View(uiRoot, "AllianceDetailView");
-            var members = AllianceUi.View(uiRoot, "AllianceMemberlistView");
-            var invitations = AllianceUi.View(uiRoot, "AllianceInvitationsView");
-            var store = AllianceUi.View(uiRoot, "AllianceStoreView");
-            var preselect = AllianceUi.View(uiRoot, "AllianceStorePreselectView");
-            var gifts = AllianceUi.View(uiRoot, "AllianceGiftsView");
-            var actions = AllianceUi.View(uiRoot, "AllianceMenuView");
-            var createBlackmail = AllianceUi.View(uiRoot, "CreateBlackmailView");
-            var logs = AllianceUi.View(uiRoot, "BlackmailingLogsView");
-            var withdraw = AllianceUi.View(uiRoot, "WithdrawFundsView");
+            var join = View(uiRoot, "AllianceJoinView");
+            var own = View(uiRoot, "AllianceView");
+            join.MainView = own.MainView = true;
+            var detail = View(uiRoot, "AllianceDetailView");
+            var members = View(uiRoot, "AllianceMemberlistView");
+            var invitations = View(uiRoot, "AllianceInvitationsView");
+            var store = View(uiRoot, "AllianceStoreView");
+            var gifts = View(uiRoot, "AllianceGiftsView");
+            var preselect = View(uiRoot, "AllianceStorePreselectView").gameObject.AddComponent<UIAllianceStorePreselect>();
+            var actions = View(uiRoot, "AllianceMenuView").gameObject.AddComponent<UIAllianceInteractionMenu>();
+            var createBlackmail = View(uiRoot, "CreateBlackmailView").gameObject.AddComponent<UICreateBlackmailingView>();
 
             var searchEntry = AllianceUi.Prefab<UIAllianceSearchEntry>("AllianceSearchEntry", e =>
             {
                 AllianceUi.Labels(e.gameObject, "NameLabel", "MembersLabel", "PowerLabel", "JoinMode");
-                e.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(e, "OnEntryClicked"));
+                Button(e.gameObject, null, AllianceUi.On(e, "OnEntryClicked"));
             });
-            var tabs = AllianceUi.Add<UITabManager>(join, "JoinTabs");
-            var search = AllianceUi.Add<UIAllianceSearch>(tabs.gameObject, "SearchTab");
-            search.QueryInput = AllianceUi.Input(search.gameObject, "AllianceQuery", search, "SubmitQuery");
-            var recommended = AllianceUi.Add<UIAllianceRecommended>(tabs.gameObject, "RecommendedTab");
+            var tabs = Child(join.gameObject, "JoinTabs").AddComponent<UITabManager>();
+            var search = Child(tabs.gameObject, "SearchTab").AddComponent<UIAllianceSearch>();
+            search.QueryInput = AllianceUi.Input(search.gameObject, "AllianceQuery", AllianceUi.On(search, "SubmitQuery"));
+            var recommended = Child(tabs.gameObject, "RecommendedTab").AddComponent<UIAllianceRecommended>();
             search.EntryPrefab = recommended.EntryPrefab = searchEntry.gameObject;
             foreach (var list in new MonoBehaviour[] { search, recommended })
             {
-                AllianceUi.Add<UITable>(list.gameObject, "ResultTable");
-                AllianceUi.Label(list.gameObject, "NoResultsObject", "No alliance found.").gameObject.SetActive(false);
-                AllianceUi.Label(list.gameObject, "LoadingObject", "Loading...").gameObject.SetActive(false);
+                Child(list.gameObject, "ResultTable").AddComponent<UITable>();
+                Label(list.gameObject, "NoResultsObject", "ui.no_entries").gameObject.SetActive(false);
+                Label(list.gameObject, "LoadingObject", "ui.loading").gameObject.SetActive(false);
             }
-            var create = AllianceUi.Add<UICreateAlliance>(tabs.gameObject, "CreateTab");
-            var createObject = AllianceUi.Child(create.gameObject, "CreateObject");
-            AllianceUi.Input(createObject, "Tag");
-            AllianceUi.Input(createObject, "NameField");
-            AllianceUi.Input(createObject, "Description");
-            AllianceUi.Input(createObject, "Motd");
+            var create = Child(tabs.gameObject, "CreateTab").AddComponent<UICreateAlliance>();
+            var createObject = Child(create.gameObject, "CreateObject");
+            foreach (var field in new[] { "Tag", "NameField", "Description", "Motd" }) AllianceUi.Input(createObject, field);
             AllianceUi.JoinModeSwitch(createObject, "ButtonMode");
-            AllianceUi.Button(createObject, "ButtonCreate", "Create", create, "CreateAlliance");
-            AllianceUi.Label(create.gameObject, "ErrorObject", "You are already in an alliance.");
-            AllianceUi.Tabs(join, tabs, "SearchTabButton", "RecommendedTabButton", "CreateTabButton");
-            AllianceUi.Button(join, "JoinInvitationsButton", "Invitations", invitations.GetComponent<UIView>(), "Toggle");
-            AllianceUi.Button(join, "JoinCloseButton", "Close", join.GetComponent<UIView>(), "Hide");
+            Button(createObject, "ButtonCreate", AllianceUi.On(create, "CreateAlliance"));
+            Label(create.gameObject, "ErrorObject", "ui.alliance_already_member");
+            AllianceUi.Tabs(join.gameObject, tabs, "SearchTabButton", "RecommendedTabButton", "CreateTabButton");
+            Button(join.gameObject, "JoinInvitationsButton", AllianceUi.On(invitations, "Toggle"));
 
-            var memberlist = AllianceUi.Memberlist(members, "Memberlist", false);
-            AllianceUi.Button(members, "MemberlistCloseButton", "Close", members.GetComponent<UIView>(), "Hide");
+            var memberlist = AllianceUi.Memberlist(members.gameObject, false);
+            Label(createBlackmail.gameObject, "DescriptionLabel");
+            createBlackmail.TaxInput = AllianceUi.Input(createBlackmail.gameObject, "TaxInput", AllianceUi.On(createBlackmail, "OnTaxInput"));
+            createBlackmail.MessageInput = AllianceUi.Input(createBlackmail.gameObject, "MessageInput");
+            Button(createBlackmail.gameObject, "SubmitBlackmailButton", AllianceUi.On(createBlackmail, "Submit"));
 
-            var createBlackmailing = createBlackmail.AddComponent<UICreateBlackmailingView>();
-            AllianceUi.Label(createBlackmail, "DescriptionLabel");
-            createBlackmailing.TaxInput = AllianceUi.Input(createBlackmail, "TaxInput", createBlackmailing, "OnTaxInput");
-            createBlackmailing.MessageInput = AllianceUi.Input(createBlackmail, "MessageInput");
-            AllianceUi.Button(createBlackmail, "SubmitBlackmailButton", "Demand", createBlackmailing, "Submit");
-            AllianceUi.Button(createBlackmail, "CreateBlackmailCloseButton", "Close", createBlackmail.GetComponent<UIView>(), "Hide");
-
-            foreach (var view in new[] { detail, own })
+            foreach (var view in new[] { detail.gameObject, own.gameObject })
             {
                 var details = view.AddComponent<UIAllianceDetail>();
                 AllianceUi.Labels(view, "NameLabel", "TagLabel", "LeaderLabel", "MembersLabel", "InviteTypeLabel", "PowerLabel", "MotdLabel", "EndgameLevelLabel");
-                AllianceUi.Label(view, "DescriptionLabel").gameObject.AddComponent<FFEmojiLabelAddon>();
-                var marquee = AllianceUi.Add<UIPanel>(view, "Marquee").gameObject.AddComponent<FFMarqueePanel>();
-                AllianceUi.Label(marquee.gameObject, "Label");
-                var bonus = AllianceUi.Add<UIAllianceLoginBonus>(view, "LoginBonusWidget");
-                AllianceUi.Labels(bonus.gameObject, "LabelTimeLeft", "LabelProgress");
-                var detailTabs = AllianceUi.Add<UITabManager>(view, "TabManager");
-                var info = AllianceUi.Child(detailTabs.gameObject, "InfoTab");
-                if (view == detail)
+                Label(view, "DescriptionLabel").gameObject.AddComponent<FFEmojiLabelAddon>();
+                var marquee = Child(view, "Marquee");
+                marquee.AddComponent<UIPanel>();
+                marquee.AddComponent<FFMarqueePanel>().Label = Label(marquee, "Label");
+                AllianceUi.Labels(Child(view, "LoginBonusWidget").AddComponent<UIAllianceLoginBonus>().gameObject, "LabelTimeLeft", "LabelProgress");
+                var detailTabs = Child(view, "TabManager").AddComponent<UITabManager>();
+                var info = Child(detailTabs.gameObject, "InfoTab");
+                if (view == detail.gameObject)
                 {
-                    details.MemberlistView = members.GetComponent<UIView>();
+                    details.MemberlistView = members;
                     details.Memberlist = memberlist;
                     details.CreateBlackmailView = details.UIBlackmailedListView = createBlackmail.GetComponent<UIView>();
-                    details.MembersButton = AllianceUi.Button(info, "MembersButton", "Members", details, "ShowMemberlist");
-                    details.JoinButton = AllianceUi.Button(info, "JoinButton", "Join", details, "RequestJoin");
-                    details.CreateBlackmailButton = AllianceUi.Button(info, "CreateBlackmailButton", "Demand tribute", details, "ShowCreateBlackmailView");
-                    var diplomacy = AllianceUi.Child(detailTabs.gameObject, "DiplomacyTab");
+                    Button(info, "MembersButton", AllianceUi.On(details, "ShowMemberlist"));
+                    Button(info, "JoinButton", AllianceUi.On(details, "RequestJoin"));
+                    Button(info, "CreateBlackmailButton", AllianceUi.On(details, "ShowCreateBlackmailView"));
+                    var diplomacy = Child(detailTabs.gameObject, "DiplomacyTab");
                     var tab = diplomacy.AddComponent<UIOnTabShowContent>();
                     tab.Id = "diplomacy";
-                    tab.Receiver = detail;
-                    details.DiplomacyDropdown = AllianceUi.Add<UIDiplomacyDropdown>(diplomacy, "DiplomacyDropdown");
-                    details.DiplomacyDropdown.Dropdown = AllianceUi.Add<UIPopupList>(diplomacy, "DiplomacyStatus");
-                    details.DiplomacyDropdown.Dropdown.gameObject.AddComponent<BoxCollider>();
-                    details.DiplomacyDropdown.Dropdown.onChange.Add(new EventDelegate(details.DiplomacyDropdown, "OnValueChanged"));
-                    AllianceUi.Add<UISprite>(AllianceUi.Add<UIDiplomacyIcon>(diplomacy, "DiplomacyIcon").gameObject, "Sprite");
-                    var blackmailed = AllianceUi.Add<UIAllianceBlackmailedList>(diplomacy, "BlackmailedList");
+                    tab.Receiver = view;
+                    var dropdown = Child(diplomacy, "DiplomacyDropdown").AddComponent<UIDiplomacyDropdown>();
+                    dropdown.Dropdown = Child(diplomacy, "DiplomacyStatus").AddComponent<UIPopupList>();
+                    dropdown.Dropdown.gameObject.AddComponent<BoxCollider>();
+                    dropdown.Dropdown.onChange.Add(AllianceUi.On(dropdown, "OnValueChanged"));
+                    Child(Child(diplomacy, "DiplomacyIcon").AddComponent<UIDiplomacyIcon>().gameObject, "Sprite").AddComponent<UISprite>();
+                    var blackmailed = Child(diplomacy, "BlackmailedList").AddComponent<UIAllianceBlackmailedList>();
                     blackmailed.Prefab = AllianceUi.Prefab<UILabel>("BlackmailedEntry", l => { }).gameObject;
-                    AllianceUi.Label(blackmailed.gameObject, "TitleLabel");
-                    AllianceUi.Add<UITable>(blackmailed.gameObject, "Table");
+                    Label(blackmailed.gameObject, "TitleLabel");
+                    Child(blackmailed.gameObject, "Table").AddComponent<UITable>();
                     AllianceUi.Tabs(view, detailTabs, "DetailInfoTabButton", "DetailDiplomacyTabButton");
-                    AllianceUi.Button(view, "DetailCloseButton", "Close", view.GetComponent<UIView>(), "Hide");
                     continue;
                 }
                 var overview = view.AddComponent<UIAllianceOverview>();
-                overview.StoreView = store.GetComponent<UIView>();
+                overview.StoreView = store;
                 overview.PreselectStoreView = preselect.GetComponent<UIView>();
-                overview.JoinAllianceView = join.GetComponent<UIView>();
-                details.Memberlist = AllianceUi.Memberlist(info, "Memberlist", true);
-                var diplomacyTab = AllianceUi.Add<UIDiplomacy>(detailTabs.gameObject, "DiplomacyTab");
+                overview.JoinAllianceView = join;
+                details.Memberlist = AllianceUi.Memberlist(info, true);
+                var diplomacyTab = Child(detailTabs.gameObject, "DiplomacyTab").AddComponent<UIDiplomacy>();
                 diplomacyTab.SearchResultPrefab = AllianceUi.Prefab<UIAllianceSearchDiplomacyEntry>("AllianceDiplomacyEntry", e =>
                 {
                     AllianceUi.Labels(e.gameObject, "TagLabel", "NameLabel");
-                    e.Icon = AllianceUi.Label(e.gameObject, "Icon").gameObject.AddComponent<FFEmoji>();
-                    e.Button = e.gameObject.AddComponent<UIButton>();
+                    e.Icon = Label(e.gameObject, "Icon").gameObject.AddComponent<FFEmoji>();
+                    e.Button = Button(e.gameObject, null);
                 }).gameObject;
-                var relationEntry = AllianceUi.Prefab<UIDiplomacyListEntry>("DiplomacyEntry", e =>
+                var relation = AllianceUi.Prefab<UIDiplomacyListEntry>("DiplomacyEntry", e =>
                 {
                     AllianceUi.Labels(e.gameObject, "TagLabel", "NameLabel");
-                    e.RemoveButton = AllianceUi.Button(e.gameObject, "RemoveButton", "Remove", e, "DeleteEntry").gameObject;
-                });
-                diplomacyTab.Lists = new[] { AllianceUi.DiplomacyList(diplomacyTab, "Friend", relationEntry.gameObject), AllianceUi.DiplomacyList(diplomacyTab, "Foe", relationEntry.gameObject) };
-                AllianceUi.Tribute(detailTabs.gameObject, logs, withdraw);
+                    Button(e.gameObject, "RemoveButton", AllianceUi.On(e, "DeleteEntry"));
+                }).gameObject;
+                diplomacyTab.Lists = new[] { AllianceUi.DiplomacyList(diplomacyTab, "Friend", relation), AllianceUi.DiplomacyList(diplomacyTab, "Foe", relation) };
+                AllianceUi.Tribute(uiRoot, detailTabs.gameObject);
                 AllianceUi.Tabs(view, detailTabs, "MembersTabButton", "DiplomacyTabButton", "TributeTabButton");
-                var actionMenu = actions.AddComponent<UIAllianceInteractionMenu>();
-                var menuButton = AllianceUi.Button(view, "AllianceMenuButton", "Menu", actions.GetComponent<UIView>(), "Toggle");
-                menuButton.onClick.Add(new EventDelegate(actionMenu, "UpdateButtons"));
-                AllianceUi.Button(view, "AllianceStoreButton", "Store", overview, "ShowStore");
-                AllianceUi.Button(view, "AllianceGiftsButton", "Gifts", gifts.GetComponent<UIView>(), "Toggle");
-                AllianceUi.Button(view, "AllianceInvitationsButton", "Requests", invitations.GetComponent<UIView>(), "Toggle");
-                AllianceUi.Button(view, "AllianceSearchButton", "Other alliances", overview, "ShowJoinView");
-                AllianceUi.Button(view, "AllianceCloseButton", "Close", view.GetComponent<UIView>(), "Hide");
+                Button(view, "AllianceMenuButton", AllianceUi.On(actions.GetComponent<UIView>(), "Toggle"), AllianceUi.On(actions, "UpdateButtons"));
+                Button(view, "AllianceStoreButton", AllianceUi.On(overview, "ShowStore"));
+                Button(view, "AllianceGiftsButton", AllianceUi.On(gifts, "Toggle"));
+                Button(view, "AllianceInvitationsButton", AllianceUi.On(invitations, "Toggle"));
+                Button(view, "AllianceSearchButton", AllianceUi.On(overview, "ShowJoinView"));
             }
 
-            var actionsMenu = actions.GetComponent<UIAllianceInteractionMenu>();
-            AllianceUi.Button(actions, "ShowProfile", "Profile", actionsMenu, "ButtonProfile");
-            AllianceUi.Button(actions, "EditProfile", "Edit profile", actionsMenu, "ButtonEditProfile");
-            AllianceUi.Button(actions, "MailAll", "Write to all", actionsMenu, "WriteAll");
-            AllianceUi.Button(actions, "MailLeader", "Write to leaders", actionsMenu, "WriteLeader");
-            AllianceUi.Button(actions, "LeaveAlliance", "Leave", actionsMenu, "ButtonLeave");
+            foreach (var pair in new[] { "ShowProfile:ButtonProfile", "EditProfile:ButtonEditProfile", "MailAll:WriteAll", "MailLeader:WriteLeader", "LeaveAlliance:ButtonLeave" })
+                Button(actions.gameObject, pair.Split(':')[0], AllianceUi.On(actions, pair.Split(':')[1]));
 
-            var edit = AllianceUi.View(uiRoot, "AllianceEditProfile");
-            var editor = edit.AddComponent<UIAllianceEdit>();
-            AllianceUi.Input(edit, "AllianceTag");
-            AllianceUi.Input(edit, "AllianceDescription");
-            AllianceUi.Input(edit, "AllianceMotd");
-            AllianceUi.JoinModeSwitch(edit, "JoinModeSwitch");
-            AllianceUi.Button(edit, "SaveProfileButton", "Save", editor, "RequestSave");
-            AllianceUi.Button(edit, "EditCloseButton", "Close", edit.GetComponent<UIView>(), "Hide");
+            var edit = View(uiRoot, "AllianceEditProfile").gameObject.AddComponent<UIAllianceEdit>();
+            foreach (var field in new[] { "AllianceTag", "AllianceDescription", "AllianceMotd" }) AllianceUi.Input(edit.gameObject, field);
+            AllianceUi.JoinModeSwitch(edit.gameObject, "JoinModeSwitch");
+            Button(edit.gameObject, "SaveProfileButton", AllianceUi.On(edit, "RequestSave"));
 
-            var memberActions = AllianceUi.View(uiRoot, "AllianceMemberActionView");
-            var memberMenu = memberActions.AddComponent<UIAllianceMemberMenu>();
-            AllianceUi.Label(memberActions, "LabelTitle");
-            AllianceUi.Button(memberActions, "ButtonPromote", "Promote", memberMenu, "Promote");
-            AllianceUi.Button(memberActions, "ButtonDemote", "Demote", memberMenu, "Demote");
-            AllianceUi.Button(memberActions, "ButtonKick", "Kick", memberMenu, "Kick");
-            AllianceUi.Button(memberActions, "ButtonMessage", "Write", memberMenu, "SendPrivateMessage");
-            AllianceUi.Button(memberActions, "ButtonSendResources", "Send resources", memberMenu, "SendResources");
-            AllianceUi.Button(memberActions, "MemberActionCloseButton", "Close", memberActions.GetComponent<UIView>(), "Hide");
+            var memberMenu = View(uiRoot, "AllianceMemberActionView").gameObject.AddComponent<UIAllianceMemberMenu>();
+            Label(memberMenu.gameObject, "LabelTitle");
+            foreach (var name in new[] { "Promote", "Demote", "Kick", "SendResources" }) Button(memberMenu.gameObject, "Button" + name, AllianceUi.On(memberMenu, name));
+            Button(memberMenu.gameObject, "ButtonMessage", AllianceUi.On(memberMenu, "SendPrivateMessage"));
 
-            var pickerView = AllianceUi.View(uiRoot, "AlliancePicker");
-            var picker = pickerView.AddComponent<UIAlliancePicker>();
-            picker.titleLabel = AllianceUi.Label(pickerView, "PickerTitle");
-            picker.statusLabel = AllianceUi.Label(pickerView, "PickerStatus");
-            picker.table = AllianceUi.Add<UITable>(pickerView, "PickerTable");
-            picker.input = AllianceUi.Input(pickerView, "AlliancePickerInput");
+            var picker = View(uiRoot, "AlliancePicker").gameObject.AddComponent<UIAlliancePicker>();
+            picker.titleLabel = Label(picker.gameObject, "PickerTitle");
+            picker.statusLabel = Label(picker.gameObject, "PickerStatus");
+            picker.table = Child(picker.gameObject, "PickerTable").AddComponent<UITable>();
+            picker.input = AllianceUi.Input(picker.gameObject, "AlliancePickerInput");
             picker.input.onSubmit.Add(new EventDelegate(picker, "OnSearch") { parameters = new[] { new EventDelegate.Parameter { obj = picker.input, field = "value" } } });
-            AllianceUi.Button(pickerView, "PickerCloseButton", "Close", pickerView.GetComponent<UIView>(), "Hide");
 
-            var inbox = invitations.AddComponent<UIInvitationList>();
-            inbox.EntryPrefab = AllianceUi.Prefab<UIInvitationEntry>("InvitationEntry", e =>
+            invitations.gameObject.AddComponent<UIInvitationList>().EntryPrefab = AllianceUi.Prefab<UIInvitationEntry>("InvitationEntry", e =>
             {
                 AllianceUi.Labels(e.gameObject, "Subject", "DateLabel");
-                AllianceUi.Label(e.gameObject, "Body").gameObject.AddComponent<FFEmojiLabelAddon>();
-                AllianceUi.Button(e.gameObject, "AcceptButton", "Accept", e, "Accept");
-                AllianceUi.Button(e.gameObject, "DeclineButton", "Decline", e, "Decline");
+                Label(e.gameObject, "Body").gameObject.AddComponent<FFEmojiLabelAddon>();
+                Button(e.gameObject, "AcceptButton", AllianceUi.On(e, "Accept"));
+                Button(e.gameObject, "DeclineButton", AllianceUi.On(e, "Decline"));
             }).gameObject;
-            AllianceUi.Button(invitations, "InvitationsCloseButton", "Close", invitations.GetComponent<UIView>(), "Hide");
 
-            var shop = store.AddComponent<UIAllianceStore>();
+            var shop = store.gameObject.AddComponent<UIAllianceStore>();
             shop.ItemPrefab = AllianceUi.Prefab<UIAllianceStoreEntry>("AllianceStoreEntry", e =>
             {
                 AllianceUi.Labels(e.gameObject, "NameLabel", "DescriptionLabel", "Count", "OwnCount", "CostSelfLabel", "CostAllianceLabel");
-                AllianceUi.Button(e.gameObject, "BuySelfButton", "Buy", e, "BuySelf");
-                AllianceUi.Button(e.gameObject, "BuyAllianceButton", "Restock", e, "BuyAlliance");
-                AllianceUi.Label(AllianceUi.Button(e.gameObject, "UseItemButton", null, e, "UseItem").gameObject, "UseItemButtonLabel");
+                Button(e.gameObject, "BuySelfButton", AllianceUi.On(e, "BuySelf"));
+                Button(e.gameObject, "BuyAllianceButton", AllianceUi.On(e, "BuyAlliance"));
+                Label(Button(e.gameObject, "UseItemButton", AllianceUi.On(e, "UseItem")).gameObject, "UseItemButtonLabel");
             }).gameObject;
-            AllianceUi.Labels(store, "CoinsLabel", "LoyaltyLabel");
-            AllianceUi.Button(store, "TabButton1", "Store", shop, "SetStoreMode").gameObject.AddComponent<UIChangeAllianceStoreMode>();
-            AllianceUi.Button(store, "TabButton2", "Restock", shop, "SetRestockMode").gameObject.AddComponent<UIChangeAllianceStoreMode>();
-            AllianceUi.Button(store, "StoreCloseButton", "Close", store.GetComponent<UIView>(), "Hide");
-            var choice = preselect.AddComponent<UIAllianceStorePreselect>();
-            choice.StoreView = store.GetComponent<UIView>();
-            AllianceUi.Button(preselect, "SelectStoreButton", "Store", choice, "SelectStore");
-            AllianceUi.Button(preselect, "SelectRestockButton", "Restock", choice, "SelectRestock");
+            AllianceUi.Labels(store.gameObject, "CoinsLabel", "LoyaltyLabel");
+            Button(store.gameObject, "TabButton1", AllianceUi.On(shop, "SetStoreMode")).gameObject.AddComponent<UIChangeAllianceStoreMode>();
+            Button(store.gameObject, "TabButton2", AllianceUi.On(shop, "SetRestockMode")).gameObject.AddComponent<UIChangeAllianceStoreMode>();
+            preselect.StoreView = store;
+            Button(preselect.gameObject, "SelectStoreButton", AllianceUi.On(preselect, "SelectStore"));
+            Button(preselect.gameObject, "SelectRestockButton", AllianceUi.On(preselect, "SelectRestock"));
 
-            var giftList = gifts.AddComponent<UIAllianceGifts>();
+            var giftList = gifts.gameObject.AddComponent<UIAllianceGifts>();
             giftList.EntryPrefab = AllianceUi.Prefab<UIGiftEntry>("GiftEntry", e =>
             {
                 AllianceUi.Labels(e.gameObject, "TitleLabel", "InfoLabel", "TimeLabel");
-                AllianceUi.Button(e.gameObject, "ClaimButton", "Claim", e, "Claim");
+                Button(e.gameObject, "ClaimButton", AllianceUi.On(e, "Claim"));
             }).gameObject;
-            AllianceUi.Labels(gifts, "LevelLabel", "PointsLabel");
-            giftList.ClaimAllButton = AllianceUi.Button(gifts, "ClaimAllButton", "Claim all", giftList, "ClaimAllGifts");
-            giftList.ClearAllButton = AllianceUi.Button(gifts, "ClearAllButton", "Clear expired", giftList, "ClearExpiredGifts");
-            AllianceUi.Button(gifts, "GiftsCloseButton", "Close", gifts.GetComponent<UIView>(), "Hide");
+            AllianceUi.Labels(gifts.gameObject, "LevelLabel", "PointsLabel");
+            Button(gifts.gameObject, "ClaimAllButton", AllianceUi.On(giftList, "ClaimAllGifts"));
+            Button(gifts.gameObject, "ClearAllButton", AllianceUi.On(giftList, "ClearExpiredGifts"));
         }
 
         static class AllianceUi
         {
-            internal static GameObject Child(GameObject parent, string name)
+            internal static EventDelegate On(MonoBehaviour target, string method)
             {
-                var go = new GameObject(name);
-                go.transform.SetParent(parent.transform);
-                return go;
-            }
-
-            internal static T Add<T>(GameObject parent, string name) where T : Component
-            {
-                return Child(parent, name).AddComponent<T>();
-            }
-
-            internal static UILabel Label(GameObject parent, string name, string text = null)
-            {
-                var label = Add<UILabel>(parent, name);
-                label.text = text;
-                return label;
+                return new EventDelegate(target, method);
             }
 
             internal static void Labels(GameObject parent, params string[] names)
@@ -239,35 +190,10 @@ namespace Start
                 foreach (var name in names) Label(parent, name);
             }
 
-            internal static GameObject View(GameObject parent, string name, bool main = false)
+            internal static UIInput Input(GameObject parent, string name, EventDelegate onSubmit = null)
             {
-                var go = Child(parent, name);
-                go.AddComponent<UITweenGroup>();
-                go.AddComponent<UIView>().MainView = main;
-                go.SetActive(false);
-                return go;
-            }
-
-            internal static UIButton Button(GameObject parent, string name, string caption, MonoBehaviour target, string method)
-            {
-                var button = Add<UIButton>(parent, name);
-                if (caption != null) button.gameObject.AddComponent<UILabel>().text = caption;
-                button.onClick.Add(new EventDelegate(target, method));
-                return button;
-            }
-
-            internal static UIButton Button(GameObject parent, string name, string caption, EventDelegate.Callback call)
-            {
-                var button = Add<UIButton>(parent, name);
-                button.gameObject.AddComponent<UILabel>().text = caption;
-                button.onClick.Add(new EventDelegate(call));
-                return button;
-            }
-
-            internal static UIInput Input(GameObject parent, string name, MonoBehaviour target = null, string method = null)
-            {
-                var input = Add<UIInput>(parent, name);
-                if (target != null) input.onSubmit.Add(new EventDelegate(target, method));
+                var input = Child(parent, name).AddComponent<UIInput>();
+                if (onSubmit != null) input.onSubmit.Add(onSubmit);
                 return input;
             }
 
@@ -283,9 +209,9 @@ namespace Start
 
             internal static void JoinModeSwitch(GameObject parent, string name)
             {
-                var mode = Add<UIJoinModeSwitch>(parent, name);
+                var mode = Child(parent, name).AddComponent<UIJoinModeSwitch>();
                 mode.OwnLabel = Label(mode.gameObject, "JoinModeLabel");
-                mode.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(mode, "SwitchNext"));
+                Button(mode.gameObject, null, On(mode, "SwitchNext"));
             }
 
             // Tab contents are the manager's children; the buttons sit beside it.
@@ -295,23 +221,23 @@ namespace Start
                 for (int i = 0; i < buttons.Length; i++)
                 {
                     manager.TabContentObject[i] = manager.transform.GetChild(i).gameObject;
-                    var tab = Add<UITabButton>(view, buttons[i]);
+                    var tab = Child(view, buttons[i]).AddComponent<UITabButton>();
                     tab.Manager = manager;
                     tab.TabContentIndex = i;
-                    tab.gameObject.AddComponent<UILabel>().text = buttons[i].Replace("TabButton", "");
-                    tab.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(tab, "SelectTabIndex"));
+                    tab.gameObject.AddComponent<UISprite>();
+                    Button(tab.gameObject, null, On(tab, "SelectTabIndex"));
                 }
             }
 
-            internal static UIAllianceMemberlist Memberlist(GameObject parent, string name, bool own)
+            internal static UIAllianceMemberlist Memberlist(GameObject parent, bool own)
             {
-                var list = Add<UIAllianceMemberlist>(parent, name);
+                var list = Child(parent, "Memberlist").AddComponent<UIAllianceMemberlist>();
                 list.Internal = own;
-                list.MemberTable = Add<UITable>(list.gameObject, "MemberTable");
+                list.MemberTable = Child(list.gameObject, "MemberTable").AddComponent<UITable>();
                 list.MemberEntryPrefab = Prefab<UIMemberlistEntry>("MemberEntry", e =>
                 {
                     Labels(e.gameObject, "NameLabel", "PowerLabel");
-                    e.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(e, "ShowMenu"));
+                    Button(e.gameObject, null, On(e, "ShowMenu"));
                 }).gameObject;
                 list.SubHeaderPrefab = Prefab<UIMemberlistSubHeader>("RoleHeader", e => Label(e.gameObject, "Label")).gameObject;
                 return list;
@@ -319,30 +245,30 @@ namespace Start
 
             internal static UIDiplomacyList DiplomacyList(UIDiplomacy diplomacy, string kind, GameObject entry)
             {
-                var list = Add<UIDiplomacyList>(diplomacy.gameObject, kind + "List");
+                var list = Child(diplomacy.gameObject, kind + "List").AddComponent<UIDiplomacyList>();
                 list.Friend = kind == "Friend";
                 list.EntryPrefab = entry;
-                list.Grid = Add<UIGrid>(list.gameObject, "Grid");
+                list.Grid = Child(list.gameObject, "Grid").AddComponent<UIGrid>();
                 list.StatusLabel = Label(list.gameObject, "StatusLabel");
-                Add<UISprite>(Add<UIDiplomacyIcon>(list.gameObject, "Icon").gameObject, "Sprite");
-                list.AddButton = Button(list.gameObject, "Add" + kind + "Button", "Add", diplomacy, "Pick" + kind).gameObject;
+                Child(Child(list.gameObject, "Icon").AddComponent<UIDiplomacyIcon>().gameObject, "Sprite").AddComponent<UISprite>();
+                list.AddButton = Button(list.gameObject, "Add" + kind + "Button", On(diplomacy, "Pick" + kind)).gameObject;
                 return list;
             }
 
             internal static UIResourcesContainerWidget ResourceRow(GameObject parent, string name)
             {
-                var row = Add<UIResourcesContainerWidget>(parent, name);
+                var row = Child(parent, name).AddComponent<UIResourcesContainerWidget>();
                 row.Labels = new UILabel[5];
                 for (int i = 0; i < 5; i++) row.Labels[i] = Label(row.gameObject, name + "Type" + (i + 1));
                 return row;
             }
 
             // The tribute tab with its logs and withdrawal pop-ups.
-            internal static void Tribute(GameObject tabs, GameObject logsView, GameObject withdrawView)
+            internal static void Tribute(GameObject uiRoot, GameObject tabs)
             {
-                var logs = logsView.AddComponent<UIBlackmailingLogs>();
-                logs.Title = Label(logsView, "LogsTitle");
-                logs.Table = Add<UITable>(logsView, "LogsTable");
+                var logs = View(uiRoot, "BlackmailingLogsView").gameObject.AddComponent<UIBlackmailingLogs>();
+                logs.Title = Label(logs.gameObject, "LogsTitle");
+                logs.Table = Child(logs.gameObject, "LogsTable").AddComponent<UITable>();
                 logs.HeaderPrefab = Prefab<UILabel>("LogHeader", l => { }).gameObject;
                 logs.DealPrefab = Prefab<UIBlackmailingDealEntry>("DealEntry", e => Label(e.gameObject, "Label")).gameObject;
                 logs.LogPrefab = Prefab<UIResourcesContainerWidget>("LogEntry", e =>
@@ -351,24 +277,22 @@ namespace Start
                     for (int i = 0; i < 5; i++) e.Labels[i] = Label(e.gameObject, "Type" + (i + 1));
                     Labels(e.gameObject, "Title", "Extra");
                 }).gameObject;
-                logs.MorePrefab = Prefab<UIButton>("LogMoreButton", b => b.onClick.Add(new EventDelegate(logs, "LoadMore"))).gameObject;
-                Button(logsView, "LogsCloseButton", "Close", logsView.GetComponent<UIView>(), "Hide");
+                logs.MorePrefab = Prefab<UIButton>("LogMoreButton", b => b.onClick.Add(On(logs, "LoadMore"))).gameObject;
 
-                var funds = withdrawView.AddComponent<UIAllianceWithdrawFunds>();
-                funds.SliderGroup = Add<FFSliderGroupConstraint>(withdrawView, "SliderGroup");
+                var funds = View(uiRoot, "WithdrawFundsView").gameObject.AddComponent<UIAllianceWithdrawFunds>();
+                funds.SliderGroup = Child(funds.gameObject, "SliderGroup").AddComponent<FFSliderGroupConstraint>();
                 funds.Sliders = new UILabeledSlider[5];
                 for (int i = 0; i < 5; i++)
                 {
-                    funds.Sliders[i] = Add<UILabeledSlider>(funds.SliderGroup.gameObject, "WithdrawType" + (i + 1));
-                    funds.Sliders[i].Slider = Add<UISlider>(funds.Sliders[i].gameObject, "Slider");
+                    funds.Sliders[i] = Child(funds.SliderGroup.gameObject, "WithdrawType" + (i + 1)).AddComponent<UILabeledSlider>();
+                    funds.Sliders[i].Slider = Child(funds.Sliders[i].gameObject, "Slider").AddComponent<UISlider>();
+                    funds.Sliders[i].Slider.onChange.Add(On(funds, "CheckLimits"));
                     funds.Sliders[i].SliderLabel = Label(funds.Sliders[i].gameObject, "WithdrawType" + (i + 1) + "Amount");
                 }
-                funds.LimitLabel = Label(withdrawView, "LimitLabel");
-                funds.ResetLabel = Label(withdrawView, "ResetLabel");
-                funds.SubmitButton = Button(withdrawView, "WithdrawSubmitButton", "Withdraw", funds, "Submit");
-                Button(withdrawView, "WithdrawCloseButton", "Close", withdrawView.GetComponent<UIView>(), "Hide");
+                Labels(funds.gameObject, "LimitLabel", "ResetLabel");
+                funds.SubmitButton = Button(funds.gameObject, "WithdrawSubmitButton", On(funds, "Submit"));
 
-                var widget = Add<UIBlackmailingWidget>(tabs, "TributeTab");
+                var widget = Child(tabs, "TributeTab").AddComponent<UIBlackmailingWidget>();
                 widget.Days = 7;
                 widget.RssLimit = 1000000;
                 widget.DetailsView = logs;
@@ -377,10 +301,10 @@ namespace Start
                 widget.IncomingResources = ResourceRow(widget.gameObject, "Incoming");
                 widget.OutgoingResources = ResourceRow(widget.gameObject, "Outgoing");
                 widget.Funds = ResourceRow(widget.gameObject, "Funds");
-                Button(widget.gameObject, "IncomingDetailsButton", "Incoming", widget, "ShowIncomingDetails");
-                Button(widget.gameObject, "OutgoingDetailsButton", "Outgoing", widget, "ShowOutgoingDetails");
-                Button(widget.gameObject, "WithdrawLogButton", "Withdrawals", widget, "ShowWithdrawDetails");
-                widget.IfLeaderOrCoLeader = new[] { Button(widget.gameObject, "WithdrawButton", "Withdraw", widget, "ShowWithdraw").gameObject };
+                Button(widget.gameObject, "IncomingDetailsButton", On(widget, "ShowIncomingDetails"));
+                Button(widget.gameObject, "OutgoingDetailsButton", On(widget, "ShowOutgoingDetails"));
+                Button(widget.gameObject, "WithdrawLogButton", On(widget, "ShowWithdrawDetails"));
+                widget.IfLeaderOrCoLeader = new[] { Button(widget.gameObject, "WithdrawButton", On(widget, "ShowWithdraw")).gameObject };
             }
         }
     }
