@@ -97,6 +97,7 @@ namespace Start
                     AllianceUi.Tabs(view, detailTabs, "DetailInfoTabButton", "DetailDiplomacyTabButton");
                     continue;
                 }
+                Label(view, "Loyalty").gameObject.AddComponent<UIAllianceLoyalty>();
                 var overview = view.AddComponent<UIAllianceOverview>();
                 overview.StoreView = store;
                 overview.PreselectStoreView = preselect.GetComponent<UIView>();
@@ -160,7 +161,8 @@ namespace Start
                 Button(e.gameObject, "BuyAllianceButton", AllianceUi.On(e, "BuyAlliance"));
                 Label(Button(e.gameObject, "UseItemButton", AllianceUi.On(e, "UseItem")).gameObject, "UseItemButtonLabel");
             }).gameObject;
-            AllianceUi.Labels(store.gameObject, "CoinsLabel", "LoyaltyLabel");
+            Label(store.gameObject, "LoyaltyLabel");
+            Label(Child(store.gameObject, "CoinsObject"), "CoinsLabel").transform.parent.gameObject.AddComponent<UIAllianceCoins>();
             Button(store.gameObject, "TabButton1", AllianceUi.On(shop, "SetStoreMode")).gameObject.AddComponent<UIChangeAllianceStoreMode>();
             Button(store.gameObject, "TabButton2", AllianceUi.On(shop, "SetRestockMode")).gameObject.AddComponent<UIChangeAllianceStoreMode>();
             preselect.StoreView = store;

@@ -30,9 +30,7 @@ namespace GameServer
 
         public int Port { get; private set; }
 
-        // Raised on the connection's thread for each request before it is answered, so what a
-        // handler pushes reaches the client ahead of the reply, as the real server's pushes do.
-        public event Action<JObject> OnRequest;
+        public event Action<JObject> Received;
 
         public void Start(int port)
         {
@@ -132,8 +130,8 @@ namespace GameServer
             string action = (string)request["action"];
             long count = (long?)request["messageCount"] ?? 0;
             JObject parameters = request["Params"] as JObject ?? new JObject();
+            Received?.Invoke(request);
             string error = null;
-            OnRequest?.Invoke(request);
             if (action == "signup")
             {
                 string token = "tok-" + Guid.NewGuid().ToString("N");

@@ -1,8 +1,9 @@
 // Stand-in for UnityEngine.Object: the base of every engine object, with Unity's null rule
 // (a destroyed object compares equal to null), Destroy at the end of the frame, Instantiate
 // (clones a GameObject with its children and components: every instance field that is not
-// [NonSerialized], readonly or a delegate is copied, arrays, lists and [Serializable] objects into new ones; references
-// into the original hierarchy point at the clone's counterparts) and FindObjectOfType over live, active objects.
+// [NonSerialized], readonly or a delegate is copied, arrays, lists and [Serializable] objects of the game or
+// its libraries into new ones; references into the original
+// hierarchy point at the clone's counterparts) and FindObjectOfType over live, active objects.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -166,13 +167,12 @@ namespace UnityEngine
                 foreach (var item in list) copy.Add(Remap(item, map));
                 return copy;
             }
-            if (value != null && value.GetType().IsClass && value.GetType().IsSerializable && value.GetType().Assembly != typeof(object).Assembly && !(value is Delegate))
+            var type = value?.GetType();
+            if (type != null && type.IsClass && type.IsSerializable && type.Assembly != typeof(object).Assembly && !type.IsGenericType)
             {
-                var copy = Activator.CreateInstance(value.GetType(), true);
-                for (var type = value.GetType(); type != typeof(object); type = type.BaseType)
-                    foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.IsInitOnly) f.SetValue(copy, Remap(f.GetValue(value), map));
-                return copy;
+                var plain = Activator.CreateInstance(type, true);
+                CopyFields(value, plain, map, typeof(object));
+                return plain;
             }
             return value;
         }

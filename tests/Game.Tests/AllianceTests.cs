@@ -28,7 +28,7 @@ namespace Game.Tests
 
             public Game()
             {
-                Host.Server.OnRequest += request =>
+                Host.Server.Received += request =>
                 {
                     Func<JObject, string[]> answer;
                     lock (received)
@@ -559,6 +559,58 @@ namespace Game.Tests
                 Assert.False(attack);
                 UIViewManager.Instance.ConfirmIfBlackmailed(9, ok => attack = ok);
                 Assert.True(Game.Until(() => Game.Text("ModalConfirmation", "Title") == "Attack a friend?"));
+            }
+        }
+
+        [Fact]
+        public void TheLeaderSetsTheRelationToAnotherAllianceAndSeesWhoPaysItTribute()
+        {
+            using (var game = new Game())
+            {
+                game.OpenOwnAlliance("LEADER");
+                game.Tap("AllianceSearchButton");
+                game.Type("AllianceQuery", "Kni");
+                game.Push("AllianceSearchResults", "{\"Query\":\"Kni\",\"More\":false,\"Items\":[{\"_v\":[7,\"KN\",\"Knights\",12345,0,12]}]}");
+                game.Answer("getAllianceDetails", Game.Event("AllianceDetails", Knights));
+                game.Tap("AllianceSearchEntry(Clone)");
+                Assert.True(Game.Until(() => Game.Text("AllianceDetailView", "LeaderLabel") == "Boss"));
+
+                game.Answer("blackmailingRelations", Game.Event("BlackmailingRelations", "[{\"Id\":\"b3\",\"Kind\":\"out\",\"AllianceId\":8,\"Label\":\"[FX] Foxes\",\"Tax\":5,\"Accepted\":true},"
+                    + "{\"Id\":\"b4\",\"Kind\":\"out\",\"AllianceId\":6,\"Label\":\"[OX] Oxen\",\"Tax\":5,\"Accepted\":false}]"));
+                game.Tap("DetailDiplomacyTabButton");
+                JObject relations = game.Request("blackmailingRelations");
+                Assert.Equal(7, (long)relations["allianceId"]);
+                Assert.True((bool)relations["out"]);
+                Assert.True(Game.Until(() => Game.Text("BlackmailedList", "TitleLabel") == "Alliances paying tribute: 1/20"));
+                Assert.Equal("[FX] Foxes (5%)", Game.Text("BlackmailedList", "BlackmailedEntry(Clone)"));
+
+                var status = Game.Shown("DiplomacyStatus").GetComponent<UIPopupList>();
+                Assert.Equal("Neutral", status.value);
+                status.value = "Friend";
+                JObject edit = game.Request("diplomacyEdit");
+                Assert.Equal(7, (long)edit["id"]);
+                Assert.Equal((int)DiplomacyStatusType.FRIEND, (int)edit["status"]);
+                Assert.True(Game.Noted("The alliance is now a friend."));
+            }
+        }
+
+        [Fact]
+        public void TheIncomingTributeLogShowsTheDealsThenTheDepositsByWeek()
+        {
+            using (var game = new Game())
+            {
+                game.OpenOwnAlliance("LEADER");
+                game.Tap("TributeTabButton");
+                game.Answer("blackmailingDepositLog", Game.Event("BlackmailingDepositLog", "{\"Incoming\":true,\"Log\":[{\"D\":[1],\"I\":2,\"L\":\"[WO] Wolves\",\"R\":[50,0,0,0,0]},"
+                    + "{\"D\":[0],\"I\":1,\"L\":\"[FX] Foxes\",\"R\":[100,0,0,0,0]},{\"D\":[3],\"I\":3,\"L\":\"[OX] Oxen\",\"R\":[9,0,0,0,0]}]}"));
+                game.Answer("blackmailingRelations", Game.Event("BlackmailingRelations", "[{\"Id\":\"b1\",\"Kind\":\"in\",\"AllianceId\":9,\"Label\":\"[WO] Wolves\",\"Tax\":10,\"Accepted\":true}]"));
+                game.Tap("IncomingDetailsButton");
+                Assert.True((bool)game.Request("blackmailingDepositLog")["incoming"]);
+                Assert.True(Game.Until(() => Game.Shown("LogsTable").transform.childCount == 6));
+                Assert.Equal("Tribute received", Game.Text("BlackmailingLogsView", "LogsTitle"));
+                Assert.Equal(new[] { "Deals", "[WO] Wolves (10%) accepted", "This week", "[FX] Foxes", "Last week", "[WO] Wolves" },
+                    Game.Shown("LogsTable").GetComponentsInChildren<UILabel>().Where(l => l.name == "LogHeader(Clone)" || l.name == "Label" || l.name == "Title").Select(l => l.text));
+                Assert.Equal("100", Game.Text("LogsTable", "Type1"));
             }
         }
     }
