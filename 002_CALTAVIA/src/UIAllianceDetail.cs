@@ -221,10 +221,12 @@ public class UIAllianceDetail : MonoBehaviour
 			}
 		}
 
-		// Re-entered for the player's own alliance adds the handlers again each call, so repeated
-		// calls subscribe more than once.
+		// Re-entered for the player's own alliance, the handlers are detached first so they stay
+		// subscribed once.
 		if (OwnAllianceDetails)
 		{
+			GameApi.Instance.OnAlliancePropertyChange -= OnAlliancePropertyChange;
+			GameApi.Instance.OnOnlineStateChanged -= OnMemberOnlineStatusChange;
 			GameApi.Instance.OnAlliancePropertyChange += OnAlliancePropertyChange;
 			GameApi.Instance.OnOnlineStateChanged += OnMemberOnlineStatusChange;
 		}

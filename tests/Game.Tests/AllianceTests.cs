@@ -76,10 +76,11 @@ namespace Game.Tests
                 return (JObject)found["Params"];
             }
 
-            public bool Sent(string action)
+            // How many requests of that action the server has received and not yet looked at.
+            public int Sent(string action)
             {
                 TestHost.Run(() => false, 30);
-                lock (received) return received.Any(r => (string)r["action"] == action);
+                lock (received) return received.Count(r => (string)r["action"] == action);
             }
 
             public static GameObject Shown(string name)
@@ -245,8 +246,8 @@ namespace Game.Tests
                 game.Tap("SaveProfileButton");
                 Assert.Equal("Meet at noon", (string)game.Request("updateAllianceMotd")["motd"]);
                 Assert.True(Game.Noted("The alliance profile was saved."));
-                Assert.False(game.Sent("updateAllianceDescription"));
-                Assert.False(game.Sent("updateAllianceName"));
+                Assert.Equal(0, game.Sent("updateAllianceDescription"));
+                Assert.Equal(0, game.Sent("updateAllianceName"));
 
                 game.Tap("AllianceMenuButton");
                 game.Tap("LeaveAlliance");
@@ -255,6 +256,22 @@ namespace Game.Tests
                 game.Tap("ButtonConfirm");
                 game.Request("leaveAlliance");
                 Assert.True(Game.Until(() => !GameApi.Instance.IsInAlliance && !UIViewManager.Instance.AllianceView.gameObject.activeSelf));
+            }
+        }
+
+        [Fact]
+        public void EachChangeOfMembersOrRolesReloadsTheOwnAllianceOnce()
+        {
+            using (var game = new Game())
+            {
+                game.OpenOwnAlliance("LEADER");
+                game.Push("AllianceUpdated", "{\"Id\":5,\"Name\":\"[OW] Owners\",\"Role\":\"LEADER\"}");
+                game.Push("AllianceUpdated", "{\"Id\":5,\"Name\":\"[OW] Owners\",\"Role\":\"LEADER\"}");
+                Assert.True(Game.Until(() => game.Sent("getAllianceDetails") == 3));
+                game.Push("AlliancePropertyChanged", "{\"PropertyName\":\"motd\",\"NewValue\":\"Hi\"}");
+                game.Push("AlliancePropertyChanged", "{\"PropertyName\":\"memberRoles\"}");
+                Assert.True(Game.Until(() => game.Sent("getAllianceDetails") >= 4));
+                Assert.Equal(4, game.Sent("getAllianceDetails"));
             }
         }
 
