@@ -23,17 +23,16 @@ namespace Game.Tests
         sealed class Game : IDisposable
         {
             public readonly TestHost Host = new TestHost();
-            readonly List<JObject> received = new List<JObject>();
             readonly Dictionary<string, Func<JObject, string[]>> answers = new Dictionary<string, Func<JObject, string[]>>();
+            readonly Dictionary<string, int> looked = new Dictionary<string, int>();
 
             public Game()
             {
-                Host.Server.Received += request =>
+                Host.Server.OnRequest += request =>
                 {
                     Func<JObject, string[]> answer;
-                    lock (received)
+                    lock (answers)
                     {
-                        received.Add(request);
                         if (answers.TryGetValue((string)request["action"], out answer)) answers.Remove((string)request["action"]);
                     }
                     foreach (string push in answer != null ? answer(request) : new string[0]) Host.Server.Push(push);
@@ -53,34 +52,32 @@ namespace Game.Tests
 
             public void Answer(string action, params string[] messages)
             {
-                lock (received) answers[action] = request => messages;
+                lock (answers) answers[action] = request => messages;
             }
 
             // The server turns the next request of that action down with the given error.
             public void Refuse(string action, string error)
             {
-                lock (received) answers[action] = request => new[] { "{\"Type\":\"API\",\"messageCount\":" + request["messageCount"] + ",\"Key\":\"" + error + "\"}" };
+                lock (answers) answers[action] = request => new[] { "{\"Type\":\"API\",\"messageCount\":" + request["messageCount"] + ",\"Key\":\"" + error + "\"}" };
             }
 
             // The next request of that action the server received (waiting for it), with its parameters.
             public JObject Request(string action)
             {
-                JObject found = null;
-                Func<bool> arrived = () =>
-                {
-                    lock (received) found = received.FirstOrDefault(r => (string)r["action"] == action);
-                    return found != null;
-                };
-                Assert.True(TestHost.Run(arrived, 5000), "no request " + action);
-                lock (received) received.Remove(found);
-                return (JObject)found["Params"];
+                int seen;
+                looked.TryGetValue(action, out seen);
+                Assert.True(TestHost.Run(() => Host.Server.Received(action).Length > seen, 5000), "no request " + action);
+                looked[action] = seen + 1;
+                return (JObject)Host.Server.Received(action)[seen]["Params"];
             }
 
             // How many requests of that action the server has received and not yet looked at.
             public int Sent(string action)
             {
                 TestHost.Run(() => false, 30);
-                lock (received) return received.Count(r => (string)r["action"] == action);
+                int seen;
+                looked.TryGetValue(action, out seen);
+                return Host.Server.Received(action).Length - seen;
             }
 
             public static GameObject Shown(string name)
