@@ -142,6 +142,11 @@ namespace Game.Tests
             using (var game = new Game())
             {
                 game.Tap("AllianceButton");
+                game.Answer("suggestAlliances", Game.Event("SuggestedAlliances", "{\"Results\":[[9,\"WO\",\"Wolves\",800,4]]}"));
+                game.Tap("RecommendedTabButton");
+                game.Request("suggestAlliances");
+                Assert.True(Game.Until(() => Game.Text("RecommendedTab", "NameLabel") == "Wolves"));
+                game.Tap("SearchTabButton");
                 game.Type("AllianceQuery", "Kni");
                 Assert.Equal("Kni", (string)game.Request("findAlliances")["query"]);
                 game.Push("AllianceSearchResults", "{\"Query\":\"Kni\",\"More\":false,\"Items\":[{\"_v\":[7,\"KN\",\"Knights\",12345,0,12]}]}");
@@ -462,6 +467,11 @@ namespace Game.Tests
                 Assert.Equal(DiplomacyStatusType.FOE, GameApi.Instance.GetDiplomacyStatus(11));
                 Assert.True(Game.Until(() => Game.Text("FoeList", "NameLabel") == "Bears"));
                 Assert.True(Game.Until(() => !UIViewManager.Instance.AlliancePicker.IsActive));
+
+                game.Tap("RemoveButton");
+                JObject removal = game.Request("diplomacyEdit");
+                Assert.Equal(9, (long)removal["id"]);
+                Assert.Equal((int)DiplomacyStatusType.NONE, (int)removal["status"]);
             }
         }
 
