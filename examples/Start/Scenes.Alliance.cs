@@ -290,6 +290,7 @@ namespace Start
                     funds.Sliders[i].Slider = Child(funds.Sliders[i].gameObject, "Slider").AddComponent<UISlider>();
                     funds.Sliders[i].Slider.onChange.Add(On(funds, "CheckLimits"));
                     funds.Sliders[i].SliderLabel = Label(funds.Sliders[i].gameObject, "WithdrawType" + (i + 1) + "Amount");
+                    Button(funds.Sliders[i].gameObject, null, On(funds.Sliders[i], "ShowNumpad"));
                 }
                 Labels(funds.gameObject, "LimitLabel", "ResetLabel");
                 funds.SubmitButton = Button(funds.gameObject, "WithdrawSubmitButton", On(funds, "Submit"));
