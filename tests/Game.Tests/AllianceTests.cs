@@ -19,24 +19,14 @@ namespace Game.Tests
             + "{\"Id\":3,\"Name\":\"Pawn\",\"Role\":\"ASSISTANT\",\"Power\":100,\"Active\":\"INACTIVE\"}]}";
 
         // The player's side (taps and typing on what is shown) and the server's: the requests it
-        // received, and what the real server would push in answer to an action, sent before its reply.
+        // received, and what the real server would send in answer to an action, ahead of its reply.
         sealed class Game : IDisposable
         {
             public readonly TestHost Host = new TestHost();
-            readonly Dictionary<string, Func<JObject, string[]>> answers = new Dictionary<string, Func<JObject, string[]>>();
             readonly Dictionary<string, int> looked = new Dictionary<string, int>();
 
             public Game()
             {
-                Host.Server.OnRequest += request =>
-                {
-                    Func<JObject, string[]> answer;
-                    lock (answers)
-                    {
-                        if (answers.TryGetValue((string)request["action"], out answer)) answers.Remove((string)request["action"]);
-                    }
-                    foreach (string push in answer != null ? answer(request) : new string[0]) Host.Server.Push(push);
-                };
                 Host.StartGame();
             }
 
@@ -52,13 +42,13 @@ namespace Game.Tests
 
             public void Answer(string action, params string[] messages)
             {
-                lock (answers) answers[action] = request => messages;
+                foreach (string message in messages) Host.Server.PushOnRequest(action, message);
             }
 
             // The server turns the next request of that action down with the given error.
             public void Refuse(string action, string error)
             {
-                lock (answers) answers[action] = request => new[] { "{\"Type\":\"API\",\"messageCount\":" + request["messageCount"] + ",\"Key\":\"" + error + "\"}" };
+                Host.Server.PushOnRequest(action, "{\"Type\":\"API\",\"Key\":\"" + error + "\"}");
             }
 
             // The next request of that action the server received (waiting for it), with its parameters.
@@ -66,9 +56,9 @@ namespace Game.Tests
             {
                 int seen;
                 looked.TryGetValue(action, out seen);
-                Assert.True(TestHost.Run(() => Host.Server.Received(action).Length > seen, 5000), "no request " + action);
+                Assert.True(TestHost.Run(() => Host.Server.Requests(action).Length > seen, 5000), "no request " + action);
                 looked[action] = seen + 1;
-                return (JObject)Host.Server.Received(action)[seen]["Params"];
+                return Host.Server.Requests(action)[seen];
             }
 
             // How many requests of that action the server has received and not yet looked at.
