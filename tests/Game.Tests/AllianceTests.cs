@@ -313,6 +313,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMemberAsksTheAllianceToHelpWithARunningConstructionOnce()
+        {
+            using (var game = new Game())
+            {
+                game.Push("AllianceJoined", "{\"Id\":5,\"Name\":\"[OW] Owners\",\"Role\":\"ASSISTANT\"}");
+                game.Push("BuildingCreated", "{\"Id\":7,\"Type\":\"hq\",\"Slot\":1,\"Level\":1}");
+                long now = GameApi.Instance.GetServerTime();
+                game.Push("TaskAdded", "{\"Id\":3,\"Type\":\"UpgradeBuilding\",\"Start\":" + now + ",\"End\":" + (now + 600000) + ",\"Params\":[7,2]}");
+                game.Tap("ButtonHelp");
+                Assert.Equal(3, (long)game.Request("requestHelp")["taskId"]);
+
+                game.Push("TaskUpdated", "{\"Id\":3,\"Speedup\":60000,\"HelpId\":\"h3\"}");
+                Assert.True(Game.Until(() => Start.Player.Find("ButtonHelp") == null && Start.Player.Find("ButtonSpeedup") != null));
+            }
+        }
+
+        [Fact]
         public void HelpFromAMemberIsNotedAndLeavingTheAllianceDropsOpenHelpRequests()
         {
             using (var game = new Game())
