@@ -7,7 +7,8 @@ namespace Start
     // hero button of the bottom menu, and the hero's views: the overview ("UI Root/HeroOverview",
     // UIViewManager.HeroView), the skill tree (HeroResearchOverview, trees from
     // Resources/ResearchTrees/Hero*) with its skill and active-skill details, rename, portrait,
-    // recovery, and the level-up and wanted-level pop-ups.
+    // recovery, the level-up and wanted-level pop-ups, and the resource choice of the instant
+    // resource skill (its buttons activate the skill with the resource type).
     public static partial class Scenes
     {
         static partial void BuildHero(GameObject uiRoot)
@@ -101,6 +102,14 @@ namespace Start
             uiRoot.GetComponent<UIRoot>().StartCoroutine(Rename(overview.gameObject, "HeroOverview"));
             Button(uiRoot.transform.Find("BottomMenu/MainMenu").gameObject, "MainMenuButtonHero", new EventDelegate(overview, "Show"));
 
+            var instant = Closable(uiRoot, "SelectInstantResource");
+            for (int i = 1; i <= 4; i++)
+            {
+                var choice = new EventDelegate(GameApi.Instance, "ActivateActiveSkill");
+                choice.parameters[0].value = "act_instantResource";
+                choice.parameters[1].value = "TYPE_" + i;
+                Button(instant.gameObject, "ButtonInstantResource" + i, choice, new EventDelegate(instant, "Hide"));
+            }
             var info = Closable(uiRoot, "SkillDetailWindow").gameObject.AddComponent<UIActivateSkillInfo>();
             info.ButtonActivate = Button(info.gameObject, "ButtonActivateSkill", new EventDelegate(info, "Activate"));
             info.HeroSkillView = skills;

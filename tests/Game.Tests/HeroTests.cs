@@ -322,6 +322,15 @@ namespace Game.Tests
                 Tap("ActiveSkillSlot3");
                 Shows("Free slot", info.LabelTitle);
                 Assert.True(info.ButtonActivate.isEnabled);
+
+                Push(host, "ActiveSkillUpdate", "{\"Action\":\"add\",\"Skill\":{\"Key\":\"act_instantResource\",\"Unlocked\":30,\"Cooldown\":0,\"Active\":0}}");
+                Shows("Replenishment", info.LabelTitle);
+                Tap("ButtonActivateSkill");
+                Shown<UIView>(UIViewManager.Instance.SelectInstantResource);
+                Assert.Empty(host.Server.Received("activeSkillActivate"));
+                Tap("ButtonInstantResource2");
+                Assert.Equal("TYPE_2", (string)Sent(host, "activeSkillActivate")["arg"]);
+                Assert.True(TestHost.Run(() => !UIViewManager.Instance.SelectInstantResource.gameObject.activeSelf));
             }
         }
     }
