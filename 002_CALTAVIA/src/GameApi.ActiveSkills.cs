@@ -21,7 +21,7 @@ public partial class GameApi : UnityEngine.MonoBehaviour {
 	}
 
 	public bool CanResetActiveSkills {
-		get { return ActiveSkills.Count > 0; }
+		get { return ActiveSkills.Count > 0 && !ActiveSkills.Values.Any(s => s.IsOnCooldown()); }
 	}
 
 	public ActiveSkill GetActiveSkill(string key, bool onlyActive) {

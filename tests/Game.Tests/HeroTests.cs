@@ -310,6 +310,7 @@ namespace Game.Tests
                 Assert.Equal(3600000, api.GetActiveSkillCooldown("act_troopsCapacity"));
                 Assert.NotNull(api.GetActiveSkill("act_movementSpeed", true));
                 Assert.Null(api.GetActiveSkill("act_troopsCapacity", true));
+                Assert.False(api.CanResetActiveSkills);
 
                 var info = GameObject.Find("UI Root").transform.Find("SkillDetailWindow").GetComponent<UIActivateSkillInfo>();
                 Tap("ActiveSkillSlot1");
@@ -323,6 +324,8 @@ namespace Game.Tests
                 Shows("Free slot", info.LabelTitle);
                 Assert.True(info.ButtonActivate.isEnabled);
 
+                Push(host, "ActiveSkillUpdate", "{\"Action\":\"update\",\"Skill\":{\"Key\":\"act_troopsCapacity\",\"Unlocked\":20,\"Cooldown\":0,\"Active\":0}}");
+                Assert.True(TestHost.Run(() => api.CanResetActiveSkills));
                 Push(host, "ActiveSkillUpdate", "{\"Action\":\"add\",\"Skill\":{\"Key\":\"act_instantResource\",\"Unlocked\":30,\"Cooldown\":0,\"Active\":0}}");
                 Shows("Replenishment", info.LabelTitle);
                 Tap("ButtonActivateSkill");
