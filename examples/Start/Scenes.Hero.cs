@@ -13,16 +13,16 @@ namespace Start
     {
         static partial void BuildHero(GameObject uiRoot)
         {
-            Closable(uiRoot, "LevelUpModal").gameObject.AddComponent<UILevelUp>();
-            var wanted = Closable(uiRoot, "WantedLevelUpView").gameObject.AddComponent<UIWantedLevelUp>();
+            HeroUi.Closable(uiRoot, "LevelUpModal").gameObject.AddComponent<UILevelUp>();
+            var wanted = HeroUi.Closable(uiRoot, "WantedLevelUpView").gameObject.AddComponent<UIWantedLevelUp>();
             Child(wanted.gameObject, "StarBar").AddComponent<UIStarBar>();
 
-            var rename = Closable(uiRoot, "ModalRenameHero").gameObject.AddComponent<UIChangeHeroName>();
+            var rename = HeroUi.Closable(uiRoot, "ModalRenameHero").gameObject.AddComponent<UIChangeHeroName>();
             rename.ItemName = "rename_hero";
             Button(rename.gameObject, "ButtonRenameHeroItem", new EventDelegate(rename, "RequestChangeNameItem"));
             Button(rename.gameObject, "ButtonRenameHeroGold", new EventDelegate(rename, "RequestChangeNameGold"));
 
-            var portraits = Closable(uiRoot, "ModalChangePortrait").gameObject.AddComponent<UIChangeHeroPortrait>();
+            var portraits = HeroUi.Closable(uiRoot, "ModalChangePortrait").gameObject.AddComponent<UIChangeHeroPortrait>();
             portraits.Sprites = new UISprite[4];
             for (int i = 0; i < portraits.Sprites.Length; i++)
             {
@@ -36,11 +36,11 @@ namespace Start
             Button(portraits.gameObject, "ButtonPortraitItem", new EventDelegate(portraits, "AcceptWithItem"));
             Button(portraits.gameObject, "ButtonPortraitGold", new EventDelegate(portraits, "AcceptWithCredits"));
 
-            var recovery = Closable(uiRoot, "HeroRecovery").gameObject.AddComponent<UIHeroRecovery>();
+            var recovery = HeroUi.Closable(uiRoot, "HeroRecovery").gameObject.AddComponent<UIHeroRecovery>();
             Label(Child(recovery.gameObject, "InJailObject"), "Text", "ui.hero_detained");
             Label(Child(recovery.gameObject, "FreeObject"), "Text", "ui.hero_free");
 
-            var skills = Closable(uiRoot, "HeroResearchOverview");
+            var skills = HeroUi.Closable(uiRoot, "HeroResearchOverview");
             skills.MainView = true;
             var tabs = Child(skills.gameObject, "Tabs").AddComponent<UITabManager>();
             var names = new[] { "Offensive", "Defensive", "Economic", "ActiveSkills" };
@@ -52,7 +52,7 @@ namespace Start
                 tabs.TabContentObject[i].AddComponent<UIScrollView>();
                 var tree = tabs.TabContentObject[i].AddComponent<UISkillTree>();
                 tree.TreeStructure = Resources.Load<TreeStructureDefinition>("ResearchTrees/Hero" + names[i]);
-                tree.EntryPrefab = i < 3 ? HeroSkillEntry() : ActiveSkillEntry();
+                tree.EntryPrefab = i < 3 ? HeroUi.HeroSkillEntry() : HeroUi.ActiveSkillItem();
                 tree.RootElement = Child(tree.gameObject, "Entries");
                 var tabButton = Button(skills.gameObject, "TabButton" + names[i]).gameObject.AddComponent<UITabButton>();
                 tabButton.GetComponent<UIButton>().onClick.Add(new EventDelegate(tabButton, "SelectTabIndex"));
@@ -62,7 +62,7 @@ namespace Start
                 tabButton.TabContentIndex = i;
                 tabs.TabButtons[i] = tabButton;
             }
-            var skillDetails = Closable(uiRoot, "HeroSkillDetailModal").gameObject.AddComponent<UIResearchDetailModal>();
+            var skillDetails = HeroUi.Closable(uiRoot, "HeroSkillDetailModal").gameObject.AddComponent<UIResearchDetailModal>();
             skillDetails.DetailsTableRowPrefab = EngineLoop.Prefab(() =>
             {
                 var row = new GameObject("Row");
@@ -73,7 +73,7 @@ namespace Start
             });
             skillDetails.ButtonUpgrade = Button(skillDetails.gameObject, "ButtonLearnSkill", new EventDelegate(skillDetails, "StartUpgrade"));
             skillDetails.ButtonMax = Button(skillDetails.gameObject, "ButtonMaxSkill", new EventDelegate(skillDetails, "MaximiseLevel"));
-            var unlock = Closable(uiRoot, "ActiveSkillDetailModal").gameObject.AddComponent<UIActiveSkillModal>();
+            var unlock = HeroUi.Closable(uiRoot, "ActiveSkillDetailModal").gameObject.AddComponent<UIActiveSkillModal>();
             unlock.ButtonUpgrade = Button(unlock.gameObject, "ButtonUnlockSkill", new EventDelegate(unlock, "Upgrade"));
             var research = skills.gameObject.AddComponent<UIResearchView>();
             research.DetailModal = skillDetails.GetComponent<UIView>();
@@ -81,7 +81,7 @@ namespace Start
             Button(skills.gameObject, "ButtonResetSkillsItem", new EventDelegate(research, "ResetPointsItem"));
             Button(skills.gameObject, "ButtonResetSkillsGold", new EventDelegate(research, "ResetPointsGold"));
 
-            var overview = Closable(uiRoot, "HeroView");
+            var overview = HeroUi.Closable(uiRoot, "HeroView");
             overview.MainView = true;
             var level = Label(Child(Child(Child(overview.gameObject, "Content"), "ContentMain"), "XPLevel"), "LabelLevel");
             Label(Child(overview.gameObject, "PrisonObject"), "Text", "ui.hero_detained");
@@ -99,10 +99,10 @@ namespace Start
             Button(overview.gameObject, "ButtonRenameHero", new EventDelegate(rename.GetComponent<UIView>(), "Show"));
             Button(overview.gameObject, "ButtonChangePortrait", new EventDelegate(portraits.GetComponent<UIView>(), "Show"));
             Button(overview.gameObject, "ButtonHeroRecovery", new EventDelegate(recovery.GetComponent<UIView>(), "Show"), new EventDelegate(recovery, "OnShowInfo"));
-            uiRoot.GetComponent<UIRoot>().StartCoroutine(Rename(overview.gameObject, "HeroOverview"));
+            uiRoot.GetComponent<UIRoot>().StartCoroutine(HeroUi.Rename(overview.gameObject, "HeroOverview"));
             Button(uiRoot.transform.Find("BottomMenu/MainMenu").gameObject, "MainMenuButtonHero", new EventDelegate(overview, "Show"));
 
-            var instant = Closable(uiRoot, "SelectInstantResource");
+            var instant = HeroUi.Closable(uiRoot, "SelectInstantResource");
             for (int i = 1; i <= 4; i++)
             {
                 var choice = new EventDelegate(GameApi.Instance, "ActivateActiveSkill");
@@ -110,11 +110,11 @@ namespace Start
                 choice.parameters[1].value = "TYPE_" + i;
                 Button(instant.gameObject, "ButtonInstantResource" + i, choice, new EventDelegate(instant, "Hide"));
             }
-            var info = Closable(uiRoot, "SkillDetailWindow").gameObject.AddComponent<UIActivateSkillInfo>();
+            var info = HeroUi.Closable(uiRoot, "SkillDetailWindow").gameObject.AddComponent<UIActivateSkillInfo>();
             info.ButtonActivate = Button(info.gameObject, "ButtonActivateSkill", new EventDelegate(info, "Activate"));
             info.HeroSkillView = skills;
             info.PreselectActiveSkillsTab = tabs.TabButtons[3];
-            info.LabelCooldown = Countdown(info.gameObject);
+            info.LabelCooldown = HeroUi.Countdown(info.gameObject);
             foreach (string hud in new[] { "BaseView", "WorldView" })
             {
                 var hudRoot = uiRoot.transform.Find(hud).gameObject;
@@ -128,59 +128,62 @@ namespace Start
                     slot.AddComponent<UISprite>();
                     var skillSlot = slot.AddComponent<UIActiveSkillSlot>();
                     skillSlot.SlotIndex = i;
-                    skillSlot.LabelCooldown = Countdown(slot);
+                    skillSlot.LabelCooldown = HeroUi.Countdown(slot);
                     Button(slot, null, new EventDelegate(skillSlot, "ShowInfo"));
                 }
                 slots.AddComponent<UIActiveSkillsView>();
             }
         }
 
-        static GameObject HeroSkillEntry()
+        static class HeroUi
         {
-            return EngineLoop.Prefab(() =>
+            public static GameObject HeroSkillEntry()
             {
-                var go = new GameObject("HeroSkillEntry");
-                go.AddComponent<UIArrowConnection>();
-                var entry = go.AddComponent<UIResearchEntry>();
-                entry.HeroSkill = true;
-                Button(go, null, new EventDelegate(entry, "ShowDetails"));
-                return go;
-            });
-        }
+                return EngineLoop.Prefab(() =>
+                {
+                    var go = new GameObject("HeroSkillEntry");
+                    go.AddComponent<UIArrowConnection>();
+                    var entry = go.AddComponent<UIResearchEntry>();
+                    entry.HeroSkill = true;
+                    Button(go, null, new EventDelegate(entry, "ShowDetails"));
+                    return go;
+                });
+            }
 
-        static GameObject ActiveSkillEntry()
-        {
-            return EngineLoop.Prefab(() =>
+            public static GameObject ActiveSkillItem()
             {
-                var go = new GameObject("ActiveSkillEntry");
-                go.AddComponent<UIArrowConnection>();
-                Button(go, null, new EventDelegate(go.AddComponent<UIHeroActiveSkillItem>(), "ShowDetails"));
-                return go;
-            });
-        }
+                return EngineLoop.Prefab(() =>
+                {
+                    var go = new GameObject("ActiveSkillItem");
+                    go.AddComponent<UIArrowConnection>();
+                    Button(go, null, new EventDelegate(go.AddComponent<UIHeroActiveSkillItem>(), "ShowDetails"));
+                    return go;
+                });
+            }
 
-        static UICountDown Countdown(GameObject parent)
-        {
-            var label = Label(parent, "LabelCooldown");
-            var countdown = label.gameObject.AddComponent<UICountDown>();
-            countdown.Label = label;
-            return countdown;
-        }
+            public static UICountDown Countdown(GameObject parent)
+            {
+                var label = Label(parent, "LabelCooldown");
+                var countdown = label.gameObject.AddComponent<UICountDown>();
+                countdown.Label = label;
+                return countdown;
+            }
 
-        // A view with its close button.
-        static UIView Closable(GameObject parent, string name)
-        {
-            var view = View(parent, name);
-            Button(view.gameObject, "Close" + name, new EventDelegate(view, "Hide"));
-            return view;
-        }
+            // A view with its close button.
+            public static UIView Closable(GameObject parent, string name)
+            {
+                var view = View(parent, name);
+                Button(view.gameObject, "Close" + name, new EventDelegate(view, "Hide"));
+                return view;
+            }
 
-        // The overview is UIViewManager.HeroView by its name while the scene is built; the code
-        // finds it as "HeroOverview".
-        static IEnumerator Rename(GameObject go, string name)
-        {
-            yield return null;
-            go.name = name;
+            // The overview is UIViewManager.HeroView by its name while the scene is built; the code
+            // finds it as "HeroOverview".
+            public static IEnumerator Rename(GameObject go, string name)
+            {
+                yield return null;
+                go.name = name;
+            }
         }
     }
 }
