@@ -20,10 +20,11 @@
 //                                    the field (of that type, active or not, not a placeholder): first in the
 //                                    component's own hierarchy, then, for project component types, anywhere in
 //                                    the scene. Else a GameObject field gets a blank placeholder child object
-//                                    named after the field; a Component field the live object of that type if one exists
-//                                    (project types only, never the component itself, never inside a prefab
-//                                    asset), else a placeholder child carrying that component (a Transform
-//                                    field gets the placeholder's transform; abstract types stay unset).
+//                                    named after the field; a Component field the live object of that type if it
+//                                    is the only one (project types only, never the component itself, never a
+//                                    placeholder, never inside a prefab asset), else a placeholder child carrying
+//                                    that component (a Transform field gets the placeholder's transform; abstract
+//                                    types and the component's own kind, a link to another like it, stay unset).
 //                                    GetComponent<T>() on a placeholder adds T when missing. Against endless
 //                                    recursion: components on placeholders of placeholders (depth 2) get no
 //                                    references filled. Whatever the switch, unset serialized strings, arrays
@@ -289,10 +290,11 @@ namespace UnityEngine
                     if ((!isObject && !typeof(Component).IsAssignableFrom(t)) || (value as Object) != null) continue;
                     var named = Named(c, f.Name, t, isObject);
                     if (named != null) { f.SetValue(c, named); continue; }
+                    if (!isObject && (t.IsAssignableFrom(c.GetType()) || c.GetType().IsAssignableFrom(t))) continue;
                     if (!isObject && t.Assembly != standIn && !c.owner.isAsset)
                     {
-                        var live = Object.FindObjectsOfType(t).FirstOrDefault(o => o != c);
-                        if (live != null) { f.SetValue(c, live); continue; }
+                        var live = Object.FindObjectsOfType(t).Where(o => o != c && !((Component)o).owner.placeholder).Take(2).ToArray();
+                        if (live.Length == 1) { f.SetValue(c, live[0]); continue; }
                     }
                     if (t.IsAbstract) continue;
                     var holder = new GameObject(f.Name);
@@ -328,10 +330,20 @@ namespace UnityEngine
             }
         }
 
+        private static MethodInfo Overload(Type type, string name, Type argType)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+                foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (m.Name == name && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsAssignableFrom(argType)) return m;
+            return null;
+        }
+
         internal static bool Call(MonoBehaviour b, string name, object arg, bool hasArg)
         {
             var m = Find(b.GetType(), name);
             if (m == null) return false;
+            if (arg != null && m.GetParameters().Length == 1 && !m.GetParameters()[0].ParameterType.IsInstanceOfType(arg))
+                m = Overload(b.GetType(), name, arg.GetType()) ?? m;
             var ps = m.GetParameters();
             object[] args = new object[0];
             if (ps.Length == 1)
