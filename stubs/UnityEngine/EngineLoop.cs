@@ -297,7 +297,7 @@ namespace UnityEngine
                         if (live.Length == 1) { f.SetValue(c, live[0]); continue; }
                     }
                     if (t.IsAbstract) continue;
-                    var holder = new GameObject(f.Name);
+                    var holder = c.owner.isAsset ? Prefab(() => new GameObject(f.Name)) : new GameObject(f.Name);
                     holder.placeholder = true;
                     holder.transform.SetParentInternal(c.owner.transform, false);
                     f.SetValue(c, isObject ? holder : t == typeof(Transform) ? holder.transform : (object)holder.AddComponent(t));
