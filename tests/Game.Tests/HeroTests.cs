@@ -14,6 +14,7 @@ namespace Game.Tests
 
         static void Tap(string name)
         {
+            EngineLoop.Step();
             Assert.True(UICamera.Tap(Start.Player.Find(name)), "tap " + name);
         }
 
@@ -21,6 +22,18 @@ namespace Game.Tests
         {
             Assert.True(TestHost.Run(() => view.IsActive && view.gameObject.activeInHierarchy), view.name + " is not shown");
             return view.GetComponent<T>();
+        }
+
+        static void UseOwnedItem(TestHost host, string key)
+        {
+            Push(host, "ItemChange", "{\"UserId\":" + GameApi.Instance.PlayerId + ",\"Key\":\"" + key + "\",\"NewValue\":1,\"OldValue\":0}");
+            Assert.True(TestHost.Run(() => GameApi.Instance.GetInventoryItemCount(key) == 1));
+            Tap("MainMenuButtonInventory");
+            Tap("TabMyItems");
+            Tap("TabSpecial");
+            GameObject cell = null;
+            Assert.True(TestHost.Run(() => (cell = Start.Player.Find(key)) != null));
+            Assert.True(TestHost.Run(() => UICamera.Tap(cell.transform.Find("UseButton").gameObject)));
         }
 
         static void Notified(string text)
@@ -86,8 +99,12 @@ namespace Game.Tests
                 Assert.True((bool)Sent(host, "resetHeroSkills")["useCredits"]);
                 Tap("ButtonResetSkillsItem");
                 Assert.Null(Sent(host, "resetHeroSkills", 2)["useCredits"]);
+                UseOwnedItem(host, "hero_skill_reset");
+                Shown<UIView>(UIViewManager.Instance.ModalConfirmation);
+                Tap("ButtonConfirm");
+                Assert.Null(Sent(host, "resetHeroSkills", 3)["useCredits"]);
+                Assert.True(TestHost.Run(() => !UIViewManager.Instance.HeroResearchOverview.IsActive));
 
-                Tap("CloseHeroResearchOverview");
                 Tap("MainMenuButtonHero");
                 Assert.True(TestHost.Run(() => overview.ModifierTable.GetComponentsInChildren<UIModifierWidget>().Length == 1));
                 UIModifierWidget modifier = overview.ModifierTable.GetComponentInChildren<UIModifierWidget>();
@@ -155,9 +172,17 @@ namespace Game.Tests
                 TestHost.Run(() => false, 10);
                 Assert.False(wanted.gameObject.activeSelf);
 
+                Push(host, "ItemChange", "{\"UserId\":" + GameApi.Instance.PlayerId + ",\"Key\":\"speedUp1m\",\"NewValue\":3,\"OldValue\":0}");
                 long now = GameApi.Instance.GetServerTime();
                 Push(host, "HeroDetained", "{\"Start\":" + now + ",\"End\":" + (now + 3600000) + "}");
-                Assert.True(TestHost.Run(() => GameApi.Instance.HeroDetained));
+                Assert.True(TestHost.Run(() => GameApi.Instance.HeroDetained && GameApi.Instance.GetInventoryItemCount("speedUp1m") == 3));
+                Assert.True(TestHost.Run(() => UITaskList.Instance.DetentionWidget != null));
+                Assert.True(UICamera.Tap(UITaskList.Instance.DetentionWidget.SpeedupButton));
+                GameObject cell = null;
+                Assert.True(TestHost.Run(() => (cell = Start.Player.Find("speedUp1m")) != null));
+                Assert.True(TestHost.Run(() => UICamera.Tap(cell.transform.Find("UseButton").gameObject)));
+                Assert.Equal("speedUp1m", (string)Sent(host, "speedupDetention")["itemKey"]);
+
                 UIHeroWidget widget = Start.Player.Find("HeroWidget").GetComponent<UIHeroWidget>();
                 Assert.True(TestHost.Run(() => widget.JailObject.activeSelf && !widget.StarBar.gameObject.activeSelf));
                 Tap("MainMenuButtonHero");
@@ -233,6 +258,14 @@ namespace Game.Tests
                 Shows("Activate", info.ButtonLabel);
                 Assert.False(info.ButtonActivate.isEnabled);
 
+                UseOwnedItem(host, "active_skill_reset");
+                Notified("Active skills can only be reset while none is on cooldown.");
+                Push(host, "ActiveSkillUpdate", "{\"Action\":\"update\",\"Skill\":{\"Key\":\"act_movementSpeed\",\"Unlocked\":1,\"Cooldown\":0,\"Active\":0}}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.CanResetActiveSkills));
+                Tap("UseButton");
+                Shown<UIView>(UIViewManager.Instance.ModalConfirmation);
+                Tap("ButtonConfirm");
+                Sent(host, "activeSkillReset");
                 Push(host, "ActiveSkillUpdate", "{\"Action\":\"remove\",\"Skill\":{\"Key\":\"act_movementSpeed\"}}");
                 Assert.True(TestHost.Run(() => GameApi.Instance.ActiveSkillPoints == 1));
                 Assert.True(TestHost.Run(() => slot.IconSprite.spriteName == "transparent"));
