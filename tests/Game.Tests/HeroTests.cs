@@ -172,6 +172,15 @@ namespace Game.Tests
                 TestHost.Run(() => false, 10);
                 Assert.False(wanted.gameObject.activeSelf);
 
+                int dispatches = 0;
+                GameApi.Instance.OnHeroDispatchedUpdated += (dispatched, troops) => dispatches++;
+                Push(host, "HeroDispatched", "{\"NewValue\":\"troops-1\"}");
+                Push(host, "HeroDispatched", "{\"NewValue\":\"troops-1\"}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.HeroDispatched));
+                Push(host, "HeroDispatched", "{\"NewValue\":null}");
+                Assert.True(TestHost.Run(() => !GameApi.Instance.HeroDispatched));
+                Assert.Equal(2, dispatches);
+
                 Push(host, "ItemChange", "{\"UserId\":" + GameApi.Instance.PlayerId + ",\"Key\":\"speedUp1m\",\"NewValue\":3,\"OldValue\":0}");
                 long now = GameApi.Instance.GetServerTime();
                 Push(host, "HeroDetained", "{\"Start\":" + now + ",\"End\":" + (now + 3600000) + "}");
