@@ -72,7 +72,7 @@ namespace Game.Tests
 
                 Tap("ButtonHeroSkills");
                 var tree = Shown<UIResearchView>(UIViewManager.Instance.HeroResearchOverview);
-                Shows("Skill points left: 3", tree.PointsLeftLabel);
+                Shows("3 points left", tree.PointsLeftLabel);
                 UIResearchEntry entry = null;
                 Assert.True(TestHost.Run(() => (entry = tree.GetComponentsInChildren<UIResearchEntry>().FirstOrDefault(e => e.ResearchKey == "melee_attack")) != null));
                 Shows("00/03", entry.LevelLabel);
@@ -91,9 +91,9 @@ namespace Game.Tests
                 Tap("ButtonMaxSkill");
                 Assert.True((bool)Sent(host, "learnHeroSkill", 2)["maximise"]);
                 Push(host, "HeroSkillUpdated", "{\"Key\":\"melee_attack\",\"NewValue\":3,\"OldValue\":1}");
-                Shows("Max", entry.LevelLabel);
+                Shows("Max level", entry.LevelLabel);
                 Assert.False(details.ButtonUpgrade.isEnabled);
-                Shows("Highest level", details.ButtonUpgradeText);
+                Shows("Max level", details.ButtonUpgradeText);
 
                 Tap("ButtonResetSkillsGold");
                 Assert.True((bool)Sent(host, "resetHeroSkills")["useCredits"]);
@@ -242,7 +242,7 @@ namespace Game.Tests
                 Tap("ButtonUnlockSkill");
                 Assert.Equal("act_movementSpeed", (string)Sent(host, "activeSkillUnlock")["key"]);
                 Push(host, "ActiveSkillUpdate", "{\"Action\":\"add\",\"Skill\":{\"Key\":\"act_movementSpeed\",\"Unlocked\":1,\"Cooldown\":0,\"Active\":0}}");
-                Shows("Max", item.LevelLabel);
+                Shows("Max level", item.LevelLabel);
                 Shows("01/01", modal.LevelLabel);
                 Shows("Cooldown: 1h", modal.CooldownLabel);
                 Assert.False(modal.ButtonUpgrade.isEnabled);
@@ -268,7 +268,7 @@ namespace Game.Tests
                 Assert.False(info.ButtonActivate.isEnabled);
 
                 UseOwnedItem(host, "active_skill_reset");
-                Notified("Active skills can only be reset while none is on cooldown.");
+                Notified("Active skills can not be reset yet.");
                 Push(host, "ActiveSkillUpdate", "{\"Action\":\"update\",\"Skill\":{\"Key\":\"act_movementSpeed\",\"Unlocked\":1,\"Cooldown\":0,\"Active\":0}}");
                 Assert.True(TestHost.Run(() => GameApi.Instance.CanResetActiveSkills));
                 Tap("UseButton");
@@ -292,7 +292,7 @@ namespace Game.Tests
                 var tree = UIViewManager.Instance.HeroResearchOverview.GetComponent<UIResearchView>();
                 var details = tree.DetailModal.GetComponent<UIResearchDetailModal>();
                 tree.ShowResearchDetail(GameMetaData.FindHeroSkill("melee_attack"), 0, "");
-                Shows("No skill points left", details.ButtonUpgradeText);
+                Shows("No points left", details.ButtonUpgradeText);
                 Assert.False(details.ButtonUpgrade.isEnabled);
 
                 Push(host, "HeroSkillPointsUpdated", "{\"NewValue\":2,\"OldValue\":0}");
