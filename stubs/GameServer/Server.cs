@@ -30,6 +30,8 @@ namespace GameServer
 
         public int Port { get; private set; }
 
+        public event Action<JObject> Received;
+
         public void Start(int port)
         {
             listener = new TcpListener(IPAddress.Loopback, port);
@@ -128,6 +130,7 @@ namespace GameServer
             string action = (string)request["action"];
             long count = (long?)request["messageCount"] ?? 0;
             JObject parameters = request["Params"] as JObject ?? new JObject();
+            Received?.Invoke(request);
             string error = null;
             if (action == "signup")
             {

@@ -17,9 +17,9 @@
 //                                    of the stand-in assembly) is added, each of its unset serialized fields
 //                                    (public or [SerializeField], not [HideInInspector], not [NonSerialized])
 //                                    of type GameObject gets a blank placeholder child object named after the
-//                                    field; of a Component type, the live object of that type if one exists
-//                                    (project types only, never the component itself, never inside a prefab
-//                                    asset), else a placeholder child carrying that component (a Transform
+//                                    field; of a Component type, the scene's object of that type (active or not)
+//                                    named like the field, or the only one (project types only, never the component itself,
+//                                    never inside a prefab asset), else a placeholder child carrying that component (a Transform
 //                                    field gets the placeholder's transform; abstract types stay unset).
 //                                    GetComponent<T>() on a placeholder adds T when missing. Against endless
 //                                    recursion: components on placeholders of placeholders (depth 2) get no
@@ -286,8 +286,9 @@ namespace UnityEngine
                     if ((!isObject && !typeof(Component).IsAssignableFrom(t)) || (value as Object) != null) continue;
                     if (!isObject && t.Assembly != standIn && !c.owner.isAsset)
                     {
-                        var live = Object.FindObjectsOfType(t).FirstOrDefault(o => o != c);
-                        if (live != null) { f.SetValue(c, live); continue; }
+                        var live = Objects.Where(o => !o.destroyed && !o.placeholder).SelectMany(o => o.components).Where(o => o != c && !o.destroyed && t.IsInstanceOfType(o)).ToArray();
+                        var named = live.FirstOrDefault(o => o.name == f.Name) ?? (live.Length == 1 ? live[0] : null);
+                        if (named != null) { f.SetValue(c, named); continue; }
                     }
                     if (t.IsAbstract) continue;
                     var holder = new GameObject(f.Name);

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Object: the base of every engine object, with Unity's null rule
 // (a destroyed object compares equal to null), Destroy at the end of the frame, Instantiate
 // (clones a GameObject with its children and components: every instance field that is not
-// [NonSerialized], readonly or a delegate is copied, arrays and lists into new ones; references into the original
+// [NonSerialized], readonly or a delegate is copied, arrays, lists and [Serializable] objects of the game or
+// its libraries into new ones; references into the original
 // hierarchy point at the clone's counterparts) and FindObjectOfType over live, active objects.
 using System;
 using System.Collections;
@@ -165,6 +166,13 @@ namespace UnityEngine
                 var copy = (IList)Activator.CreateInstance(value.GetType());
                 foreach (var item in list) copy.Add(Remap(item, map));
                 return copy;
+            }
+            var type = value?.GetType();
+            if (type != null && type.IsClass && type.IsSerializable && type.Assembly != typeof(object).Assembly && !type.IsGenericType)
+            {
+                var plain = Activator.CreateInstance(type, true);
+                CopyFields(value, plain, map, typeof(object));
+                return plain;
             }
             return value;
         }
