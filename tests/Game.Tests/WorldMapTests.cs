@@ -13,12 +13,15 @@ namespace Game.Tests
 
         private TestHost Start()
         {
+            var sw = System.Diagnostics.Stopwatch.StartNew();
             var host = new TestHost();
             host.Server.Received += request => { lock (requests) requests.Add(request); };
             host.StartGame();
+            System.Console.WriteLine("DBG started " + sw.ElapsedMilliseconds + " frames " + Time.frameCount);
             EngineLoop.Run(3);
             UISwitchMapView.Instance.Switch();
             Assert.True(TestHost.Run(() => Sent("subscribeAreas") != null));
+            System.Console.WriteLine("DBG switched " + sw.ElapsedMilliseconds + " frames " + Time.frameCount);
             return host;
         }
 
@@ -32,15 +35,64 @@ namespace Game.Tests
             return new JObject { { "Type", "EVENT" }, { "Key", "MapEvent" }, { "MapEventType", type }, { "Data", new JObject { { "Area", area }, { "Values", JArray.FromObject(values) } } } }.ToString();
         }
 
+        private static void Tap(params string[] names)
+        {
+            foreach (string name in names)
+            {
+                Assert.True(TestHost.Run(() => global::Start.Player.Find(name) != null, 100), name + " is not shown");
+                Assert.True(UICamera.Tap(global::Start.Player.Find(name)), name);
+                EngineLoop.Step();
+            }
+        }
+
+        private static void Enter(string input, int value)
+        {
+            Tap(input);
+            Tap(value.ToString().Select(digit => "Numpad" + digit).Concat(new[] { "NumpadOk" }).ToArray());
+        }
+
         [Fact]
-        public void TheWorldViewSubscribesTheAreasAroundTheCityAndShowsTheirCities()
+        public void BrowsingSubscribesTheAreasAroundTheViewFillsThemAndJumpsToCoordinates()
         {
             using (var host = Start())
             {
-                System.Console.WriteLine(Sent("subscribeAreas"));
+                Assert.Equal(new[] { "0,0", "1,0", "0,1", "1,1" }, Sent("subscribeAreas")["Params"]["areas"].ToObject<string[]>());
+                host.Server.Push(MapEvent("Subscribed", "0,0"));
                 host.Server.Push(MapEvent("AddCity", "0,0", 12, 22, 7, 0, "Neighbour", 3, 0, 0, false, 1));
                 Assert.True(TestHost.Run(() => ClickableTile.GetActiveTile(12, 22)?.GetBuilding() != null));
                 Assert.Equal("Neighbour", ClickableTile.GetActiveTile(12, 22).GetBuilding().GetName());
+
+                Enter("InputX", 40);
+                Enter("InputY", 100);
+                Tap("ButtonJump");
+                Assert.True(TestHost.Run(() => Sent("subscribeAreas")["Params"]["areas"].ToObject<string[]>().Contains("1,3")));
+                host.Server.Push(MapEvent("AddResource", "1,3", 40, 100, 0, 1, 3, 5000, 0, 0));
+                Assert.True(TestHost.Run(() => UIWorldMapHandler.SelectedBuilding != null));
+                System.Console.WriteLine("DBG " + UIWorldMapHandler.SelectedBuilding.GetTileType() + " frames " + Time.frameCount);
+                var box = Object.FindObjectOfType<UIWorldInfoBox>();
+                System.Console.WriteLine("DBG img=" + (box.InfoImage != null) + " img.Image=" + (box.InfoImage?.Image != null) + " dip=" + (box.DiplomacyIcon?.Sprite != null) + " title=" + box.LabelTitle.text);
+                foreach (var d in Object.FindObjectsOfType<UIDiplomacyIcon>()) System.Console.WriteLine("DBG dip " + d.transform.parent?.name + "/" + d.name + " " + (d.Sprite != null));
+            }
+        }
+
+        [Fact]
+        public void InspectingACityAsksForItsOwnerAndOpensThePlayerMenu()
+        {
+            using (var host = Start())
+            {
+                host.Server.Push(MapEvent("AddCity", "0,0", 12, 22, 7, 3, "Neighbour", 3, 0, 0, false, 1));
+                Enter("InputX", 12);
+                Enter("InputY", 22);
+                Tap("ButtonJump");
+                Assert.True(TestHost.Run(() => Sent("getPlayerInfo") != null));
+                host.Server.Push("{\"Type\":\"EVENT\",\"Key\":\"PlayerInfo\",\"Data\":{\"Id\":7,\"AllianceId\":3,\"Name\":\"Neighbour\",\"AllianceName\":\"Wolves\",\"Power\":1234,\"WorldId\":1}}");
+                var box = Object.FindObjectOfType<UIWorldInfoBox>();
+                Assert.True(TestHost.Run(() => box.LabelSubTitle.text == "Neighbour"));
+                Assert.Contains("Wolves", box.AdditionalDescriptionLabel.text);
+
+                Tap("PlayerInfo(Clone)");
+                var menu = Object.FindObjectOfType<UIUserInteractionMenu>();
+                Assert.Equal("Neighbour", menu.Title.text);
             }
         }
     }
