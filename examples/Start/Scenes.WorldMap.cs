@@ -43,6 +43,7 @@ namespace Start
                 clickable.EndgamePrefab.gameObject.AddComponent<EndgameGoalBuilding>();
                 return tile;
             }).transform;
+            Child(switcher.WorldUiRootObject, "LabelPool").tag = "UILabelPool";
             map.AddComponent<WorldMapTroops>().TroopPrefab = EngineLoop.Prefab(() => new GameObject("Troop", typeof(MapTroop)));
             map.AddComponent<TrailManager>();
             map.AddComponent<UIWorldMapHandler>();
@@ -121,7 +122,9 @@ namespace Start
             }
             var start = View(uiRoot, "StartMarchView", typeof(FFSliderGroupConstraint), typeof(UIStartMarch)).GetComponent<UIStartMarch>();
             start.BoostsCheckboxes = new[] { "Boost1", "Boost2", "Boost3", "Boost4" }.Select(name => Child(start.gameObject, name, typeof(UISprite)).GetComponent<UISprite>()).ToArray();
-            start.UnitSliderPrefab = EngineLoop.Prefab(() => new GameObject("UnitSlider", typeof(UISlider), typeof(UILabeledSlider), typeof(UIPassSoldierCountValue)));
+            start.UnitSliderPrefab = EngineLoop.Prefab(() => Slider(new GameObject("UnitSlider", typeof(UIPassSoldierCountValue))).gameObject);
+            start.UnitSliderPrefab.GetComponent<UIPassSoldierCountValue>().Slider = start.UnitSliderPrefab.GetComponent<UILabeledSlider>();
+            Button(start.gameObject, "ButtonQueueAll", start, "ButtonQueueAll");
             start.StartButton = Button(start.gameObject, "ButtonSendMarch", start, "ButtonSendMarch").GetComponent<UIButton>();
             Button(start.gameObject, "ButtonHero", start, "ToggleHero");
             Button(start.gameObject, "ButtonBack", start, "CloseAndGoBack");
@@ -131,7 +134,7 @@ namespace Start
             var spy = View(uiRoot, "PrepareSpyView", typeof(UISendSpyDialog));
             Button(spy, "ButtonSendSpy", spy.GetComponent<UISendSpyDialog>(), "SendSpy");
             var send = View(uiRoot, "SendResourcesView", typeof(UISendResources)).GetComponent<UISendResources>();
-            send.Sliders = new[] { "Type1", "Type2", "Type3", "Type4", "Type5" }.Select(name => Child(send.gameObject, "Slider" + name, typeof(UISlider), typeof(UILabeledSlider)).GetComponent<UILabeledSlider>()).ToArray();
+            send.Sliders = new[] { "Type1", "Type2", "Type3", "Type4", "Type5" }.Select(name => Slider(Child(send.gameObject, "Slider" + name))).ToArray();
             send.SubmitButton = Button(send.gameObject, "ButtonSubmit", send, "Submit").GetComponent<UIButton>();
 
             View(uiRoot, "TroopDetailsView", typeof(UITroopDetails)).GetComponent<UITroopDetails>().UnitPrefab = Entry<UIRewardUnit>("Unit");
@@ -174,6 +177,15 @@ namespace Start
                 child.AddComponent(type);
             }
             return child;
+        }
+
+        // A slider whose amount is typed on the numpad.
+        static UILabeledSlider Slider(GameObject holder)
+        {
+            var slider = holder.AddComponent<UILabeledSlider>();
+            slider.Slider = holder.AddComponent<UISlider>();
+            Button(holder, "ButtonAmount" + holder.name.Replace("Slider", ""), slider, "ShowNumpad");
+            return slider;
         }
 
         static GameObject View(GameObject parent, string name, params Type[] components)
@@ -227,7 +239,7 @@ namespace Start
         {
             var building = new GameObject(name);
             building.AddComponent<ClickableWorldBuilding>().Renderer = building.AddComponent<SpriteRenderer>();
-            building.AddComponent<PveFieldLabel>();
+            building.AddComponent<PveFieldLabel>().LabelPrefab = EngineLoop.Prefab(() => new GameObject(name + "Label", typeof(UIWidget), typeof(UIFollowTarget), typeof(UIPveBuildingLabel)));
             return building.transform;
         }
 

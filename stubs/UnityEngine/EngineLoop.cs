@@ -318,6 +318,8 @@ namespace UnityEngine
         {
             var m = Find(b.GetType(), name);
             if (m == null) return false;
+            if (arg != null && m.GetParameters().Length == 1 && !m.GetParameters()[0].ParameterType.IsInstanceOfType(arg))
+                m = b.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { arg.GetType() }, null) ?? m;
             var ps = m.GetParameters();
             object[] args = new object[0];
             if (ps.Length == 1)

@@ -19,6 +19,7 @@ namespace Game.Tests
             host.StartGame();
             System.Console.WriteLine("DBG started " + sw.ElapsedMilliseconds + " frames " + Time.frameCount);
             EngineLoop.Run(3);
+            DisableLogging.Logger.enableLogError = DisableLogging.Logger.enableLogWarning = true;
             UISwitchMapView.Instance.Switch();
             Assert.True(TestHost.Run(() => Sent("subscribeAreas") != null));
             System.Console.WriteLine("DBG switched " + sw.ElapsedMilliseconds + " frames " + Time.frameCount);
@@ -93,6 +94,54 @@ namespace Game.Tests
                 Tap("PlayerInfo(Clone)");
                 var menu = Object.FindObjectOfType<UIUserInteractionMenu>();
                 Assert.Equal("Neighbour", menu.Title.text);
+            }
+        }
+
+        private static string Event(string key, object data)
+        {
+            return new JObject { { "Type", "EVENT" }, { "Key", key }, { "Data", JToken.FromObject(data) } }.ToString();
+        }
+
+        private static void Own(TestHost host, params object[] buildings)
+        {
+            foreach (object building in buildings)
+            {
+                host.Server.Push(Event("BuildingCreated", building));
+            }
+        }
+
+        // The server's answer to a march: the player's troop and its appearance on the map.
+        private static void March(TestHost host, string id, int toX, int toY, string action = "DISPATCHED")
+        {
+            long now = GameApi.Instance.GetServerTime();
+            host.Server.Push(Event("TroopsAdded", new { Id = id, Units = new { melee_1 = 20 }, Boosts = new object[0], ActiveSkills = new object[0], Values = new object[] { false, toX, toY, "harvest", action, now, now + 60000, 0, now, null, null, 0, 0, "Field" } }));
+            host.Server.Push(MapEvent("AddTroops", "0,0", id, 10, 20, toX, toY, 1, 0, "Player1", 20, now, now + 60000, 0, 0, now, 0, 0, true, 1));
+            Assert.True(TestHost.Run(() => MapTroop.GetTroopById(id) != null && GameApi.Instance.Troops.ContainsKey(id)));
+        }
+
+        [Fact]
+        public void HarvestingAFieldSendsTheChosenVehicleAndUnits()
+        {
+            using (var host = Start())
+            {
+                Own(host, new { Id = 101, Type = "hq", Level = 1, Slot = 1 }, new { Id = 102, Type = "vehicle_speed", Level = 1, Slot = 53 });
+                host.Server.Push(Event("UnitChange", new { UserId = 1, Key = "melee_1", NewValue = 50, OldValue = 0 }));
+                host.Server.Push(MapEvent("AddResource", "0,0", 14, 22, 0, 1, 3, 5000, 0, 0));
+                Assert.True(TestHost.Run(() => GameApi.Instance.GetBuildingAtSlotId(53) != null && ClickableTile.GetActiveTile(14, 22)?.GetBuilding() != null));
+                Enter("InputX", 14);
+                Enter("InputY", 22);
+                Tap("ButtonJump", "Camp(Clone)", "Vehicle1");
+                Enter("ButtonAmountUnit", 20);
+                Tap("ButtonSendMarch");
+                Assert.True(TestHost.Run(() => Sent("dispatchTroops") != null));
+                var dispatch = Sent("dispatchTroops")["Params"];
+                Assert.Equal(102, (int)dispatch["vehicleId"]);
+                Assert.Equal(14, (int)dispatch["x"]);
+                Assert.Equal(20, (int)dispatch["troops"]["melee_1"]);
+
+                March(host, "m1", 14, 22);
+                Assert.Same(MapTroop.GetTroopById("m1"), UIWorldMapHandler.SelectedTroop);
+                Assert.Equal("Troop_m1", MapTroop.GetTroopById("m1").name);
             }
         }
     }
