@@ -16,6 +16,7 @@ namespace Start
             var switcher = Object.FindObjectOfType<UISwitchMapView>() ?? TemporarySwitch(uiRoot);
 
             var map = Child(switcher.WorldRootObject, "WorldMap");
+            map.AddComponent<WorldMapTroops>().TroopPrefab = EngineLoop.Prefab(() => new GameObject("Troop", typeof(MapTroop)));
             var world = map.AddComponent<WorldMap>();
             world.SizeX = 767;
             world.SizeY = 383;
@@ -44,7 +45,6 @@ namespace Start
                 return tile;
             }).transform;
             Child(switcher.WorldUiRootObject, "LabelPool").tag = "UILabelPool";
-            map.AddComponent<WorldMapTroops>().TroopPrefab = EngineLoop.Prefab(() => new GameObject("Troop", typeof(MapTroop)));
             map.AddComponent<TrailManager>();
             map.AddComponent<UIWorldMapHandler>();
             map.AddComponent<PoolBossInitialize>();
@@ -85,7 +85,10 @@ namespace Start
 
             var marches = View(uiRoot, "OwnMarchOverview", typeof(UIOwnMarchOverview));
             marches.GetComponent<UIOwnMarchOverview>().EntryPrefab = Entry<UIOwnMarchEntry>("MarchEntry", "ShowOnMap", "ShowDetails", "ShowSpeedup", "DoRetreat");
-            Button(Child(hud, "OutgoingMarchesButton", typeof(UIOutgoingMarchesButton)), "ButtonMarches", marches.GetComponent<UIView>(), "Show");
+            var outgoing = Child(hud, "OutgoingMarchesButton", typeof(UIOutgoingMarchesButton)).GetComponent<UIOutgoingMarchesButton>();
+            outgoing.TweenCount = Child(outgoing.gameObject, "Count", typeof(UILabel), typeof(TweenScale)).GetComponent<TweenScale>();
+            outgoing.CountLabel = outgoing.TweenCount.GetComponent<UILabel>();
+            Button(outgoing.gameObject, "ButtonMarches", marches.GetComponent<UIView>(), "Show");
             var warning = Child(hud, "IncomingAttackWarning", typeof(UISprite), typeof(TweenAlpha), typeof(UIOnIncomingAttack), typeof(UIActionButtons));
             warning.AddComponent<UIButton>().onClick.Add(new EventDelegate(warning.GetComponent<UIActionButtons>(), "ShowAgency"));
             var bookmarks = View(uiRoot, "BookmarkView", typeof(UIBookmarkView));

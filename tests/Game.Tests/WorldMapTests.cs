@@ -144,5 +144,29 @@ namespace Game.Tests
                 Assert.Equal("Troop_m1", MapTroop.GetTroopById("m1").name);
             }
         }
+
+        [Fact]
+        public void OwnMarchesAreListedAndAMovingOneIsRecalled()
+        {
+            using (var host = Start())
+            {
+                March(host, "m1", 14, 22);
+                Tap("ButtonMarches");
+                Assert.True(TestHost.Run(() => global::Start.Player.Find("MarchEntry(Clone)") != null));
+                Tap("DoRetreat", "ButtonRecallItem");
+                Assert.True(TestHost.Run(() => Sent("recallTroops") != null));
+                Assert.Equal("m1", (string)Sent("recallTroops")["Params"]["troopsId"]);
+
+                long now = GameApi.Instance.GetServerTime();
+                host.Server.Push(Event("TroopsUpdated", new { Id = "m1", Values = new object[] { "RETURNING", now, now + 30000, 0, now, null, null, 0, 0 } }));
+                host.Server.Push(MapEvent("UpdateTroopsAction", "0,0", "m1", 14, 22, 10, 20, 20, now, now + 30000, 1, 0, now));
+                Assert.True(TestHost.Run(() => MapTroop.GetTroopById("m1").State == CALTAVIA.Network.Messages.ActionType.RETURNING));
+                Assert.False(global::Start.Player.Find("TroopRecallModalView") != null);
+
+                host.Server.Push(Event("TroopsRemoved", new { Id = "m1" }));
+                host.Server.Push(MapEvent("RemoveTroops", "0,0", "m1"));
+                Assert.True(TestHost.Run(() => MapTroop.GetTroopById("m1") == null && global::Start.Player.Find("MarchEntry(Clone)") == null));
+            }
+        }
     }
 }
