@@ -5,21 +5,22 @@ using Object = UnityEngine.Object;
 
 namespace Start
 {
-    // The world map: the map object with its tile, building and troop prefabs under the world
-    // root, the HUD of the world view (action buttons, info box, jump box, march and bookmark
-    // buttons) under the world UI root, and the world's screens under UI Root, each named like the
-    // field that shows it.
+    // The world map: the map ("WorldMap", the world root) with its tile, building and troop
+    // prefabs; the world HUD ("UI Root/WorldView": action buttons, info box, jump box, march,
+    // warning and bookmark buttons, the field label pool); the world's views and the numpad under
+    // UI Root, each named after the field that shows it.
     public static partial class Scenes
     {
         static partial void BuildWorldMap(GameObject uiRoot)
         {
-            var switcher = Object.FindObjectOfType<UISwitchMapView>() ?? TemporarySwitch(uiRoot);
+            var switcher = Object.FindObjectOfType<UISwitchMapView>();
+            var map = switcher.WorldRootObject;
+            var hud = switcher.WorldUiRootObject;
 
-            var map = Child(switcher.WorldRootObject, "WorldMap");
             map.AddComponent<WorldMapTroops>().TroopPrefab = EngineLoop.Prefab(() => new GameObject("Troop", typeof(MapTroop)));
             var world = map.AddComponent<WorldMap>();
-            world.SizeX = 767;
-            world.SizeY = 383;
+            world.SizeX = GameApi.MAP_WIDTH - 1;
+            world.SizeY = GameApi.MAP_HEIGHT - 1;
             world.BorderMargin = 2;
             world.TileSizeX = 2;
             world.TileSizeY = 1;
@@ -31,26 +32,24 @@ namespace Start
             world.WorldMapCamera = switcher.WorldCamera.GetComponent<Camera>();
             world.GroundPrefab = EngineLoop.Prefab(() =>
             {
-                var tile = new GameObject("Tile");
-                tile.AddComponent<Animation>();
-                var clickable = tile.AddComponent<ClickableTile>();
-                clickable.Renderer = tile.AddComponent<SpriteRenderer>();
-                clickable.RandomSprites = new[] { new Sprite { name = "ground" } };
-                clickable.EndgameGroundSprites = new[] { new Sprite { name = "ground_blocked" } };
-                clickable.BuildingPrefab = WorldBuilding("City");
-                clickable.ResourceFieldPrefab = WorldBuilding("ResourceField");
-                clickable.JunkyardPrefab = WorldBuilding("Junkyard");
-                clickable.EndgamePrefab = WorldBuilding("EndgameGoal");
-                clickable.EndgamePrefab.gameObject.AddComponent<EndgameGoalBuilding>();
-                return tile;
+                var tile = new GameObject("Tile", typeof(Animation)).AddComponent<ClickableTile>();
+                tile.Renderer = tile.gameObject.AddComponent<SpriteRenderer>();
+                tile.RandomSprites = new[] { new Sprite { name = "ground" } };
+                tile.EndgameGroundSprites = new[] { new Sprite { name = "ground_blocked" } };
+                tile.BuildingPrefab = WorldBuilding("City");
+                tile.ResourceFieldPrefab = WorldBuilding("ResourceField");
+                tile.JunkyardPrefab = WorldBuilding("Junkyard");
+                tile.EndgamePrefab = WorldBuilding("EndgameGoal");
+                tile.EndgamePrefab.gameObject.AddComponent<EndgameGoalBuilding>();
+                return tile.gameObject;
             }).transform;
-            Child(switcher.WorldUiRootObject, "LabelPool").tag = "UILabelPool";
             map.AddComponent<TrailManager>();
             map.AddComponent<UIWorldMapHandler>();
             map.AddComponent<PoolBossInitialize>();
+            Child(hud, "LabelPool").tag = "UILabelPool";
 
-            var hud = switcher.WorldUiRootObject;
-            var options = Object.FindObjectOfType<UIActionOptions>() ?? Child(hud, "ActionOptions", typeof(UIFollowTarget), typeof(UIActionOptions)).GetComponent<UIActionOptions>();
+            var options = Object.FindObjectOfType<UIActionOptions>() ?? Child(hud, "ActionOptions").AddComponent<UIActionOptions>();
+            options.gameObject.AddComponent<UIFollowTarget>();
             options.OptionMapping = (options.OptionMapping ?? new ActionOptionButtons[0]).Concat(new[]
             {
                 Option(ActionOption.PlayerInfo, "ClickPlayerInfo"),
@@ -65,148 +64,128 @@ namespace Start
                 Option(ActionOption.Bookmark, "AddBookmark"),
                 Option(ActionOption.Info, "ClickInfoPve")
             }).ToArray();
-            var box = Child(hud, "WorldInfoBox", typeof(UISprite), typeof(UITweenGroup), typeof(UIWorldInfoBox)).GetComponent<UIWorldInfoBox>();
+            var box = Child(hud, "WorldInfoBox").AddComponent<UIWorldInfoBox>();
             box.Instance = box;
-            var jump = Child(hud, "JumpToBox").AddComponent<UIJumpToBox>();
-            jump.InputX = Child(jump.gameObject, "InputX", typeof(UINumpadInput)).GetComponent<UINumpadInput>();
-            jump.InputX.MaxValue = world.SizeX;
-            jump.InputY = Child(jump.gameObject, "InputY", typeof(UINumpadInput)).GetComponent<UINumpadInput>();
-            jump.InputY.MaxValue = world.SizeY;
-            Button(jump.gameObject, "ButtonJump", jump, "JumpToCoordinates");
-            Button(jump.gameObject, "ButtonHome", jump, "JumpToHome");
+            box.gameObject.AddComponent<UISprite>();
+            box.gameObject.AddComponent<UITweenGroup>();
 
-            var numpad = View(uiRoot, "Numpad", typeof(UINumpad)).GetComponent<UINumpad>();
+            var jump = Child(hud, "JumpToBox").AddComponent<UIJumpToBox>();
+            jump.InputX = Child(jump.gameObject, "InputX").AddComponent<UINumpadInput>();
+            jump.InputX.MaxValue = world.SizeX;
+            jump.InputY = Child(jump.gameObject, "InputY").AddComponent<UINumpadInput>();
+            jump.InputY.MaxValue = world.SizeY;
+            Button(jump.gameObject, "ButtonJump", new EventDelegate(jump, "JumpToCoordinates"));
+            Button(jump.gameObject, "ButtonHome", new EventDelegate(jump, "JumpToHome"));
+            var numpad = View(uiRoot, "Numpad").gameObject.AddComponent<UINumpad>();
             for (int digit = 0; digit <= 9; digit++)
             {
-                Button(numpad.gameObject, "Numpad" + digit, numpad, "AddNumber").GetComponent<UIButton>().onClick[0].parameters[0].value = digit.ToString();
+                Button(numpad.gameObject, "Numpad" + digit, new EventDelegate(numpad, "AddNumber")).onClick[0].parameters[0].value = digit.ToString();
             }
-            Button(numpad.gameObject, "NumpadDelete", numpad, "RemoveLastNumber");
-            numpad.OkayButton = Button(numpad.gameObject, "NumpadOk", numpad, "Submit").GetComponent<UIButton>();
+            Button(numpad.gameObject, "NumpadDelete", new EventDelegate(numpad, "RemoveLastNumber"));
+            numpad.OkayButton = Button(numpad.gameObject, "NumpadOk", new EventDelegate(numpad, "Submit"));
 
-            var marches = View(uiRoot, "OwnMarchOverview", typeof(UIOwnMarchOverview));
-            marches.GetComponent<UIOwnMarchOverview>().EntryPrefab = Entry<UIOwnMarchEntry>("MarchEntry", "ShowOnMap", "ShowDetails", "ShowSpeedup", "DoRetreat");
-            var outgoing = Child(hud, "OutgoingMarchesButton", typeof(UIOutgoingMarchesButton)).GetComponent<UIOutgoingMarchesButton>();
-            outgoing.TweenCount = Child(outgoing.gameObject, "Count", typeof(UILabel), typeof(TweenScale)).GetComponent<TweenScale>();
+            var marches = View(uiRoot, "OwnMarchOverview");
+            marches.gameObject.AddComponent<UIOwnMarchOverview>().EntryPrefab = Entry<UIOwnMarchEntry>("MarchEntry", "ShowOnMap", "ShowDetails", "ShowSpeedup", "DoRetreat");
+            var outgoing = Child(hud, "OutgoingMarches").AddComponent<UIOutgoingMarchesButton>();
+            outgoing.TweenCount = Label(outgoing.gameObject, "Count").gameObject.AddComponent<TweenScale>();
             outgoing.CountLabel = outgoing.TweenCount.GetComponent<UILabel>();
-            Button(outgoing.gameObject, "ButtonMarches", marches.GetComponent<UIView>(), "Show");
-            var warning = Child(hud, "IncomingAttackWarning", typeof(UISprite), typeof(TweenAlpha), typeof(UIOnIncomingAttack), typeof(UIActionButtons));
-            warning.AddComponent<UIButton>().onClick.Add(new EventDelegate(warning.GetComponent<UIActionButtons>(), "ShowAgency"));
-            var bookmarks = View(uiRoot, "BookmarkView", typeof(UIBookmarkView));
-            bookmarks.GetComponent<UIBookmarkView>().BookmarkPrefab = Entry<UIBookmarkEntry>("BookmarkEntry", "ClickGoto", "ClickShare", "ClickRemove");
-            Button(bookmarks, "ButtonBookmarks", bookmarks.GetComponent<UIBookmarkView>(), "SetModeBookmarks");
-            Button(bookmarks, "ButtonJunkyards", bookmarks.GetComponent<UIBookmarkView>(), "SetModeJunkyards");
-            Button(hud, "BookmarksButton", bookmarks.GetComponent<UIView>(), "Show");
-            var confirmDelete = View(uiRoot, "ConfirmDeleteView");
-            bookmarks.GetComponent<UIBookmarkView>().ConfirmDeleteView = confirmDelete.GetComponent<UIView>();
-            Button(confirmDelete, "ButtonConfirmDelete", bookmarks.GetComponent<UIBookmarkView>(), "ConfirmDelete");
+            Button(outgoing.gameObject, "ButtonMarches", new EventDelegate(marches, "Show"));
+            var warning = Child(hud, "IncomingAttackWarning").AddComponent<UIOnIncomingAttack>();
+            warning.gameObject.AddComponent<UISprite>();
+            warning.PlayTween = warning.gameObject.AddComponent<TweenAlpha>();
+            Button(warning.gameObject, "ButtonIncoming", new EventDelegate(warning.gameObject.AddComponent<UIActionButtons>(), "ShowAgency"));
+            var bookmarks = View(uiRoot, "BookmarkView").gameObject.AddComponent<UIBookmarkView>();
+            bookmarks.BookmarkPrefab = Entry<UIBookmarkEntry>("BookmarkEntry", "ClickGoto", "ClickShare", "ClickRemove");
+            Button(bookmarks.gameObject, "ButtonBookmarks", new EventDelegate(bookmarks, "SetModeBookmarks"));
+            Button(bookmarks.gameObject, "ButtonJunkyards", new EventDelegate(bookmarks, "SetModeJunkyards"));
+            Button(hud, "ButtonBookmarkList", new EventDelegate(bookmarks.GetComponent<UIView>(), "Show"));
+            bookmarks.ConfirmDeleteView = View(uiRoot, "ConfirmDeleteView");
+            Button(bookmarks.ConfirmDeleteView.gameObject, "ButtonConfirmDelete", new EventDelegate(bookmarks, "ConfirmDelete"));
+            var create = View(uiRoot, "AddBookmarkView").gameObject.AddComponent<UICreateBookmark>();
+            create.InputString = Child(create.gameObject, "InputString").AddComponent<UIInput>();
+            Button(create.gameObject, "ButtonSave", new EventDelegate(create, "SaveBookmark"));
+            Button(create.gameObject, "ButtonShare", new EventDelegate(create, "SharePosition"));
 
-            var userMenu = View(uiRoot, "UserInteractionMenu", typeof(UIUserInteractionMenu)).GetComponent<UIUserInteractionMenu>();
-            userMenu.ButtonTable = Child(userMenu.gameObject, "Buttons", typeof(UITable)).GetComponent<UITable>();
-            userMenu.SendMessageButton = Button(userMenu.ButtonTable.gameObject, "ButtonSendMessage", userMenu, "SendPrivateMessage");
-            userMenu.BlockButton = Button(userMenu.ButtonTable.gameObject, "ButtonBlock", userMenu, "BlockUser");
-            userMenu.AllianceInviteButton = Button(userMenu.ButtonTable.gameObject, "ButtonInvite", userMenu, "SendInvite");
-            userMenu.AllianceButton = Button(userMenu.ButtonTable.gameObject, "ButtonAllianceProfile", userMenu, "ShowAllianceProfile");
-            userMenu.AllianceSendResourceButton = Button(userMenu.ButtonTable.gameObject, "ButtonSendResources", userMenu, "SendResources");
-            userMenu.AssignTitlesButton = Button(userMenu.ButtonTable.gameObject, "ButtonAssignTitles", userMenu, "AssignTitles");
-            Child(userMenu.AssignTitlesButton, "Label", typeof(UILabel));
-            var junkyard = View(uiRoot, "JunkyardInfoView", typeof(UIJunkyardInfo));
-            Button(junkyard, "ButtonClose", junkyard.GetComponent<UIJunkyardInfo>(), "ClickCloseButton");
+            var userMenu = View(uiRoot, "UserInteractionMenu").gameObject.AddComponent<UIUserInteractionMenu>();
+            userMenu.ButtonTable = Child(userMenu.gameObject, "Buttons").AddComponent<UITable>();
+            userMenu.SendMessageButton = Button(userMenu.ButtonTable.gameObject, "ButtonSendMessage", new EventDelegate(userMenu, "SendPrivateMessage")).gameObject;
+            userMenu.BlockButton = Button(userMenu.ButtonTable.gameObject, "ButtonBlock", new EventDelegate(userMenu, "BlockUser")).gameObject;
+            userMenu.AllianceInviteButton = Button(userMenu.ButtonTable.gameObject, "ButtonInvite", new EventDelegate(userMenu, "SendInvite")).gameObject;
+            userMenu.AllianceButton = Button(userMenu.ButtonTable.gameObject, "ButtonAllianceProfile", new EventDelegate(userMenu, "ShowAllianceProfile")).gameObject;
+            userMenu.AllianceSendResourceButton = Button(userMenu.ButtonTable.gameObject, "ButtonSendResources", new EventDelegate(userMenu, "SendResources")).gameObject;
+            userMenu.AssignTitlesButton = Button(userMenu.ButtonTable.gameObject, "ButtonAssignTitles", new EventDelegate(userMenu, "AssignTitles")).gameObject;
+            Label(userMenu.AssignTitlesButton, "Label");
+            var junkyard = View(uiRoot, "JunkyardInfoView").gameObject.AddComponent<UIJunkyardInfo>();
+            Button(junkyard.gameObject, "ButtonClose", new EventDelegate(junkyard, "ClickCloseButton"), new EventDelegate(junkyard.GetComponent<UIView>(), "Hide"));
 
-            var prepare = View(uiRoot, "PrepareMarchView", typeof(UIPrepareMarchView)).GetComponent<UIPrepareMarchView>();
-            prepare.UIVehicles = new UIVehicle[3];
-            for (int i = 0; i < prepare.UIVehicles.Length; i++)
+            var prepare = View(uiRoot, "PrepareMarchView").gameObject.AddComponent<UIPrepareMarchView>();
+            prepare.UIVehicles = Enumerable.Range(0, 3).Select(i =>
             {
-                prepare.UIVehicles[i] = Child(prepare.gameObject, "Vehicle" + (i + 1), typeof(BoxCollider), typeof(UIVehicle)).GetComponent<UIVehicle>();
-                prepare.UIVehicles[i].VehicleSlotIndex = 53 + i;
-                prepare.UIVehicles[i].Collider = prepare.UIVehicles[i].GetComponent<BoxCollider>();
-                prepare.UIVehicles[i].SlotSprites = new[] { new GameObject("Slot1", typeof(UISprite)), new GameObject("Slot2", typeof(UISprite)), new GameObject("Slot3", typeof(UISprite)), new GameObject("Slot4", typeof(UISprite)), new GameObject("Slot5", typeof(UISprite)) }.Select(slot => slot.GetComponent<UISprite>()).ToArray();
-                Array.ForEach(prepare.UIVehicles[i].SlotSprites, slot => slot.transform.SetParent(prepare.UIVehicles[i].transform));
-                prepare.UIVehicles[i].gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(prepare.UIVehicles[i], "SelectThisVehicle"));
-            }
-            var start = View(uiRoot, "StartMarchView", typeof(FFSliderGroupConstraint), typeof(UIStartMarch)).GetComponent<UIStartMarch>();
-            start.BoostsCheckboxes = new[] { "Boost1", "Boost2", "Boost3", "Boost4" }.Select(name => Child(start.gameObject, name, typeof(UISprite)).GetComponent<UISprite>()).ToArray();
-            start.UnitSliderPrefab = EngineLoop.Prefab(() => Slider(new GameObject("UnitSlider", typeof(UIPassSoldierCountValue))).gameObject);
-            start.UnitSliderPrefab.GetComponent<UIPassSoldierCountValue>().Slider = start.UnitSliderPrefab.GetComponent<UILabeledSlider>();
-            Button(start.gameObject, "ButtonQueueAll", start, "ButtonQueueAll");
-            start.StartButton = Button(start.gameObject, "ButtonSendMarch", start, "ButtonSendMarch").GetComponent<UIButton>();
-            Button(start.gameObject, "ButtonHero", start, "ToggleHero");
-            Button(start.gameObject, "ButtonBack", start, "CloseAndGoBack");
-            var guest = View(uiRoot, "ModalSendGuestTroops", typeof(UIModalSendGuestTroop));
-            guest.GetComponent<UIModalSendGuestTroop>().ButtonSend = Button(guest, "ButtonSend", guest.GetComponent<UIModalSendGuestTroop>(), "ConfirmButton").GetComponent<UIButton>();
+                var vehicle = Child(prepare.gameObject, "Vehicle" + (i + 1)).AddComponent<UIVehicle>();
+                vehicle.VehicleSlotIndex = 53 + i;
+                vehicle.SlotSprites = Enumerable.Range(1, 5).Select(slot => Child(vehicle.gameObject, "Slot" + slot).AddComponent<UISprite>()).ToArray();
+                vehicle.Collider = Button(vehicle.gameObject, null, new EventDelegate(vehicle, "SelectThisVehicle")).GetComponent<BoxCollider>();
+                return vehicle;
+            }).ToArray();
+            var start = View(uiRoot, "StartMarchView").gameObject.AddComponent<UIStartMarch>();
+            start.gameObject.AddComponent<FFSliderGroupConstraint>();
+            start.BoostsCheckboxes = Enumerable.Range(1, 4).Select(slot => Child(start.gameObject, "Boost" + slot).AddComponent<UISprite>()).ToArray();
+            start.UnitSliderPrefab = EngineLoop.Prefab(() =>
+            {
+                var slider = new GameObject("UnitSlider").AddComponent<UIPassSoldierCountValue>();
+                slider.Slider = Slider(slider.gameObject, "ButtonAmountUnit");
+                return slider.gameObject;
+            });
+            start.StartButton = Button(start.gameObject, "ButtonSendMarch", new EventDelegate(start, "ButtonSendMarch"));
+            Button(start.gameObject, "ButtonQueueAll", new EventDelegate(start, "ButtonQueueAll"));
+            Button(start.gameObject, "ButtonHero", new EventDelegate(start, "ToggleHero"));
+            Button(start.gameObject, "ButtonBack", new EventDelegate(start, "CloseAndGoBack"));
+            var guest = View(uiRoot, "ModalSendGuestTroops").gameObject.AddComponent<UIModalSendGuestTroop>();
+            guest.ButtonSend = Button(guest.gameObject, "ButtonSend", new EventDelegate(guest, "ConfirmButton"));
 
-            var spy = View(uiRoot, "PrepareSpyView", typeof(UISendSpyDialog));
-            Button(spy, "ButtonSendSpy", spy.GetComponent<UISendSpyDialog>(), "SendSpy");
-            var send = View(uiRoot, "SendResourcesView", typeof(UISendResources)).GetComponent<UISendResources>();
-            send.Sliders = new[] { "Type1", "Type2", "Type3", "Type4", "Type5" }.Select(name => Slider(Child(send.gameObject, "Slider" + name))).ToArray();
-            send.SubmitButton = Button(send.gameObject, "ButtonSubmit", send, "Submit").GetComponent<UIButton>();
+            var spy = View(uiRoot, "PrepareSpyView").gameObject.AddComponent<UISendSpyDialog>();
+            Button(spy.gameObject, "ButtonSendSpy", new EventDelegate(spy, "SendSpy"));
+            var send = View(uiRoot, "SendResourcesView").gameObject.AddComponent<UISendResources>();
+            send.Sliders = Enumerable.Range(1, 5).Select(type => Slider(Child(send.gameObject, "SliderType" + type), "ButtonAmountType" + type)).ToArray();
+            send.SubmitButton = Button(send.gameObject, "ButtonSubmit", new EventDelegate(send, "Submit"));
 
-            View(uiRoot, "TroopDetailsView", typeof(UITroopDetails)).GetComponent<UITroopDetails>().UnitPrefab = Entry<UIRewardUnit>("Unit");
-            var recall = View(uiRoot, "TroopRecallModalView", typeof(UIRecallTroopModal));
-            Button(recall, "ButtonRecallGold", recall.GetComponent<UIRecallTroopModal>(), "RecallWithGold");
-            Button(recall, "ButtonRecallItem", recall.GetComponent<UIRecallTroopModal>(), "RecallWithItem");
+            View(uiRoot, "TroopDetailsView").gameObject.AddComponent<UITroopDetails>().UnitPrefab = Entry<UIRewardUnit>("Unit");
+            var recall = View(uiRoot, "TroopRecallModalView").gameObject.AddComponent<UIRecallTroopModal>();
+            Button(recall.gameObject, "ButtonRecallGold", new EventDelegate(recall, "RecallWithGold"));
+            Button(recall.gameObject, "ButtonRecallItem", new EventDelegate(recall, "RecallWithItem"));
 
-            var incoming = View(uiRoot, "IncomingMarchesView", typeof(UIIncomingMarches)).GetComponent<UIIncomingMarches>();
+            var incoming = View(uiRoot, "IncomingMarchesView").gameObject.AddComponent<UIIncomingMarches>();
             incoming.EntryPrefab = Entry<UIIncomingMarchEntry>("IncomingEntry", "GetDetails", "ShowOnMap");
-            incoming.DetailView = View(uiRoot, "IncomingTroopDetails", typeof(UITroopDetailReport)).GetComponent<UIView>();
-            incoming.DetailView.GetComponent<UITroopDetailReport>().UnitPrefab = Entry<UIRewardUnit>("Unit");
+            incoming.DetailView = View(uiRoot, "IncomingTroopDetails");
+            incoming.DetailView.gameObject.AddComponent<UITroopDetailReport>().UnitPrefab = Entry<UIRewardUnit>("Unit");
 
-            var teleport = View(uiRoot, "ModalTeleport", typeof(UITeleportDistrictModal));
-            Button(teleport, "ButtonTeleport", teleport.GetComponent<UITeleportDistrictModal>(), "Teleport");
-            View(uiRoot, "WorldTransferView", typeof(UIWorldTransferView)).GetComponent<UIWorldTransferView>().WorldPrefab = Entry<UIWorldTransferEntry>("WorldEntry", "InitiateTransfer");
+            var teleport = View(uiRoot, "ModalTeleport").gameObject.AddComponent<UITeleportDistrictModal>();
+            Button(teleport.gameObject, "ButtonTeleport", new EventDelegate(teleport, "Teleport"));
+            View(uiRoot, "WorldTransferView").gameObject.AddComponent<UIWorldTransferView>().WorldPrefab = Entry<UIWorldTransferEntry>("WorldEntry", "InitiateTransfer");
 
-            var create = View(uiRoot, "AddBookmarkView", typeof(UICreateBookmark));
-            Button(create, "ButtonSave", create.GetComponent<UICreateBookmark>(), "SaveBookmark");
-            Button(create, "ButtonShare", create.GetComponent<UICreateBookmark>(), "SharePosition");
-
-            var endgame = View(uiRoot, "EndgameInfoView", typeof(UIEndgameOverview)).GetComponent<UIEndgameOverview>();
-            endgame.DetailView = View(uiRoot, "EndgameLevelDetailView").GetComponent<UIView>();
+            var endgame = View(uiRoot, "EndgameInfoView").gameObject.AddComponent<UIEndgameOverview>();
+            endgame.DetailView = View(uiRoot, "EndgameLevelDetailView");
             endgame.DetailRowPrefab = endgame.ModifierPrefab = EngineLoop.Prefab(() => new GameObject("Modifier", typeof(UILabel), typeof(UIModifierWidget)));
             endgame.LevelGrid = Child(endgame.gameObject, "LevelGrid").transform;
             for (int level = 1; level <= 5; level++)
             {
-                Child(endgame.LevelGrid.gameObject, "Level" + level, typeof(UISprite), typeof(UITownHallLevelButton)).GetComponent<UITownHallLevelButton>().Level = level;
+                var button = Child(endgame.LevelGrid.gameObject, "Level" + level).AddComponent<UITownHallLevelButton>();
+                button.Level = level;
+                button.BackgroundSprite = button.gameObject.AddComponent<UISprite>();
+                button.gameObject.AddComponent<BoxCollider>();
             }
-            var troops = Child(endgame.gameObject, "ButtonStationedTroops", typeof(UIActionButtons));
-            troops.AddComponent<UIButton>().onClick.Add(new EventDelegate(troops.GetComponent<UIActionButtons>(), "ClickTroopsInfoEndgame"));
-            View(uiRoot, "EndgameInfoTroopsView", typeof(UIEndgameTroopsList)).GetComponent<UIEndgameTroopsList>().EntryPrefab = Entry<UIEndgameStationedTroops>("StationedTroop");
-        }
-
-        static GameObject Child(GameObject parent, string name, params Type[] components)
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform);
-            foreach (Type type in components)
-            {
-                child.AddComponent(type);
-            }
-            return child;
+            var stationed = Child(endgame.gameObject, "ButtonStationedTroops").AddComponent<UIActionButtons>();
+            Button(stationed.gameObject, null, new EventDelegate(stationed, "ClickTroopsInfoEndgame"));
+            View(uiRoot, "EndgameInfoTroopsView").gameObject.AddComponent<UIEndgameTroopsList>().EntryPrefab = Entry<UIEndgameStationedTroops>("StationedTroop");
         }
 
         // A slider whose amount is typed on the numpad.
-        static UILabeledSlider Slider(GameObject holder)
+        static UILabeledSlider Slider(GameObject holder, string numpadButton)
         {
             var slider = holder.AddComponent<UILabeledSlider>();
             slider.Slider = holder.AddComponent<UISlider>();
-            Button(holder, "ButtonAmount" + holder.name.Replace("Slider", ""), slider, "ShowNumpad");
+            Button(holder, numpadButton, new EventDelegate(slider, "ShowNumpad"));
             return slider;
-        }
-
-        static GameObject View(GameObject parent, string name, params Type[] components)
-        {
-            var view = Child(parent, name, typeof(UITweenGroup), typeof(UIView));
-            foreach (Type type in components)
-            {
-                view.AddComponent(type);
-            }
-            view.SetActive(false);
-            return view;
-        }
-
-        static GameObject Button(GameObject parent, string name, MonoBehaviour target, string method)
-        {
-            var button = Child(parent, name, typeof(UIButton));
-            button.GetComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
-            return button;
         }
 
         // A list entry prefab with a button per method, named like the method.
@@ -214,61 +193,33 @@ namespace Start
         {
             return EngineLoop.Prefab(() =>
             {
-                var entry = new GameObject(name);
-                var component = entry.AddComponent<T>();
+                var entry = new GameObject(name).AddComponent<T>();
                 foreach (string method in methods)
                 {
-                    Button(entry, method, component, method);
+                    Button(entry.gameObject, method, new EventDelegate(entry, method));
                 }
-                return entry;
+                return entry.gameObject;
             });
         }
 
+        // An action button prefab, named after its option.
         static ActionOptionButtons Option(ActionOption option, string method)
         {
-            return new ActionOptionButtons
+            var prefab = EngineLoop.Prefab(() =>
             {
-                Option = option,
-                Prefab = EngineLoop.Prefab(() =>
-                {
-                    var button = new GameObject(option.ToString(), typeof(TweenScale), typeof(UIActionButtons));
-                    button.AddComponent<UIButton>().onClick.Add(new EventDelegate(button.GetComponent<UIActionButtons>(), method));
-                    return button;
-                })
-            };
+                var button = new GameObject(option.ToString(), typeof(TweenScale)).AddComponent<UIActionButtons>();
+                Button(button.gameObject, null, new EventDelegate(button, method));
+                return button.gameObject;
+            });
+            return new ActionOptionButtons { Option = option, Prefab = prefab };
         }
 
         static Transform WorldBuilding(string name)
         {
-            var building = new GameObject(name);
-            building.AddComponent<ClickableWorldBuilding>().Renderer = building.AddComponent<SpriteRenderer>();
-            building.AddComponent<PveFieldLabel>().LabelPrefab = EngineLoop.Prefab(() => new GameObject(name + "Label", typeof(UIWidget), typeof(UIFollowTarget), typeof(UIPveBuildingLabel)));
+            var building = new GameObject(name).AddComponent<ClickableWorldBuilding>();
+            building.Renderer = building.gameObject.AddComponent<SpriteRenderer>();
+            building.gameObject.AddComponent<PveFieldLabel>().LabelPrefab = new GameObject(name + "Label", typeof(UIWidget), typeof(UIFollowTarget), typeof(UIPveBuildingLabel));
             return building.transform;
-        }
-
-        static UISwitchMapView TemporarySwitch(GameObject uiRoot)
-        {
-            new GameObject("UIOverlay").AddComponent<UIOverlay>().transform.SetParent(uiRoot.transform);
-            var switcher = new GameObject("MapSwitch").AddComponent<UISwitchMapView>();
-            switcher.transform.SetParent(uiRoot.transform);
-            foreach (string name in new[] { "Base", "World" })
-            {
-                var root = new GameObject(name + "RootObject");
-                var uiPart = new GameObject(name + "UiRootObject");
-                uiPart.transform.SetParent(uiRoot.transform);
-                uiPart.AddComponent<UITweenGroup>();
-                var camera = new GameObject(name + "Camera");
-                camera.AddComponent<Camera>();
-                camera.AddComponent<CameraTouchMovement>();
-                var mover = camera.AddComponent<CameraMovementController>();
-                mover.IsBaseCamera = name == "Base";
-                mover.OrthoSizeMin = 3;
-                mover.OrthoSizeMax = 6;
-                typeof(UISwitchMapView).GetField(name + "RootObject").SetValue(switcher, root);
-                typeof(UISwitchMapView).GetField(name + "UiRootObject").SetValue(switcher, uiPart);
-                typeof(UISwitchMapView).GetField(name + "Camera").SetValue(switcher, camera);
-            }
-            return switcher;
         }
     }
 }

@@ -16,10 +16,13 @@
 //   EngineLoop.FillSerializedFields  scene references (default on): when a component of a project type (not
 //                                    of the stand-in assembly) is added, each of its unset serialized fields
 //                                    (public or [SerializeField], not [HideInInspector], not [NonSerialized])
-//                                    of type GameObject gets a blank placeholder child object named after the
-//                                    field; of a Component type, the scene's object of that type (active or not)
-//                                    named like the field, or the only one (project types only, never the component itself,
-//                                    never inside a prefab asset), else a placeholder child carrying that component (a Transform
+//                                    of type GameObject or a Component type gets the scene object named after
+//                                    the field (of that type, active or not, not a placeholder): first in the
+//                                    component's own hierarchy, then, for project component types, anywhere in
+//                                    the scene. Else a GameObject field gets a blank placeholder child object
+//                                    named after the field; a Component field the live object of that type if one exists
+//                                    (project types only, never the component itself, never inside a prefab
+//                                    asset), else a placeholder child carrying that component (a Transform
 //                                    field gets the placeholder's transform; abstract types stay unset).
 //                                    GetComponent<T>() on a placeholder adds T when missing. Against endless
 //                                    recursion: components on placeholders of placeholders (depth 2) get no
@@ -284,11 +287,12 @@ namespace UnityEngine
                     if (!refs || c.destroyed || f.IsDefined(typeof(HideInInspector), true)) continue;
                     bool isObject = t == typeof(GameObject);
                     if ((!isObject && !typeof(Component).IsAssignableFrom(t)) || (value as Object) != null) continue;
+                    var named = Named(c, f.Name, t, isObject);
+                    if (named != null) { f.SetValue(c, named); continue; }
                     if (!isObject && t.Assembly != standIn && !c.owner.isAsset)
                     {
-                        var live = Objects.Where(o => !o.destroyed && !o.placeholder).SelectMany(o => o.components).Where(o => o != c && !o.destroyed && t.IsInstanceOfType(o)).ToArray();
-                        var named = live.FirstOrDefault(o => o.name == f.Name) ?? (live.Length == 1 ? live[0] : null);
-                        if (named != null) { f.SetValue(c, named); continue; }
+                        var live = Object.FindObjectsOfType(t).FirstOrDefault(o => o != c);
+                        if (live != null) { f.SetValue(c, live); continue; }
                     }
                     if (t.IsAbstract) continue;
                     var holder = new GameObject(f.Name);
@@ -297,6 +301,16 @@ namespace UnityEngine
                     f.SetValue(c, isObject ? holder : t == typeof(Transform) ? holder.transform : (object)holder.AddComponent(t));
                 }
             }
+        }
+
+        private static object Named(Component c, string name, Type t, bool isObject)
+        {
+            Func<GameObject, object> pick = go => go.name != name || go.placeholder || go.destroyed ? null
+                : isObject ? go : (object)go.components.FirstOrDefault(o => o != c && !o.destroyed && t.IsInstanceOfType(o));
+            var found = c.owner.Tree(true).Select(pick).FirstOrDefault(o => o != null);
+            if (found == null && !isObject && t.Assembly != typeof(EngineLoop).Assembly && !c.owner.isAsset)
+                found = Objects.Where(go => !go.isAsset).Select(pick).FirstOrDefault(o => o != null);
+            return found;
         }
 
         internal static MethodInfo Find(Type type, string name)
@@ -423,7 +437,9 @@ namespace UnityEngine
         public static float deltaTime { get { return EngineLoop.deltaTime; } }
         public static float time { get { return EngineLoop.time; } }
         public static float unscaledTime { get { return EngineLoop.time; } }
-        public static float realtimeSinceStartup { get { return EngineLoop.time; } }
+        private static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+
+        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
         public static int frameCount { get { return EngineLoop.frameCount; } }
     }
 }

@@ -13,16 +13,13 @@ namespace Game.Tests
 
         private TestHost Start()
         {
-            var sw = System.Diagnostics.Stopwatch.StartNew();
             var host = new TestHost();
             host.Server.Received += request => { lock (requests) requests.Add(request); };
             host.StartGame();
-            System.Console.WriteLine("DBG started " + sw.ElapsedMilliseconds + " frames " + Time.frameCount);
             EngineLoop.Run(3);
             DisableLogging.Logger.enableLogError = DisableLogging.Logger.enableLogWarning = true;
-            UISwitchMapView.Instance.Switch();
+            Tap("MainMenuButtonSwitch");
             Assert.True(TestHost.Run(() => Sent("subscribeAreas") != null));
-            System.Console.WriteLine("DBG switched " + sw.ElapsedMilliseconds + " frames " + Time.frameCount);
             return host;
         }
 
@@ -69,10 +66,6 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => Sent("subscribeAreas")["Params"]["areas"].ToObject<string[]>().Contains("1,3")));
                 host.Server.Push(MapEvent("AddResource", "1,3", 40, 100, 0, 1, 3, 5000, 0, 0));
                 Assert.True(TestHost.Run(() => UIWorldMapHandler.SelectedBuilding != null));
-                System.Console.WriteLine("DBG " + UIWorldMapHandler.SelectedBuilding.GetTileType() + " frames " + Time.frameCount);
-                var box = Object.FindObjectOfType<UIWorldInfoBox>();
-                System.Console.WriteLine("DBG img=" + (box.InfoImage != null) + " img.Image=" + (box.InfoImage?.Image != null) + " dip=" + (box.DiplomacyIcon?.Sprite != null) + " title=" + box.LabelTitle.text);
-                foreach (var d in Object.FindObjectsOfType<UIDiplomacyIcon>()) System.Console.WriteLine("DBG dip " + d.transform.parent?.name + "/" + d.name + " " + (d.Sprite != null));
             }
         }
 
