@@ -49,6 +49,21 @@ namespace Game.Tests
             Tap(value.ToString().Select(digit => "Numpad" + digit).Concat(new[] { "NumpadOk" }).ToArray());
         }
 
+        // The jump box's way to a tile: both coordinates on the numpad, then Jump, which selects it.
+        private static void JumpTo(int x, int y)
+        {
+            Enter("InputX", x);
+            Enter("InputY", y);
+            Tap("ButtonJump");
+            Assert.True(TestHost.Run(() => UIWorldMapHandler.CurrentX == x && UIWorldMapHandler.CurrentY == y));
+        }
+
+        // What the real server pushes before it answers the request.
+        private static void Answer(TestHost host, string action, string push)
+        {
+            host.Server.Received += request => { if ((string)request["action"] == action) host.Server.Push(push); };
+        }
+
         [Fact]
         public void BrowsingSubscribesTheAreasAroundTheViewFillsThemAndJumpsToCoordinates()
         {
@@ -159,6 +174,43 @@ namespace Game.Tests
                 host.Server.Push(Event("TroopsRemoved", new { Id = "m1" }));
                 host.Server.Push(MapEvent("RemoveTroops", "0,0", "m1"));
                 Assert.True(TestHost.Run(() => MapTroop.GetTroopById("m1") == null && global::Start.Player.Find("MarchEntry(Clone)") == null));
+            }
+        }
+
+        [Fact]
+        public void SpyingOnAnEnemyCitySendsASpyThere()
+        {
+            using (var host = Start())
+            {
+                host.Server.Push(MapEvent("AddCity", "0,0", 12, 22, 7, 0, "Neighbour", 3, 0, 0, false, 1));
+                JumpTo(12, 22);
+                Tap("Scout(Clone)");
+                Assert.Contains("Neighbour", Object.FindObjectOfType<UISendSpyDialog>().BodyLabel.text);
+                Tap("ButtonSendSpy");
+                Assert.True(TestHost.Run(() => Sent("dispatchSpy") != null));
+                Assert.Equal(12, (int)Sent("dispatchSpy")["Params"]["x"]);
+                Assert.Equal(22, (int)Sent("dispatchSpy")["Params"]["y"]);
+            }
+        }
+
+        [Fact]
+        public void ResourcesAreSentToAnAllianceMembersCity()
+        {
+            using (var host = Start())
+            {
+                Own(host, new { Id = 101, Type = "hq", Level = 1, Slot = 1 }, new { Id = 103, Type = "resource_type1", Level = 1, Slot = 2 });
+                host.Server.Push(Event("AllianceJoined", new { Id = 3, Name = "Wolves", Role = 0 }));
+                host.Server.Push(Event("ResourceChange", new { UserId = 1, Resource = "TYPE_1", NewValue = 1000, Timestamp = GameApi.Instance.GetServerTime() }));
+                host.Server.Push(MapEvent("AddCity", "0,0", 12, 22, 7, 3, "Friend", 3, 0, 0, false, 1));
+                Answer(host, "getResourceTransferInfo", Event("ResourceTransferInfo", new { Id = 7, Name = "Friend", X = 12, Y = 22 }));
+                Assert.True(TestHost.Run(() => GameApi.Instance.IsInAlliance && GameApi.Instance.GetBuildingAtSlotId(1) != null));
+                JumpTo(12, 22);
+                Tap("SendResourcesDirect(Clone)");
+                Enter("ButtonAmountType1", 500);
+                Tap("ButtonSubmit");
+                Assert.True(TestHost.Run(() => Sent("dispatchResources") != null));
+                Assert.Equal(7, (int)Sent("dispatchResources")["Params"]["targetPlayerId"]);
+                Assert.Equal(500, (int)Sent("dispatchResources")["Params"]["TYPE_1"]);
             }
         }
     }
