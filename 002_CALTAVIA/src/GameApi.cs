@@ -224,7 +224,7 @@ using UnityEngine;
         /// </summary>
         private Dictionary<string, HighScoreData> _HighScores;
 
-        private static string[] FeatureIncomingCollisionIntents;
+        private static string[] FeatureIncomingCollisionIntents = { "HARVEST", "CAMP", "OCCUPY" };
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private BlacklistUpdateHandler OnBlacklistUpdate;

@@ -213,5 +213,35 @@ namespace Game.Tests
                 Assert.Equal(500, (int)Sent("dispatchResources")["Params"]["TYPE_1"]);
             }
         }
+
+        private static object Incoming(string id, long playerId, string intention, int x, int y, long start)
+        {
+            long now = GameApi.Instance.GetServerTime();
+            return new { Id = id, PlayerId = playerId, Name = playerId == 1 ? "Player1" : "Raider", Type = 0, Intention = intention, Action = 0, UnitCount = 30, X = x, Y = y, FromX = 40, FromY = 60, WorldId = 1, FromWorldId = 1, Start = start, End = now + 60000, ProgressTime = start, Progress = 0 };
+        }
+
+        [Fact]
+        public void AnIncomingAttackWarnsIsDetailedAndACollidingMarchIsRecalled()
+        {
+            using (var host = Start())
+            {
+                Own(host, new { Id = 104, Type = "intelligence_agency", Level = 4, Slot = 3 });
+                long now = GameApi.Instance.GetServerTime();
+                host.Server.Push(Event("CollisionAdded", new { Key = "10,20", X = 10, Y = 20, IncomingTroops = new[] { Incoming("e1", 9, "ATTACK_CITY", 10, 20, now) } }));
+                Assert.True(TestHost.Run(() => GameApi.Instance.IncomingCollisions.AlertLevel == 2 && Object.FindObjectOfType<UIOnIncomingAttack>().PlayTween.enabled));
+                Tap("ButtonIncoming");
+                Assert.True(TestHost.Run(() => global::Start.Player.Find("IncomingEntry(Clone)") != null));
+                Assert.Equal("Raider", global::Start.Player.Find("IncomingEntry(Clone)").GetComponent<UIIncomingMarchEntry>().TitleLabel.text);
+                Answer(host, "getIncomingTroopsDetails", Event("IncomingTroopsDetails", new { Name = "Raider", Units = new { melee_1 = 30 } }));
+                Tap("GetDetails");
+                Assert.True(TestHost.Run(() => global::Start.Player.Find("IncomingTroopDetails") != null));
+                Assert.Equal("Raider", Object.FindObjectOfType<UITroopDetailReport>().TitleLabel.text);
+
+                host.Server.Push(Event("CollisionAdded", new { Key = "14,22", X = 14, Y = 22, IncomingTroops = new[] { Incoming("m1", 1, "HARVEST", 14, 22, now), Incoming("e2", 9, "HARVEST", 14, 22, now - 5000) } }));
+                Tap("ButtonConfirm");
+                Assert.True(TestHost.Run(() => Sent("recallCollidingTroops") != null));
+                Assert.Equal("m1", (string)Sent("recallCollidingTroops")["Params"]["troopsId"]);
+            }
+        }
     }
 }
