@@ -243,5 +243,32 @@ namespace Game.Tests
                 Assert.Equal("m1", (string)Sent("recallCollidingTroops")["Params"]["troopsId"]);
             }
         }
+
+        [Fact]
+        public void TheCityTeleportsToAChosenTileAndTransfersToAnotherWorld()
+        {
+            using (var host = Start())
+            {
+                Own(host, new { Id = 101, Type = "hq", Level = 1, Slot = 1 });
+                JumpTo(30, 40);
+                Tap("TeleportTo(Clone)", "ButtonTeleport");
+                Assert.True(TestHost.Run(() => Sent("teleportTo") != null));
+                Assert.Equal(30, (int)Sent("teleportTo")["Params"]["x"]);
+                host.Server.Push(Event("TeleportBegin", new { X = 30, Y = 40, WorldId = 1 }));
+                host.Server.Push(Event("TeleportEnd", new { Success = true, X = 30, Y = 40, WorldId = 1 }));
+                Assert.True(TestHost.Run(() => GameApi.Instance.PlayerCity.X == 30 && GameApi.Instance.PlayerCity.Y == 40));
+
+                long created = GameApi.Instance.GetServerTime() - 400L * 24 * 3600 * 1000;
+                Answer(host, "getWorldInfo", Event("WorldInfo", new { Worlds = new[] { new { Id = 1, Name = "Local", Created = created, Population = 0.5, Status = 0 }, new { Id = 2, Name = "Second", Created = created, Population = 0.4, Status = 0 } }, Cooldown = 0 }));
+                UIViewManager.Instance.ShowWorldTransferView();
+                Assert.True(TestHost.Run(() => Object.FindObjectsOfType<UIWorldTransferEntry>().Length == 2));
+                var second = Object.FindObjectsOfType<UIWorldTransferEntry>().Single(entry => entry.CurrentWorld.Id == 2);
+                Assert.False(Object.FindObjectsOfType<UIWorldTransferEntry>().Single(entry => entry.CurrentWorld.Id == 1).TransferButton.isEnabled);
+                Assert.True(UICamera.Tap(second.transform.Find("InitiateTransfer").gameObject));
+                Tap("ButtonConfirm");
+                Assert.True(TestHost.Run(() => Sent("teleportToWorld") != null));
+                Assert.Equal(2, (int)Sent("teleportToWorld")["Params"]["worldId"]);
+            }
+        }
     }
 }
