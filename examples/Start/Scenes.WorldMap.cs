@@ -95,6 +95,7 @@ namespace Start
             warning.PlayTween = warning.gameObject.AddComponent<TweenAlpha>();
             Button(warning.gameObject, "ButtonIncoming", new EventDelegate(warning.gameObject.AddComponent<UIActionButtons>(), "ShowAgency"));
             var bookmarks = View(uiRoot, "BookmarkView").gameObject.AddComponent<UIBookmarkView>();
+            bookmarks.BookmarkTable = Child(bookmarks.gameObject, "BookmarkTable").AddComponent<UITable>();
             bookmarks.BookmarkPrefab = Entry<UIBookmarkEntry>("BookmarkEntry", "ClickGoto", "ClickShare", "ClickRemove");
             Button(bookmarks.gameObject, "ButtonBookmarks", new EventDelegate(bookmarks, "SetModeBookmarks"));
             Button(bookmarks.gameObject, "ButtonJunkyards", new EventDelegate(bookmarks, "SetModeJunkyards"));

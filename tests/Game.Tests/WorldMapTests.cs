@@ -270,5 +270,37 @@ namespace Game.Tests
                 Assert.Equal(2, (int)Sent("teleportToWorld")["Params"]["worldId"]);
             }
         }
+
+        [Fact]
+        public void ATileIsBookmarkedListedJumpedToAndDeleted()
+        {
+            using (var host = Start())
+            {
+                JumpTo(30, 40);
+                Tap("Bookmark(Clone)");
+                global::Start.Player.Find("InputString").GetComponent<UIInput>().value = "Meeting point";
+                Tap("ButtonSave");
+                Assert.True(TestHost.Run(() => Sent("bookmarkAdd") != null));
+                var add = Sent("bookmarkAdd")["Params"];
+                Assert.Equal("Meeting point", (string)add["name"]);
+                Assert.Equal(30, (int)add["x"]);
+                Assert.Equal(40, (int)add["y"]);
+                host.Server.Push(Event("BookmarksAdded", new { Bookmarks = new[] { new { Id = 5, Type = 0, Name = "Meeting point", X = 30, Y = 40, W = 1 } } }));
+                Assert.True(TestHost.Run(() => ClickableTile.GetActiveTile(30, 40).BookmarkObject.activeSelf));
+
+                JumpTo(12, 22);
+                Tap("ButtonBookmarkList");
+                Assert.True(TestHost.Run(() => global::Start.Player.Find("BookmarkEntry(Clone)") != null));
+                Assert.Equal("Meeting point", global::Start.Player.Find("BookmarkEntry(Clone)").GetComponent<UIBookmarkEntry>().TitleLabel.text);
+                Tap("ClickGoto");
+                Assert.True(TestHost.Run(() => UIWorldMapHandler.CurrentX == 30 && UIWorldMapHandler.CurrentY == 40));
+
+                Tap("ButtonBookmarkList", "ClickRemove", "ButtonConfirmDelete");
+                Assert.True(TestHost.Run(() => Sent("bookmarkRemove") != null));
+                Assert.Equal(5, (int)Sent("bookmarkRemove")["Params"]["id"]);
+                host.Server.Push(Event("BookmarksRemoved", new { Bookmarks = new[] { new { Id = 5, Type = 0, Name = "Meeting point", X = 30, Y = 40, W = 1 } } }));
+                Assert.True(TestHost.Run(() => global::Start.Player.Find("BookmarkEntry(Clone)") == null && !ClickableTile.GetActiveTile(30, 40).BookmarkObject.activeSelf));
+            }
+        }
     }
 }
