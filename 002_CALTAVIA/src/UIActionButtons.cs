@@ -260,7 +260,7 @@ public class UIActionButtons : MonoBehaviour
 
     /// <summary>
     /// Picks the rules text from the field's kind; a defeated singleplayer field gets its own body
-    /// text.
+    /// text. Junkyards and endgame goals open their own info views.
     /// </summary>
     public void ClickInfoPve()
     {
@@ -288,6 +288,10 @@ public class UIActionButtons : MonoBehaviour
             else if (field.GetTileType() == TileType.Junkyard)
             {
                 UIViewManager.Instance.JunkyardInfoView.Show(field);
+            }
+            else if (field.GetTileType() == TileType.EndgameGoal)
+            {
+                ClickInfoEndgame();
             }
         }
     }

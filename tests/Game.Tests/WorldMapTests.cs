@@ -122,7 +122,7 @@ namespace Game.Tests
         private static void March(TestHost host, string id, int toX, int toY, string action = "DISPATCHED")
         {
             long now = GameApi.Instance.GetServerTime();
-            host.Server.Push(Event("TroopsAdded", new { Id = id, Units = new { melee_1 = 20 }, Boosts = new object[0], ActiveSkills = new object[0], Values = new object[] { false, toX, toY, "harvest", action, now, now + 60000, 0, now, null, null, 0, 0, "Field" } }));
+            host.Server.Push(Event("TroopsAdded", new { Id = id, Units = new { melee_1 = 20 }, Boosts = new object[0], ActiveSkills = new object[0], Values = new object[] { false, toX, toY, "HARVEST", action, now, now + 60000, 0, now, null, null, 0, 0, "Field" } }));
             host.Server.Push(MapEvent("AddTroops", "0,0", id, 10, 20, toX, toY, 1, 0, "Player1", 20, now, now + 60000, 0, 0, now, 0, 0, true, 1));
             Assert.True(TestHost.Run(() => MapTroop.GetTroopById(id) != null && GameApi.Instance.Troops.ContainsKey(id)));
         }
@@ -169,7 +169,7 @@ namespace Game.Tests
                 host.Server.Push(Event("TroopsUpdated", new { Id = "m1", Values = new object[] { "RETURNING", now, now + 30000, 0, now, null, null, 0, 0 } }));
                 host.Server.Push(MapEvent("UpdateTroopsAction", "0,0", "m1", 14, 22, 10, 20, 20, now, now + 30000, 1, 0, now));
                 Assert.True(TestHost.Run(() => MapTroop.GetTroopById("m1").State == CALTAVIA.Network.Messages.ActionType.RETURNING));
-                Assert.False(global::Start.Player.Find("TroopRecallModalView") != null);
+                Assert.True(TestHost.Run(() => global::Start.Player.Find("TroopRecallModalView") == null));
 
                 host.Server.Push(Event("TroopsRemoved", new { Id = "m1" }));
                 host.Server.Push(MapEvent("RemoveTroops", "0,0", "m1"));
@@ -300,6 +300,35 @@ namespace Game.Tests
                 Assert.Equal(5, (int)Sent("bookmarkRemove")["Params"]["id"]);
                 host.Server.Push(Event("BookmarksRemoved", new { Bookmarks = new[] { new { Id = 5, Type = 0, Name = "Meeting point", X = 30, Y = 40, W = 1 } } }));
                 Assert.True(TestHost.Run(() => global::Start.Player.Find("BookmarkEntry(Clone)") == null && !ClickableTile.GetActiveTile(30, 40).BookmarkObject.activeSelf));
+            }
+        }
+
+        [Fact]
+        public void AnEndgameGoalShowsItsHolderLevelAndStationedTroops()
+        {
+            using (var host = Start())
+            {
+                long now = GameApi.Instance.GetServerTime();
+                host.Server.Push(Event("AllianceJoined", new { Id = 3, Name = "Wolves", Role = 0 }));
+                host.Server.Push(Event("EndgameGoalUpdated", new { Id = 1, Key = "goal_1", State = 2, Owner = 3, OwnerName = "Wolves", Since = now - 60000, Until = now + 60000, X = 50, Y = 30 }));
+                Answer(host, "getEndgameStatus", new JObject { { "Type", "EVENT" }, { "Key", "EndgameGoalStatus" }, { "Data", JArray.FromObject(new[] { new { Id = 1, Count = 3, Period = 1, Progress = 0 } }) }, { "OccupationMs", 3600000 } }.ToString());
+                host.Server.Push("{\"Type\":\"EVENT\",\"Key\":\"EndgameGoalUpdated\",\"Data\":null}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.GetEndgameGoalInfo(1) != null));
+                host.Server.Push(MapEvent("AddResource", "1,0", 50, 30, 4, 5, 1, 0, 0, 0));
+                host.Server.Push(MapEvent("AddTroops", "1,0", "s1", 10, 20, 50, 30, 1, 3, "Player1", 25, now, now, 4, 1, now, 0, 1, false, 1));
+                JumpTo(50, 30);
+                var box = Object.FindObjectOfType<UIWorldInfoBox>();
+                Assert.Contains("Wolves", box.AdditionalDescriptionLabel.text);
+
+                Tap("Info(Clone)");
+                var overview = Object.FindObjectOfType<UIEndgameOverview>();
+                Assert.NotNull(overview);
+                Assert.Equal(GameApi.Instance.GetEndgameGoalInfo(1).Level, overview.GoalInfo.Level);
+                Tap("Level2");
+                Assert.True(TestHost.Run(() => global::Start.Player.Find("EndgameLevelDetailView") != null));
+                Tap("ButtonStationedTroops");
+                Assert.True(TestHost.Run(() => global::Start.Player.Find("StationedTroop(Clone)") != null));
+                Assert.Equal("Stationed units: 25", Object.FindObjectOfType<UIEndgameTroopsList>().LabelSum.text);
             }
         }
     }
