@@ -414,6 +414,7 @@ public class UIWorldInfoBox : MonoBehaviour
 			switch (tileType)
 			{
 				case TileType.Empty:
+				case TileType.Neutral:
 				if (idlingTroopOnCoord == null)
 				{
 					this.LabelTitle.text = GarnetecLocalization.GetFormattedValue("ui.selected_" + tileType.ToString());

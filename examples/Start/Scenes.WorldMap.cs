@@ -17,7 +17,12 @@ namespace Start
             var map = switcher.WorldRootObject;
             var hud = switcher.WorldUiRootObject;
 
-            map.AddComponent<WorldMapTroops>().TroopPrefab = EngineLoop.Prefab(() => new GameObject("Troop", typeof(MapTroop)));
+            map.AddComponent<WorldMapTroops>().TroopPrefab = EngineLoop.Prefab(() =>
+            {
+                var troop = new GameObject("Troop").AddComponent<MapTroop>();
+                troop.Label = troop.gameObject.AddComponent<TroopLabel>();
+                return troop.gameObject;
+            });
             var world = map.AddComponent<WorldMap>();
             world.SizeX = GameApi.MAP_WIDTH - 1;
             world.SizeY = GameApi.MAP_HEIGHT - 1;
@@ -30,6 +35,10 @@ namespace Start
             world.ViewSizeY = 8;
             world.ViewOffset = 1;
             world.WorldMapCamera = switcher.WorldCamera.GetComponent<Camera>();
+            world.WorldMapCamera.orthographicSize = 4;
+            var mover = switcher.WorldCamera.GetComponent<CameraMovementController>();
+            mover.OrthoSizeMin = 3;
+            mover.OrthoSizeMax = 6;
             world.GroundPrefab = EngineLoop.Prefab(() =>
             {
                 var tile = new GameObject("Tile", typeof(Animation)).AddComponent<ClickableTile>();
@@ -37,6 +46,7 @@ namespace Start
                 tile.RandomSprites = new[] { new Sprite { name = "ground" } };
                 tile.EndgameGroundSprites = new[] { new Sprite { name = "ground_blocked" } };
                 tile.BuildingPrefab = WorldBuilding("City");
+                tile.BuildingPrefab.gameObject.AddComponent<BuildingLabel>();
                 tile.ResourceFieldPrefab = WorldBuilding("ResourceField");
                 tile.JunkyardPrefab = WorldBuilding("Junkyard");
                 tile.EndgamePrefab = WorldBuilding("EndgameGoal");
@@ -47,6 +57,13 @@ namespace Start
             map.AddComponent<UIWorldMapHandler>();
             map.AddComponent<PoolBossInitialize>();
             Child(hud, "LabelPool").tag = "UILabelPool";
+            Child(hud, "BuildingLabelPool").AddComponent<UIBuildingLabelPool>().Prefab = EngineLoop.Prefab(() =>
+            {
+                var label = new GameObject("NameLabel", typeof(UIFollowTarget)).AddComponent<UIBuildingLabel>();
+                label.Label = Label(label.gameObject, "Name");
+                label.Label.gameObject.AddComponent<TweenColor>();
+                return label.gameObject;
+            });
 
             var options = Object.FindObjectOfType<UIActionOptions>() ?? Child(hud, "ActionOptions").AddComponent<UIActionOptions>();
             options.gameObject.AddComponent<UIFollowTarget>();

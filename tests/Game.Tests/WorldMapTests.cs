@@ -331,5 +331,28 @@ namespace Game.Tests
                 Assert.Equal("Stationed units: 25", Object.FindObjectOfType<UIEndgameTroopsList>().LabelSum.text);
             }
         }
+
+        [Fact]
+        public void ClickingATileWithAnEnemyCampShowsTheCampsOwner()
+        {
+            using (var host = Start())
+            {
+                long now = GameApi.Instance.GetServerTime();
+                host.Server.Push(MapEvent("AddTroops", "0,0", "t9", 40, 60, 12, 22, 9, 0, "Raider", 40, now, now, 3, 1, now, 0, 1, false, 1));
+                Assert.True(TestHost.Run(() => WorldMapTroops.GetIdlingTroopOnCoord(12, 22) != null));
+                var camera = WorldMap.Instance.WorldMapCamera;
+                Input.mousePosition = camera.WorldToScreenPoint(ClickableTile.GetActiveTile(12, 22).transform.position + new Vector3(0, -0.25f));
+                Input.Release(KeyCode.Mouse0);
+                Assert.True(TestHost.Run(() => Sent("getTroopsInfo") != null));
+                Assert.Same(ClickableTile.GetActiveTile(12, 22), UIWorldMapHandler.SelectedTile);
+                Assert.Equal("t9", (string)Sent("getTroopsInfo")["Params"]["troopsId"]);
+                host.Server.Push(Event("TroopsInfo", new { Id = "t9", Values = new object[] { 9, "Raider", 0, null, 777, "CAMPING", 0, 0, 1, 1 } }));
+                var box = Object.FindObjectOfType<UIWorldInfoBox>();
+                Assert.True(TestHost.Run(() => box.LabelSubTitle.text == "Raider"));
+                Assert.Equal("Enemy camp", box.LabelTitle.text);
+                Assert.Contains("Power: 777", box.AdditionalDescriptionLabel.text);
+                Assert.NotNull(global::Start.Player.Find("Attack(Clone)"));
+            }
+        }
     }
 }
