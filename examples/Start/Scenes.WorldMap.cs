@@ -65,9 +65,11 @@ namespace Start
                 return label.gameObject;
             });
 
-            var options = Object.FindObjectOfType<UIActionOptions>() ?? Child(hud, "ActionOptions").AddComponent<UIActionOptions>();
+            var options = Child(hud, "ActionOptions").AddComponent<UIActionOptions>();
             options.gameObject.AddComponent<UIFollowTarget>();
-            options.OptionMapping = (options.OptionMapping ?? new ActionOptionButtons[0]).Concat(new[]
+            options.Grid = Child(options.gameObject, "Grid").AddComponent<UIGrid>();
+            options.Tween = options.gameObject.AddComponent<UITweenGroup>();
+            options.OptionMapping = new[]
             {
                 Option(ActionOption.PlayerInfo, "ClickPlayerInfo"),
                 Option(ActionOption.Attack, "ClickAttack"),
@@ -80,7 +82,7 @@ namespace Start
                 Option(ActionOption.SendResourcesDirect, "ClickSendReinforcementsDirect"),
                 Option(ActionOption.Bookmark, "AddBookmark"),
                 Option(ActionOption.Info, "ClickInfoPve")
-            }).ToArray();
+            };
             var box = Child(hud, "WorldInfoBox").AddComponent<UIWorldInfoBox>();
             box.Instance = box;
             box.gameObject.AddComponent<UISprite>();
@@ -124,15 +126,6 @@ namespace Start
             Button(create.gameObject, "ButtonSave", new EventDelegate(create, "SaveBookmark"));
             Button(create.gameObject, "ButtonShare", new EventDelegate(create, "SharePosition"));
 
-            var userMenu = View(uiRoot, "UserInteractionMenu").gameObject.AddComponent<UIUserInteractionMenu>();
-            userMenu.ButtonTable = Child(userMenu.gameObject, "Buttons").AddComponent<UITable>();
-            userMenu.SendMessageButton = Button(userMenu.ButtonTable.gameObject, "ButtonSendMessage", new EventDelegate(userMenu, "SendPrivateMessage")).gameObject;
-            userMenu.BlockButton = Button(userMenu.ButtonTable.gameObject, "ButtonBlock", new EventDelegate(userMenu, "BlockUser")).gameObject;
-            userMenu.AllianceInviteButton = Button(userMenu.ButtonTable.gameObject, "ButtonInvite", new EventDelegate(userMenu, "SendInvite")).gameObject;
-            userMenu.AllianceButton = Button(userMenu.ButtonTable.gameObject, "ButtonAllianceProfile", new EventDelegate(userMenu, "ShowAllianceProfile")).gameObject;
-            userMenu.AllianceSendResourceButton = Button(userMenu.ButtonTable.gameObject, "ButtonSendResources", new EventDelegate(userMenu, "SendResources")).gameObject;
-            userMenu.AssignTitlesButton = Button(userMenu.ButtonTable.gameObject, "ButtonAssignTitles", new EventDelegate(userMenu, "AssignTitles")).gameObject;
-            Label(userMenu.AssignTitlesButton, "Label");
             var junkyard = View(uiRoot, "JunkyardInfoView").gameObject.AddComponent<UIJunkyardInfo>();
             Button(junkyard.gameObject, "ButtonClose", new EventDelegate(junkyard, "ClickCloseButton"), new EventDelegate(junkyard.GetComponent<UIView>(), "Hide"));
 

@@ -9,15 +9,13 @@ namespace Game.Tests
     [Collection("EngineLoop")]
     public class WorldMapTests
     {
-        private readonly List<JObject> requests = new List<JObject>();
+        private TestHost host;
 
         private TestHost Start()
         {
-            var host = new TestHost();
-            host.Server.Received += request => { lock (requests) requests.Add(request); };
+            host = new TestHost();
             host.StartGame();
             EngineLoop.Run(3);
-            DisableLogging.Logger.enableLogError = DisableLogging.Logger.enableLogWarning = true;
             Tap("MainMenuButtonSwitch");
             Assert.True(TestHost.Run(() => Sent("subscribeAreas") != null));
             return host;
@@ -25,7 +23,7 @@ namespace Game.Tests
 
         private JObject Sent(string action)
         {
-            lock (requests) return requests.LastOrDefault(r => (string)r["action"] == action);
+            return host.Server.Received(action).LastOrDefault();
         }
 
         private static string MapEvent(string type, string area, params object[] values)
@@ -58,11 +56,6 @@ namespace Game.Tests
             Assert.True(TestHost.Run(() => UIWorldMapHandler.CurrentX == x && UIWorldMapHandler.CurrentY == y));
         }
 
-        // What the real server pushes before it answers the request.
-        private static void Answer(TestHost host, string action, string push)
-        {
-            host.Server.Received += request => { if ((string)request["action"] == action) host.Server.Push(push); };
-        }
 
         [Fact]
         public void BrowsingSubscribesTheAreasAroundTheViewFillsThemAndJumpsToCoordinates()
@@ -202,7 +195,7 @@ namespace Game.Tests
                 host.Server.Push(Event("AllianceJoined", new { Id = 3, Name = "Wolves", Role = 0 }));
                 host.Server.Push(Event("ResourceChange", new { UserId = 1, Resource = "TYPE_1", NewValue = 1000, Timestamp = GameApi.Instance.GetServerTime() }));
                 host.Server.Push(MapEvent("AddCity", "0,0", 12, 22, 7, 3, "Friend", 3, 0, 0, false, 1));
-                Answer(host, "getResourceTransferInfo", Event("ResourceTransferInfo", new { Id = 7, Name = "Friend", X = 12, Y = 22 }));
+                host.Server.PushOnRequest("getResourceTransferInfo", Event("ResourceTransferInfo", new { Id = 7, Name = "Friend", X = 12, Y = 22 }));
                 Assert.True(TestHost.Run(() => GameApi.Instance.IsInAlliance && GameApi.Instance.GetBuildingAtSlotId(1) != null));
                 JumpTo(12, 22);
                 Tap("SendResourcesDirect(Clone)");
@@ -232,7 +225,7 @@ namespace Game.Tests
                 Tap("ButtonIncoming");
                 Assert.True(TestHost.Run(() => global::Start.Player.Find("IncomingEntry(Clone)") != null));
                 Assert.Equal("Raider", global::Start.Player.Find("IncomingEntry(Clone)").GetComponent<UIIncomingMarchEntry>().TitleLabel.text);
-                Answer(host, "getIncomingTroopsDetails", Event("IncomingTroopsDetails", new { Name = "Raider", Units = new { melee_1 = 30 } }));
+                host.Server.PushOnRequest("getIncomingTroopsDetails", Event("IncomingTroopsDetails", new { Name = "Raider", Units = new { melee_1 = 30 } }));
                 Tap("GetDetails");
                 Assert.True(TestHost.Run(() => global::Start.Player.Find("IncomingTroopDetails") != null));
                 Assert.Equal("Raider", Object.FindObjectOfType<UITroopDetailReport>().TitleLabel.text);
@@ -259,7 +252,7 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => GameApi.Instance.PlayerCity.X == 30 && GameApi.Instance.PlayerCity.Y == 40));
 
                 long created = GameApi.Instance.GetServerTime() - 400L * 24 * 3600 * 1000;
-                Answer(host, "getWorldInfo", Event("WorldInfo", new { Worlds = new[] { new { Id = 1, Name = "Local", Created = created, Population = 0.5, Status = 0 }, new { Id = 2, Name = "Second", Created = created, Population = 0.4, Status = 0 } }, Cooldown = 0 }));
+                host.Server.PushOnRequest("getWorldInfo", Event("WorldInfo", new { Worlds = new[] { new { Id = 1, Name = "Local", Created = created, Population = 0.5, Status = 0 }, new { Id = 2, Name = "Second", Created = created, Population = 0.4, Status = 0 } }, Cooldown = 0 }));
                 UIViewManager.Instance.ShowWorldTransferView();
                 Assert.True(TestHost.Run(() => Object.FindObjectsOfType<UIWorldTransferEntry>().Length == 2));
                 var second = Object.FindObjectsOfType<UIWorldTransferEntry>().Single(entry => entry.CurrentWorld.Id == 2);
@@ -311,7 +304,7 @@ namespace Game.Tests
                 long now = GameApi.Instance.GetServerTime();
                 host.Server.Push(Event("AllianceJoined", new { Id = 3, Name = "Wolves", Role = 0 }));
                 host.Server.Push(Event("EndgameGoalUpdated", new { Id = 1, Key = "goal_1", State = 2, Owner = 3, OwnerName = "Wolves", Since = now - 60000, Until = now + 60000, X = 50, Y = 30 }));
-                Answer(host, "getEndgameStatus", new JObject { { "Type", "EVENT" }, { "Key", "EndgameGoalStatus" }, { "Data", JArray.FromObject(new[] { new { Id = 1, Count = 3, Period = 1, Progress = 0 } }) }, { "OccupationMs", 3600000 } }.ToString());
+                host.Server.PushOnRequest("getEndgameStatus", new JObject { { "Type", "EVENT" }, { "Key", "EndgameGoalStatus" }, { "Data", JArray.FromObject(new[] { new { Id = 1, Count = 3, Period = 1, Progress = 0 } }) }, { "OccupationMs", 3600000 } }.ToString());
                 host.Server.Push("{\"Type\":\"EVENT\",\"Key\":\"EndgameGoalUpdated\",\"Data\":null}");
                 Assert.True(TestHost.Run(() => GameApi.Instance.GetEndgameGoalInfo(1) != null));
                 host.Server.Push(MapEvent("AddResource", "1,0", 50, 30, 4, 5, 1, 0, 0, 0));
@@ -350,7 +343,7 @@ namespace Game.Tests
                 var box = Object.FindObjectOfType<UIWorldInfoBox>();
                 Assert.True(TestHost.Run(() => box.LabelSubTitle.text == "Raider"));
                 Assert.Equal("Enemy camp", box.LabelTitle.text);
-                Assert.Contains("Power: 777", box.AdditionalDescriptionLabel.text);
+                Assert.Contains("Respect: 777", box.AdditionalDescriptionLabel.text);
                 Assert.NotNull(global::Start.Player.Find("Attack(Clone)"));
             }
         }
