@@ -26,6 +26,11 @@ namespace Game.Tests
             return host.Server.Received(action).LastOrDefault();
         }
 
+        private static bool Shows(string text)
+        {
+            return TestHost.Run(() => global::Start.Player.Screen().Contains(text), 200);
+        }
+
         private static string MapEvent(string type, string area, params object[] values)
         {
             return new JObject { { "Type", "EVENT" }, { "Key", "MapEvent" }, { "MapEventType", type }, { "Data", new JObject { { "Area", area }, { "Values", JArray.FromObject(values) } } } }.ToString();
@@ -147,11 +152,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OwnMarchesAreListedAndAMovingOneIsRecalled()
+        public void OwnMarchesAreListedSpedUpAndRecalled()
         {
             using (var host = Start())
             {
+                host.Server.Push(Event("ItemChange", new { UserId = 1, Key = "marchSpeed_50", NewValue = 2, OldValue = 0 }));
                 March(host, "m1", 14, 22);
+                Tap("ButtonMarches", "ShowSpeedup");
+                GameObject item = null;
+                Assert.True(TestHost.Run(() => (item = global::Start.Player.Find("marchSpeed_50")) != null));
+                Assert.True(UICamera.Tap(item.transform.Find("UseButton").gameObject));
+                Assert.True(TestHost.Run(() => Sent("speedupTroops") != null));
+                Assert.Equal("marchSpeed_50", (string)Sent("speedupTroops")["Params"]["itemKey"]);
+
                 Tap("ButtonMarches");
                 Assert.True(TestHost.Run(() => global::Start.Player.Find("MarchEntry(Clone)") != null));
                 Tap("DoRetreat", "ButtonRecallItem");
@@ -345,6 +358,127 @@ namespace Game.Tests
                 Assert.Equal("Enemy camp", box.LabelTitle.text);
                 Assert.Contains("Respect: 777", box.AdditionalDescriptionLabel.text);
                 Assert.NotNull(global::Start.Player.Find("Attack(Clone)"));
+            }
+        }
+
+        [Fact]
+        public void AreasOfARemoteWorldAreSubscribedOnlyOnceItIsVisible()
+        {
+            using (var host = Start())
+            {
+                JumpTo(760, 20);
+                Assert.DoesNotContain("24,0", Sent("subscribeAreas")["Params"]["areas"].ToObject<string[]>());
+                Assert.Equal(0, GameApi.Instance.WorldIdForCoordinates(800, 20));
+
+                int count = host.Server.Received("subscribeAreas").Length;
+                host.Server.Push(Event("RemoteWorldsUpdated", new { Worlds = new[] { new { Id = 2, Name = "Second", Areas = new[] { "1,0" }, VisibleStart = 0, VisibleEnd = 0, AccessibleStart = 0, AccessibleEnd = 0 } } }));
+                Assert.True(TestHost.Run(() => host.Server.Received("subscribeAreas").Length > count));
+                Assert.Contains("24,0", Sent("subscribeAreas")["Params"]["areas"].ToObject<string[]>());
+                Assert.Equal(2, GameApi.Instance.WorldIdForCoordinates(800, 20));
+            }
+        }
+
+        [Fact]
+        public void AShieldedCityCannotBeAttackedAndAttackingEndsTheOwnShield()
+        {
+            using (var host = Start())
+            {
+                long now = GameApi.Instance.GetServerTime();
+                Own(host, new { Id = 101, Type = "hq", Level = 1, Slot = 1 }, new { Id = 102, Type = "vehicle_troops", Level = 1, Slot = 53 });
+                host.Server.Push(Event("UnitChange", new { UserId = 1, Key = "melee_1", NewValue = 50, OldValue = 0 }));
+                host.Server.Push(MapEvent("AddCity", "0,0", 12, 22, 7, 0, "Shielded", 3, 0, now + 3600000, false, 1));
+                host.Server.Push(MapEvent("AddCity", "0,0", 14, 22, 8, 0, "Open", 3, 0, 0, false, 1));
+                JumpTo(12, 22);
+                Tap("Attack(Clone)");
+                Assert.True(Shows("The target is protected by a shield."));
+                Assert.Null(global::Start.Player.Find("PrepareMarchView"));
+
+                host.Server.Push(Event("ShieldUpdated", new { Shield = now + 3600000, Holiday = false }));
+                Assert.True(TestHost.Run(() => GameApi.Instance.IsShielded));
+                JumpTo(14, 22);
+                Tap("Attack(Clone)", "ButtonConfirm", "Vehicle1");
+                Enter("ButtonAmountUnit", 10);
+                Tap("ButtonSendMarch");
+                Assert.True(TestHost.Run(() => Sent("dispatchTroops") != null));
+                Assert.True((bool)Sent("dispatchTroops")["Params"]["shieldLossOk"]);
+            }
+        }
+
+        [Fact]
+        public void WithoutRoomForAnotherOperationNoVehicleCanBeChosen()
+        {
+            using (var host = Start())
+            {
+                Own(host, new { Id = 102, Type = "vehicle_speed", Level = 1, Slot = 53 });
+                host.Server.Push(MapEvent("AddResource", "0,0", 14, 22, 0, 1, 3, 5000, 0, 0));
+                JumpTo(14, 22);
+                Tap("Camp(Clone)", "Vehicle1");
+                Assert.True(Shows("You have reached the limit of operations running at once."));
+                Assert.Null(global::Start.Player.Find("StartMarchView"));
+            }
+        }
+
+        [Fact]
+        public void ReinforcementsForAnAllianceMemberGoWithoutTheHero()
+        {
+            using (var host = Start())
+            {
+                Own(host, new { Id = 101, Type = "hq", Level = 1, Slot = 1 }, new { Id = 102, Type = "vehicle_troops", Level = 1, Slot = 53 });
+                host.Server.Push(Event("UnitChange", new { UserId = 1, Key = "melee_1", NewValue = 50, OldValue = 0 }));
+                host.Server.Push(Event("AllianceJoined", new { Id = 3, Name = "Wolves", Role = 0 }));
+                host.Server.Push(MapEvent("AddCity", "0,0", 12, 22, 7, 3, "Friend", 3, 0, 0, false, 1));
+                JumpTo(12, 22);
+                host.Server.Push("{\"Type\":\"EVENT\",\"Key\":\"PlayerInfo\",\"Data\":{\"Id\":7,\"AllianceId\":3,\"Name\":\"Friend\",\"AllianceName\":\"Wolves\",\"Power\":10,\"GuestCapacity\":15,\"GuestCapacityMax\":40,\"WorldId\":1}}");
+                Assert.True(TestHost.Run(() => UIWorldInfoBox.CachedPlayerHelpCapacity.HelpCapacity == 15));
+                Tap("Camp(Clone)", "ButtonSend", "Vehicle1", "ButtonQueueAll");
+                EngineLoop.Run(3);
+                Tap("ButtonSendMarch");
+                Assert.True(TestHost.Run(() => Sent("dispatchTroops") != null));
+                var dispatch = Sent("dispatchTroops")["Params"];
+                Assert.Equal(15, (int)dispatch["troops"]["melee_1"]);
+                Assert.Null(dispatch["hero"]);
+            }
+        }
+
+        [Fact]
+        public void ATileIsSharedWithTheAllianceOnlyFromInsideOne()
+        {
+            using (var host = Start())
+            {
+                host.Server.Push(MapEvent("AddResource", "0,0", 14, 22, 0, 1, 3, 5000, 0, 0));
+                JumpTo(14, 22);
+                Tap("Bookmark(Clone)", "ButtonShare");
+                Assert.True(Shows("Join an alliance to share positions."));
+                Assert.Null(Sent("postLocation"));
+
+                host.Server.Push(Event("AllianceJoined", new { Id = 3, Name = "Wolves", Role = 0 }));
+                Assert.True(TestHost.Run(() => GameApi.Instance.IsInAlliance));
+                Tap("ButtonShare");
+                Assert.True(TestHost.Run(() => Sent("postLocation") != null));
+                Assert.Equal("alliance", (string)Sent("postLocation")["Params"]["channelName"]);
+                Assert.Contains("14", (string)Sent("postLocation")["Params"]["data"]);
+            }
+        }
+
+        [Fact]
+        public void TransfersAndResourceSendingReportTheServersRefusal()
+        {
+            using (var host = Start())
+            {
+                Own(host, new { Id = 101, Type = "hq", Level = 1, Slot = 1 });
+                host.Server.PushOnRequest("getWorldInfo", Event("WorldInfo", new { Worlds = new object[0], Cooldown = GameApi.Instance.GetServerTime() + 7200000 }));
+                UIViewManager.Instance.ShowWorldTransferView();
+                Assert.True(Shows("Transfer not possible yet"));
+                Assert.True(TestHost.Run(() => global::Start.Player.Find("WorldTransferView") == null));
+                Tap("ButtonOkay");
+
+                host.Server.Push(Event("AllianceJoined", new { Id = 3, Name = "Wolves", Role = 0 }));
+                host.Server.Push(MapEvent("AddCity", "0,0", 12, 22, 7, 3, "Friend", 3, 0, 0, false, 1));
+                host.Server.PushOnRequest("getResourceTransferInfo", "{\"Type\":\"API\",\"Key\":\"target_denied\",\"error\":\"target_denied\"}");
+                JumpTo(12, 22);
+                Tap("SendResourcesDirect(Clone)");
+                Assert.True(Shows("The player does not accept resources from you."));
+                Assert.Null(global::Start.Player.Find("SendResourcesView"));
             }
         }
     }
