@@ -294,18 +294,25 @@ namespace Game.Tests
                 host.Server.Push(Event("BookmarksAdded", new { Bookmarks = new[] { new { Id = 5, Type = 0, Name = "Meeting point", X = 30, Y = 40, W = 1 } } }));
                 Assert.True(TestHost.Run(() => ClickableTile.GetActiveTile(30, 40).BookmarkObject.activeSelf));
 
+                host.Server.Push(Event("ClosestPveResource", new { X = 25, Y = 33 }));
                 JumpTo(12, 22);
                 Tap("ButtonBookmarkList");
-                Assert.True(TestHost.Run(() => global::Start.Player.Find("BookmarkEntry(Clone)") != null));
-                Assert.Equal("Meeting point", global::Start.Player.Find("BookmarkEntry(Clone)").GetComponent<UIBookmarkEntry>().TitleLabel.text);
-                Tap("ClickGoto");
+                Assert.True(TestHost.Run(() => Object.FindObjectsOfType<UIBookmarkEntry>().Length == 2));
+                var camp = Object.FindObjectsOfType<UIBookmarkEntry>().Single(entry => entry.TitleLabel.text == "Nearest camp");
+                Assert.False(camp.DeleteButton.gameObject.activeSelf);
+                var meeting = Object.FindObjectsOfType<UIBookmarkEntry>().Single(entry => entry.TitleLabel.text == "Meeting point");
+                Assert.True(UICamera.Tap(meeting.transform.Find("ClickGoto").gameObject));
                 Assert.True(TestHost.Run(() => UIWorldMapHandler.CurrentX == 30 && UIWorldMapHandler.CurrentY == 40));
 
-                Tap("ButtonBookmarkList", "ClickRemove", "ButtonConfirmDelete");
+                Tap("ButtonBookmarkList");
+                Assert.True(TestHost.Run(() => Object.FindObjectsOfType<UIBookmarkEntry>().Length == 2));
+                meeting = Object.FindObjectsOfType<UIBookmarkEntry>().Single(entry => entry.TitleLabel.text == "Meeting point");
+                Assert.True(UICamera.Tap(meeting.transform.Find("ClickRemove").gameObject));
+                Tap("ButtonConfirmDelete");
                 Assert.True(TestHost.Run(() => Sent("bookmarkRemove") != null));
                 Assert.Equal(5, (int)Sent("bookmarkRemove")["Params"]["id"]);
                 host.Server.Push(Event("BookmarksRemoved", new { Bookmarks = new[] { new { Id = 5, Type = 0, Name = "Meeting point", X = 30, Y = 40, W = 1 } } }));
-                Assert.True(TestHost.Run(() => global::Start.Player.Find("BookmarkEntry(Clone)") == null && !ClickableTile.GetActiveTile(30, 40).BookmarkObject.activeSelf));
+                Assert.True(TestHost.Run(() => Object.FindObjectsOfType<UIBookmarkEntry>().Length == 1 && !ClickableTile.GetActiveTile(30, 40).BookmarkObject.activeSelf));
             }
         }
 
@@ -479,6 +486,28 @@ namespace Game.Tests
                 Tap("SendResourcesDirect(Clone)");
                 Assert.True(Shows("The player does not accept resources from you."));
                 Assert.Null(global::Start.Player.Find("SendResourcesView"));
+            }
+        }
+
+        [Fact]
+        public void AJunkyardShowsItsFillAndIsListedBesideTheBookmarks()
+        {
+            using (var host = Start())
+            {
+                host.Server.Push(Event("Junkyards", new[] { new { Id = 9, Type = "TYPE_2", Level = 2, X = 20, Y = 30, Radius = 5 } }));
+                host.Server.Push(MapEvent("AddResource", "0,0", 20, 30, 5, 1, 2, 800, 3, 12));
+                JumpTo(20, 30);
+                Tap("Info(Clone)");
+                var info = Object.FindObjectOfType<UIJunkyardInfo>();
+                Assert.Equal("Wood junkyard, level 2", info.TitleLabel.text);
+                Assert.Equal("3 / 12", info.BarLabel.text);
+                Tap("ButtonClose");
+
+                host.Server.Push(Event("JunkyardLevelUpdated", new { Id = 9, Level = 3 }));
+                Assert.True(TestHost.Run(() => GameApi.Instance.Junkyards[0].Level == 3));
+                Tap("ButtonBookmarkList", "ButtonJunkyards");
+                Assert.True(TestHost.Run(() => global::Start.Player.Find("BookmarkEntry(Clone)") != null));
+                Assert.Equal("Wood junkyard, level 3", global::Start.Player.Find("BookmarkEntry(Clone)").GetComponent<UIBookmarkEntry>().TitleLabel.text);
             }
         }
     }
