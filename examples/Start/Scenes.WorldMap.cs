@@ -53,6 +53,12 @@ namespace Start
                 tile.EndgamePrefab.gameObject.AddComponent<EndgameGoalBuilding>();
                 return tile.gameObject;
             }).transform;
+            Object.FindObjectOfType<UIOverlay>().WorldBorderLabelPrefab = EngineLoop.Prefab(() =>
+            {
+                var border = new GameObject("WorldBorder").AddComponent<UIWorldBorderLabel>();
+                border.Label = Label(border.gameObject, "WorldName");
+                return border.gameObject;
+            });
             map.AddComponent<TrailManager>();
             map.AddComponent<UIWorldMapHandler>();
             map.AddComponent<PoolBossInitialize>();

@@ -382,6 +382,8 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => host.Server.Received("subscribeAreas").Length > count));
                 Assert.Contains("24,0", Sent("subscribeAreas")["Params"]["areas"].ToObject<string[]>());
                 Assert.Equal(2, GameApi.Instance.WorldIdForCoordinates(800, 20));
+                JumpTo(767, 20);
+                Assert.True(TestHost.Run(() => Object.FindObjectsOfType<UIWorldBorderLabel>().Any(border => border.Label.text == "Second")));
             }
         }
 
