@@ -91,6 +91,12 @@ namespace Start
             };
             var box = Child(hud, "WorldInfoBox").AddComponent<UIWorldInfoBox>();
             box.Instance = box;
+            box.ColorGrey = Color.gray;
+            box.ColorEnemy = Color.red;
+            box.ColorAlliance = Color.cyan;
+            box.ColorSelf = Color.green;
+            box.ColorPve = Color.yellow;
+            box.ColorEndgame = new Color(1f, 0f, 1f);
             box.gameObject.AddComponent<UISprite>();
             box.gameObject.AddComponent<UITweenGroup>();
 
