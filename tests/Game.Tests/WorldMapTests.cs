@@ -486,7 +486,7 @@ namespace Game.Tests
                 host.Server.PushOnRequest("getResourceTransferInfo", "{\"Type\":\"API\",\"Key\":\"target_denied\",\"error\":\"target_denied\"}");
                 JumpTo(12, 22);
                 Tap("SendResourcesDirect(Clone)");
-                Assert.True(Shows("The player does not accept resources from you."));
+                Assert.True(Shows("The resource transfer was denied."));
                 Assert.Null(global::Start.Player.Find("SendResourcesView"));
             }
         }
