@@ -165,6 +165,11 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => Sent("speedupTroops") != null));
                 Assert.Equal("marchSpeed_50", (string)Sent("speedupTroops")["Params"]["itemKey"]);
 
+                Tap("ButtonMarches", "ShowDetails");
+                var details = Object.FindObjectOfType<UITroopDetails>();
+                Assert.Equal("Harvest", details.TitleLabel.text);
+                Assert.Equal("20 units", details.UnitCountLabel.text);
+
                 Tap("ButtonMarches");
                 Assert.True(TestHost.Run(() => global::Start.Player.Find("MarchEntry(Clone)") != null));
                 Tap("DoRetreat", "ButtonRecallItem");
@@ -504,6 +509,10 @@ namespace Game.Tests
                 Assert.Equal("Wood junkyard, level 2", info.TitleLabel.text);
                 Assert.Equal("3 / 12", info.BarLabel.text);
                 Tap("ButtonClose");
+
+                host.Server.Push(MapEvent("AddResource", "0,0", 22, 31, 0, 1, 3, 5000, 0, 0));
+                JumpTo(22, 31);
+                Assert.True(Object.FindObjectOfType<UIWorldInfoBox>().TrailPrefab.activeSelf);
 
                 host.Server.Push(Event("JunkyardLevelUpdated", new { Id = 9, Level = 3 }));
                 Assert.True(TestHost.Run(() => GameApi.Instance.Junkyards[0].Level == 3));
