@@ -6,9 +6,9 @@ using Object = UnityEngine.Object;
 namespace Start
 {
     // The world map: the map ("WorldMap", the world root) with its tile, building and troop
-    // prefabs; the world HUD ("UI Root/WorldView": action buttons, info box, jump box, march,
-    // warning and bookmark buttons, the field label pool); the world's views and the numpad under
-    // UI Root, each named after the field that shows it.
+    // prefabs and the overlay's world border label; the world HUD ("UI Root/WorldView": action
+    // buttons, info box, jump box, march, warning and bookmark buttons, the name label pools); the
+    // world's views and the numpad under UI Root, each named after the field that shows it.
     public static partial class Scenes
     {
         static partial void BuildWorldMap(GameObject uiRoot)
