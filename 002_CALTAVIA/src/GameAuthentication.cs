@@ -975,8 +975,12 @@ public class GameAuthentication : MonoBehaviour
         // before signing up again.
         PlayerPrefs.DeleteAll();
 
-        // Reuses RetryArgs from the last CreateAccount, so Retry throws if signup has never run in
-        // this session.
+        // Reuses RetryArgs from the last CreateAccount; without one this session signs up with no
+        // token, as after a wipe from the picker.
+        if (RetryArgs == null)
+        {
+            RetryArgs = new object[] { SignupTokenType.NONE, null, false };
+        }
         RetryAction = RetryActionType.Signup;
         RetryCredentials = null;
         ServerDownMessage = null;

@@ -23,7 +23,7 @@ public class GarnetecConnectConfirmComponent : MonoBehaviour
         if (!string.IsNullOrEmpty(okText))
         {
             OkButton.gameObject.SetActive(true);
-            OkButton.gameObject.GetComponentInChildren<UILabel>().text = okText.ToUpper();
+            OkButton.gameObject.GetComponentInChildren<UILabel>(true).text = okText.ToUpper();
         }
         else
         {
@@ -33,7 +33,7 @@ public class GarnetecConnectConfirmComponent : MonoBehaviour
         if (!string.IsNullOrEmpty(cancelText))
         {
             CancelButton.gameObject.SetActive(true);
-            CancelButton.gameObject.GetComponentInChildren<UILabel>().text = cancelText.ToUpper();
+            CancelButton.gameObject.GetComponentInChildren<UILabel>(true).text = cancelText.ToUpper();
         }
         else
         {

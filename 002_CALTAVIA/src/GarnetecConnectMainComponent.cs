@@ -75,7 +75,7 @@ public class GarnetecConnectMainComponent : MonoBehaviour {
                     if(err != null) {
                         switch(err) {
                             case "assigned": {
-                                    UISelectLoginProvider.ShowMessage("ui.garnetec.assigned.title", "ui.garnetec.assigned.body", "ui.button.ok");
+                                    UISelectLoginProvider.ShowMessage(GarnetecLocalization.GetFormattedValue("ui.garnetec.assigned.title"), GarnetecLocalization.GetFormattedValue("ui.garnetec.assigned.body"), GarnetecLocalization.GetFormattedValue("ui.button.ok"));
                                     break;
                                 }
                             case "unconfirmed": {

@@ -48,6 +48,14 @@ public class UICheckbox : MonoBehaviour
 		Sprite = GetComponent<UISprite>();
 	}
 
+	private void Start()
+	{
+		if (!string.IsNullOrEmpty(Key))
+		{
+			IsChecked = ClientPlatform.StorageGet(Key, 1) == 1;
+		}
+	}
+
 	public void SetChecked()
 	{
 		_Checked = true;
@@ -77,6 +85,10 @@ public class UICheckbox : MonoBehaviour
 			NGUITools.PlaySound(SoundClicked, 0.8f);
 		}
 		IsChecked = !IsChecked;
+		if (!string.IsNullOrEmpty(Key))
+		{
+			ClientPlatform.StorageSet(Key, IsChecked ? 1 : 0);
+		}
 		if (this.OnValueChangedByInput != null)
 		{
 			this.OnValueChangedByInput(IsChecked);

@@ -16,6 +16,8 @@ namespace Start
             System.IO.Directory.CreateDirectory(Application.persistentDataPath);
             var server = new GameServer.Server();
             server.Start(args.Length > 0 ? int.Parse(args[0]) : 7000);
+            var accounts = new WebAccountService.Service();
+            accounts.Start(new Uri(ClientPlatform.RuntimeConfig.GarnetecConnect.BaseUrl).Port);
             if (args.Length > 0)
             {
                 PlayerPrefs.SetString("host", "127.0.0.1");
@@ -41,6 +43,7 @@ namespace Start
                 Thread.Sleep(33);
             }
             server.Stop();
+            accounts.Stop();
         }
     }
 }

@@ -34,6 +34,7 @@ namespace Start
                 api.AddComponent<FFClientConnection>();
                 return api;
             });
+            BuildAccountLoading(authentication.gameObject);
         }
 
         // GameMain's root objects; each part of the game adds its own in the partial method of

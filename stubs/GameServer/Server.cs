@@ -1,7 +1,7 @@
 // Stand-in for the game server: listens on 127.0.0.1, reads frames (4-byte big-endian length + UTF-8
-// JSON), answers signup with a token, login with the pushes the client waits for (Login,
-// LoginComplete), ping with Pong, every other request with a plain success, and pushes whatever
-// message it is handed to every connected client. It keeps no game rules.
+// JSON), answers signup with a token (the player id in hex, a colon, a secret), login with the
+// pushes the client waits for (Login, LoginComplete; the FFCONNECT feature on), ping with Pong, every other request with a plain success, and pushes whatever
+// message it is handed to every connected client; it keeps the requests it received (Received). It keeps no game rules.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +21,7 @@ namespace GameServer
         private readonly X509Certificate2 certificate;
         private readonly Dictionary<string, JObject> accounts = new Dictionary<string, JObject>();
         private readonly List<Stream> clients = new List<Stream>();
+        private readonly List<JObject> received = new List<JObject>();
         private TcpListener listener;
 
         public Server(X509Certificate2 certificate = null)
@@ -45,6 +46,15 @@ namespace GameServer
             {
                 clients.ForEach(c => c.Dispose());
                 clients.Clear();
+            }
+        }
+
+        // The requests received so far with this action, oldest first.
+        public JObject[] Received(string action)
+        {
+            lock (received)
+            {
+                return received.FindAll(r => (string)r["action"] == action).ToArray();
             }
         }
 
@@ -107,7 +117,12 @@ namespace GameServer
                 while ((text = ReadFrame(stream)) != null && text != "quit")
                 {
                     Console.WriteLine("<- " + text);
-                    Answer(stream, JObject.Parse(text));
+                    JObject request = JObject.Parse(text);
+                    lock (received)
+                    {
+                        received.Add(request);
+                    }
+                    Answer(stream, request);
                 }
             }
             catch (Exception e)
@@ -131,10 +146,11 @@ namespace GameServer
             string error = null;
             if (action == "signup")
             {
-                string token = "tok-" + Guid.NewGuid().ToString("N");
+                string token;
                 lock (accounts)
                 {
                     int id = accounts.Count + 1;
+                    token = id.ToString("x") + ":" + Guid.NewGuid().ToString("N");
                     accounts[token] = new JObject { { "UserId", id }, { "UserName", (string)parameters["username"] ?? "Player" + id } };
                 }
                 Send(stream, Event("Signup", count, new JObject { { "Token", token } }));
@@ -195,7 +211,7 @@ namespace GameServer
                 { "Boosts", new JArray() },
                 { "Dialogs", new JArray() },
                 { "Story", new JArray() },
-                { "Features", new JArray() },
+                { "Features", new JArray("FFCONNECT") },
                 { "Tags", new JArray() },
                 { "RemoteWorlds", new JArray() },
                 { "Withdraw", new JObject { { "WdAmt", 0 }, { "WdRst", 0 } } }

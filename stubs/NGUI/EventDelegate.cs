@@ -5,10 +5,12 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
+    [Serializable]
     public class Parameter
     {
         public UnityEngine.Object obj;
@@ -34,8 +36,8 @@ public class EventDelegate
     public Parameter[] parameters = new Parameter[0];
 
     private Callback mCallback;
-    private MonoBehaviour mTarget;
-    private string mMethodName;
+    [SerializeField] private MonoBehaviour mTarget;
+    [SerializeField] private string mMethodName;
 
     public EventDelegate() { }
     public EventDelegate(Callback call) { mCallback = call; }

@@ -71,6 +71,12 @@ namespace UnityEngine
         [Obsolete("Use logMessageReceived")]
         public static void RegisterLogCallback(LogCallback handler) { registered = handler; }
 
+        internal static void ClearLogHandlers()
+        {
+            logMessageReceived = null;
+            registered = null;
+        }
+
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
             logMessageReceived?.Invoke(condition, stackTrace, type);

@@ -6,7 +6,7 @@
 //                                    due Destroys, a pending scene load.
 //   EngineLoop.Run(frames[, dt])     several frames; RunUntil(condition[, maxFrames, dt]) steps until true.
 //   EngineLoop.Reset()               destroys every object (DontDestroyOnLoad ones too), drops coroutines,
-//                                    invokes, registered scenes and loaded assets, and sets time and frame count to zero;
+//                                    invokes, registered scenes, loaded assets and log callbacks, and sets time and frame count to zero;
 //                                    the switches below and Application/Screen settings stay as set.
 //   EngineLoop.Prefab(build)         runs build with every GameObject it creates made a prefab asset (no Awake,
 //                                    not found by Find), e.g. for a component's prefab field; Instantiate copies it.
@@ -138,6 +138,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.Clear();
             Resources.ClearCache();
             Input.Clear();
+            Application.ClearLogHandlers();
         }
 
         public static void Build(Action action)

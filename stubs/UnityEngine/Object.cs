@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Object: the base of every engine object, with Unity's null rule
 // (a destroyed object compares equal to null), Destroy at the end of the frame, Instantiate
 // (clones a GameObject with its children and components: every instance field that is not
-// [NonSerialized], readonly or a delegate is copied, arrays and lists into new ones; references into the original
+// [NonSerialized], readonly or a delegate is copied, arrays, lists and [Serializable] objects into new ones; references into the original
 // hierarchy point at the clone's counterparts) and FindObjectOfType over live, active objects.
 using System;
 using System.Collections;
@@ -164,6 +164,12 @@ namespace UnityEngine
             {
                 var copy = (IList)Activator.CreateInstance(value.GetType());
                 foreach (var item in list) copy.Add(Remap(item, map));
+                return copy;
+            }
+            if (value != null && value.GetType().IsClass && value.GetType().IsDefined(typeof(SerializableAttribute), false) && value.GetType().Assembly != typeof(object).Assembly)
+            {
+                var copy = Activator.CreateInstance(value.GetType(), true);
+                CopyFields(value, copy, map, typeof(object));
                 return copy;
             }
             return value;

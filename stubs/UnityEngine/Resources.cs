@@ -14,7 +14,12 @@
 //                     "components": ["UILabel", {"type": "UIButton", "fields": {"isEnabled": true}}],
 //                     "children": [ {"name": "Child", "components": [...], "children": [...]} ]}.
 //                     Components are named by class name (or full name) and get the listed fields;
-//                     Load<SomeComponent> returns that component of the prefab's root.
+//                     Load<SomeComponent> returns that component of the prefab's root. A field
+//                     holding an engine object names it by its path from the prefab's root ("" the
+//                     root, "A/B" a descendant, "A/B#Type" its component of that type), e.g. a
+//                     button's "onClick": [{"mTarget": "Panel#UIView", "mMethodName": "Hide"}];
+//                     private [SerializeField] fields are read too. Fields are set once the whole
+//                     prefab exists.
 // Prefabs are assets: they never run Awake/Start and are not found by Find; Instantiate makes live copies.
 // A loaded asset is kept, so each load of a path returns the same object (as in Unity).
 using System;
@@ -162,7 +167,13 @@ namespace UnityEngine
             {
                 EngineLoop.CreatingAssets++;
                 GameObject prefab;
-                try { prefab = Prefab(json, name); }
+                var fieldsLater = new List<Action<JsonSerializer>>();
+                try
+                {
+                    prefab = Prefab(json, name, fieldsLater);
+                    var reader = JsonSerializer.Create(new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace, ContractResolver = new SerializedFields(), Converters = { new PrefabReference(prefab) } });
+                    fieldsLater.ForEach(set => set(reader));
+                }
                 finally { EngineLoop.CreatingAssets--; }
                 if (typeof(Component).IsAssignableFrom(type)) return prefab.GetComponent(type);
                 return type.IsAssignableFrom(typeof(GameObject)) ? prefab : null;
@@ -175,13 +186,13 @@ namespace UnityEngine
             return so;
         }
 
-        private static GameObject Prefab(JObject json, string defaultName)
+        private static GameObject Prefab(JObject json, string defaultName, List<Action<JsonSerializer>> fieldsLater)
         {
             var go = new GameObject((string)json["name"] ?? defaultName);
             if (json["active"] != null) go.activeSelfValue = (bool)json["active"];
             if (json["tag"] != null) go.tag = (string)json["tag"];
             foreach (var child in json["children"] ?? new JArray())
-                Prefab((JObject)child, "GameObject").transform.SetParentInternal(go.transform, false);
+                Prefab((JObject)child, "GameObject", fieldsLater).transform.SetParentInternal(go.transform, false);
             foreach (var entry in json["components"] ?? new JArray())
             {
                 var typeName = entry.Type == JTokenType.String ? (string)entry : (string)entry["type"];
@@ -190,9 +201,51 @@ namespace UnityEngine
                 var c = type == typeof(Transform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type);
                 var fields = entry.Type == JTokenType.Object ? entry["fields"] as JObject : null;
                 if (c != null && fields != null)
-                    using (var reader = fields.CreateReader()) JsonSerializer.Create(settings).Populate(reader, c);
+                    fieldsLater.Add(serializer => { using (var reader = fields.CreateReader()) serializer.Populate(reader, c); });
             }
             return go;
+        }
+
+        private sealed class SerializedFields : Newtonsoft.Json.Serialization.DefaultContractResolver
+        {
+            protected override List<System.Reflection.MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                var members = base.GetSerializableMembers(objectType);
+                for (var t = objectType; t != null; t = t.BaseType)
+                    members.AddRange(t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly)
+                        .Where(f => f.IsDefined(typeof(SerializeField), true)));
+                return members;
+            }
+
+            protected override Newtonsoft.Json.Serialization.JsonProperty CreateProperty(System.Reflection.MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var property = base.CreateProperty(member, memberSerialization);
+                if (member.IsDefined(typeof(SerializeField), true)) property.Writable = true;
+                return property;
+            }
+        }
+
+        private sealed class PrefabReference : JsonConverter
+        {
+            private readonly GameObject root;
+
+            public PrefabReference(GameObject root) { this.root = root; }
+
+            public override bool CanConvert(Type objectType) { return typeof(Object).IsAssignableFrom(objectType); }
+
+            public override bool CanWrite { get { return false; } }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) { throw new NotSupportedException(); }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                if (reader.TokenType != JsonToken.String) return null;
+                var parts = ((string)reader.Value).Split('#');
+                var target = parts[0].Length == 0 ? root.transform : root.transform.Find(parts[0]);
+                if (target == null) { Debug.LogError("Resources: no object " + parts[0] + " in prefab " + root.name); return null; }
+                var type = parts.Length > 1 ? FindType(parts[1]) : objectType;
+                return type == typeof(GameObject) || type == typeof(Object) ? target.gameObject : (object)target.GetComponent(type);
+            }
         }
 
         internal static Type FindType(string name)
