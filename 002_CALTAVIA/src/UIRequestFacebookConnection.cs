@@ -58,7 +58,7 @@ public class UIRequestFacebookConnection : MonoBehaviour {
                 {
                     FacebookLogin.Instance.Connect();
                 }
-            });
+            }, true);
         }
         else
         {
@@ -83,7 +83,7 @@ public class UIRequestFacebookConnection : MonoBehaviour {
 
                     
                 }
-            });
+            }, true);
         }
     }
 }

@@ -120,16 +120,16 @@ public class UISettingsDeleteConnection : MonoBehaviour
             {
                 if (success)
                 {
-                    UIViewManager.Instance.ShowModal("privacy.title", "privacy.delete_connection_facebook_success");
+                    UIViewManager.Instance.ShowModal("privacy.title", "privacy.delete_connection_facebook_success", true);
                 }
                 else
                 {
-                    UIViewManager.Instance.ShowModal("privacy.title", "privacy.delete_connection_error");
+                    UIViewManager.Instance.ShowModal("privacy.title", "privacy.delete_connection_error", true);
                 }
             };
         }, (error) =>
         {
-            UIViewManager.Instance.ShowModal("privacy.title", "privacy.delete_connection_error");
+            UIViewManager.Instance.ShowModal("privacy.title", "privacy.delete_connection_error", true);
         });
     }
 
@@ -140,11 +140,11 @@ public class UISettingsDeleteConnection : MonoBehaviour
         {
             if (success)
             {
-                UIViewManager.Instance.ShowModal("privacy.title", "privacy.delete_connection_email_success");
+                UIViewManager.Instance.ShowModal("privacy.title", "privacy.delete_connection_email_success", true);
             }
             else
             {
-                UIViewManager.Instance.ShowModal("privacy.title", "privacy.delete_connection_error");
+                UIViewManager.Instance.ShowModal("privacy.title", "privacy.delete_connection_error", true);
             }
         };
     }
@@ -157,11 +157,11 @@ public class UISettingsDeleteConnection : MonoBehaviour
         {
             if (success)
             {
-                UIViewManager.Instance.ShowModal("privacy.title", "privacy.delete_connection_success");
+                UIViewManager.Instance.ShowModal("privacy.title", "privacy.delete_connection_success", true);
             }
             else
             {
-                UIViewManager.Instance.ShowModal("privacy.title", "privacy.delete_connection_error");
+                UIViewManager.Instance.ShowModal("privacy.title", "privacy.delete_connection_error", true);
             }
         };
     }

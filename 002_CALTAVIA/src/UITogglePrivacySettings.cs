@@ -39,7 +39,7 @@ public class UITogglePrivacySettings : UnityEngine.MonoBehaviour
             // itself.
             if (Terms == TermsData.TermsType.Analytics && value == TermsData.State.FALSE)
             {
-                UIViewManager.Instance.ShowModal("privacy.title", "privacy.additional_opt_out_success");
+                UIViewManager.Instance.ShowModal("privacy.title", "privacy.additional_opt_out_success", true);
             }
 
             UpdateState();

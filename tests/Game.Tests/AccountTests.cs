@@ -97,5 +97,250 @@ namespace Game.Tests
                 Assert.Contains("change vito@example.com vito@famiglia.example", web.Mails);
             }
         }
+
+        // The start's sequence up to the first scene, for a start that may not reach GameMain.
+        static void Launch(TestHost host)
+        {
+            Start.Scenes.Register();
+            PointAt(host);
+            SceneManager.LoadScene(0);
+        }
+
+        static void PointAt(TestHost host)
+        {
+            PlayerPrefs.SetString("host", "127.0.0.1");
+            PlayerPrefs.SetInt("port", host.Server.Port);
+        }
+
+        static bool InGame()
+        {
+            return TestHost.Run(() => SceneManager.GetActiveScene().name == "GameMain" && GameApi.Instance != null && GameApi.Instance.ConnectionStatus == GameApi.ConnectionStatusType.LOGIN, 3000);
+        }
+
+        [Fact]
+        public void AStoredTokenTheServerDoesNotKnowOffersWipeOrSupportAndTheWipeSignsUpAgain()
+        {
+            using (var host = new TestHost())
+            {
+                PlayerPrefs.SetString(CredentialStorage_Garnetec.CredentialKey, "7:unknown");
+                Launch(host);
+                Assert.True(Shows("Invalid account"));
+                Assert.Empty(host.Server.Received("signup"));
+
+                UICamera.Tap(Start.Player.Find("ButtonConfirm"));
+                // The wipe clears every preference, the server setting too; the test's server is
+                // not the one of the server list.
+                PointAt(host);
+                Assert.True(InGame());
+                Assert.Single(host.Server.Received("signup"));
+                Assert.StartsWith("1:", Token);
+            }
+        }
+
+        [Fact]
+        public void LoggingOutShowsTheLoginPickerAndTheWebAccountLogsInAgain()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Tap("MainMenuButtonSettings");
+                Tap("SettingsAccount");
+                Tap("LoginButton");
+                Assert.True(Shows("Log in with your e-mail address and password."));
+                Type("EmailInput", "carlo@example.com");
+                Type("PasswordInput", "secret1");
+                Tap("LoginButton");
+                Assert.True(Shows("Wrong e-mail address or password."));
+                Tap("CancelButton");
+                Tap("SignupButton");
+                Type("EmailInput", "carlo@example.com");
+                Type("PasswordInput", "secret1");
+                Type("PasswordInput2", "secret1");
+                Tap("SignupButton");
+                Request(host, "garnetecConnect");
+                Push(host, "GarnetecConnect", "{\"Token\":\"" + Token + "\",\"GarnetecId\":\"g2\"}");
+                Tap("OkButton");
+
+                Tap("LogoutButton");
+                Assert.True(Shows("Choose your game"));
+                Assert.Equal(1, PlayerPrefs.GetInt("logout"));
+                Tap("PickGarnetec");
+                Assert.True(Shows("Log in with your e-mail address and password."));
+                Type("EmailInput", "carlo@example.com");
+                Type("PasswordInput", "secret1");
+                Tap("LoginButton");
+                Assert.True(InGame());
+                JObject signup = Request(host, "signup", 2);
+                Assert.Equal("GARNETEC", (string)signup["tokenType"]);
+                Assert.True((bool)signup["noCreate"]);
+                Assert.Equal(0, PlayerPrefs.GetInt("logout"));
+            }
+        }
+
+        [Fact]
+        public void AUrlCommandLogsInOnceWithTheGivenToken()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                string token = Token;
+                TestHost.Reset();
+                PlayerPrefs.DeleteKey(CredentialStorage_Garnetec.CredentialKey);
+                Application.absoluteURL = "game://tokenOnce/" + Uri.EscapeDataString(token);
+                try
+                {
+                    Launch(host);
+                    Assert.True(InGame());
+                }
+                finally
+                {
+                    Application.absoluteURL = string.Empty;
+                }
+                Assert.Single(host.Server.Received("signup"));
+                Assert.Equal(1L, GameApi.Instance.PlayerId);
+                Assert.Equal(1, PlayerPrefs.GetInt("adminLogin"));
+                Assert.Equal(string.Empty, Token);
+            }
+        }
+
+        [Fact]
+        public void ASupportTicketIsPostedToTheWebService()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                long status = 0;
+                FFContactSupport.Instance.ContactSupport(new System.Collections.Generic.Dictionary<string, object> { { "player", GameApi.Instance.PlayerId } }, (code, message) => status = code);
+                Assert.True(TestHost.Run(() => status != 0));
+                Assert.Equal(200, status);
+                Assert.Equal("{\"player\":1}", web.Tickets.Single());
+            }
+        }
+
+        [Fact]
+        public void TheFacebookLinkIsDeclinedByTheStandInAndAPushedLinkRecoversTheGameThroughFacebook()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                string token = Token;
+                Tap("MainMenuButtonSettings");
+                Assert.True(Shows("Connect with Facebook"));
+                Tap("SettingsFacebook");
+                Assert.True(Shows("Connect your game to Facebook to keep your progress safe?"));
+                Tap("ButtonConfirm");
+                TestHost.Run(() => false, 30);
+                Assert.Empty(host.Server.Received("facebookConnect"));
+
+                Push(host, "FacebookConnect", "{\"Token\":\"" + token + "\",\"FacebookId\":\"fb1\"}");
+                Assert.True(Shows("This Facebook account holds another game."));
+                Assert.True(Shows("Disconnect Facebook"));
+                Assert.True(Shows("Remove Facebook"));
+                Assert.Equal("Facebook", PlayerPrefs.GetString(GameAuthentication.STORAGE_SELECTED_PROVIDER));
+                Tap("ButtonOkay");
+                Assert.True(TestHost.Run(() => host.Server.Received("login").Length == 2, 3000));
+                Assert.True(InGame());
+                Assert.Equal(token, (string)host.Server.Received("login")[1]["Params"]["token"]);
+                Assert.Equal(CredentialStorage_Facebook.DEFAULT_NAME, GameAuthentication.UsedStorageName);
+
+                Tap("MainMenuButtonSettings");
+                Tap("SettingsFacebook");
+                Assert.True(Shows("Disconnect your game from Facebook on this device?"));
+                Tap("ButtonConfirm");
+                Assert.True(Shows("The game will now restart."));
+                Assert.Null(CredentialStorage_Facebook.FacebookCredentials);
+                Assert.Null(ClientPlatform.StorageGetString(GameAuthentication.STORAGE_SELECTED_PROVIDER));
+            }
+        }
+
+        [Fact]
+        public void TheWebAccountLinkIsRemovedAndTheAccountDeletionRequested()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Tap("MainMenuButtonSettings");
+                Assert.DoesNotContain("Remove e-mail account", Start.Player.Screen());
+                Push(host, "GarnetecConnect", "{\"Token\":\"" + Token + "\",\"GarnetecId\":\"g3\"}");
+                Tap("OkButton");
+                Tap("DeleteGarnetec");
+                Assert.True(Shows("Remove the e-mail account connection?"));
+                Tap("ButtonConfirm");
+                Request(host, "garnetecDisconnect");
+                Assert.True(Shows("The e-mail account connection was removed."));
+                Tap("ButtonOkay");
+
+                Tap("DeleteAccount");
+                Assert.True(Shows("Request the deletion of your account?"));
+                Tap("ButtonConfirm");
+                Request(host, "requestAccountDelete");
+                Assert.True(Shows("Your request was received."));
+            }
+        }
+
+        [Fact]
+        public void AnAllDigitNameAsksForANameWithTheLicensePlateAndTheRenameClosesIt()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "PlayerNameUpdated", "{\"OldValue\":\"Player1\",\"NewValue\":\"48213\"}");
+                Assert.True(Shows("Choose your name"));
+                Assert.True(Shows("< District of 48213 >"));
+                Tap("RenameButton");
+                Assert.Empty(host.Server.Received("renamePlayer"));
+
+                Type("NameInput", "Vito");
+                Assert.True(Shows("LabelMid: Vito"));
+                Tap("RenameButton");
+                JObject rename = Request(host, "renamePlayer");
+                Assert.Equal("Vito", (string)rename["name"]);
+                Assert.Null(rename["useCredits"]);
+                Assert.True(Shows("Your name was changed."));
+                Push(host, "PlayerNameUpdated", "{\"OldValue\":\"48213\",\"NewValue\":\"Vito\"}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.PlayerName == "Vito"));
+                Assert.DoesNotContain("Choose your name", Start.Player.Screen());
+            }
+        }
+
+        [Fact]
+        public void SettingsKeepTheChoicesAndSendTheTermsAndTheTutorialSwitch()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Tap("MainMenuButtonSettings");
+                Assert.True(Shows("Language: English"));
+                Assert.True(Shows("Version: version 1.0/"));
+                Tap("LanguageEnglish");
+                Assert.Equal("English", I2.Loc.LocalizationManager.CurrentLanguage);
+
+                Tap("Checkbox");
+                Assert.False((bool)Request(host, "acceptTerms")["Analytics"]);
+                Push(host, "TermsUpdated", "{\"Key\":\"Analytics\",\"NewValue\":false}");
+                Assert.True(Shows("Analytics are turned off."));
+                Assert.False(ClientPlatform.AnalyticsEnabled());
+                Tap("ButtonOkay");
+
+                Tap("PushCheckbox");
+                Tap("GoldCheckbox");
+                Assert.Equal(0, PlayerPrefs.GetInt(ClientPlatform.KeyPushEnabled));
+                Assert.Equal(0, PlayerPrefs.GetInt("purchase_gold_confirmation"));
+                Assert.Equal(1, PlayerPrefs.GetInt(ClientPlatform.KeyPushOperations, 1));
+
+                Tap("TutorialOff");
+                JObject tutorial = Request(host, "acknowledgeDialog");
+                Assert.Equal("__no_tut", (string)tutorial["key"]);
+                Assert.Null(tutorial["delete"]);
+                Tap("TutorialOn");
+                Assert.True((bool)Request(host, "acknowledgeDialog", 2)["delete"]);
+
+                Tap("SettingsRate");
+                Tap("RateStar5");
+                Tap("RateFinish");
+                Assert.Equal(1, PlayerPrefs.GetInt("rate_app"));
+                Assert.False(UIViewManager.Instance.ModalRateApp.IsActive);
+            }
+        }
     }
 }
