@@ -179,6 +179,14 @@ public class GameMetaData
         AllUnits = new List<UnitDefinition>(Resources.LoadAll<UnitDefinition>("Meta/Units"));
         Logger.Log("Prefetched " + AllUnits.Count + " units.");
 
+        AllItems = Resources.Load<ItemDefinitions>("Meta/Items/allItems").Items;
+        ItemTable = new Dictionary<string, ItemDefinition>();
+        foreach (ItemDefinition item in AllItems)
+        {
+            ItemTable.Add(item.Key, item);
+        }
+        Logger.Log("Prefetched " + AllItems.Count + " items.");
+
         // load research
         AllResearchEntries = new List<ResearchDefinition>(Resources.LoadAll<ResearchDefinition>("Meta/Research"));
         Logger.Log("Prefetched " + AllResearchEntries.Count + " research entries.");

@@ -125,8 +125,7 @@ namespace Start
             Label(Button(page, "SettingsRate", new EventDelegate(rate.GetComponent<UIView>(), "Show")).gameObject, "Label", "ui.rate_app.title");
 
             var log = Child(page, "DebugLog");
-            log.AddComponent<UITextList>();
-            log.AddComponent<LogToLabel>();
+            log.AddComponent<LogToLabel>().TextList = log.AddComponent<UITextList>();
             log.AddComponent<LogToScreen>();
         }
 

@@ -342,5 +342,154 @@ namespace Game.Tests
                 Assert.False(UIViewManager.Instance.ModalRateApp.IsActive);
             }
         }
+
+        [Fact]
+        public void InADebugBuildAnExceptionShowsTheCrashModalAndTheErrorReportEndsTheSession()
+        {
+            using (var host = new TestHost())
+            {
+                Debug.isDebugBuild = true;
+                try
+                {
+                    host.StartGame();
+                    Tap("MainMenuButtonSettings");
+                    var reports = new GameObject("FFErrorHandler").AddComponent<FFErrorHandler>();
+                    TestHost.Run(() => false, 2);
+                    Debug.Log("logged line");
+                    Assert.Contains(Start.Player.Find("DebugLog").GetComponent<UITextList>().paragraphs, line => line.EndsWith("logged line[-]"));
+
+                    UnityEngine.Object.FindObjectOfType<ExceptionCatcher>().Invoke("TestCrash", 0f);
+                    Assert.True(Shows("APPLICATION CRASHED!"));
+                    Assert.True(UIViewManager.Instance.BusyModal.IsActive);
+                    Assert.NotNull(reports);
+                }
+                finally
+                {
+                    Debug.isDebugBuild = false;
+                }
+            }
+        }
+
+        [Fact]
+        public void WithAnalyticsDeclinedTheErrorHandlerRemovesItself()
+        {
+            using (var host = new TestHost())
+            {
+                PlayerPrefs.SetInt("term_Analytics", 0);
+                host.StartGame();
+                new GameObject("FFErrorHandler").AddComponent<FFErrorHandler>();
+                TestHost.Run(() => false, 2);
+                Assert.Null(UnityEngine.Object.FindObjectOfType<FFErrorHandler>());
+            }
+        }
+
+        // A 1x1 PNG.
+        static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg==");
+
+        [Fact]
+        public void BundlesAndTexturesComeFromTheSetFolderAndTexturesAreCachedAfterwards()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                string folder = System.IO.Path.Combine(Application.persistentDataPath, "cdn");
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, Application.version, "Android"));
+                System.IO.File.WriteAllBytes(System.IO.Path.Combine(folder, Application.version, "Android", "media"), new byte[] { 1 });
+                System.IO.File.WriteAllBytes(System.IO.Path.Combine(folder, "sale.png"), Png);
+                string url = new Uri(folder).AbsoluteUri;
+
+                var bundles = FFAssetBundleManager.Instance;
+                bundles.BaseUrl = url;
+                bundles.MainBundles = new[] { new DownloadBundleEntry { Id = "media", FileName = "media", DisplayName = "Media", Version = 1 } };
+                bundles.InitializeBundles();
+                Assert.True(TestHost.Run(() => bundles.State == FFAssetBundleManager.DownloadState.Finished));
+                Assert.NotNull(FFAssetBundleManager.GetBundle("media"));
+
+                DownloadManager.Instance.BaseUrl = url + "/";
+                Texture2D texture = null;
+                DownloadJob job = DownloadManager.Instance.DownloadTexture("sale.png", t => texture = t);
+                Assert.True(TestHost.Run(() => job.Done));
+                Assert.Equal(1, texture.width);
+                Assert.False(job.FromCache);
+                System.IO.File.Delete(System.IO.Path.Combine(folder, "sale.png"));
+                Assert.True(DownloadManager.Instance.DownloadTexture("sale.png", t => texture = t).FromCache);
+                DownloadJob missing = DownloadManager.Instance.DownloadTexture("sale.png", t => texture = t, true);
+                Assert.True(TestHost.Run(() => missing.Done));
+                Assert.True(missing.Error);
+                Assert.Null(texture);
+
+                TextAsset servers = null;
+                FFResourcesManager.LoadByName<TextAsset>("servers", asset => servers = asset);
+                Assert.True(TestHost.Run(() => servers != null));
+            }
+        }
+
+        [Fact]
+        public void TheDebugClientRunsItsPanelsOverTlsAndTheDevelopersTestsRun()
+        {
+            using (var host = new TestHost())
+            {
+                var certificate = System.Security.Cryptography.X509Certificates.X509Certificate2.CreateFromPemFile(System.IO.Path.Combine(Resources.Root, "..", "..", "stubs", "GameServer", "server.pem"));
+                var secure = new GameServer.Server(certificate);
+                secure.Start(5000);
+                try
+                {
+                    var failures = new System.Collections.Generic.List<string>();
+                    Application.logMessageReceived += (condition, stack, type) =>
+                    {
+                        if (type == LogType.Exception || condition.StartsWith("Exception:")) failures.Add(condition);
+                    };
+                    GameApi api = null;
+                    ConnectionTestUI client = null;
+                    EngineLoop.Build(() =>
+                    {
+                        var go = new GameObject("GameApi");
+                        api = go.AddComponent<GameApi>();
+                        go.AddComponent<FFClientConnection>().SetHost("127.0.0.1", secure.Port);
+                        client = go.AddComponent<ConnectionTestUI>();
+                        client.Api = api;
+                        new GameObject("SecureTcpConnectionTest").AddComponent<SecureTcpConnectionTest>();
+                    });
+                    Assert.True(TestHost.Run(() => api.Client != null && api.Client.Connected));
+                    api.Signup("Debugger");
+                    Assert.True(TestHost.Run(() => !string.IsNullOrEmpty(client.Token)));
+                    api.Login(client.Token);
+                    Assert.True(TestHost.Run(() => secure.Received("subscribeAreas").Length == 1));
+                    Assert.Empty(failures);
+
+                    EngineLoop.RethrowExceptions = true;
+                    foreach (ConnectionTestUI.ModeType mode in Enum.GetValues(typeof(ConnectionTestUI.ModeType)))
+                    {
+                        client.Mode = mode;
+                        EngineLoop.Step();
+                    }
+                }
+                finally
+                {
+                    EngineLoop.RethrowExceptions = false;
+                    secure.Stop();
+                }
+            }
+        }
+
+        [Fact]
+        public void TheOverlayAndWorldColliderTestsRunInTheGame()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                var overlay = new GameObject("OverlayTest").AddComponent<OverlayTest>();
+                overlay.TestSingle();
+                Assert.True(Shows("ROFL"));
+
+                var grid = new GameObject("FFWorldColliderTest");
+                grid.SetActive(false);
+                var colliders = grid.AddComponent<FFWorldColliderTest>();
+                colliders.Sprites = new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) };
+                grid.SetActive(true);
+                TestHost.Run(() => false, 2);
+                Assert.Equal(100, colliders.SceneRoot.transform.childCount);
+            }
+        }
     }
 }
