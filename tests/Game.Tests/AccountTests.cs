@@ -178,7 +178,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AUrlCommandLogsInOnceWithTheGivenToken()
+        public void UrlCommandsLogInOnceWithAGivenTokenOrResetTheLoginToThePicker()
         {
             using (var host = new TestHost())
             {
@@ -200,6 +200,54 @@ namespace Game.Tests
                 Assert.Equal(1L, GameApi.Instance.PlayerId);
                 Assert.Equal(1, PlayerPrefs.GetInt("adminLogin"));
                 Assert.Equal(string.Empty, Token);
+
+                TestHost.Reset();
+                Application.absoluteURL = "game://reset/login";
+                try
+                {
+                    Launch(host);
+                    Assert.True(Shows("Choose your game"));
+                }
+                finally
+                {
+                    Application.absoluteURL = string.Empty;
+                }
+                Tap("CreateButton");
+                Assert.True(Shows("Start a new game?"));
+                Tap("ButtonConfirm");
+                Assert.True(InGame());
+                Assert.Equal(2, host.Server.Received("signup").Length);
+                Assert.Equal(2L, GameApi.Instance.PlayerId);
+            }
+        }
+
+        [Fact]
+        public void SupportKeepsTheBrokenLoginAndOnlyAFullHoldOnTheLogoWipesIt()
+        {
+            using (var host = new TestHost())
+            {
+                PlayerPrefs.SetString(CredentialStorage_Garnetec.CredentialKey, "7:unknown");
+                Launch(host);
+                Assert.True(Shows("Invalid account"));
+                Tap("ButtonCancel");
+                Assert.Equal("Invalid account", Start.Player.Find("Message").GetComponent<UILabel>().text);
+                Assert.NotNull(Start.Player.Find("SupportButton"));
+
+                GameObject logo = Start.Player.Find("Logo");
+                logo.SendMessage("OnPress", true);
+                TestHost.Run(() => false, 60);
+                logo.SendMessage("OnClick");
+                TestHost.Run(() => false, 120);
+                Assert.Empty(host.Server.Received("signup"));
+
+                logo.SendMessage("OnPress", true);
+                // The wipe clears the server setting too; the test points it at its server again.
+                Assert.True(TestHost.Run(() =>
+                {
+                    if (!PlayerPrefs.HasKey("host")) PointAt(host);
+                    return host.Server.Received("signup").Length == 1;
+                }, 500));
+                Assert.True(InGame());
             }
         }
 
@@ -489,6 +537,122 @@ namespace Game.Tests
                 grid.SetActive(true);
                 TestHost.Run(() => false, 2);
                 Assert.Equal(100, colliders.SceneRoot.transform.childCount);
+            }
+        }
+
+        static void OpenAccount(TestHost host)
+        {
+            host.StartGame();
+            Tap("MainMenuButtonSettings");
+            Tap("SettingsAccount");
+        }
+
+        static void SignUp(string email, string password, string repeated)
+        {
+            Type("EmailInput", email);
+            Type("PasswordInput", password);
+            Type("PasswordInput2", repeated);
+            Tap("SignupButton");
+        }
+
+        static string Error()
+        {
+            return Start.Player.Find("ErrorLabel").GetComponent<UILabel>().text;
+        }
+
+        [Fact]
+        public void WebAccountFormsCheckTheirFieldsAndShowTheServicesErrors()
+        {
+            using (var host = new TestHost())
+            {
+                OpenAccount(host);
+                Tap("SignupButton");
+                SignUp("nope", "123", "123");
+                Assert.Equal("Please enter a valid e-mail address. Please enter a valid password.", Error());
+                SignUp("vito@example.com", "secret1", "secret2");
+                Assert.Equal("The passwords do not match.", Error());
+                Assert.Empty(web.Mails);
+                SignUp("vito@example.com", "secret1", "secret1");
+                Request(host, "garnetecConnect");
+                Tap("SignupButton");
+                SignUp("vito@example.com", "secret1", "secret1");
+                Assert.True(TestHost.Run(() => Error() == "This e-mail address is already in use."));
+                Tap("CancelButton");
+
+                Tap("LoginButton");
+                Type("EmailInput", "carlo@example.com");
+                Tap("ForgotButton");
+                Assert.True(TestHost.Run(() => Error() == "There is no account with this e-mail address."));
+                Type("EmailInput", "vito@example.com");
+                Tap("ForgotButton");
+                Assert.True(Shows("We have sent you an e-mail to reset your password."));
+                Assert.Contains("reset vito@example.com", web.Mails);
+                Tap("OkButton");
+
+                web.Stop();
+                Type("PasswordInput", "secret1");
+                Tap("LoginButton");
+                Assert.True(TestHost.Run(() => Error() == "Something went wrong. Please try again."));
+            }
+        }
+
+        [Fact]
+        public void AnUnconfirmedEmailIsResentAndALinkToAnotherGameIsRefused()
+        {
+            using (var host = new TestHost())
+            {
+                OpenAccount(host);
+                host.Server.PushOnRequest("garnetecConnect", "{\"Type\":\"API\",\"Key\":\"unconfirmed\"}");
+                Tap("SignupButton");
+                SignUp("vito@example.com", "secret1", "secret1");
+                Assert.True(Shows("We have sent you an e-mail. Please open the link in it to confirm your address."));
+                Tap("ResendButton");
+                Assert.True(Shows("E-MAIL SENT"));
+                Assert.Equal(2, web.Mails.Count(mail => mail == "confirm vito@example.com"));
+                Tap("OkButton");
+
+                host.Server.PushOnRequest("garnetecConnect", "{\"Type\":\"API\",\"Key\":\"assigned\"}");
+                Tap("OkButton");
+                Request(host, "garnetecConnect", 2);
+                Assert.True(Shows("This e-mail account is already connected to another game."));
+                Assert.False(GameApi.Instance.IsGarnetecConnected);
+            }
+        }
+
+        [Fact]
+        public void ATakenNameShowsTheServersError()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Tap("MainMenuButtonSettings");
+                Tap("SettingsRename");
+                host.Server.PushOnRequest("renamePlayer", "{\"Type\":\"API\",\"Key\":\"name_taken\",\"error\":\"name_taken\"}");
+                Type("NameInput", "Vito");
+                Tap("RenameButton");
+                Assert.True(TestHost.Run(() => Error() == "This name is already taken."));
+                Assert.True(UIViewManager.Instance.ModalRenamePlayer.IsActive);
+            }
+        }
+
+        [Fact]
+        public void ALowRatingOnlyThanksAndALaterAnswerAsksAgainAfterTheSetDays()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Tap("MainMenuButtonSettings");
+                Tap("SettingsRate");
+                Tap("RateStar2");
+                Tap("RateFinish");
+                Assert.True(Shows("Thank you for your rating!"));
+                Assert.Equal(1, PlayerPrefs.GetInt("rate_app"));
+
+                Tap("SettingsRate");
+                long now = GameApi.Instance.GetServerTime();
+                Tap("RateSkip");
+                long retry = ClientPlatform.StorageGetLong("rate_app_retry");
+                Assert.InRange(retry - now, 3 * 86400000L, 3 * 86400000L + 60000L);
             }
         }
     }
