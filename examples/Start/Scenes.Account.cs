@@ -6,8 +6,8 @@ namespace Start
     // Account: in the loading scene the credential storages (Facebook, Facebook page, then the
     // Garnetec one the code takes as the last), the web account service's handler, the support
     // client, a "UI Root" for the login picker (Resources/UiPrefabs/ModalSelectLoginProvider), the
-    // wipe-or-support dialog ("ConfirmDialog"), the error display with retry and support, and the
-    // hold-to-reset logo. In GameMain the Facebook login, the crash modal of debug builds, assets
+    // wipe-or-support dialog ("ConfirmDialog"), the error display with retry and support, the
+    // credential storages' list and the hold-to-reset logo. In GameMain the Facebook login, the crash modal of debug builds, assets
     // and pools (FFErrorHandler is left out: with it any exception ends the session), the
     // settings screen opened from the bottom menu ("MainMenuButtonSettings"), the rename views
     // (UIViewManager.ModalRenamePlayer, UIDialogManager.RenamePlayer) and the rate-the-app modal.
@@ -50,6 +50,24 @@ namespace Start
             Label(error.RetryButton, "Label", "ui.button.retry");
             error.SupportButton = Button(error.Display, "SupportButton", new EventDelegate(authentication, "ContactSupport")).gameObject;
             Label(error.SupportButton, "Label", "ui.auth.invalid_btn_support");
+
+            var providers = Child(uiRoot, "ProviderList");
+            providers.SetActive(false);
+            providers.AddComponent<UIPanel>();
+            var list = providers.AddComponent<UIProviderListView>();
+            providers.AddComponent<UITweenGroup>().Tweens = new UITweener[] { Fade(providers) };
+            list.TableRoot = Child(providers, "TableRoot").AddComponent<UITable>();
+            list.ConnectedLabel = Label(providers, "ConnectedLabel");
+            list.EntryPrefab = EngineLoop.Prefab(() =>
+            {
+                var go = new GameObject("CredentialStorageEntry");
+                var entry = go.AddComponent<UICredentialStorage>();
+                entry.NameLabel = Label(go, "NameLabel");
+                entry.StateLabel = Label(go, "StateLabel");
+                entry.UseButton = Button(go, "UseButton", new EventDelegate(entry, "UseStorage")).gameObject;
+                entry.WipeButton = Button(go, "WipeButton", new EventDelegate(entry, "WipeStorage")).gameObject;
+                return go;
+            });
 
             var logo = Child(uiRoot, "Logo");
             logo.AddComponent<BoxCollider>();

@@ -222,7 +222,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SupportKeepsTheBrokenLoginAndOnlyAFullHoldOnTheLogoWipesIt()
+        public void SupportTheStorageListAndOnlyAFullHoldOnTheLogoHandleABrokenLogin()
         {
             using (var host = new TestHost())
             {
@@ -232,6 +232,20 @@ namespace Game.Tests
                 Tap("ButtonCancel");
                 Assert.Equal("Invalid account", Start.Player.Find("Message").GetComponent<UILabel>().text);
                 Assert.NotNull(Start.Player.Find("SupportButton"));
+
+                var providers = UnityEngine.Object.FindObjectOfType<GameAuthentication>().CredentialProvider;
+                var list = GameObject.Find("UI Root").transform.Find("ProviderList").GetComponent<UIProviderListView>();
+                list.Show();
+                list.PopulateWithProviders(providers);
+                Assert.True(Shows("NameLabel: CredentialStorage_Garnetec\n  StateLabel: HAS_CREDENTIALS"));
+                Assert.True(Shows("NameLabel: CredentialStorage_Facebook\n  StateLabel: FAILED"));
+                Tap("UseButton");
+                Assert.Same(providers.Last(), list.UsedStorage);
+                Assert.Equal("7:unknown", list.SelectedCredentials);
+                Tap("WipeButton");
+                Assert.Equal(CredentialStorageStates.NO_CREDENTIALS, providers.Last().State);
+                Assert.Equal(string.Empty, Token);
+                list.Hide();
 
                 GameObject logo = Start.Player.Find("Logo");
                 logo.SendMessage("OnPress", true);
