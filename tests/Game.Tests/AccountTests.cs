@@ -361,7 +361,7 @@ namespace Game.Tests
                 Assert.True(Shows("Your name was changed."));
                 Push(host, "PlayerNameUpdated", "{\"OldValue\":\"48213\",\"NewValue\":\"Vito\"}");
                 Assert.True(TestHost.Run(() => GameApi.Instance.PlayerName == "Vito"));
-                Assert.DoesNotContain("Choose your name", Start.Player.Screen());
+                Assert.True(TestHost.Run(() => !Start.Player.Screen().Contains("Choose your name")));
             }
         }
 
