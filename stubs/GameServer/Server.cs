@@ -1,8 +1,9 @@
 // Stand-in for the game server: listens on 127.0.0.1, reads frames (4-byte big-endian length + UTF-8
-// JSON), answers signup with a token, login with the pushes the client waits for (Login,
-// LoginComplete), ping with Pong, every other request with a plain success, and pushes whatever
-// message it is handed to every connected client, or to the client of the next request of an
-// action before the reply to it; it keeps the requests it received (Received). It keeps no game rules.
+// JSON), answers signup with a token (the player id in hex, a colon, a secret), login with the
+// pushes the client waits for (Login, LoginComplete; the FFCONNECT feature on), ping with Pong,
+// every other request with a plain success, and pushes whatever message it is handed to every
+// connected client, or to the client of the next request of an action before the reply to it; it
+// keeps the requests it received (Received). It keeps no game rules.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -175,10 +176,11 @@ namespace GameServer
             string error = null;
             if (action == "signup")
             {
-                string token = "tok-" + Guid.NewGuid().ToString("N");
+                string token;
                 lock (accounts)
                 {
                     int id = accounts.Count + 1;
+                    token = id.ToString("x") + ":" + Guid.NewGuid().ToString("N");
                     accounts[token] = new JObject { { "UserId", id }, { "UserName", (string)parameters["username"] ?? "Player" + id } };
                 }
                 Send(stream, Event("Signup", count, new JObject { { "Token", token } }));
@@ -249,7 +251,7 @@ namespace GameServer
                 { "Boosts", new JArray() },
                 { "Dialogs", new JArray() },
                 { "Story", new JArray() },
-                { "Features", new JArray() },
+                { "Features", new JArray("FFCONNECT") },
                 { "Tags", new JArray() },
                 { "RemoteWorlds", new JArray() },
                 { "Withdraw", new JObject { { "WdAmt", 0 }, { "WdRst", 0 } } }
