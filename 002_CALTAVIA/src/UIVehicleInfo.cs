@@ -31,6 +31,7 @@ public class UIVehicleInfo : MonoBehaviour
         BuildingInstance vehicle = GameApi.Instance.GetBuildingAtSlotId(ClickableBaseBuilding.SelectedBuilding.Slot.Id);
 
         CurrentVehicleId = vehicle.Id;
+        GetComponent<UIRenameBuilding>().Initialize(vehicle);
         Logger.Log("Current Vehicle: " + CurrentVehicleId);
 
         TotalCapacity.text = NumberFormatter.Number(GameApi.Instance.GetEffectiveTroopsUnitCapacity(CurrentVehicleId, GameApi.Instance.ActiveLegendsStringList));

@@ -124,8 +124,7 @@ namespace Start
                 var worldBoosts = Page<UIWorldBoosts>(views, "WorldBoosts", false).gameObject;
                 CloseButton(worldBoosts);
                 var effects = Child(menu, "ServerEffects");
-                effects.AddComponent<UIWidget>();
-                effects.AddComponent<UIServerEffects>();
+                effects.AddComponent<UIServerEffects>().Widget = effects.AddComponent<UIWidget>();
                 Button(effects, null, new EventDelegate(effects.AddComponent<UIJumpToView>(), "JumpTo"));
                 effects.GetComponent<UIJumpToView>().TargetView = worldBoosts.GetComponent<UIView>();
             }

@@ -129,6 +129,26 @@ namespace Game.Tests
                 Push(host, "BoostRemoved", new { Id = 7 });
                 var slot = GameObject.Find("BoostSlot0").GetComponent<UIBoostSlot>();
                 Assert.True(TestHost.Run(() => slot.SlotLabel.text == "Free"));
+                Tap("HireButton");
+                Assert.True(TestHost.Run(() => UIViewManager.Instance.LegendsStore.GetComponentsInChildren<UIInventoryItem>().Length == 3));
+            }
+        }
+
+        [Fact]
+        public void AServerEffectLightsTheIndicatorWhichListsItsBoosts()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                var effects = GameObject.Find("ServerEffects").GetComponent<UIWidget>();
+                Assert.True(TestHost.Run(() => !effects.enabled));
+                long now = GameApi.Instance.GetServerTime();
+                Push(host, "ServerEffectsSchedule", new[] { new { _id = "weekend", TitleI18n = new { en = "Weekend" }, Effects = new { movementSpeedBonus = 20 }, Start = now - 1000, End = now + 3600000 } });
+                Assert.True(TestHost.Run(() => effects.enabled));
+                Tap("ServerEffects");
+                var boosts = UnityEngine.Object.FindObjectOfType<UIWorldBoosts>();
+                Assert.Contains("Weekend", boosts.LabelBoosts.text);
+                Assert.Contains("Movement speed", boosts.LabelBoosts.text);
             }
         }
 
