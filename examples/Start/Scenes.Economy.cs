@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace Start
@@ -81,7 +82,7 @@ namespace Start
                 BuildBoosts(menu, views, itemCell, professionalCell);
                 BuildCasino(menu, views);
                 BuildGiftAndVip(menu, views);
-                BuildWorkshop(menu, views);
+                BuildWorkshop(uiRoot, views);
 
                 var productModal = Page<UIProductModal>(views, "ModalPremiumProduct", false).gameObject;
                 Button(productModal, "BuyButton", new EventDelegate(productModal.GetComponent<UIProductModal>(), "BuyProduct"));
@@ -198,9 +199,9 @@ namespace Start
                 Child(icon, "VipLevel").AddComponent<UILabel>().gameObject.AddComponent<UIVipLevelLabel>();
             }
 
-            static void BuildWorkshop(GameObject menu, GameObject views)
+            static void BuildWorkshop(GameObject uiRoot, GameObject views)
             {
-                MenuButton(menu, "MainMenuButtonWorkshop", () => UIViewManager.Instance.ShowWorkshopView());
+                BuildGarage(uiRoot);
                 var row = EngineLoop.Prefab(EquipmentRow);
 
                 var workshop = Page<UIWorkshopView>(views, "WorkshopView", true);
@@ -270,6 +271,42 @@ namespace Start
                 boost.BoostButton = Button(boost.gameObject, "ConfirmBoostButton", new EventDelegate(boost, "OnConfirmButton")).gameObject;
                 boost.CreditsButton = Button(boost.gameObject, "CreditsBoostButton", new EventDelegate(boost, "OnCreditsButton")).gameObject;
                 CloseButton(boost.gameObject);
+            }
+
+            // The base's garage (vehicle slots 53 to 58, which GameApi.GetAllVehicles reads), the
+            // workshop option of the equipment factory and the equipment option of the vehicles, and
+            // the vehicle's info with its licence plate in the building info.
+            static void BuildGarage(GameObject uiRoot)
+            {
+                var map = GameObject.Find("BaseMap");
+                var vehicles = new[] { "vehicle_speed", "vehicle_troops", "vehicle_resources" }.Select(BuildingPrefab).ToArray();
+                foreach (var vehicle in vehicles) vehicle.GetComponent<ClickableBaseBuilding>().OptionList.Add(ActionOption.Equipment);
+                for (int id = 53; id <= 58; id++)
+                {
+                    var slot = Child(map, "EmptySlot_" + id).AddComponent<BaseBuildingSlot>();
+                    slot.Slot = slot;
+                    slot.Renderer = Renderer(slot.gameObject, "EmptySlot");
+                    slot.Id = id;
+                    slot.Category = BuildingCategory.Vehicles;
+                    slot.BuildingPrefabs = vehicles;
+                    slot.transform.localPosition = new Vector3((id - 53) * 5f - 12.5f, 10f, 0f);
+                }
+                var factory = map.GetComponentInChildren<BaseBuildingSlot>().BuildingPrefabs.First(b => b.name == "equipment_factory");
+                factory.GetComponent<ClickableBaseBuilding>().OptionList.Add(ActionOption.Workshop);
+                var options = uiRoot.GetComponentInChildren<UIActionOptions>(true);
+                options.OptionMapping = options.OptionMapping.Concat(new[]
+                {
+                    Option(ActionOption.Workshop, "ButtonWorkshop", "ShowWorkshop"),
+                    Option(ActionOption.Equipment, "ButtonEquipment", "ShowVehicleEquipment"),
+                }).ToArray();
+
+                var info = Child(uiRoot.transform.Find("BuildingInfo/InfoContent").gameObject, "vehicle_info");
+                info.SetActive(false);
+                info.AddComponent<UIVehicleInfo>();
+                var rename = info.AddComponent<UIRenameBuilding>();
+                rename.PlateGenerator = Child(info, "LicensePlate").AddComponent<UILicensePlateGenerator>();
+                rename.PlateGenerator.NameInput = Child(rename.PlateGenerator.gameObject, "NameInput").AddComponent<UIInput>();
+                Button(info, "RenameButton", new EventDelegate(rename, "DoRename"));
             }
 
             // A row of the equipment grids: four tiles, each opening its item.

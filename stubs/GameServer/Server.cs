@@ -249,7 +249,7 @@ namespace GameServer
                 { "Boosts", new JArray() },
                 { "Dialogs", new JArray() },
                 { "Story", new JArray() },
-                { "Features", new JArray() },
+                { "Features", new JArray("EQUIPMENT") },
                 { "Tags", new JArray() },
                 { "RemoteWorlds", new JArray() },
                 { "Withdraw", new JObject { { "WdAmt", 0 }, { "WdRst", 0 } } }

@@ -237,9 +237,11 @@ namespace Game.Tests
                 host.StartGame();
                 Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "eq_engine_0_1", NewValue = 2, OldValue = 0 });
                 Push(host, "ResourceChange", new { UserId = GameApi.Instance.PlayerId, Resource = "TYPE_EQ", NewValue = 150 });
+                Push(host, "BuildingCreated", new { Id = 3, Type = "equipment_factory", Level = 1, Slot = 15 });
                 Assert.True(TestHost.Run(() => GameApi.Instance.EquipmentPoints == 150));
 
-                Tap("MainMenuButtonWorkshop");
+                Tap("equipment_factory");
+                Tap("ButtonWorkshop(Clone)");
                 Tap("ReceiveButton");
                 Assert.Null(Request(host, "equipmentReceive")["useCredits"]);
 
@@ -271,7 +273,8 @@ namespace Game.Tests
                 Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "eq_engine_0_1", NewValue = 1, OldValue = 0 });
                 Assert.True(TestHost.Run(() => GameApi.Instance.GetInventoryItemCount("eq_engine_0_1") == 1 && GameApi.Instance.GetAllVehicles()[0] != null));
 
-                UIViewManager.Instance.ShowVehicleEquipmentView(9);
+                Tap("vehicle_speed");
+                Tap("ButtonEquipment(Clone)");
                 var view = UIViewManager.Instance.VehicleEquipmentView;
                 Tap("Slot1");
                 Assert.True(TestHost.Run(() => view.TabManager.ActiveTabIndex == 1));
@@ -287,6 +290,31 @@ namespace Game.Tests
                 Tap("Slot1");
                 Tap("RemoveButton");
                 Assert.Equal(1, (int)Request(host, "equipmentRemove")["slotIndex"]);
+            }
+        }
+
+        [Fact]
+        public void AVehicleIsRenamedFromItsInfoWithANameOfFourToFourteenCharacters()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "BuildingCreated", new { Id = 9, Type = "vehicle_resources", Level = 1, Slot = 55, Name = "Truck" });
+                Tap("vehicle_resources");
+                Tap("ButtonInfo(Clone)");
+                var plate = UnityEngine.Object.FindObjectOfType<UILicensePlateGenerator>();
+                Assert.True(TestHost.Run(() => plate != null && plate.NameInput.value == "Truck"));
+                plate.NameInput.value = "Bob";
+                Tap("RenameButton");
+                Assert.True(TestHost.Run(() => Start.Player.Screen().Contains("Names have 4 to 14 characters.")));
+                plate.NameInput.value = "Bob's Truck";
+                Tap("RenameButton");
+                var rename = Request(host, "renameVehicle");
+                Assert.Equal(9, (int)rename["vehicleId"]);
+                Assert.Equal("Bob's Truck", (string)rename["name"]);
+                Push(host, "VehicleRenamed", new { VehicleId = 9, Name = "Bob's Truck" });
+                Assert.True(TestHost.Run(() => GameApi.Instance.Buildings[9].Name == "Bob's Truck"));
+                Assert.Single(host.Server.Requests("renameVehicle"));
             }
         }
 
@@ -407,7 +435,8 @@ namespace Game.Tests
                 Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "eq_engine_0_1", NewValue = 1, OldValue = 0 });
                 Assert.True(TestHost.Run(() => GameApi.Instance.GetInventoryItemCount("eq_engine_0_1") == 1 && GameApi.Instance.GetAllVehicles()[1] != null));
 
-                UIViewManager.Instance.ShowVehicleEquipmentView(9);
+                Tap("vehicle_troops");
+                Tap("ButtonEquipment(Clone)");
                 var view = UIViewManager.Instance.VehicleEquipmentView;
                 Tap("Slot1");
                 Assert.Equal(0, view.TabManager.ActiveTabIndex);
@@ -421,7 +450,9 @@ namespace Game.Tests
                 Tap("BackButton", view.gameObject);
                 Assert.False(view.GetComponent<UIView>().IsActive);
 
-                Tap("MainMenuButtonWorkshop");
+                Push(host, "BuildingCreated", new { Id = 3, Type = "equipment_factory", Level = 1, Slot = 15 });
+                Tap("equipment_factory");
+                Tap("ButtonWorkshop(Clone)");
                 Tap("TabWorkshopCreate");
                 var armor = UIViewManager.Instance.WorkshopView.GetComponentsInChildren<UIEquipmentEntry>().First();
                 Assert.Equal("Lv 1", armor.LevelLabel.text);
@@ -456,8 +487,8 @@ namespace Game.Tests
         static void Tap(string name, GameObject within = null)
         {
             GameObject target = null;
-            EngineLoop.Step();
             TestHost.Run(() => (target = within != null ? within.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(go => go.name == name) : Start.Player.Find(name)) != null, 100);
+            EngineLoop.Step();
             Assert.True(target != null && UICamera.Tap(target), "cannot tap " + name);
         }
     }
