@@ -73,6 +73,7 @@ namespace Start
                     Button(product.gameObject, "BuyButton", new EventDelegate(product, "BuyProduct"));
                     return product.gameObject;
                 });
+                Label(store.gameObject, "SaleTimer").gameObject.AddComponent<UISaleTimerLabel>();
                 CloseButton(store.gameObject);
 
                 var billing = new GameObject("TorriRio");
@@ -85,7 +86,10 @@ namespace Start
                 BuildWorkshop(uiRoot, views);
 
                 var productModal = Page<UIProductModal>(views, "ModalPremiumProduct", false).gameObject;
+                productModal.GetComponent<UIProductModal>().RewardPrefab = EngineLoop.Prefab(() => new GameObject("Reward", typeof(UIEventRewardEntry)));
                 Button(productModal, "BuyButton", new EventDelegate(productModal.GetComponent<UIProductModal>(), "BuyProduct"));
+                foreach (var side in new[] { "LazyLoadedTextureLeft", "LazyLoadedTextureRight" })
+                    Child(productModal, side).AddComponent<UITexture>().gameObject.AddComponent<UITextureAssetBundle>();
                 CloseButton(productModal);
             }
 

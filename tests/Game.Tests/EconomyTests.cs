@@ -81,6 +81,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheFeaturedOfferShowsOnceTheHqReachesLevelThreeWithItsRewards()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                var offer = new { key = "offer_1", credits = 1200, currencies = new { usd = 10 }, display = new { slot = 1, intervalHours = 24 }, displayBonus = 20, IsSpecialOffer = true, LocaKey = "starter", Rewards = new[] { new { Type = "ITEM", Key = "shield_8h", Value = 2 } } };
+                Push(host, "PaymentProducts", new { Products = new object[] { new { key = "gold_500", credits = 500, display = new { slot = 2 } }, offer }, Expires = 0 });
+                Push(host, "BuildingCreated", new { Id = 1, Type = "hq", Level = 2, Slot = 1 });
+                Assert.True(TestHost.Run(() => GameApi.Instance.GetBuildingByKey("hq") != null));
+                Assert.False(UIViewManager.Instance.ModalPremiumProduct.IsActive);
+
+                Push(host, "BuildingUpgraded", new { Id = 1, Type = "hq", Level = 3, Slot = 1 });
+                var modal = UIViewManager.Instance.ModalPremiumProduct.GetComponent<UIProductModal>();
+                Assert.True(TestHost.Run(() => UIViewManager.Instance.ModalPremiumProduct.IsActive));
+                Assert.Equal("1200 Gold", modal.LabelGold.text);
+                Assert.Equal("+ 20 %", modal.LabelPercentage.text);
+                Assert.Equal("10$$PRICETAG$$", modal.LabelPrice.text);
+                Assert.Single(modal.RewardTable.GetComponentsInChildren<UIEventRewardEntry>());
+                Tap("BuyButton", modal.gameObject);
+                Assert.Equal("offer_1", (string)Request(host, "clientEvent", r => (string)r["key"] == "startPurchase")["values"]["productId"]);
+            }
+        }
+
+        [Fact]
         public void ABillingPlugInPurchaseIsConsumedOnceTheServerAcceptsIt()
         {
             using (var host = new TestHost())
@@ -168,7 +192,7 @@ namespace Game.Tests
                 Push(host, "RewardsReceived", new { Type = "casinoItem", Args = new object[] { 3, now + 86400000 }, Rewards = new[] { credits } });
                 Push(host, "CasinoBox", new { Index = 3, NextFreeSpin = now + 86400000, Type = "random", HighStakes = false });
                 var casino = UIViewManager.Instance.CasinoView.GetComponent<UICasinoViewWheel>();
-                Assert.True(TestHost.Run(() => UIViewManager.Instance.CasinoView.transform.parent.Find("SelectBoxModal").gameObject.activeSelf));
+                Assert.True(Spin(() => UIViewManager.Instance.CasinoView.transform.parent.Find("SelectBoxModal").gameObject.activeSelf));
                 Assert.Equal(WheelSlotsPrimary.Credits, casino.WheelController.TargetPrimary);
                 Assert.StartsWith("10 x", casino.RewardDisplay.RewardLabel.text);
 
@@ -414,7 +438,7 @@ namespace Game.Tests
                 Assert.True((bool)Request(host, "casinoPlay")["highStakes"]);
                 Push(host, "CasinoBox", new { Index = 11, NextFreeSpin = GameApi.Instance.GetServerTime() + 86400000, Type = "envelope", HighStakes = true });
                 var box = UIViewManager.Instance.CasinoView.transform.parent.Find("SelectBoxModal").GetComponent<UICasinoOpenBox>();
-                Assert.True(TestHost.Run(() => box.gameObject.activeSelf));
+                Assert.True(Spin(() => box.gameObject.activeSelf));
                 Assert.Equal("1500", box.PremiumCost.text);
                 Assert.Equal("icon_envelopes", box.BoxSprites[0].spriteName);
                 Tap("OpenAllButton");
@@ -462,6 +486,18 @@ namespace Game.Tests
                 Assert.False(upgrade.UpgradeButton.activeSelf);
                 Assert.Equal("10", upgrade.CreditsLabel.text);
             }
+        }
+
+        // Frames of a fifth of a second, so the wheel (which slows by a frame's time each frame)
+        // stops in few frames.
+        static bool Spin(Func<bool> stopped)
+        {
+            for (int i = 0; i < 300 && !stopped(); i++)
+            {
+                EngineLoop.Step(0.2f);
+                System.Threading.Thread.Sleep(1);
+            }
+            return stopped();
         }
 
         static string[] ShownItems()
