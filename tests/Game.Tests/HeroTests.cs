@@ -14,6 +14,7 @@ namespace Game.Tests
 
         static void Tap(string name)
         {
+            EngineLoop.Step();
             Assert.True(UICamera.Tap(Start.Player.Find(name)), "tap " + name);
         }
 
@@ -21,6 +22,18 @@ namespace Game.Tests
         {
             Assert.True(TestHost.Run(() => view.IsActive && view.gameObject.activeInHierarchy), view.name + " is not shown");
             return view.GetComponent<T>();
+        }
+
+        static void UseOwnedItem(TestHost host, string key)
+        {
+            Push(host, "ItemChange", "{\"UserId\":" + GameApi.Instance.PlayerId + ",\"Key\":\"" + key + "\",\"NewValue\":1,\"OldValue\":0}");
+            Assert.True(TestHost.Run(() => GameApi.Instance.GetInventoryItemCount(key) == 1));
+            Tap("MainMenuButtonInventory");
+            Tap("TabMyItems");
+            Tap("TabSpecial");
+            GameObject cell = null;
+            Assert.True(TestHost.Run(() => (cell = Start.Player.Find(key)) != null));
+            Assert.True(TestHost.Run(() => UICamera.Tap(cell.transform.Find("UseButton").gameObject)));
         }
 
         static void Notified(string text)
@@ -59,7 +72,7 @@ namespace Game.Tests
 
                 Tap("ButtonHeroSkills");
                 var tree = Shown<UIResearchView>(UIViewManager.Instance.HeroResearchOverview);
-                Shows("Skill points left: 3", tree.PointsLeftLabel);
+                Shows("3 points left", tree.PointsLeftLabel);
                 UIResearchEntry entry = null;
                 Assert.True(TestHost.Run(() => (entry = tree.GetComponentsInChildren<UIResearchEntry>().FirstOrDefault(e => e.ResearchKey == "melee_attack")) != null));
                 Shows("00/03", entry.LevelLabel);
@@ -78,16 +91,20 @@ namespace Game.Tests
                 Tap("ButtonMaxSkill");
                 Assert.True((bool)Sent(host, "learnHeroSkill", 2)["maximise"]);
                 Push(host, "HeroSkillUpdated", "{\"Key\":\"melee_attack\",\"NewValue\":3,\"OldValue\":1}");
-                Shows("Max", entry.LevelLabel);
+                Shows("Max level", entry.LevelLabel);
                 Assert.False(details.ButtonUpgrade.isEnabled);
-                Shows("Highest level", details.ButtonUpgradeText);
+                Shows("Max level", details.ButtonUpgradeText);
 
                 Tap("ButtonResetSkillsGold");
                 Assert.True((bool)Sent(host, "resetHeroSkills")["useCredits"]);
                 Tap("ButtonResetSkillsItem");
                 Assert.Null(Sent(host, "resetHeroSkills", 2)["useCredits"]);
+                UseOwnedItem(host, "hero_skill_reset");
+                Shown<UIView>(UIViewManager.Instance.ModalConfirmation);
+                Tap("ButtonConfirm");
+                Assert.Null(Sent(host, "resetHeroSkills", 3)["useCredits"]);
+                Assert.True(TestHost.Run(() => !UIViewManager.Instance.HeroResearchOverview.IsActive));
 
-                Tap("CloseHeroResearchOverview");
                 Tap("MainMenuButtonHero");
                 Assert.True(TestHost.Run(() => overview.ModifierTable.GetComponentsInChildren<UIModifierWidget>().Length == 1));
                 UIModifierWidget modifier = overview.ModifierTable.GetComponentInChildren<UIModifierWidget>();
@@ -155,9 +172,26 @@ namespace Game.Tests
                 TestHost.Run(() => false, 10);
                 Assert.False(wanted.gameObject.activeSelf);
 
+                int dispatches = 0;
+                GameApi.Instance.OnHeroDispatchedUpdated += (dispatched, troops) => dispatches++;
+                Push(host, "HeroDispatched", "{\"NewValue\":\"troops-1\"}");
+                Push(host, "HeroDispatched", "{\"NewValue\":\"troops-1\"}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.HeroDispatched));
+                Push(host, "HeroDispatched", "{\"NewValue\":null}");
+                Assert.True(TestHost.Run(() => !GameApi.Instance.HeroDispatched));
+                Assert.Equal(2, dispatches);
+
+                Push(host, "ItemChange", "{\"UserId\":" + GameApi.Instance.PlayerId + ",\"Key\":\"speedUp1m\",\"NewValue\":3,\"OldValue\":0}");
                 long now = GameApi.Instance.GetServerTime();
                 Push(host, "HeroDetained", "{\"Start\":" + now + ",\"End\":" + (now + 3600000) + "}");
-                Assert.True(TestHost.Run(() => GameApi.Instance.HeroDetained));
+                Assert.True(TestHost.Run(() => GameApi.Instance.HeroDetained && GameApi.Instance.GetInventoryItemCount("speedUp1m") == 3));
+                Assert.True(TestHost.Run(() => UITaskList.Instance.DetentionWidget != null));
+                Assert.True(UICamera.Tap(UITaskList.Instance.DetentionWidget.SpeedupButton));
+                GameObject cell = null;
+                Assert.True(TestHost.Run(() => (cell = Start.Player.Find("speedUp1m")) != null));
+                Assert.True(TestHost.Run(() => UICamera.Tap(cell.transform.Find("UseButton").gameObject)));
+                Assert.Equal("speedUp1m", (string)Sent(host, "speedupDetention")["itemKey"]);
+
                 UIHeroWidget widget = Start.Player.Find("HeroWidget").GetComponent<UIHeroWidget>();
                 Assert.True(TestHost.Run(() => widget.JailObject.activeSelf && !widget.StarBar.gameObject.activeSelf));
                 Tap("MainMenuButtonHero");
@@ -208,7 +242,7 @@ namespace Game.Tests
                 Tap("ButtonUnlockSkill");
                 Assert.Equal("act_movementSpeed", (string)Sent(host, "activeSkillUnlock")["key"]);
                 Push(host, "ActiveSkillUpdate", "{\"Action\":\"add\",\"Skill\":{\"Key\":\"act_movementSpeed\",\"Unlocked\":1,\"Cooldown\":0,\"Active\":0}}");
-                Shows("Max", item.LevelLabel);
+                Shows("Max level", item.LevelLabel);
                 Shows("01/01", modal.LevelLabel);
                 Shows("Cooldown: 1h", modal.CooldownLabel);
                 Assert.False(modal.ButtonUpgrade.isEnabled);
@@ -233,6 +267,14 @@ namespace Game.Tests
                 Shows("Activate", info.ButtonLabel);
                 Assert.False(info.ButtonActivate.isEnabled);
 
+                UseOwnedItem(host, "active_skill_reset");
+                Notified("Active skills can not be reset yet.");
+                Push(host, "ActiveSkillUpdate", "{\"Action\":\"update\",\"Skill\":{\"Key\":\"act_movementSpeed\",\"Unlocked\":1,\"Cooldown\":0,\"Active\":0}}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.CanResetActiveSkills));
+                Tap("UseButton");
+                Shown<UIView>(UIViewManager.Instance.ModalConfirmation);
+                Tap("ButtonConfirm");
+                Sent(host, "activeSkillReset");
                 Push(host, "ActiveSkillUpdate", "{\"Action\":\"remove\",\"Skill\":{\"Key\":\"act_movementSpeed\"}}");
                 Assert.True(TestHost.Run(() => GameApi.Instance.ActiveSkillPoints == 1));
                 Assert.True(TestHost.Run(() => slot.IconSprite.spriteName == "transparent"));
@@ -250,7 +292,7 @@ namespace Game.Tests
                 var tree = UIViewManager.Instance.HeroResearchOverview.GetComponent<UIResearchView>();
                 var details = tree.DetailModal.GetComponent<UIResearchDetailModal>();
                 tree.ShowResearchDetail(GameMetaData.FindHeroSkill("melee_attack"), 0, "");
-                Shows("No skill points left", details.ButtonUpgradeText);
+                Shows("No points left", details.ButtonUpgradeText);
                 Assert.False(details.ButtonUpgrade.isEnabled);
 
                 Push(host, "HeroSkillPointsUpdated", "{\"NewValue\":2,\"OldValue\":0}");
@@ -310,6 +352,7 @@ namespace Game.Tests
                 Assert.Equal(3600000, api.GetActiveSkillCooldown("act_troopsCapacity"));
                 Assert.NotNull(api.GetActiveSkill("act_movementSpeed", true));
                 Assert.Null(api.GetActiveSkill("act_troopsCapacity", true));
+                Assert.False(api.CanResetActiveSkills);
 
                 var info = GameObject.Find("UI Root").transform.Find("SkillDetailWindow").GetComponent<UIActivateSkillInfo>();
                 Tap("ActiveSkillSlot1");
@@ -322,6 +365,17 @@ namespace Game.Tests
                 Tap("ActiveSkillSlot3");
                 Shows("Free slot", info.LabelTitle);
                 Assert.True(info.ButtonActivate.isEnabled);
+
+                Push(host, "ActiveSkillUpdate", "{\"Action\":\"update\",\"Skill\":{\"Key\":\"act_troopsCapacity\",\"Unlocked\":20,\"Cooldown\":0,\"Active\":0}}");
+                Assert.True(TestHost.Run(() => api.CanResetActiveSkills));
+                Push(host, "ActiveSkillUpdate", "{\"Action\":\"add\",\"Skill\":{\"Key\":\"act_instantResource\",\"Unlocked\":30,\"Cooldown\":0,\"Active\":0}}");
+                Shows("Replenishment", info.LabelTitle);
+                Tap("ButtonActivateSkill");
+                Shown<UIView>(UIViewManager.Instance.SelectInstantResource);
+                Assert.Empty(host.Server.Received("activeSkillActivate"));
+                Tap("ButtonInstantResource2");
+                Assert.Equal("TYPE_2", (string)Sent(host, "activeSkillActivate")["arg"]);
+                Assert.True(TestHost.Run(() => !UIViewManager.Instance.SelectInstantResource.gameObject.activeSelf));
             }
         }
     }
