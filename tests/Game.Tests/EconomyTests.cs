@@ -95,7 +95,7 @@ namespace Game.Tests
                 Push(host, "BuildingUpgraded", new { Id = 1, Type = "hq", Level = 3, Slot = 1 });
                 var modal = UIViewManager.Instance.ModalPremiumProduct.GetComponent<UIProductModal>();
                 Assert.True(TestHost.Run(() => UIViewManager.Instance.ModalPremiumProduct.IsActive));
-                Assert.Equal("1200 Gold", modal.LabelGold.text);
+                Assert.Equal("1200 gold", modal.LabelGold.text);
                 Assert.Equal("+ 20 %", modal.LabelPercentage.text);
                 Assert.Equal("10$$PRICETAG$$", modal.LabelPrice.text);
                 Assert.Single(modal.RewardTable.GetComponentsInChildren<UIEventRewardEntry>());
