@@ -251,7 +251,7 @@ namespace GameServer
                 { "Boosts", new JArray() },
                 { "Dialogs", new JArray() },
                 { "Story", new JArray() },
-                { "Features", new JArray("FFCONNECT") },
+                { "Features", new JArray("FFCONNECT", "EQUIPMENT") },
                 { "Tags", new JArray() },
                 { "RemoteWorlds", new JArray() },
                 { "Withdraw", new JObject { { "WdAmt", 0 }, { "WdRst", 0 } } }

@@ -81,6 +81,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheFeaturedOfferShowsOnceTheHqReachesLevelThreeWithItsRewards()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                var offer = new { key = "offer_1", credits = 1200, currencies = new { usd = 10 }, display = new { slot = 1, intervalHours = 24 }, displayBonus = 20, IsSpecialOffer = true, LocaKey = "starter", Rewards = new[] { new { Type = "ITEM", Key = "shield_8h", Value = 2 } } };
+                Push(host, "PaymentProducts", new { Products = new object[] { new { key = "gold_500", credits = 500, display = new { slot = 2 } }, offer }, Expires = 0 });
+                Push(host, "BuildingCreated", new { Id = 1, Type = "hq", Level = 2, Slot = 1 });
+                Assert.True(TestHost.Run(() => GameApi.Instance.GetBuildingByKey("hq") != null));
+                Assert.False(UIViewManager.Instance.ModalPremiumProduct.IsActive);
+
+                Push(host, "BuildingUpgraded", new { Id = 1, Type = "hq", Level = 3, Slot = 1 });
+                var modal = UIViewManager.Instance.ModalPremiumProduct.GetComponent<UIProductModal>();
+                Assert.True(TestHost.Run(() => UIViewManager.Instance.ModalPremiumProduct.IsActive));
+                Assert.Equal("1200 gold", modal.LabelGold.text);
+                Assert.Equal("+ 20 %", modal.LabelPercentage.text);
+                Assert.Equal("10$$PRICETAG$$", modal.LabelPrice.text);
+                Assert.Single(modal.RewardTable.GetComponentsInChildren<UIEventRewardEntry>());
+                Tap("BuyButton", modal.gameObject);
+                Assert.Equal("offer_1", (string)Request(host, "clientEvent", r => (string)r["key"] == "startPurchase")["values"]["productId"]);
+            }
+        }
+
+        [Fact]
         public void ABillingPlugInPurchaseIsConsumedOnceTheServerAcceptsIt()
         {
             using (var host = new TestHost())
@@ -129,6 +153,26 @@ namespace Game.Tests
                 Push(host, "BoostRemoved", new { Id = 7 });
                 var slot = GameObject.Find("BoostSlot0").GetComponent<UIBoostSlot>();
                 Assert.True(TestHost.Run(() => slot.SlotLabel.text == "Free"));
+                Tap("HireButton");
+                Assert.True(TestHost.Run(() => UIViewManager.Instance.LegendsStore.GetComponentsInChildren<UIInventoryItem>().Length == 3));
+            }
+        }
+
+        [Fact]
+        public void AServerEffectLightsTheIndicatorWhichListsItsBoosts()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                var effects = GameObject.Find("ServerEffects").GetComponent<UIWidget>();
+                Assert.True(TestHost.Run(() => !effects.enabled));
+                long now = GameApi.Instance.GetServerTime();
+                Push(host, "ServerEffectsSchedule", new[] { new { _id = "weekend", TitleI18n = new { en = "Weekend" }, Effects = new { movementSpeedBonus = 20 }, Start = now - 1000, End = now + 3600000 } });
+                Assert.True(TestHost.Run(() => effects.enabled));
+                Tap("ServerEffects");
+                var boosts = UnityEngine.Object.FindObjectOfType<UIWorldBoosts>();
+                Assert.Contains("Weekend", boosts.LabelBoosts.text);
+                Assert.Contains("Movement speed", boosts.LabelBoosts.text);
             }
         }
 
@@ -148,7 +192,7 @@ namespace Game.Tests
                 Push(host, "RewardsReceived", new { Type = "casinoItem", Args = new object[] { 3, now + 86400000 }, Rewards = new[] { credits } });
                 Push(host, "CasinoBox", new { Index = 3, NextFreeSpin = now + 86400000, Type = "random", HighStakes = false });
                 var casino = UIViewManager.Instance.CasinoView.GetComponent<UICasinoViewWheel>();
-                Assert.True(TestHost.Run(() => UIViewManager.Instance.CasinoView.transform.parent.Find("SelectBoxModal").gameObject.activeSelf));
+                Assert.True(Spin(() => UIViewManager.Instance.CasinoView.transform.parent.Find("SelectBoxModal").gameObject.activeSelf));
                 Assert.Equal(WheelSlotsPrimary.Credits, casino.WheelController.TargetPrimary);
                 Assert.StartsWith("10 x", casino.RewardDisplay.RewardLabel.text);
 
@@ -217,9 +261,11 @@ namespace Game.Tests
                 host.StartGame();
                 Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "eq_engine_0_1", NewValue = 2, OldValue = 0 });
                 Push(host, "ResourceChange", new { UserId = GameApi.Instance.PlayerId, Resource = "TYPE_EQ", NewValue = 150 });
+                Push(host, "BuildingCreated", new { Id = 3, Type = "equipment_factory", Level = 1, Slot = 15 });
                 Assert.True(TestHost.Run(() => GameApi.Instance.EquipmentPoints == 150));
 
-                Tap("MainMenuButtonWorkshop");
+                Tap("equipment_factory");
+                Tap("ButtonWorkshop(Clone)");
                 Tap("ReceiveButton");
                 Assert.Null(Request(host, "equipmentReceive")["useCredits"]);
 
@@ -251,7 +297,8 @@ namespace Game.Tests
                 Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "eq_engine_0_1", NewValue = 1, OldValue = 0 });
                 Assert.True(TestHost.Run(() => GameApi.Instance.GetInventoryItemCount("eq_engine_0_1") == 1 && GameApi.Instance.GetAllVehicles()[0] != null));
 
-                UIViewManager.Instance.ShowVehicleEquipmentView(9);
+                Tap("vehicle_speed");
+                Tap("ButtonEquipment(Clone)");
                 var view = UIViewManager.Instance.VehicleEquipmentView;
                 Tap("Slot1");
                 Assert.True(TestHost.Run(() => view.TabManager.ActiveTabIndex == 1));
@@ -267,6 +314,31 @@ namespace Game.Tests
                 Tap("Slot1");
                 Tap("RemoveButton");
                 Assert.Equal(1, (int)Request(host, "equipmentRemove")["slotIndex"]);
+            }
+        }
+
+        [Fact]
+        public void AVehicleIsRenamedFromItsInfoWithANameOfFourToFourteenCharacters()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "BuildingCreated", new { Id = 9, Type = "vehicle_resources", Level = 1, Slot = 55, Name = "Truck" });
+                Tap("vehicle_resources");
+                Tap("ButtonInfo(Clone)");
+                var plate = UnityEngine.Object.FindObjectOfType<UILicensePlateGenerator>();
+                Assert.True(TestHost.Run(() => plate != null && plate.NameInput.value == "Truck"));
+                plate.NameInput.value = "Bob";
+                Tap("RenameButton");
+                Assert.True(TestHost.Run(() => Start.Player.Screen().Contains("Names have 4 to 14 characters.")));
+                plate.NameInput.value = "Bob's Truck";
+                Tap("RenameButton");
+                var rename = Request(host, "renameVehicle");
+                Assert.Equal(9, (int)rename["vehicleId"]);
+                Assert.Equal("Bob's Truck", (string)rename["name"]);
+                Push(host, "VehicleRenamed", new { VehicleId = 9, Name = "Bob's Truck" });
+                Assert.True(TestHost.Run(() => GameApi.Instance.Buildings[9].Name == "Bob's Truck"));
+                Assert.Single(host.Server.Requests("renameVehicle"));
             }
         }
 
@@ -366,7 +438,7 @@ namespace Game.Tests
                 Assert.True((bool)Request(host, "casinoPlay")["highStakes"]);
                 Push(host, "CasinoBox", new { Index = 11, NextFreeSpin = GameApi.Instance.GetServerTime() + 86400000, Type = "envelope", HighStakes = true });
                 var box = UIViewManager.Instance.CasinoView.transform.parent.Find("SelectBoxModal").GetComponent<UICasinoOpenBox>();
-                Assert.True(TestHost.Run(() => box.gameObject.activeSelf));
+                Assert.True(Spin(() => box.gameObject.activeSelf));
                 Assert.Equal("1500", box.PremiumCost.text);
                 Assert.Equal("icon_envelopes", box.BoxSprites[0].spriteName);
                 Tap("OpenAllButton");
@@ -387,7 +459,8 @@ namespace Game.Tests
                 Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "eq_engine_0_1", NewValue = 1, OldValue = 0 });
                 Assert.True(TestHost.Run(() => GameApi.Instance.GetInventoryItemCount("eq_engine_0_1") == 1 && GameApi.Instance.GetAllVehicles()[1] != null));
 
-                UIViewManager.Instance.ShowVehicleEquipmentView(9);
+                Tap("vehicle_troops");
+                Tap("ButtonEquipment(Clone)");
                 var view = UIViewManager.Instance.VehicleEquipmentView;
                 Tap("Slot1");
                 Assert.Equal(0, view.TabManager.ActiveTabIndex);
@@ -401,7 +474,9 @@ namespace Game.Tests
                 Tap("BackButton", view.gameObject);
                 Assert.False(view.GetComponent<UIView>().IsActive);
 
-                Tap("MainMenuButtonWorkshop");
+                Push(host, "BuildingCreated", new { Id = 3, Type = "equipment_factory", Level = 1, Slot = 15 });
+                Tap("equipment_factory");
+                Tap("ButtonWorkshop(Clone)");
                 Tap("TabWorkshopCreate");
                 var armor = UIViewManager.Instance.WorkshopView.GetComponentsInChildren<UIEquipmentEntry>().First();
                 Assert.Equal("Lv 1", armor.LevelLabel.text);
@@ -411,6 +486,18 @@ namespace Game.Tests
                 Assert.False(upgrade.UpgradeButton.activeSelf);
                 Assert.Equal("10", upgrade.CreditsLabel.text);
             }
+        }
+
+        // Frames of a fifth of a second, so the wheel (which slows by a frame's time each frame)
+        // stops in few frames.
+        static bool Spin(Func<bool> stopped)
+        {
+            for (int i = 0; i < 300 && !stopped(); i++)
+            {
+                EngineLoop.Step(0.2f);
+                System.Threading.Thread.Sleep(1);
+            }
+            return stopped();
         }
 
         static string[] ShownItems()
@@ -436,8 +523,8 @@ namespace Game.Tests
         static void Tap(string name, GameObject within = null)
         {
             GameObject target = null;
-            EngineLoop.Step();
             TestHost.Run(() => (target = within != null ? within.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(go => go.name == name) : Start.Player.Find(name)) != null, 100);
+            EngineLoop.Step();
             Assert.True(target != null && UICamera.Tap(target), "cannot tap " + name);
         }
     }
