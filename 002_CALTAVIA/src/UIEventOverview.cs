@@ -288,9 +288,7 @@ public class UIEventOverview : MonoBehaviour
 
 	public void ShowHighscoreLastEvent()
 	{
-		// This passes CurrentEvent.Key, not LastEvent's key, and throws if no current event has
-		// been loaded.
-		UIViewManager.Instance.ShowEventHighscore(LastEventId, CurrentType, CurrentEvent.Key);
+		UIViewManager.Instance.ShowEventHighscore(LastEventId, CurrentType, LastEvent.Key);
 	}
 
 	private void OnEventOverview(GameEventClassType eventClass, GameEventOverviewData[] data)

@@ -268,7 +268,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EventClaimsFollowTheStatusUpdatesAndRankRewardsAreGroupedInRanges()
+        public void EventClaimsFollowTheStatusUpdatesRankRewardsAreGroupedAndTheLastEventHasItsHighscore()
         {
             using (var host = new TestHost())
             {
@@ -287,6 +287,13 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => Find(Events, "NoEventObject") == null));
                 Assert.True(Tap(Events, "ButtonRankRewards"));
                 Assert.Equal(new[] { "Ranks 1 to 9", "Rank 10" }, Start.Player.Find("EventRewardsDetail").GetComponentsInChildren<Transform>().Where(t => t.name == "Ranks(Clone)").Select(t => t.GetComponentInChildren<UILabel>().text));
+
+                string past = "{\"Id\":4,\"EventKey\":\"pve_1\",\"Start\":" + (now - 9600000) + ",\"End\":" + (now - 7200000) + ",\"Points\":600,\"Position\":2}";
+                Push(host, "GameEventOverview", "{\"EventClass\":\"player\",\"Values\":[" + running + "," + past + "]}");
+                Assert.True(TestHost.Run(() => Label(Events, "LastEventTaskLabel") == "Street fights"));
+                Assert.True(Tap(Events, "ButtonLastHighscore"));
+                Assert.Equal(4, (long)Request(host, "eventHighscore")["Params"]["id"]);
+                Assert.Equal("Street fights", Label("EventHighscoreView", "Subtitle"));
             }
         }
 
@@ -333,6 +340,31 @@ namespace Game.Tests
                 Assert.Equal("Best gun", Label("PollView", "PollTitle"));
                 Assert.Equal("This poll is closed.", Label("PollView", "StatusLabel"));
                 Assert.Null(Find("PollView", "ButtonVote"));
+            }
+        }
+
+        [Fact]
+        public void TheDonAssignsATitleFromThePlayerMenu()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                long end = GameApi.Instance.GetServerTime() + 86400000;
+                Push(host, "TitlesStatus", "{\"End\":" + end + ",\"TheDonId\":" + GameApi.Instance.PlayerId + "}");
+                Push(host, "TitlesUpdated", "{\"Id\":\"t1\",\"End\":" + end + ",\"Titles\":[\"tPos_consigliere\",\"tNeg_rat\"],\"NumAssigned\":0,\"NumAssignable\":2,\"Available\":[0,1],\"Assigned\":[]}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.IsEligibleForTitleAssignment));
+                UIViewManager.Instance.ShowAssignTitlesView("Vito", 9);
+                Assert.True(TestHost.Run(() => Label("AssignTitlesView", "RemainingLabel") == "Titles left to give: 2"));
+                Assert.Equal(new[] { "Consigliere", "Rat" }, Start.Player.Find("AssignTitlesView").GetComponentsInChildren<UITitleListEntry>().Where(t => t.name.EndsWith("available_title")).Select(t => t.NameLabel.text));
+
+                Assert.True(Tap("1_01_available_title", "ButtonAssign"));
+                JObject assign = Request(host, "assignTitle");
+                Assert.Equal(9, (long)assign["Params"]["playerId"]);
+                Assert.Equal("tPos_consigliere", (string)assign["Params"]["key"]);
+                Push(host, "TitleAssigned", "{\"Id\":\"t1\",\"EligiblePlayerId\":" + GameApi.Instance.PlayerId + ",\"TitleIndex\":0,\"PlayerId\":9}");
+                Assert.True(TestHost.Run(() => Label("AssignTitlesView", "RemainingLabel") == "Titles left to give: 1"));
+                Assert.Equal("Consigliere", Label("TitlePositive", "NameLabel"));
+                Assert.Equal(new[] { "Rat" }, Start.Player.Find("AssignTitlesView").GetComponentsInChildren<UITitleListEntry>().Where(t => t.name.EndsWith("available_title")).Select(t => t.NameLabel.text));
             }
         }
     }
