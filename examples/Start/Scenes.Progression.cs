@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Start
 {
     // Progression and competition: the bottom menu's buttons for missions, events, highscores,
-    // most wanted and polls, the quest suggestion, and their views (named after UIViewManager's
-    // fields where it opens them); the assign-titles view the player menu opens.
+    // most wanted and polls, the quest suggestion on the base view, and their views (named after
+    // UIViewManager's fields where it opens them); the assign-titles view the player menu opens.
     public static partial class Scenes
     {
         static partial void BuildProgression(GameObject uiRoot)
@@ -25,7 +25,7 @@ namespace Start
                 Label(counter, "Count");
                 counter.AddComponent<UITweenGroup>();
                 counter.AddComponent<UIMissionCounterNotification>();
-                var suggestion = Button(uiRoot, "QuestSuggestion", Call(() => UIViewManager.Instance.ShowGuideForRecommendedAchievement())).gameObject;
+                var suggestion = Button(uiRoot.transform.Find("BaseView").gameObject, "QuestSuggestion", Call(() => UIViewManager.Instance.ShowGuideForRecommendedAchievement())).gameObject;
                 suggestion.AddComponent<UILabel>();
                 suggestion.AddComponent<UIQuestSuggestion>();
                 Child(uiRoot, "MissionCompleteAnimator").AddComponent<UIMissionCompleteAnimator>();
