@@ -61,6 +61,12 @@ namespace GameServer
             }
         }
 
+        // The parameters of each request received with that action, oldest first.
+        public JObject[] Requests(string action)
+        {
+            return Array.ConvertAll(Received(action), r => r["Params"] as JObject ?? new JObject());
+        }
+
         public void Push(string json)
         {
             JObject message;
@@ -222,7 +228,7 @@ namespace GameServer
         {
             string name = (string)account["UserName"];
             long now = Now();
-            var status = new JObject { { "Money", 0 }, { "MoneyTime", now } };
+            var status = new JObject { { "Money", 0 }, { "MoneyTime", now }, { "VipLevel", 1 } };
             for (int i = 1; i <= 5; i++)
             {
                 status["Type" + i] = 0;
