@@ -47,7 +47,11 @@ namespace Game.Tests
 
         const string Missions = "MissionOverview";
         const string Events = "EventOverview";
-        const string Quests = "{\"Type\":\"PlayerQuests\",\"Expires\":9999999999999,\"Quests\":[{\"Task\":0,\"Status\":\"READY\",\"Rarity\":\"BASIC\",\"Duration\":60,\"Rewards\":[{\"Type\":\"RESOURCE\",\"Key\":\"TYPE_1\",\"Value\":100}]}]}";
+        static string Quests(params string[] statuses)
+        {
+            return "{\"Type\":\"PlayerQuests\",\"Expires\":9999999999999,\"Quests\":[" + string.Join(",", statuses.Select(status =>
+                "{\"Task\":0,\"Status\":\"" + status + "\",\"Rarity\":\"BASIC\",\"Duration\":60,\"Rewards\":[{\"Type\":\"RESOURCE\",\"Key\":\"TYPE_1\",\"Value\":100}]}")) + "]}";
+        }
 
         [Fact]
         public void MissionIsStartedClaimedAndRefreshedWithAnItem()
@@ -55,7 +59,7 @@ namespace Game.Tests
             using (var host = new TestHost())
             {
                 host.StartGame();
-                Push(host, "QuestPackage", Quests);
+                Push(host, "QuestPackage", Quests("READY"));
                 Assert.True(Tap(null, "MainMenuButtonMission"));
                 Assert.True(Tap(Missions, "TabMissions"));
                 Assert.True(TestHost.Run(() => Label(Missions, "DurationLabel") == "Start (60 min)"));
@@ -77,7 +81,7 @@ namespace Game.Tests
                 Assert.True(Tap(Missions, "ButtonRefreshMissions"));
                 Assert.True(Tap("ModalConfirmation", "ButtonConfirm"));
                 Assert.Equal("daily_quest_refresh", (string)Request(host, "refreshQuests", "overrideItem")["Params"]["overrideItem"]);
-                Push(host, "QuestPackage", Quests.Replace("9999999999999", "9999999999998"));
+                Push(host, "QuestPackage", Quests("READY").Replace("9999999999999", "9999999999998"));
                 Assert.True(TestHost.Run(() => Label(Missions, "DurationLabel") == "Start (60 min)"));
             }
         }
@@ -226,7 +230,7 @@ namespace Game.Tests
             using (var host = new TestHost())
             {
                 host.StartGame();
-                Push(host, "QuestPackage", Quests);
+                Push(host, "QuestPackage", Quests("READY"));
                 Assert.True(Tap(null, "MainMenuButtonMission"));
                 Assert.True(Tap(Missions, "TabMissions"));
                 Push(host, "QuestStatusUpdate", "{\"Type\":\"PlayerQuests\",\"Index\":0,\"Expires\":1234,\"Task\":5,\"Status\":\"COMPLETED\"}");
@@ -245,6 +249,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MissionsAreFinishedAtOnceWithTheVipSkip()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "VipActiveUpdated", "{\"NewValue\":" + (GameApi.Instance.GetServerTime() + 86400000) + ",\"OldValue\":0}");
+                Push(host, "VipPointsUpdated", "{\"NewLevel\":6,\"OldLevel\":1,\"NewPoints\":0}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.Modifiers.GetModifier(ModifierType.playerQuestTimeSkipLimit) > 0));
+                Push(host, "QuestPackage", Quests("IN_PROGRESS", "COMPLETED"));
+                Assert.True(Tap(null, "MainMenuButtonMission"));
+                Assert.True(Tap(Missions, "TabMissions"));
+                Assert.True(TestHost.Run(() => Label(Missions, "MissionLabel") == "Claim all missions", 100));
+                Assert.Equal(new[] { "Finish now", "Finish now", "Finish now" }, Start.Player.Find(Missions).GetComponentsInChildren<UIMissionEntry>().Select(e => e.DurationLabel.text));
+
+                Assert.True(Tap(Missions, "ButtonMission"));
+                Assert.Equal(-1, (int)Request(host, "claimQuest")["Params"]["index"]);
+            }
+        }
+
+        [Fact]
         public void AchievementSuggestionIsTheLowestPriorityAndOnlyARequestedListIsPublished()
         {
             using (var host = new TestHost())
@@ -256,7 +280,7 @@ namespace Game.Tests
                 Assert.Equal("Research spying to level 1", Label(null, "QuestSuggestion"));
 
                 Push(host, "AchievementDetails", "{\"Category\":\"other\",\"SequenceId\":2,\"Buffer\":[[3,\"completed\",\"\",3,0,0,0,0,0,0,0,\"other\",1]]}");
-                Push(host, "QuestPackage", Quests);
+                Push(host, "QuestPackage", Quests("READY"));
                 Assert.True(TestHost.Run(() => GameApi.Instance.PlayerQuests.Quests.Length == 1));
                 Assert.Equal(2, GameApi.Instance.Achievements.SuggestedId);
                 host.Server.PushOnRequest("achievementGet", Details("other", "[[3,\"completed\",\"\",3,0,0,0,0,0,0,0,\"other\",1]]"));
