@@ -377,7 +377,13 @@ namespace Game.Tests
                 Push(host, "TitlesStatus", "{\"End\":" + end + ",\"TheDonId\":" + GameApi.Instance.PlayerId + "}");
                 Push(host, "TitlesUpdated", "{\"Id\":\"t1\",\"End\":" + end + ",\"Titles\":[\"tPos_consigliere\",\"tNeg_rat\"],\"NumAssigned\":0,\"NumAssignable\":2,\"Available\":[0,1],\"Assigned\":[]}");
                 Assert.True(TestHost.Run(() => GameApi.Instance.IsEligibleForTitleAssignment));
-                UIViewManager.Instance.ShowAssignTitlesView("Vito", 9);
+                Assert.True(Tap(null, "MainMenuButtonHighscore"));
+                Assert.True(Tap("HighscoreView", "TabPlayers"));
+                Push(host, "HighscoreRealtime", "{\"Type\":\"player\",\"Region\":\"all\",\"Snapshot\":3,\"Records\":[{\"PlayerId\":9,\"PlayerName\":\"Vito\",\"Position\":1,\"Power\":700}]}");
+                Assert.True(TestHost.Run(() => Find("HighscoreView", "1") != null, 200));
+                Assert.True(Tap("HighscoreView", "1"));
+                Assert.True(TestHost.Run(() => Find("UserInteractionMenu", "AssignTitlesButton") != null));
+                Assert.True(Tap("UserInteractionMenu", "AssignTitlesButton"));
                 Assert.True(TestHost.Run(() => Label("AssignTitlesView", "RemainingLabel") == "Titles left to give: 2"));
                 Assert.Equal(new[] { "Consigliere", "Rat" }, Start.Player.Find("AssignTitlesView").GetComponentsInChildren<UITitleListEntry>().Where(t => t.name.EndsWith("available_title")).Select(t => t.NameLabel.text));
 
