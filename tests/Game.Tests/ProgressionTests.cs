@@ -277,7 +277,7 @@ namespace Game.Tests
                 host.Server.PushOnRequest("achievementGet", Details("research", "[[2,\"level\",\"spying\",1,0,0,0,0,0,0,0,\"research\",3]]"));
                 host.StartGame();
                 Assert.True(TestHost.Run(() => GameApi.Instance.Achievements.SuggestedId == 2));
-                Assert.Equal("Research spying to level 1", Label(null, "QuestSuggestion"));
+                Assert.True(TestHost.Run(() => Label(null, "QuestSuggestion") == "Research spying to level 1"));
 
                 Push(host, "AchievementDetails", "{\"Category\":\"other\",\"SequenceId\":2,\"Buffer\":[[3,\"completed\",\"\",3,0,0,0,0,0,0,0,\"other\",1]]}");
                 Push(host, "QuestPackage", Quests("READY"));
