@@ -20,7 +20,9 @@ namespace Game.Tests
         static bool Tap(string view, string name)
         {
             var go = Find(view, name);
-            return go != null && UICamera.Tap(go) && TestHost.Run(() => false, 3) == false;
+            if (go == null || !UICamera.Tap(go)) return false;
+            TestHost.Run(() => false, 3);
+            return true;
         }
 
         static JObject Request(TestHost host, string action, string param = null)
@@ -47,6 +49,7 @@ namespace Game.Tests
 
         const string Missions = "MissionOverview";
         const string Events = "EventOverview";
+
         static string Quests(params string[] statuses)
         {
             return "{\"Type\":\"PlayerQuests\",\"Expires\":9999999999999,\"Quests\":[" + string.Join(",", statuses.Select(status =>
@@ -171,6 +174,37 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => Label("MostWanted", "CoordsLabel") == "X: 4 Y: 5"));
                 Assert.Equal("1.", Label("MostWanted", "RankLabel"));
                 Assert.Equal("Bounty: 2,500", Label("MostWanted", "BountyLabel"));
+            }
+        }
+
+        [Fact]
+        public void TheDonAssignsATitleFromThePlayerMenu()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                long end = GameApi.Instance.GetServerTime() + 86400000;
+                Push(host, "TitlesStatus", "{\"End\":" + end + ",\"TheDonId\":" + GameApi.Instance.PlayerId + "}");
+                Push(host, "TitlesUpdated", "{\"Id\":\"t1\",\"End\":" + end + ",\"Titles\":[\"tPos_consigliere\",\"tNeg_rat\"],\"NumAssigned\":0,\"NumAssignable\":2,\"Available\":[0,1],\"Assigned\":[]}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.IsEligibleForTitleAssignment));
+                Assert.True(Tap(null, "MainMenuButtonHighscore"));
+                Assert.True(Tap("HighscoreView", "TabPlayers"));
+                Push(host, "HighscoreRealtime", "{\"Type\":\"player\",\"Region\":\"all\",\"Snapshot\":3,\"Records\":[{\"PlayerId\":9,\"PlayerName\":\"Vito\",\"Position\":1,\"Power\":700}]}");
+                Assert.True(TestHost.Run(() => Find("HighscoreView", "1") != null, 200));
+                Assert.True(Tap("HighscoreView", "1"));
+                Assert.True(TestHost.Run(() => Find("UserInteractionMenu", "AssignTitlesButton") != null));
+                Assert.True(Tap("UserInteractionMenu", "AssignTitlesButton"));
+                Assert.True(TestHost.Run(() => Label("AssignTitlesView", "RemainingLabel") == "Titles left to give: 2"));
+                Assert.Equal(new[] { "Consigliere", "Rat" }, Start.Player.Find("AssignTitlesView").GetComponentsInChildren<UITitleListEntry>().Where(t => t.name.EndsWith("available_title")).Select(t => t.NameLabel.text));
+
+                Assert.True(Tap("1_01_available_title", "ButtonAssign"));
+                JObject assign = Request(host, "assignTitle");
+                Assert.Equal(9, (long)assign["Params"]["playerId"]);
+                Assert.Equal("tPos_consigliere", (string)assign["Params"]["key"]);
+                Push(host, "TitleAssigned", "{\"Id\":\"t1\",\"EligiblePlayerId\":" + GameApi.Instance.PlayerId + ",\"TitleIndex\":0,\"PlayerId\":9}");
+                Assert.True(TestHost.Run(() => Label("AssignTitlesView", "RemainingLabel") == "Titles left to give: 1"));
+                Assert.Equal("Consigliere", Label("TitlePositive", "NameLabel"));
+                Assert.Equal(new[] { "Rat" }, Start.Player.Find("AssignTitlesView").GetComponentsInChildren<UITitleListEntry>().Where(t => t.name.EndsWith("available_title")).Select(t => t.NameLabel.text));
             }
         }
 
@@ -364,37 +398,6 @@ namespace Game.Tests
                 Assert.Equal("Best gun", Label("PollView", "PollTitle"));
                 Assert.Equal("This poll is closed.", Label("PollView", "StatusLabel"));
                 Assert.Null(Find("PollView", "ButtonVote"));
-            }
-        }
-
-        [Fact]
-        public void TheDonAssignsATitleFromThePlayerMenu()
-        {
-            using (var host = new TestHost())
-            {
-                host.StartGame();
-                long end = GameApi.Instance.GetServerTime() + 86400000;
-                Push(host, "TitlesStatus", "{\"End\":" + end + ",\"TheDonId\":" + GameApi.Instance.PlayerId + "}");
-                Push(host, "TitlesUpdated", "{\"Id\":\"t1\",\"End\":" + end + ",\"Titles\":[\"tPos_consigliere\",\"tNeg_rat\"],\"NumAssigned\":0,\"NumAssignable\":2,\"Available\":[0,1],\"Assigned\":[]}");
-                Assert.True(TestHost.Run(() => GameApi.Instance.IsEligibleForTitleAssignment));
-                Assert.True(Tap(null, "MainMenuButtonHighscore"));
-                Assert.True(Tap("HighscoreView", "TabPlayers"));
-                Push(host, "HighscoreRealtime", "{\"Type\":\"player\",\"Region\":\"all\",\"Snapshot\":3,\"Records\":[{\"PlayerId\":9,\"PlayerName\":\"Vito\",\"Position\":1,\"Power\":700}]}");
-                Assert.True(TestHost.Run(() => Find("HighscoreView", "1") != null, 200));
-                Assert.True(Tap("HighscoreView", "1"));
-                Assert.True(TestHost.Run(() => Find("UserInteractionMenu", "AssignTitlesButton") != null));
-                Assert.True(Tap("UserInteractionMenu", "AssignTitlesButton"));
-                Assert.True(TestHost.Run(() => Label("AssignTitlesView", "RemainingLabel") == "Titles left to give: 2"));
-                Assert.Equal(new[] { "Consigliere", "Rat" }, Start.Player.Find("AssignTitlesView").GetComponentsInChildren<UITitleListEntry>().Where(t => t.name.EndsWith("available_title")).Select(t => t.NameLabel.text));
-
-                Assert.True(Tap("1_01_available_title", "ButtonAssign"));
-                JObject assign = Request(host, "assignTitle");
-                Assert.Equal(9, (long)assign["Params"]["playerId"]);
-                Assert.Equal("tPos_consigliere", (string)assign["Params"]["key"]);
-                Push(host, "TitleAssigned", "{\"Id\":\"t1\",\"EligiblePlayerId\":" + GameApi.Instance.PlayerId + ",\"TitleIndex\":0,\"PlayerId\":9}");
-                Assert.True(TestHost.Run(() => Label("AssignTitlesView", "RemainingLabel") == "Titles left to give: 1"));
-                Assert.Equal("Consigliere", Label("TitlePositive", "NameLabel"));
-                Assert.Equal(new[] { "Rat" }, Start.Player.Find("AssignTitlesView").GetComponentsInChildren<UITitleListEntry>().Where(t => t.name.EndsWith("available_title")).Select(t => t.NameLabel.text));
             }
         }
     }
