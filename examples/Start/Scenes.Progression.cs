@@ -112,6 +112,13 @@ namespace Start
                 events.JumpServerButton = Button(events.EventTab, "ButtonJumpServer", new EventDelegate(events, "JumpToServerCenter"));
                 events.LastEventObject = Child(events.EventTab, "LastEvent");
                 events.LastServerEventProgressbar = Child(Child(events.LastEventObject, "ServerProgress"), "Bar").AddComponent<UISprite>();
+                foreach (string name in new[] { "TimeLabelText", "EventStatusLabel", "EventTaskLabel", "EventTaskDescriptionLabel", "EventTaskExtraLabel", "EventCurrentPointsLabel", "ServerEventReward", "ServerEventProgressbarLeft", "ServerEventProgressbarRight" })
+                    Label(events.EventTab, name);
+                foreach (string name in new[] { "LastEventTaskLabel", "LastEventTaskDescriptionLabel", "LastEventCurrentPointsLabel", "LastEventRankLabel", "LastServerEventProgressbarLeft", "LastServerEventProgressbarRight" })
+                    Label(events.LastEventObject, name);
+                events.Progressbar = ProgressBar(events.EventTab);
+                events.ProgressbarLastEvent = ProgressBar(events.LastEventObject);
+                Label(events.EventTab, "NoEventObject", "ui.events_none");
                 events.TaskRowPrefab = EngineLoop.Prefab(() => new GameObject("Task").AddComponent<UIEventTaskEntry>().gameObject);
                 events.RewardsRanksRowPrefab = EngineLoop.Prefab(() => new GameObject("Reward").AddComponent<UIEventRewardEntry>().gameObject);
                 events.RewardsPointsRowPrefab = EngineLoop.Prefab(() =>
@@ -239,6 +246,15 @@ namespace Start
                     Button(entry.gameObject, null, new EventDelegate(entry, onClick));
                     return entry.gameObject;
                 });
+            }
+
+            static UILabeledProgressBar ProgressBar(GameObject parent)
+            {
+                var bar = Child(parent, "Progress");
+                bar.AddComponent<UISprite>();
+                var progress = bar.AddComponent<UILabeledProgressBar>();
+                progress.LabelPrefab = EngineLoop.Prefab(() => new GameObject("Step").AddComponent<UILabel>().gameObject);
+                return progress;
             }
 
             static GameObject RewardRow()
