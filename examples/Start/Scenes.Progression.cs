@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Start
 {
     // Progression and competition: the bottom menu's buttons for missions, events, highscores,
-    // most wanted and polls, the quest suggestion, and their views (named after UIViewManager's
-    // fields where it opens them); the assign-titles view the player menu opens.
+    // most wanted and polls, the quest suggestion on the base view, and their views (named after
+    // UIViewManager's fields where it opens them); the assign-titles view the player menu opens.
     public static partial class Scenes
     {
         static partial void BuildProgression(GameObject uiRoot)
@@ -25,7 +25,7 @@ namespace Start
                 Label(counter, "Count");
                 counter.AddComponent<UITweenGroup>();
                 counter.AddComponent<UIMissionCounterNotification>();
-                var suggestion = Button(uiRoot, "QuestSuggestion", Call(() => UIViewManager.Instance.ShowGuideForRecommendedAchievement())).gameObject;
+                var suggestion = Button(uiRoot.transform.Find("BaseView").gameObject, "QuestSuggestion", Call(() => UIViewManager.Instance.ShowGuideForRecommendedAchievement())).gameObject;
                 suggestion.AddComponent<UILabel>();
                 suggestion.AddComponent<UIQuestSuggestion>();
                 Child(uiRoot, "MissionCompleteAnimator").AddComponent<UIMissionCompleteAnimator>();
@@ -112,6 +112,13 @@ namespace Start
                 events.JumpServerButton = Button(events.EventTab, "ButtonJumpServer", new EventDelegate(events, "JumpToServerCenter"));
                 events.LastEventObject = Child(events.EventTab, "LastEvent");
                 events.LastServerEventProgressbar = Child(Child(events.LastEventObject, "ServerProgress"), "Bar").AddComponent<UISprite>();
+                foreach (string name in new[] { "TimeLabelText", "EventStatusLabel", "EventTaskLabel", "EventTaskDescriptionLabel", "EventTaskExtraLabel", "EventCurrentPointsLabel", "ServerEventReward", "ServerEventProgressbarLeft", "ServerEventProgressbarRight" })
+                    Label(events.EventTab, name);
+                foreach (string name in new[] { "LastEventTaskLabel", "LastEventTaskDescriptionLabel", "LastEventCurrentPointsLabel", "LastEventRankLabel", "LastServerEventProgressbarLeft", "LastServerEventProgressbarRight" })
+                    Label(events.LastEventObject, name);
+                events.Progressbar = ProgressBar(events.EventTab);
+                events.ProgressbarLastEvent = ProgressBar(events.LastEventObject);
+                Label(events.EventTab, "NoEventObject", "ui.events_none");
                 events.TaskRowPrefab = EngineLoop.Prefab(() => new GameObject("Task").AddComponent<UIEventTaskEntry>().gameObject);
                 events.RewardsRanksRowPrefab = EngineLoop.Prefab(() => new GameObject("Reward").AddComponent<UIEventRewardEntry>().gameObject);
                 events.RewardsPointsRowPrefab = EngineLoop.Prefab(() =>
@@ -239,6 +246,15 @@ namespace Start
                     Button(entry.gameObject, null, new EventDelegate(entry, onClick));
                     return entry.gameObject;
                 });
+            }
+
+            static UILabeledProgressBar ProgressBar(GameObject parent)
+            {
+                var bar = Child(parent, "Progress");
+                bar.AddComponent<UISprite>();
+                var progress = bar.AddComponent<UILabeledProgressBar>();
+                progress.LabelPrefab = EngineLoop.Prefab(() => new GameObject("Step").AddComponent<UILabel>().gameObject);
+                return progress;
             }
 
             static GameObject RewardRow()

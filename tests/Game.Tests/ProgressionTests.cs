@@ -20,7 +20,9 @@ namespace Game.Tests
         static bool Tap(string view, string name)
         {
             var go = Find(view, name);
-            return go != null && UICamera.Tap(go) && TestHost.Run(() => false, 3) == false;
+            if (go == null || !UICamera.Tap(go)) return false;
+            TestHost.Run(() => false, 3);
+            return true;
         }
 
         static JObject Request(TestHost host, string action, string param = null)
@@ -47,7 +49,12 @@ namespace Game.Tests
 
         const string Missions = "MissionOverview";
         const string Events = "EventOverview";
-        const string Quests = "{\"Type\":\"PlayerQuests\",\"Expires\":9999999999999,\"Quests\":[{\"Task\":0,\"Status\":\"READY\",\"Rarity\":\"BASIC\",\"Duration\":60,\"Rewards\":[{\"Type\":\"RESOURCE\",\"Key\":\"TYPE_1\",\"Value\":100}]}]}";
+
+        static string Quests(params string[] statuses)
+        {
+            return "{\"Type\":\"PlayerQuests\",\"Expires\":9999999999999,\"Quests\":[" + string.Join(",", statuses.Select(status =>
+                "{\"Task\":0,\"Status\":\"" + status + "\",\"Rarity\":\"BASIC\",\"Duration\":60,\"Rewards\":[{\"Type\":\"RESOURCE\",\"Key\":\"TYPE_1\",\"Value\":100}]}")) + "]}";
+        }
 
         [Fact]
         public void MissionIsStartedClaimedAndRefreshedWithAnItem()
@@ -55,7 +62,7 @@ namespace Game.Tests
             using (var host = new TestHost())
             {
                 host.StartGame();
-                Push(host, "QuestPackage", Quests);
+                Push(host, "QuestPackage", Quests("READY"));
                 Assert.True(Tap(null, "MainMenuButtonMission"));
                 Assert.True(Tap(Missions, "TabMissions"));
                 Assert.True(TestHost.Run(() => Label(Missions, "DurationLabel") == "Start (60 min)"));
@@ -77,7 +84,7 @@ namespace Game.Tests
                 Assert.True(Tap(Missions, "ButtonRefreshMissions"));
                 Assert.True(Tap("ModalConfirmation", "ButtonConfirm"));
                 Assert.Equal("daily_quest_refresh", (string)Request(host, "refreshQuests", "overrideItem")["Params"]["overrideItem"]);
-                Push(host, "QuestPackage", Quests.Replace("9999999999999", "9999999999998"));
+                Push(host, "QuestPackage", Quests("READY").Replace("9999999999999", "9999999999998"));
                 Assert.True(TestHost.Run(() => Label(Missions, "DurationLabel") == "Start (60 min)"));
             }
         }
@@ -170,6 +177,37 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void TheDonAssignsATitleFromThePlayerMenu()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                long end = GameApi.Instance.GetServerTime() + 86400000;
+                Push(host, "TitlesStatus", "{\"End\":" + end + ",\"TheDonId\":" + GameApi.Instance.PlayerId + "}");
+                Push(host, "TitlesUpdated", "{\"Id\":\"t1\",\"End\":" + end + ",\"Titles\":[\"tPos_consigliere\",\"tNeg_rat\"],\"NumAssigned\":0,\"NumAssignable\":2,\"Available\":[0,1],\"Assigned\":[]}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.IsEligibleForTitleAssignment));
+                Assert.True(Tap(null, "MainMenuButtonHighscore"));
+                Assert.True(Tap("HighscoreView", "TabPlayers"));
+                Push(host, "HighscoreRealtime", "{\"Type\":\"player\",\"Region\":\"all\",\"Snapshot\":3,\"Records\":[{\"PlayerId\":9,\"PlayerName\":\"Vito\",\"Position\":1,\"Power\":700}]}");
+                Assert.True(TestHost.Run(() => Find("HighscoreView", "1") != null, 200));
+                Assert.True(Tap("HighscoreView", "1"));
+                Assert.True(TestHost.Run(() => Find("UserInteractionMenu", "AssignTitlesButton") != null));
+                Assert.True(Tap("UserInteractionMenu", "AssignTitlesButton"));
+                Assert.True(TestHost.Run(() => Label("AssignTitlesView", "RemainingLabel") == "Titles left to give: 2"));
+                Assert.Equal(new[] { "Consigliere", "Rat" }, Start.Player.Find("AssignTitlesView").GetComponentsInChildren<UITitleListEntry>().Where(t => t.name.EndsWith("available_title")).Select(t => t.NameLabel.text));
+
+                Assert.True(Tap("1_01_available_title", "ButtonAssign"));
+                JObject assign = Request(host, "assignTitle");
+                Assert.Equal(9, (long)assign["Params"]["playerId"]);
+                Assert.Equal("tPos_consigliere", (string)assign["Params"]["key"]);
+                Push(host, "TitleAssigned", "{\"Id\":\"t1\",\"EligiblePlayerId\":" + GameApi.Instance.PlayerId + ",\"TitleIndex\":0,\"PlayerId\":9}");
+                Assert.True(TestHost.Run(() => Label("AssignTitlesView", "RemainingLabel") == "Titles left to give: 1"));
+                Assert.Equal("Consigliere", Label("TitlePositive", "NameLabel"));
+                Assert.Equal(new[] { "Rat" }, Start.Player.Find("AssignTitlesView").GetComponentsInChildren<UITitleListEntry>().Where(t => t.name.EndsWith("available_title")).Select(t => t.NameLabel.text));
+            }
+        }
+
         static string Poll(long now, bool voted, int votesA)
         {
             return "{\"Id\":3,\"Title\":\"Best car\",\"Description\":\"Which car is the best?\",\"Start\":" + (now - 3600000) + ",\"End\":" + (now + 3600000)
@@ -226,7 +264,7 @@ namespace Game.Tests
             using (var host = new TestHost())
             {
                 host.StartGame();
-                Push(host, "QuestPackage", Quests);
+                Push(host, "QuestPackage", Quests("READY"));
                 Assert.True(Tap(null, "MainMenuButtonMission"));
                 Assert.True(Tap(Missions, "TabMissions"));
                 Push(host, "QuestStatusUpdate", "{\"Type\":\"PlayerQuests\",\"Index\":0,\"Expires\":1234,\"Task\":5,\"Status\":\"COMPLETED\"}");
@@ -245,6 +283,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MissionsAreFinishedAtOnceWithTheVipSkip()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Push(host, "VipActiveUpdated", "{\"NewValue\":" + (GameApi.Instance.GetServerTime() + 86400000) + ",\"OldValue\":0}");
+                Push(host, "VipPointsUpdated", "{\"NewLevel\":6,\"OldLevel\":1,\"NewPoints\":0}");
+                Assert.True(TestHost.Run(() => GameApi.Instance.Modifiers.GetModifier(ModifierType.playerQuestTimeSkipLimit) > 0));
+                Push(host, "QuestPackage", Quests("IN_PROGRESS", "COMPLETED"));
+                Assert.True(Tap(null, "MainMenuButtonMission"));
+                Assert.True(Tap(Missions, "TabMissions"));
+                Assert.True(TestHost.Run(() => Label(Missions, "MissionLabel") == "Claim all missions", 100));
+                Assert.Equal(new[] { "Finish now", "Finish now", "Finish now" }, Start.Player.Find(Missions).GetComponentsInChildren<UIMissionEntry>().Select(e => e.DurationLabel.text));
+
+                Assert.True(Tap(Missions, "ButtonMission"));
+                Assert.Equal(-1, (int)Request(host, "claimQuest")["Params"]["index"]);
+            }
+        }
+
+        [Fact]
         public void AchievementSuggestionIsTheLowestPriorityAndOnlyARequestedListIsPublished()
         {
             using (var host = new TestHost())
@@ -256,7 +314,7 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => Label(null, "QuestSuggestion") == "Research spying to level 1"));
 
                 Push(host, "AchievementDetails", "{\"Category\":\"other\",\"SequenceId\":2,\"Buffer\":[[3,\"completed\",\"\",3,0,0,0,0,0,0,0,\"other\",1]]}");
-                Push(host, "QuestPackage", Quests);
+                Push(host, "QuestPackage", Quests("READY"));
                 Assert.True(TestHost.Run(() => GameApi.Instance.PlayerQuests.Quests.Length == 1));
                 Assert.Equal(2, GameApi.Instance.Achievements.SuggestedId);
                 host.Server.PushOnRequest("achievementGet", Details("other", "[[3,\"completed\",\"\",3,0,0,0,0,0,0,0,\"other\",1]]"));
@@ -268,7 +326,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EventClaimsFollowTheStatusUpdatesAndRankRewardsAreGroupedInRanges()
+        public void EventClaimsFollowTheStatusUpdatesRankRewardsAreGroupedAndTheLastEventHasItsHighscore()
         {
             using (var host = new TestHost())
             {
@@ -287,6 +345,13 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => Find(Events, "NoEventObject") == null));
                 Assert.True(Tap(Events, "ButtonRankRewards"));
                 Assert.Equal(new[] { "Ranks 1 to 9", "Rank 10" }, Start.Player.Find("EventRewardsDetail").GetComponentsInChildren<Transform>().Where(t => t.name == "Ranks(Clone)").Select(t => t.GetComponentInChildren<UILabel>().text));
+
+                string past = "{\"Id\":4,\"EventKey\":\"pve_1\",\"Start\":" + (now - 9600000) + ",\"End\":" + (now - 7200000) + ",\"Points\":600,\"Position\":2}";
+                Push(host, "GameEventOverview", "{\"EventClass\":\"player\",\"Values\":[" + running + "," + past + "]}");
+                Assert.True(TestHost.Run(() => Label(Events, "LastEventTaskLabel") == "Street fights"));
+                Assert.True(Tap(Events, "ButtonLastHighscore"));
+                Assert.Equal(4, (long)Request(host, "eventHighscore")["Params"]["id"]);
+                Assert.Equal("Street fights", Label("EventHighscoreView", "Subtitle"));
             }
         }
 
