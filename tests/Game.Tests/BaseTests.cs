@@ -14,6 +14,11 @@ namespace Game.Tests
             return Start.Player.Find(name);
         }
 
+        static bool Shown(string name)
+        {
+            return Start.Player.Find(name) != null;
+        }
+
         static void Tap(string name)
         {
             Assert.True(UICamera.Tap(Find(name)), "tap " + name);
@@ -24,6 +29,7 @@ namespace Game.Tests
         {
             host.Server.Push("{\"Type\":\"EVENT\",\"Key\":\"" + key + "\",\"Data\":" + data + "}");
             Assert.True(TestHost.Run(arrived), key);
+            EngineLoop.Run(2);
         }
 
         static void GiveResources(TestHost host, int amount)
@@ -46,6 +52,48 @@ namespace Game.Tests
         static string Text(string view, string label)
         {
             return UIView.ActiveViewForName(view).GetComponentsInChildren<UILabel>().First(l => l.name == label).text;
+        }
+
+        static T Component<T>(string name) where T : Component
+        {
+            return Find(name).GetComponent<T>();
+        }
+
+        static string Request(TestHost host, string action, string field)
+        {
+            Assert.True(TestHost.Run(() => host.Server.Requests(action).Length > 0), action);
+            return host.Server.Requests(action).Last()[field]?.ToString(Newtonsoft.Json.Formatting.None).Trim('"');
+        }
+
+        [Fact]
+        public void TheBaseShowsBuildingsResourcesAndActionsAndSwitchesToTheWorldMap()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                GiveResources(host, 5000);
+                Build(host, 8, "resource_type1", 9, 1);
+                Build(host, 9, "resource_protection", 2, 1);
+                Assert.True(TestHost.Run(() => Component<UILabel>("TYPE_1").text == "5,000"));
+
+                Tap("resource_type1");
+                Assert.Equal(new[] { "ButtonInfo(Clone)", "ButtonUpgrade(Clone)", "ButtonDestroy(Clone)" }, UIActionOptions.Instance.Grid.GetChildList().Select(t => t.name));
+                var label = GameObject.FindGameObjectWithTag("UILabelPool").GetComponentInChildren<UIBaseBuildingLabel>();
+                Assert.Equal("Farm", label.Label.text);
+                Assert.Equal("1", label.LabelLevel.text);
+
+                Tap("ButtonResources");
+                var row = UIView.ActiveViewForName("ResourceDetails").transform.Find("TYPE_1");
+                Assert.Equal("5,000 / 5,000", row.Find("Capacity").GetComponent<UIResourceCapacityBar>().Label.text);
+                Assert.Equal("5,000 / 2,000", row.Find("Protected").GetComponent<UIProtectedResourceBar>().Label.text);
+                Assert.Equal("[688816] + 300[-]", row.Find("Rate").GetComponent<UILabel>().text);
+                Assert.Equal("[688816]Full + 5,000[-]", row.Find("CapacityBuildings").GetComponent<UILabel>().text);
+
+                Tap("MainMenuButtonSwitch");
+                Assert.True(TestHost.Run(() => UISwitchMapView.Instance.IsWorldView && GameObject.Find("BaseMap") == null));
+                Tap("MainMenuButtonSwitch");
+                Assert.True(TestHost.Run(() => !UISwitchMapView.Instance.IsWorldView && Shown("resource_type1")));
+            }
         }
 
         [Fact]
@@ -75,6 +123,180 @@ namespace Game.Tests
                 var task = UITaskList.Instance.TaskWidgets[3];
                 Assert.Equal("Construction Headquarters", task.TitleLabel.text);
                 Assert.True(TestHost.Run(() => task.TimeLeftLabel.text.StartsWith("59s") || task.TimeLeftLabel.text == "1m"), task.TimeLeftLabel.text);
+            }
+        }
+
+        [Fact]
+        public void ABuildingUpgradesFromItsInfoWithTheLevelTable()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                GiveResources(host, 5000);
+                Build(host, 7, "hq", 1, 1);
+
+                Tap("hq");
+                Tap("ButtonInfo(Clone)");
+                Assert.Equal("1/3", Text("BuildingInfo", "LevelLabel"));
+                Tap("ButtonWorldAge");
+                Assert.True(TestHost.Run(() => UIView.ActiveViewForName("LevelsTable") != null));
+                var rows = Find("LevelsTable").GetComponentsInChildren<UISprite>().Where(r => r.name == "Row(Clone)").ToArray();
+                Assert.Equal(4, rows.Length);
+                Assert.Equal(new[] { "1", "Level 7", "48 days" }, rows[0].GetComponentsInChildren<UILabel>().Select(l => l.text));
+
+                Tap("Button");
+                Assert.Equal("02/03", Text("BuildUpgrade", "LevelLabel"));
+                Assert.Equal("Upgrade", Text("BuildUpgrade", "ViewTitle"));
+                var levels = UIView.ActiveViewForName("BuildUpgrade").GetComponentsInChildren<UISpecialTableRow>();
+                Assert.Equal(new[] { "500", "1,000", "1,500" }, levels.Select(r => r.Column1.text));
+                Tap("Button");
+                Assert.Equal("7", Request(host, "upgradeBuilding", "buildingId"));
+            }
+        }
+
+        [Fact]
+        public void DemolishingSendsTheRemovalAndTheBuildingLeavesItsSlot()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Build(host, 8, "resource_type1", 9, 1);
+
+                Tap("resource_type1");
+                Tap("ButtonDestroy(Clone)");
+                Assert.Equal("30s", Text("Demolish", "TimeLabel"));
+                Assert.Equal("- 10", Text("Demolish", "PowerLabel"));
+                Tap("ButtonDestroy");
+                Assert.Equal("8", Request(host, "removeBuilding", "buildingId"));
+                Assert.True(TestHost.Run(() => UIView.ActiveViewForName("Demolish") == null));
+
+                AddTask(host, 4, "DemolishBuilding", "[8]", 30);
+                Assert.Equal("Demolition Farm", UITaskList.Instance.TaskWidgets[4].TitleLabel.text);
+                Push(host, "BuildingRemoved", "{\"Id\":8}", () => !GameApi.Instance.Buildings.ContainsKey(8));
+                Assert.True(TestHost.Run(() => !Shown("resource_type1"), 200));
+                Assert.Null(Find("EmptySlot_9").GetComponent<BaseBuildingSlot>().CurrentBuildingInstance);
+            }
+        }
+
+        [Fact]
+        public void AResearchStartsFromTheTreeAndItsLevelRisesWhenItCompletes()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                GiveResources(host, 5000);
+                Build(host, 10, "research_lab", 50, 1);
+
+                Tap("research_lab");
+                Tap("ButtonResearch(Clone)");
+                Tap("ButtonECONOMY");
+                Assert.True(TestHost.Run(() => UIView.ActiveViewForName("Research").GetComponentsInChildren<UIResearchEntry>().Length == 2, 200));
+                var entries = UIView.ActiveViewForName("Research").GetComponentsInChildren<UIResearchEntry>();
+                Assert.Equal(new[] { "resource_rate", "spying" }, entries.Select(e => e.ResearchKey));
+                Assert.Equal("00/03", entries[0].LevelLabel.text);
+                Tap("ButtonDetails");
+                Assert.Equal("Resource Production", Text("Details", "NameLabel"));
+                Assert.Equal("+ 5%", Text("Details", "EffectNext"));
+                Tap("ButtonUpgrade");
+                Assert.Equal("01/03", Text("ResearchUpgrade", "LevelLabel"));
+                Tap("Button");
+                Assert.Equal("resource_rate", Request(host, "startResearch", "key"));
+
+                AddTask(host, 5, "Research", "[\"resource_rate\"]", 120);
+                Assert.Equal("Research Resource Production", UITaskList.Instance.TaskWidgets[5].TitleLabel.text);
+                Push(host, "RewardsReceived", "{\"Type\":\"ResearchComplete\",\"Args\":[\"resource_rate\",1],\"Rewards\":[]}", () => GameApi.Instance.Research.ContainsKey("resource_rate"));
+                Assert.Equal("01/03", entries[0].LevelLabel.text);
+                Assert.Equal("01/03", Text("Details", "LevelLabel"));
+            }
+        }
+
+        [Fact]
+        public void UnitsAreRecruitedDismissedAndBought()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                GiveResources(host, 5000);
+                Build(host, 11, "unit_factory", 3, 1);
+
+                Tap("unit_factory");
+                Tap("ButtonRecruit(Clone)");
+                Assert.Equal("Thug", Component<UIUnitGridEntry>("melee_1").LabelTitle.text);
+                Assert.Equal("Locked", Component<UIUnitGridEntry>("melee_2").LabelCount.text);
+                Tap("Buttonmelee_1");
+                Assert.Equal("Thug", Text("UnitsRecruitment", "UnitName"));
+                Assert.Equal("5,000 / 20 ", Component<UIRequirementWidget>("CostTYPE_1").ModifierLabel.text);
+                Tap("ButtonRecruit");
+                Assert.Equal("melee_1", Request(host, "hireUnits", "unitKey"));
+                Assert.Equal("1", Request(host, "hireUnits", "unitCount"));
+
+                Assert.True(TestHost.Run(() => UIView.ActiveViewForName("UnitsRecruitment") == null));
+
+                AddTask(host, 6, "HireUnits", "[\"melee_1\",1]", 10);
+                Tap("Buttonmelee_1");
+                Assert.True(TestHost.Run(() => !Shown("ButtonRecruit") && Shown("TaskWidget"), 200));
+                Push(host, "UnitChange", "{\"UserId\":1,\"Key\":\"melee_1\",\"NewValue\":5,\"OldValue\":0}", () => GameApi.Instance.Units.ContainsKey("melee_1"));
+                Assert.Equal("5", Component<UIUnitGridEntry>("melee_1").LabelCount.text);
+                Tap("ButtonDismiss");
+                Assert.Equal("melee_1", Request(host, "fireUnits", "unitKey"));
+
+                Tap("ButtonBuySoldiers");
+                Assert.True(TestHost.Run(() => host.Server.Requests("buySoldiers").Length == 1));
+            }
+        }
+
+        [Fact]
+        public void InjuredUnitsAreListedAndHealed()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                GiveResources(host, 5000);
+                Build(host, 12, "unit_recovery", 4, 1);
+
+                Tap("unit_recovery");
+                Tap("ButtonHospital(Clone)");
+                Assert.True(TestHost.Run(() => host.Server.Requests("getInjuredUnits").Length == 1));
+                Push(host, "InjuredUnits", "{\"Units\":{\"melee_2\":10},\"Recovering\":{}}", () => Shown("InjuredUnit(Clone)"));
+                Assert.Equal("10/200", Text("Hospital", "CapacityLabel"));
+                Assert.Equal("0/10", Text("Hospital", "SelectedCountLabel"));
+                Tap("ButtonSelectAll");
+                Assert.Equal("10/10", Text("Hospital", "SelectedCountLabel"));
+                Tap("ButtonHeal");
+                Assert.Equal("{\"melee_2\":10}", Request(host, "recoverUnits", "units"));
+                Assert.Null(Request(host, "recoverUnits", "instantly"));
+
+                AddTask(host, 7, "RecoverUnits", "[]", 60);
+                Assert.True(TestHost.Run(() => !Shown("ButtonHeal") && Shown("TaskWidget"), 200));
+            }
+        }
+
+        [Fact]
+        public void TasksAreSpedUpWithAnItemOrFinishedFreeAndHelpIsAsked()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Build(host, 7, "hq", 1, 1);
+                AddTask(host, 3, "UpgradeBuilding", "[7,2]", 3600);
+                var widget = UITaskList.Instance.TaskWidgets[3];
+
+                Tap("ButtonSpeedup");
+                Assert.Same(GameApi.Instance.Tasks[3], UIUserInventoryList.Instance.WatchedTask);
+                UIUserInventoryList.Instance.InvokeUseItem(GameMetaData.FindItem("speedUp1h"));
+                Assert.Equal("speedUp1h", Request(host, "speedupTask", "itemKey"));
+                Push(host, "TaskUpdated", "{\"Id\":3,\"Speedup\":3540000}", () => GameApi.Instance.Tasks[3].Speedup > 0);
+                Assert.True(TestHost.Run(() => Shown("ButtonInstant"), 200));
+                Assert.True(widget.TimeLeftLabel.text.StartsWith("5"), widget.TimeLeftLabel.text);
+                Tap("ButtonInstant");
+                Assert.Equal("free", Request(host, "speedupTask", "itemKey"));
+                Push(host, "TaskRemoved", "{\"Id\":3}", () => !GameApi.Instance.Tasks.ContainsKey(3));
+                Assert.True(TestHost.Run(() => widget == null));
+
+                Push(host, "AllianceJoined", "{\"Id\":2,\"Name\":\"Friends\",\"Role\":\"ASSISTANT\"}", () => GameApi.Instance.Alliance != null);
+                AddTask(host, 8, "UpgradeBuilding", "[7,2]", 3600);
+                Tap("ButtonHelp");
+                Assert.Equal("8", Request(host, "requestHelp", "taskId"));
             }
         }
     }
