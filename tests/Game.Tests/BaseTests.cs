@@ -207,6 +207,8 @@ namespace Game.Tests
                 Push(host, "RewardsReceived", "{\"Type\":\"ResearchComplete\",\"Args\":[\"resource_rate\",1],\"Rewards\":[]}", () => GameApi.Instance.Research.ContainsKey("resource_rate"));
                 Assert.Equal("01/03", entries[0].LevelLabel.text);
                 Assert.Equal("01/03", Text("Details", "LevelLabel"));
+                Assert.True(entries[0].UnlockedObject.activeSelf);
+                Assert.False(entries[1].UnlockedObject.activeSelf);
             }
         }
 
@@ -297,6 +299,145 @@ namespace Game.Tests
                 AddTask(host, 8, "UpgradeBuilding", "[7,2]", 3600);
                 Tap("ButtonHelp");
                 Assert.Equal("8", Request(host, "requestHelp", "taskId"));
+            }
+        }
+
+        [Fact]
+        public void TheBuildingListLeavesOutOwnedUniqueBuildingsAndMissingResourcesLeaveOnlyTheGoldBuild()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Build(host, 11, "unit_factory", 3, 1);
+
+                Tap("EmptySlot_2");
+                var offered = UIView.ActiveViewForName("BuildingList").GetComponentsInChildren<UIBuildingListEntry>().Select(e => e.BuildingType).ToArray();
+                Assert.DoesNotContain("unit_factory", offered);
+                Assert.Contains("unit_recovery", offered);
+
+                Tap("ButtonBuild");
+                Assert.False(Component<UIButton>("Button").isEnabled);
+                Assert.True(Component<UIButton>("ButtonInstant").isEnabled);
+                Assert.StartsWith("[aa0000]0[-] / 100", UIView.ActiveViewForName("BuildUpgrade").GetComponentsInChildren<UIRequirementWidget>()[1].ModifierLabel.text);
+                Tap("ButtonInstant");
+                Assert.True(TestHost.Run(() => UIView.ActiveViewForName("ModalDialogView") != null));
+                Assert.Empty(host.Server.Requests("createBuilding"));
+
+                Push(host, "ResourceChange", "{\"UserId\":1,\"Resource\":\"CREDITS\",\"NewValue\":100,\"Timestamp\":0}", () => GameApi.Instance.Credits == 100);
+                Tap("ButtonInstant");
+                Assert.Equal("true", Request(host, "createBuilding", "instantly"));
+            }
+        }
+
+        [Fact]
+        public void AtTheLastLevelNoUpgradeIsOfferedAndARunningUpgradeBlocksDemolishing()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Build(host, 8, "resource_type1", 9, 3);
+                Build(host, 9, "resource_type2", 10, 1);
+
+                Tap("resource_type1");
+                Tap("ButtonUpgrade(Clone)");
+                Assert.Equal("03/03", Text("BuildUpgrade", "LevelLabel"));
+                Assert.False(Shown("Button"));
+                Assert.False(Shown("ButtonInstant"));
+
+                AddTask(host, 3, "UpgradeBuilding", "[9,2]", 600);
+                Tap("resource_type2");
+                Assert.True(TestHost.Run(() => !UIActionOptions.Instance.CurrentOptions.Contains(ActionOption.Destroy)));
+                Tap("resource_type1");
+                Tap("ButtonDestroy(Clone)");
+                Assert.False(Component<UIButton>("ButtonDestroy").isEnabled);
+            }
+        }
+
+        [Fact]
+        public void DraggingPansTheBaseAndTheTouchThatEndsADragSelectsNothing()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Build(host, 8, "resource_type1", 9, 1);
+                var camera = GameObject.Find("BaseCamera").transform;
+                float x = camera.position.x;
+
+                Input.touches = new[] { new Touch { position = new Vector2(400, 300), phase = TouchPhase.Began } };
+                EngineLoop.Step();
+                for (int i = 1; i <= 10; i++)
+                {
+                    Input.touches = new[] { new Touch { position = new Vector2(400 - 20 * i, 300), deltaPosition = new Vector2(-20, 0), phase = TouchPhase.Moved } };
+                    EngineLoop.Step();
+                }
+                Assert.True(camera.position.x > x);
+                Assert.True(CameraMovementController.DistanceEventTriggered);
+                UICamera.Tap(Find("resource_type1"));
+                Assert.Null(ClickableBaseBuilding.SelectedBuilding);
+
+                Input.touches = new Touch[0];
+                EngineLoop.Step();
+                Tap("resource_type1");
+                Assert.Equal("resource_type1", ClickableBaseBuilding.SelectedBuilding.name);
+            }
+        }
+
+        [Fact]
+        public void TrapsStopAtTheirCapacityAndUnitsWithoutTroopsCannotBeDismissed()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                GiveResources(host, 5000);
+                Build(host, 13, "trap_factory", 5, 1);
+
+                Tap("trap_factory");
+                Tap("ButtonTraps(Clone)");
+                Tap("Buttonanti_melee_1");
+                Assert.False(Component<UIButton>("ButtonDismiss").isEnabled);
+                Assert.False(Shown("TrapLimit"));
+                Assert.Equal(50, Component<UILabeledSlider>("RecruitSlider").MaxValue);
+
+                Push(host, "UnitChange", "{\"UserId\":1,\"Key\":\"anti_melee_1\",\"NewValue\":500,\"OldValue\":0}", () => GameApi.Instance.Units.ContainsKey("anti_melee_1"));
+                Assert.True(TestHost.Run(() => Shown("TrapLimitLabel") && !Shown("ButtonRecruit")));
+                Assert.True(Component<UIButton>("ButtonDismiss").isEnabled);
+            }
+        }
+
+        [Fact]
+        public void UnitsAlreadyRecoveringAreNotListedAndTheFirstTierHealsAtOnce()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                GiveResources(host, 5000);
+                Build(host, 12, "unit_recovery", 4, 1);
+
+                Tap("unit_recovery");
+                Tap("ButtonHospital(Clone)");
+                Push(host, "InjuredUnits", "{\"Units\":{\"melee_1\":4,\"melee_2\":3},\"Recovering\":{\"melee_2\":3}}", () => Shown("InjuredUnit(Clone)"));
+                Assert.Equal(new[] { "Thug" }, UIView.ActiveViewForName("Hospital").GetComponentsInChildren<UIPassSoldierCountValue>().Select(e => e.NameLabel.text));
+                Tap("ButtonSelectAll");
+                Assert.Equal("0s", Text("Hospital", "RecoverTimeLabel"));
+                Tap("ButtonHeal");
+                Assert.Equal("true", Request(host, "recoverUnits", "instantly"));
+            }
+        }
+
+        [Fact]
+        public void ADetainedHeroIsATaskThatItemsSpeedUp()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                long now = GameApi.Instance.GetServerTime();
+                Push(host, "HeroDetained", "{\"Start\":" + now + ",\"End\":" + (now + 7200000) + "}", () => UITaskList.Instance.DetentionWidget != null);
+                Assert.Equal("Hero detained", UITaskList.Instance.DetentionWidget.TitleLabel.text);
+
+                Tap("ButtonSpeedup");
+                Assert.True(UIUserInventoryList.Instance.WatchDetention);
+                UIUserInventoryList.Instance.InvokeUseItem(GameMetaData.FindItem("speedUp1h"));
+                Assert.Equal("speedUp1h", Request(host, "speedupDetention", "itemKey"));
             }
         }
     }
