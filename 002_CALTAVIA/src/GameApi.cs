@@ -46,7 +46,7 @@ using UnityEngine;
         /// These static arrays are public and mutable. Any writer changes the table for every
         /// instance at once, and a caller can replace the array reference outright.
         /// </summary>
-        public static int[] RetentionGiftLevel = new int[] { 100, 250, 500 };
+        public static int[] RetentionGiftLevel = new int[] { 5, 10, 20, 35, 50 };
 
         private int _HelpRequests;
 
@@ -81,7 +81,7 @@ using UnityEngine;
         /// This static table is shared by all instances. Readers depend on it being filled before
         /// the withdraw limit is looked up.
         /// </summary>
-        private static int[] WITHDRAW_LIMITS;
+        private static int[] WITHDRAW_LIMITS = new int[] { 0, 250000, 500000 };
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private GenericHandler<int> OnWithdrawLimitChanged;
@@ -329,7 +329,7 @@ using UnityEngine;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private TroopsRemovedHandler OnTroopsRemoved;
 
-        public static int[] VipPointsTable;
+        public static int[] VipPointsTable = new int[] { 0, 500, 1500, 3500, 7000, 12000, 20000, 35000, 60000, 100000, 150000 };
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private VipStreakHandler OnVipStreakChanged;
@@ -394,7 +394,7 @@ using UnityEngine;
 
         public GameApiConfig Config = new GameApiConfig();
 
-        private static readonly int[,] EquipmentSlotData = new int[,] { { 0, 1 }, { 0, 2 }, { 0, 3 } };
+        private static readonly int[,] EquipmentSlotData = new int[,] { { 0, 1 }, { 1, 2 }, { 2, 3 }, { 3, 4 } };
 
         private static readonly int[,] CreditsForEqPoints = new int[,] { { 10, 100 }, { 50, 1000 }, { 250, 10000 } };
 

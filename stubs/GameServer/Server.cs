@@ -1,8 +1,8 @@
 // Stand-in for the game server: listens on 127.0.0.1, reads frames (4-byte big-endian length + UTF-8
 // JSON), answers signup with a token, login with the pushes the client waits for (Login,
 // LoginComplete), ping with Pong, every other request with a plain success, and pushes whatever
-// message it is handed to every connected client. It keeps no game rules; it keeps the requests it
-// received (Requests(action)).
+// message it is handed to every connected client, or to the client of the next request of an
+// action before the reply to it; it keeps the requests it received (Received). It keeps no game rules.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,7 +22,7 @@ namespace GameServer
         private readonly X509Certificate2 certificate;
         private readonly Dictionary<string, JObject> accounts = new Dictionary<string, JObject>();
         private readonly List<Stream> clients = new List<Stream>();
-        private readonly List<JObject> requests = new List<JObject>();
+        private readonly List<JObject> received = new List<JObject>();
         private TcpListener listener;
 
         public Server(X509Certificate2 certificate = null)
@@ -31,6 +31,8 @@ namespace GameServer
         }
 
         public int Port { get; private set; }
+
+        private readonly List<KeyValuePair<string, JObject>> onRequest = new List<KeyValuePair<string, JObject>>();
 
         public void Start(int port)
         {
@@ -50,13 +52,19 @@ namespace GameServer
             }
         }
 
+        // The requests received so far with this action, oldest first.
+        public JObject[] Received(string action)
+        {
+            lock (received)
+            {
+                return received.FindAll(r => (string)r["action"] == action).ToArray();
+            }
+        }
+
         // The parameters of each request received with that action, oldest first.
         public JObject[] Requests(string action)
         {
-            lock (requests)
-            {
-                return requests.FindAll(r => (string)r["action"] == action).ConvertAll(r => r["Params"] as JObject ?? new JObject()).ToArray();
-            }
+            return Array.ConvertAll(Received(action), r => r["Params"] as JObject ?? new JObject());
         }
 
         public void Push(string json)
@@ -78,6 +86,26 @@ namespace GameServer
             lock (clients)
             {
                 clients.ForEach(c => Send(c, message));
+            }
+        }
+
+        // Pushes the message to the client that sends the next request of that action, before the
+        // final reply to it, as the server answers a request with messages.
+        public void PushOnRequest(string action, string json)
+        {
+            JObject message;
+            try
+            {
+                message = JObject.Parse(json);
+            }
+            catch (JsonException e)
+            {
+                Console.WriteLine("not queued, no JSON object: " + e.Message);
+                return;
+            }
+            lock (onRequest)
+            {
+                onRequest.Add(new KeyValuePair<string, JObject>(action, message));
             }
         }
 
@@ -118,10 +146,10 @@ namespace GameServer
                 while ((text = ReadFrame(stream)) != null && text != "quit")
                 {
                     Console.WriteLine("<- " + text);
-                    var request = JObject.Parse(text);
-                    lock (requests)
+                    JObject request = JObject.Parse(text);
+                    lock (received)
                     {
-                        requests.Add(request);
+                        received.Add(request);
                     }
                     Answer(stream, request);
                 }
@@ -176,6 +204,16 @@ namespace GameServer
             {
                 Send(stream, Event("Pong", count, new JObject { { "ClientTime", parameters["clientTime"] } }));
             }
+            lock (onRequest)
+            {
+                foreach (var push in onRequest.FindAll(p => p.Key == action))
+                {
+                    push.Value["ServerTime"] = push.Value["ServerTime"] ?? Now();
+                    push.Value["messageCount"] = count;
+                    Send(stream, push.Value);
+                }
+                onRequest.RemoveAll(p => p.Key == action);
+            }
             var reply = new JObject { { "Type", "API" }, { "messageCount", count }, { "ServerTime", Now() } };
             if (error != null)
             {
@@ -190,7 +228,7 @@ namespace GameServer
         {
             string name = (string)account["UserName"];
             long now = Now();
-            var status = new JObject { { "Money", 0 }, { "MoneyTime", now } };
+            var status = new JObject { { "Money", 0 }, { "MoneyTime", now }, { "VipLevel", 1 } };
             for (int i = 1; i <= 5; i++)
             {
                 status["Type" + i] = 0;
