@@ -324,6 +324,8 @@ namespace Game.Tests
                 Assert.Empty(host.Server.Requests("createBuilding"));
 
                 Push(host, "ResourceChange", "{\"UserId\":1,\"Resource\":\"CREDITS\",\"NewValue\":100,\"Timestamp\":0}", () => GameApi.Instance.Credits == 100);
+                Tap("EmptySlot_2");
+                Tap("ButtonBuild");
                 Tap("ButtonInstant");
                 Assert.Equal("true", Request(host, "createBuilding", "instantly"));
             }
