@@ -56,8 +56,8 @@ namespace Start
             };
             Child(baseUi, "LabelPool").tag = "UILabelPool";
 
-            BuildResourceBar(uiRoot);
-            BuildTaskList(uiRoot);
+            BuildResourceBar(uiRoot, baseUi);
+            BuildTaskList(baseUi);
 
             var modifierPrefab = EngineLoop.Prefab(() => new GameObject("Modifier", typeof(UIModifierWidget)));
             var requirementPrefab = EngineLoop.Prefab(() => new GameObject("Requirement", typeof(UIRequirementWidget)));
@@ -168,10 +168,10 @@ namespace Start
             return new ActionOptionButtons { Option = option, Prefab = prefab };
         }
 
-        static void BuildResourceBar(GameObject uiRoot)
+        static void BuildResourceBar(GameObject uiRoot, GameObject hud)
         {
             var details = View(uiRoot, "ResourceDetails").gameObject;
-            var bar = Child(uiRoot, "ResourceBar");
+            var bar = Child(hud, "ResourceBar");
             Button(bar, "ButtonResources", new EventDelegate(details.GetComponent<UIView>(), "Toggle"));
             foreach (var type in new[] { ResourceType.TYPE_1, ResourceType.TYPE_2, ResourceType.TYPE_3, ResourceType.TYPE_4, ResourceType.TYPE_5, ResourceType.CREDITS })
             {
@@ -194,9 +194,9 @@ namespace Start
             }
         }
 
-        static void BuildTaskList(GameObject uiRoot)
+        static void BuildTaskList(GameObject hud)
         {
-            var tasks = Child(uiRoot, "TaskList", typeof(UIWidget), typeof(UITaskList)).GetComponent<UITaskList>();
+            var tasks = Child(hud, "TaskList", typeof(UIWidget), typeof(UITaskList)).GetComponent<UITaskList>();
             tasks.TaskTable = Child(tasks.gameObject, "Tasks", typeof(UITable)).GetComponent<UITable>();
             tasks.MoreButton = Button(tasks.gameObject, "ButtonMore", new EventDelegate(tasks, "Toggle")).gameObject;
             tasks.TaskPrefab = EngineLoop.Prefab(() => TaskWidget(new GameObject("Task")));
