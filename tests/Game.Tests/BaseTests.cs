@@ -228,6 +228,7 @@ namespace Game.Tests
                 Tap("Buttonmelee_1");
                 Assert.Equal("Thug", Text("UnitsRecruitment", "UnitName"));
                 Assert.Equal("5,000 / 20 ", Component<UIRequirementWidget>("CostTYPE_1").ModifierLabel.text);
+                Assert.Equal("+ 5 %", Find("Bonuses").GetComponentsInChildren<UILabel>().First(l => l.name == "Value").text);
                 Tap("ButtonRecruit");
                 Assert.Equal("melee_1", Request(host, "hireUnits", "unitKey"));
                 Assert.Equal("1", Request(host, "hireUnits", "unitCount"));
@@ -419,6 +420,7 @@ namespace Game.Tests
                 Tap("ButtonHospital(Clone)");
                 Push(host, "InjuredUnits", "{\"Units\":{\"melee_1\":4,\"melee_2\":3},\"Recovering\":{\"melee_2\":3}}", () => Shown("InjuredUnit(Clone)"));
                 Assert.Equal(new[] { "Thug" }, UIView.ActiveViewForName("Hospital").GetComponentsInChildren<UIPassSoldierCountValue>().Select(e => e.NameLabel.text));
+                Push(host, "InjuredUnitsCount", "{\"NewValue\":7}", () => host.Server.Requests("getInjuredUnits").Length == 2);
                 Tap("ButtonSelectAll");
                 Assert.Equal("0s", Text("Hospital", "RecoverTimeLabel"));
                 Tap("ButtonHeal");
