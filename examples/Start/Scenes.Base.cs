@@ -6,8 +6,12 @@ using UnityEngine;
 
 namespace Start
 {
-    // The base: the map with its building slots, the action menu over a selected building, the
-    // resource bar, the task list, and the views of building, research, recruitment and hospital.
+    // The base: the map with its building slots ("/BaseMap/EmptySlot_N"), the action menu over a
+    // selected building, the resource bar and task list in the base HUD, and the views of building,
+    // research, recruitment and hospital. Views the tutorials find by their scene names
+    // ("BuildingList", "BuildUpgrade", "BuildingInfo", "ResearchDetails", "Research", "Details",
+    // "ResearchUpgrade", "UnitsOverview", "UnitsRecruitment") are linked to UIViewManager's fields
+    // by ViewLinks; the others are named after those fields.
     public static partial class Scenes
     {
         static readonly string[] BuildingTypes = { "hq", "resource_type1", "resource_type2", "resource_type3", "resource_type4", "resource_type5", "unit_factory", "unit_recovery", "trap_factory", "research_lab", "intelligence_agency", "resource_protection", "guest_troops_lodging", "resource_transfer", "boost_storage", "hero_recovery", "equipment_factory" };
@@ -102,7 +106,7 @@ namespace Start
             info.InfoContent = Child(info.gameObject, "InfoContent").transform;
             Button(Child(info.InfoContent.gameObject, "hq"), "ButtonWorldAge", new EventDelegate(levels.GetComponent<UIWorldAgeInfo>(), "Show"));
 
-            var demolish = View(uiRoot, "Demolish", typeof(UIDemolishDialog)).GetComponent<UIDemolishDialog>();
+            var demolish = View(uiRoot, "DemolishView", typeof(UIDemolishDialog)).GetComponent<UIDemolishDialog>();
             demolish.DestroyButton = Button(demolish.gameObject, "ButtonDestroy", new EventDelegate(demolish, "OnClickTask"));
             Button(demolish.gameObject, "ButtonInstantItem", new EventDelegate(demolish, "OnClickInstantItem"));
             Button(demolish.gameObject, "ButtonInstantGold", new EventDelegate(demolish, "OnClickInstantGold"));
@@ -110,24 +114,20 @@ namespace Start
             var research = BuildResearch(uiRoot, modifierPrefab, requirementPrefab);
             var units = UnitsView(uiRoot, "UnitsOverview", false);
             Button(units, "ButtonBuySoldiers", new EventDelegate(units.AddComponent<UIBuySoldiers>(), "Buy"));
-            var traps = UnitsView(uiRoot, "DefenseOverview", true);
+            UnitsView(uiRoot, "DefensiveUnitsView", true);
             var recruit = BuildRecruitment(uiRoot, research);
-            var hospital = BuildHospital(uiRoot);
+            BuildHospital(uiRoot);
 
             new GameObject("BaseViewLinks").AddComponent<ViewLinks>().Link = views =>
             {
                 views.BuildingListView = list.GetComponent<UIView>();
                 views.BuildingUpgradeView = upgrade.GetComponent<UIView>();
                 views.BuildingInfoView = info.GetComponent<UIView>();
-                views.LevelsTable = levels;
-                views.DemolishView = demolish.GetComponent<UIView>();
                 views.ResearchDetailView = research[0];
                 views.ResearchOverview = research[1];
                 views.ResearchUpgradeView = research[2];
                 views.RecruitmentListView = units.GetComponent<UIView>();
-                views.DefensiveUnitsView = traps.GetComponent<UIView>();
                 views.RecruitmentTaskView = recruit;
-                views.HospitalView = hospital;
             };
         }
 
@@ -316,9 +316,9 @@ namespace Start
             return recruit.GetComponent<UIView>();
         }
 
-        static UIView BuildHospital(GameObject uiRoot)
+        static void BuildHospital(GameObject uiRoot)
         {
-            var hospital = View(uiRoot, "Hospital", typeof(UIHospitalView)).GetComponent<UIHospitalView>();
+            var hospital = View(uiRoot, "HospitalView", typeof(UIHospitalView)).GetComponent<UIHospitalView>();
             var costs = Costs(hospital.gameObject);
             hospital.RequirementType1 = costs[0];
             hospital.RequirementType2 = costs[1];
@@ -334,7 +334,6 @@ namespace Start
                 go.GetComponent<UIPassSoldierCountValue>().Slider = go.GetComponent<UILabeledSlider>();
                 return go;
             });
-            return hospital.GetComponent<UIView>();
         }
 
         static UIRequirementWidget[] Costs(GameObject parent)

@@ -164,11 +164,11 @@ namespace Game.Tests
 
                 Tap("resource_type1");
                 Tap("ButtonDestroy(Clone)");
-                Assert.Equal("30s", Text("Demolish", "TimeLabel"));
-                Assert.Equal("- 10", Text("Demolish", "PowerLabel"));
+                Assert.Equal("30s", Text("DemolishView", "TimeLabel"));
+                Assert.Equal("- 10", Text("DemolishView", "PowerLabel"));
                 Tap("ButtonDestroy");
                 Assert.Equal("8", Request(host, "removeBuilding", "buildingId"));
-                Assert.True(TestHost.Run(() => UIView.ActiveViewForName("Demolish") == null));
+                Assert.True(TestHost.Run(() => UIView.ActiveViewForName("DemolishView") == null));
 
                 AddTask(host, 4, "DemolishBuilding", "[8]", 30);
                 Assert.Equal("Demolition Farm", UITaskList.Instance.TaskWidgets[4].TitleLabel.text);
@@ -261,10 +261,10 @@ namespace Game.Tests
                 Tap("ButtonHospital(Clone)");
                 Assert.True(TestHost.Run(() => host.Server.Requests("getInjuredUnits").Length == 1));
                 Push(host, "InjuredUnits", "{\"Units\":{\"melee_2\":10},\"Recovering\":{}}", () => Shown("InjuredUnit(Clone)"));
-                Assert.Equal("10/200", Text("Hospital", "CapacityLabel"));
-                Assert.Equal("0/10", Text("Hospital", "SelectedCountLabel"));
+                Assert.Equal("10/200", Text("HospitalView", "CapacityLabel"));
+                Assert.Equal("0/10", Text("HospitalView", "SelectedCountLabel"));
                 Tap("ButtonSelectAll");
-                Assert.Equal("10/10", Text("Hospital", "SelectedCountLabel"));
+                Assert.Equal("10/10", Text("HospitalView", "SelectedCountLabel"));
                 Tap("ButtonHeal");
                 Assert.Equal("{\"melee_2\":10}", Request(host, "recoverUnits", "units"));
                 Assert.Null(Request(host, "recoverUnits", "instantly"));
@@ -419,10 +419,10 @@ namespace Game.Tests
                 Tap("unit_recovery");
                 Tap("ButtonHospital(Clone)");
                 Push(host, "InjuredUnits", "{\"Units\":{\"melee_1\":4,\"melee_2\":3},\"Recovering\":{\"melee_2\":3}}", () => Shown("InjuredUnit(Clone)"));
-                Assert.Equal(new[] { "Thug" }, UIView.ActiveViewForName("Hospital").GetComponentsInChildren<UIPassSoldierCountValue>().Select(e => e.NameLabel.text));
+                Assert.Equal(new[] { "Thug" }, UIView.ActiveViewForName("HospitalView").GetComponentsInChildren<UIPassSoldierCountValue>().Select(e => e.NameLabel.text));
                 Push(host, "InjuredUnitsCount", "{\"NewValue\":7}", () => host.Server.Requests("getInjuredUnits").Length == 2);
                 Tap("ButtonSelectAll");
-                Assert.Equal("0s", Text("Hospital", "RecoverTimeLabel"));
+                Assert.Equal("0s", Text("HospitalView", "RecoverTimeLabel"));
                 Tap("ButtonHeal");
                 Assert.Equal("true", Request(host, "recoverUnits", "instantly"));
             }
