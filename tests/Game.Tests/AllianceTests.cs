@@ -252,6 +252,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheLeaderInvitesAMemberOfAnotherAllianceAndWritesToAllMembers()
+        {
+            using (var game = new Game())
+            {
+                game.OpenOwnAlliance("LEADER");
+                game.Tap("AllianceSearchButton");
+                game.Type("AllianceQuery", "Kni");
+                game.Push("AllianceSearchResults", "{\"Query\":\"Kni\",\"More\":false,\"Items\":[{\"_v\":[7,\"KN\",\"Knights\",12345,0,12]}]}");
+                game.Answer("getAllianceDetails", Game.Event("AllianceDetails", Knights));
+                game.Tap("AllianceSearchEntry(Clone)");
+                game.Tap("MembersButton");
+                game.Tap("0_Pawn");
+                game.Tap("AllianceInviteButton");
+                Assert.Equal("Invite player", Game.Text("ModalConfirmation", "Title"));
+                game.Tap("ButtonConfirm");
+                Assert.Equal(3, (long)game.Request("invitationSend")["playerId"]);
+                Assert.True(Game.Noted("Invitation sent."));
+
+                game.Tap("AllianceButton");
+                Assert.True(Game.Until(() => UIViewManager.Instance.AllianceView.IsActive));
+                game.Tap("AllianceMenuButton");
+                game.Tap("MailAll");
+                game.Type("MessageSubject", "Muster");
+                game.Type("MessageText", "All at the gate at noon.");
+                game.Tap("MessageSendButton");
+                JObject mail = game.Request("sendMessageToAlliance");
+                Assert.Equal("Muster", (string)mail["subject"]);
+                Assert.Null(mail["toLeaders"]);
+            }
+        }
+
+        [Fact]
         public void EachChangeOfMembersOrRolesReloadsTheOwnAllianceOnce()
         {
             using (var game = new Game())
