@@ -1,6 +1,6 @@
 // Stand-in for the game server: listens on 127.0.0.1, reads frames (4-byte big-endian length + UTF-8
 // JSON), answers signup with a token (the player id in hex, a colon, a secret), login with the
-// pushes the client waits for (Login, LoginComplete; the FFCONNECT feature on), ping with Pong,
+// pushes the client waits for (Login, LoginComplete; the FFCONNECT and EQUIPMENT features on), ping with Pong,
 // every other request with a plain success, and pushes whatever message it is handed to every
 // connected client, or to the client of the next request of an action before the reply to it; it
 // keeps the requests it received (Received). It keeps no game rules.
