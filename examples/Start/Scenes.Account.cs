@@ -142,6 +142,7 @@ namespace Start
             Label(Button(rate.gameObject, "RateSkip", new EventDelegate(rate, "SkipRating")).gameObject, "Label", "ui.rate_app.later");
             Label(Button(page, "SettingsRate", new EventDelegate(rate.GetComponent<UIView>(), "Show")).gameObject, "Label", "ui.rate_app.title");
 
+            Button(page, "DebugReconnect", new EventDelegate(page.AddComponent<UIForceReconnect>(), "ForceReconnectNow"));
             var log = Child(page, "DebugLog");
             log.AddComponent<LogToLabel>().TextList = log.AddComponent<UITextList>();
             log.AddComponent<LogToScreen>();

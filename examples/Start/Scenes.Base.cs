@@ -62,6 +62,7 @@ namespace Start
 
             BuildResourceBar(uiRoot, baseUi);
             BuildTaskList(baseUi);
+            Child(baseUi, "PlayerPower", typeof(UILabel), typeof(UIPlayerPowerLabel));
 
             var modifierPrefab = EngineLoop.Prefab(() => new GameObject("Modifier", typeof(UIModifierWidget)));
             var requirementPrefab = EngineLoop.Prefab(() => new GameObject("Requirement", typeof(UIRequirementWidget)));
@@ -105,6 +106,9 @@ namespace Start
             Button(info.gameObject, "Button", new EventDelegate(info, "OnBuildingUpgradeClicked"));
             info.InfoContent = Child(info.gameObject, "InfoContent").transform;
             Button(Child(info.InfoContent.gameObject, "hq"), "ButtonWorldAge", new EventDelegate(levels.GetComponent<UIWorldAgeInfo>(), "Show"));
+            var population = Child(info.InfoContent.gameObject, "resource_type1", typeof(UIResourceInfoType1)).GetComponent<UIResourceInfoType1>();
+            population.LabelPerHour = Child(population.gameObject, "LabelPerHour", typeof(UILabel), typeof(UIColoredResourceLabel)).GetComponent<UIColoredResourceLabel>();
+            population.LabelPerHour.Label = population.LabelPerHour.GetComponent<UILabel>();
 
             var demolish = View(uiRoot, "DemolishView", typeof(UIDemolishDialog)).GetComponent<UIDemolishDialog>();
             demolish.DestroyButton = Button(demolish.gameObject, "ButtonDestroy", new EventDelegate(demolish, "OnClickTask"));
@@ -302,6 +306,9 @@ namespace Start
             recruit.DismissButton = Button(recruit.gameObject, "ButtonDismiss", new EventDelegate(recruit, "DismissSelected"));
             recruit.RecruitSlider = Child(recruit.gameObject, "RecruitSlider", typeof(UILabeledSlider), typeof(UIPassRecruitCountValue)).GetComponent<UILabeledSlider>();
             recruit.RecruitSlider.GetComponent<UIPassRecruitCountValue>().RecruitView = recruit;
+            var dismissPower = Child(recruit.gameObject, "DismissPower", typeof(UILabel), typeof(UIDismissPowerLabel)).GetComponent<UIDismissPowerLabel>();
+            dismissPower.RecruitView = recruit;
+            dismissPower.DismissSlider = recruit.RecruitSlider;
             recruit.TaskWidget = TaskWidget(Child(recruit.gameObject, "TaskWidget")).AddComponent<UIUndockedTaskWidget>();
             recruit.ResearchView = research[1];
             var bonuses = Child(recruit.gameObject, "Bonuses", typeof(UITroopBonuses)).GetComponent<UITroopBonuses>();

@@ -26,7 +26,12 @@ namespace Start
 
             var bottomMenu = Child(uiRoot, "BottomMenu");
             bottomMenu.AddComponent<UIBottomBar>().Panel = bottomMenu.AddComponent<UIPanel>();
-            Button(Child(bottomMenu, "MainMenu"), "MainMenuButtonSwitch", new EventDelegate(switchMapView, "Switch"));
+            var mainMenu = Child(bottomMenu, "MainMenu");
+            var switchButton = Button(mainMenu, "MainMenuButtonSwitch", new EventDelegate(switchMapView, "Switch")).gameObject;
+            var changeMenu = mainMenu.AddComponent<UIChangeMainMenu>();
+            changeMenu.OnlyBaseView = new[] { Child(switchButton, "IconWorldMap") };
+            changeMenu.OnlyWorldView = new[] { Child(switchButton, "IconBase") };
+            changeMenu.OnlyWorldView[0].SetActive(false);
 
             var notifications = Child(uiRoot, "Notifications");
             notifications.AddComponent<UITable>();
@@ -61,6 +66,15 @@ namespace Start
             overlay.Pointer.gameObject.SetActive(false);
 
             Child(uiRoot, "UIDialogManager").AddComponent<UIDialogManager>();
+
+            var tooltip = Child(uiRoot, "Tooltip");
+            tooltip.AddComponent<UIWidget>();
+            var tooltipTween = tooltip.AddComponent<UITweenGroup>();
+            tooltipTween.Tweens = new UITweener[] { Fade(tooltip) };
+            var customTooltip = tooltip.AddComponent<UICustomTooltip>();
+            customTooltip.Tween = tooltipTween;
+            customTooltip.LabelText = Label(tooltip, "Text");
+            customTooltip.SpriteIcon = Child(tooltip, "Icon").AddComponent<UISprite>();
 
             Label(View(uiRoot, "ConnectionLostView").gameObject, "Text", "ui.connection_lost");
             Label(View(uiRoot, "BusyModal").gameObject, "Text", "ui.busy");

@@ -182,6 +182,14 @@ namespace Start
             incoming.DetailView = View(uiRoot, "IncomingTroopDetails");
             incoming.DetailView.gameObject.AddComponent<UITroopDetailReport>().UnitPrefab = Entry<UIRewardUnit>("Unit");
 
+            var lodging = Child(uiRoot.transform.Find("BuildingInfo/InfoContent").gameObject, "guest_troops_lodging").AddComponent<UILodgingInfo>();
+            lodging.UnitTableReceived = Child(lodging.gameObject, "TroopsReceived").AddComponent<UITable>();
+            lodging.UnitTableSent = Child(lodging.gameObject, "TroopsSent").AddComponent<UITable>();
+            lodging.TroopsReceivedPrefab = incoming.EntryPrefab;
+            lodging.TroopsSentPrefab = marches.GetComponent<UIOwnMarchOverview>().EntryPrefab;
+            lodging.ProgressBar = Child(lodging.gameObject, "ProgressBar").AddComponent<UISprite>();
+            lodging.ProgressBarLabel = Label(lodging.gameObject, "ProgressBarLabel");
+
             var teleport = View(uiRoot, "ModalTeleport").gameObject.AddComponent<UITeleportDistrictModal>();
             Button(teleport.gameObject, "ButtonTeleport", new EventDelegate(teleport, "Teleport"));
             View(uiRoot, "WorldTransferView").gameObject.AddComponent<UIWorldTransferView>().WorldPrefab = Entry<UIWorldTransferEntry>("WorldEntry", "InitiateTransfer");

@@ -17,7 +17,10 @@ namespace Start
 
         public static void BuildLoading()
         {
-            new GameObject("StartUp").AddComponent<StartUp>();
+            var startUp = new GameObject("StartUp");
+            startUp.AddComponent<StartUp>();
+            startUp.AddComponent<AppsFlyerInit>();
+            startUp.AddComponent<ApplicationFps>().TargetFps = 30;
             new GameObject("LoadingScreen").AddComponent<UILoadingScreenProgress>();
             var platform = new GameObject("ClientPlatform");
             platform.AddComponent<GoogleReceiptManager>();

@@ -81,6 +81,10 @@ namespace Game.Tests
                 var label = GameObject.FindGameObjectWithTag("UILabelPool").GetComponentInChildren<UIBaseBuildingLabel>();
                 Assert.Equal("Farm", label.Label.text);
                 Assert.Equal("1", label.LabelLevel.text);
+                Tap("ButtonInfo(Clone)");
+                Assert.Equal("[688816] + 300[-]", Text("BuildingInfo", "LabelPerHour"));
+                Push(host, "PowerChange", "{\"UserId\":1,\"NewValue\":1234,\"OldValue\":0}", () => GameApi.Instance.Power == 1234);
+                Assert.Equal("1,234", Component<UILabel>("PlayerPower").text);
 
                 Tap("ButtonResources");
                 var row = UIView.ActiveViewForName("ResourceDetails").transform.Find("TYPE_1");
@@ -91,6 +95,7 @@ namespace Game.Tests
 
                 Tap("MainMenuButtonSwitch");
                 Assert.True(TestHost.Run(() => UISwitchMapView.Instance.IsWorldView && GameObject.Find("BaseMap") == null));
+                Assert.True(Shown("IconBase") && !Shown("IconWorldMap"));
                 Tap("MainMenuButtonSwitch");
                 Assert.True(TestHost.Run(() => !UISwitchMapView.Instance.IsWorldView && Shown("resource_type1")));
             }
@@ -240,6 +245,7 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => !Shown("ButtonRecruit") && Shown("TaskWidget"), 200));
                 Push(host, "UnitChange", "{\"UserId\":1,\"Key\":\"melee_1\",\"NewValue\":5,\"OldValue\":0}", () => GameApi.Instance.Units.ContainsKey("melee_1"));
                 Assert.Equal("5", Component<UIUnitGridEntry>("melee_1").LabelCount.text);
+                Assert.Equal("-20", Text("UnitsRecruitment", "DismissPower"));
                 Tap("ButtonDismiss");
                 Assert.Equal("melee_1", Request(host, "fireUnits", "unitKey"));
 

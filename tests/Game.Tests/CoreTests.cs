@@ -185,7 +185,8 @@ namespace Game.Tests
                 bool lostShown = false;
                 UIView.OnUIViewVisibilityChanged += (view, visible) => lostShown |= visible && view == UIViewManager.Instance.ConnectionLostView;
 
-                UnityEngine.Object.FindObjectOfType<FFClientConnection>().SendRaw("quit");
+                Assert.True(UICamera.Tap(Start.Player.Find("MainMenuButtonSettings")));
+                Assert.True(TestHost.Run(() => UICamera.Tap(Start.Player.Find("DebugReconnect"))));
                 Assert.True(TestHost.Run(() => SceneManager.GetActiveScene().name == "LoadingScreenRelease"));
                 Assert.False(status);
                 Assert.True(lostShown);

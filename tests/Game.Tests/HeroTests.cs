@@ -263,6 +263,10 @@ namespace Game.Tests
                 Assert.True(slot.Tween.enabled);
                 Assert.True(slot.IconSpriteBackground.gameObject.activeSelf);
                 Notified("Skill activated.");
+                Tap("MainMenuButtonBoosts");
+                Tap("ActiveSkillEntry(Clone)");
+                Assert.Equal("While active, your troops march faster.", UICustomTooltip.Instance.LabelText.text);
+                Tap("CloseButton");
                 Tap("ActiveSkillSlot1");
                 Shows("Activate", info.ButtonLabel);
                 Assert.False(info.ButtonActivate.isEnabled);

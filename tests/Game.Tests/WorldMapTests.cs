@@ -256,6 +256,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheLodgingListsTheTroopsStationedInTheCityAgainstItsCapacity()
+        {
+            using (var host = Start())
+            {
+                Own(host, new { Id = 105, Type = "guest_troops_lodging", Level = 1, Slot = 6 });
+                var guest = JObject.FromObject(Incoming("g1", 9, "lend", 10, 20, GameApi.Instance.GetServerTime()));
+                guest["Action"] = 4;
+                host.Server.Push(Event("CollisionAdded", new { Key = "10,20", X = 10, Y = 20, IncomingTroops = new[] { guest } }));
+                Assert.True(TestHost.Run(() => GameApi.Instance.IncomingCollisions.Guests.Count == 1));
+                Tap("MainMenuButtonSwitch", "guest_troops_lodging", "ButtonInfo(Clone)");
+                Assert.True(Shows("30 / 1,000"));
+                Assert.Equal("Raider", global::Start.Player.Find("IncomingEntry(Clone)").GetComponent<UIIncomingMarchEntry>().TitleLabel.text);
+            }
+        }
+
+        [Fact]
         public void TheCityTeleportsToAChosenTileAndTransfersToAnotherWorld()
         {
             using (var host = Start())
