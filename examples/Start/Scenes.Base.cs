@@ -195,6 +195,9 @@ namespace Start
                 capacity.GetModifier = (ModifierType)Enum.Parse(typeof(ModifierType), "type" + type.ToString().Substring(5) + "Capacity");
                 capacity.Category = WatchModifierCategory.Buildings;
                 capacity.Label = capacity.GetComponent<UILabel>();
+                var getMore = row.AddComponent<UIGetResourceItemButton>();
+                getMore.Resource = (ItemTypes)Enum.Parse(typeof(ItemTypes), type.ToString());
+                Button(row, "ButtonGet" + type, new EventDelegate(getMore, "JumpToInventory"));
             }
         }
 

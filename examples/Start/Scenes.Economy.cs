@@ -193,6 +193,9 @@ namespace Start
                 vip.DetailRowPrefab = EngineLoop.Prefab(() => new GameObject("DetailRow", typeof(UIModifierWidget)));
                 CloseButton(vip.DetailView.gameObject);
                 Button(vip.gameObject, "InfoButton", new EventDelegate(vip, "ShowInfo"));
+                var getVip = vip.gameObject.AddComponent<UIButtonGetVipPoints>();
+                Button(vip.gameObject, "ButtonGetVipPoints", new EventDelegate(getVip, "ClickButton"));
+                Button(vip.gameObject, "ButtonGetVipTime", new EventDelegate(getVip, "ClickButtonTime"));
                 CloseButton(vip.gameObject);
 
                 var icon = Child(menu, "VipIcon");

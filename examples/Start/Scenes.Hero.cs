@@ -96,6 +96,7 @@ namespace Start
             });
             Child(overview.gameObject, "Portrait").AddComponent<UISprite>().gameObject.AddComponent<UIHeroPortrait>();
             Button(overview.gameObject, "ButtonHeroSkills", new EventDelegate(skills, "Show"));
+            Button(overview.gameObject, "ButtonGetXp", new EventDelegate(overview.gameObject.AddComponent<UIButtonGetXp>(), "ClickButton"));
             Button(overview.gameObject, "ButtonRenameHero", new EventDelegate(rename.GetComponent<UIView>(), "Show"));
             Button(overview.gameObject, "ButtonChangePortrait", new EventDelegate(portraits.GetComponent<UIView>(), "Show"));
             Button(overview.gameObject, "ButtonHeroRecovery", new EventDelegate(recovery.GetComponent<UIView>(), "Show"), new EventDelegate(recovery, "OnShowInfo"));

@@ -196,6 +196,13 @@ namespace Start
 
             var endgame = View(uiRoot, "EndgameInfoView").gameObject.AddComponent<UIEndgameOverview>();
             endgame.DetailView = View(uiRoot, "EndgameLevelDetailView");
+            var goal = Child(endgame.gameObject, "GoalState").AddComponent<UIEndgameGoalWidget>();
+            goal.FullStateLabel = Label(goal.gameObject, "FullStateLabel");
+            goal.LevelLabel = Label(goal.gameObject, "LevelLabel");
+            goal.ProgressBarParent = Child(goal.gameObject, "ProgressBar");
+            goal.Progressbar = goal.ProgressBarParent.AddComponent<UISprite>();
+            goal.ProgressLabel = Label(goal.ProgressBarParent, "ProgressLabel");
+            goal.ProgressTimeLabel = Label(goal.ProgressBarParent, "ProgressTimeLabel");
             endgame.DetailRowPrefab = endgame.ModifierPrefab = EngineLoop.Prefab(() => new GameObject("Modifier", typeof(UILabel), typeof(UIModifierWidget)));
             endgame.LevelGrid = Child(endgame.gameObject, "LevelGrid").transform;
             for (int level = 1; level <= 5; level++)

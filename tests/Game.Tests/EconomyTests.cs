@@ -362,6 +362,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheResourceDetailsOpenTheStoreAtThePackagesOfThatResource()
+        {
+            using (var host = new TestHost())
+            {
+                host.StartGame();
+                Tap("ButtonResources");
+                Tap("ButtonGetTYPE_1");
+                Assert.True(TestHost.Run(() => ShownItems().SequenceEqual(new[] { "type1_1000" })), string.Join(",", ShownItems()));
+            }
+        }
+
+        [Fact]
         public void GoldPurchasesAskFromTwoHundredUnlessSwitchedOffAndTooLittleGoldOpensTheStore()
         {
             using (var host = new TestHost())

@@ -358,6 +358,7 @@ namespace Game.Tests
                 var overview = Object.FindObjectOfType<UIEndgameOverview>();
                 Assert.NotNull(overview);
                 Assert.Equal(GameApi.Instance.GetEndgameGoalInfo(1).Level, overview.GoalInfo.Level);
+                Assert.True(Shows("FullStateLabel: Held by your alliance") && Shows("ProgressLabel: Held for"));
                 Tap("Level2");
                 Assert.True(TestHost.Run(() => global::Start.Player.Find("EndgameLevelDetailView") != null));
                 Tap("ButtonStationedTroops");
