@@ -105,7 +105,9 @@ namespace Start
             var info = View(uiRoot, "BuildingInfo", typeof(UIBuildingDetailView)).GetComponent<UIBuildingDetailView>();
             Button(info.gameObject, "Button", new EventDelegate(info, "OnBuildingUpgradeClicked"));
             info.InfoContent = Child(info.gameObject, "InfoContent").transform;
-            Button(Child(info.InfoContent.gameObject, "hq"), "ButtonWorldAge", new EventDelegate(levels.GetComponent<UIWorldAgeInfo>(), "Show"));
+            var hqInfo = Child(info.InfoContent.gameObject, "hq");
+            Button(hqInfo, "ButtonWorldAge", new EventDelegate(levels.GetComponent<UIWorldAgeInfo>(), "Show"));
+            BuildStatistics(hqInfo);
             var population = Child(info.InfoContent.gameObject, "resource_type1", typeof(UIResourceInfoType1)).GetComponent<UIResourceInfoType1>();
             population.LabelPerHour = Child(population.gameObject, "LabelPerHour", typeof(UILabel), typeof(UIColoredResourceLabel)).GetComponent<UIColoredResourceLabel>();
             population.LabelPerHour.Label = population.LabelPerHour.GetComponent<UILabel>();
@@ -159,6 +161,31 @@ namespace Start
             renderer.Renderer = go.AddComponent<SpriteRenderer>();
             renderer.Levels = new[] { Sprite.Create(new Texture2D(1, 1) { name = sprite }, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f)) };
             return renderer;
+        }
+
+        // The headquarters' statistics: one fold-out per content type in a table of a panel.
+        static void BuildStatistics(GameObject hqInfo)
+        {
+            var table = Child(Child(hqInfo, "Statistics", typeof(UIPanel)), "Table", typeof(UITable));
+            var rowPrefab = EngineLoop.Prefab(() =>
+            {
+                var row = new GameObject("Row", typeof(UISprite));
+                Child(row, "Key", typeof(UILabel));
+                Child(row, "Value", typeof(UILabel));
+                return row;
+            });
+            foreach (ExpandableContentType type in Enum.GetValues(typeof(ExpandableContentType)))
+            {
+                var content = Child(table, type.ToString(), typeof(UIWidget), typeof(UITweenGroup), typeof(UIExpandableContent)).GetComponent<UIExpandableContent>();
+                content.ContentType = type;
+                content.ToggleTween = content.GetComponent<UITweenGroup>();
+                content.RewardEntryHeight = 30;
+                content.Title = Label(content.gameObject, "Title", "ui.hq_statistics_" + type.ToString().ToLower());
+                content.EntryPrefab = rowPrefab;
+                content.EntryTable = Child(content.gameObject, "Rows", typeof(UITable)).GetComponent<UITable>();
+                content.EntryTable.gameObject.SetActive(false);
+                Button(content.gameObject, "Toggle" + type, new EventDelegate(content, "Toggle"));
+            }
         }
 
         static ActionOptionButtons Option(ActionOption option, string name, string method)

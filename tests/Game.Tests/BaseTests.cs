@@ -143,6 +143,12 @@ namespace Game.Tests
                 Tap("hq");
                 Tap("ButtonInfo(Clone)");
                 Assert.Equal("1/3", Text("BuildingInfo", "LevelLabel"));
+                Push(host, "UnitChange", "{\"UserId\":1,\"Key\":\"melee_1\",\"NewValue\":5,\"OldValue\":0}", () => GameApi.Instance.Units.ContainsKey("melee_1"));
+                Tap("ToggleUnits");
+                Tap("ToggleUnitsDetail");
+                System.Func<string, string[]> statistics = content => Find(content).GetComponentsInChildren<UISprite>().Where(r => r.name == "Row(Clone)").Select(r => string.Join(" ", r.GetComponentsInChildren<UILabel>().Select(l => l.text))).ToArray();
+                Assert.Equal(new[] { "Troops in total 5", " ", "In the base 5", "On the road 0", "In the hospital 0" }, statistics("Units").Take(5));
+                Assert.Equal(new[] { "Melee ", "Thug 5", " " }, statistics("UnitsDetail"));
                 Tap("ButtonWorldAge");
                 Assert.True(TestHost.Run(() => UIView.ActiveViewForName("LevelsTable") != null));
                 var rows = Find("LevelsTable").GetComponentsInChildren<UISprite>().Where(r => r.name == "Row(Clone)").ToArray();
