@@ -1,6 +1,7 @@
-// Stand-in for NGUI's layout components UITable, UIGrid and EnvelopContent: they lay their children
-// out from the widgets' plain sizes (width/height, pivot, local position), headless. A table with
-// an onCustomSort and no sorting chosen sorts with it, since no scene sets its sorting here.
+// Stand-in for NGUI's layout components UITable, UIGrid (on their common UIWidgetContainer) and
+// EnvelopContent: they lay their children out from the widgets' plain sizes (width/height, pivot,
+// local position), headless. A table with an onCustomSort and no sorting chosen sorts with it, since
+// no scene sets its sorting here.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -39,21 +40,10 @@ internal static class NGUIBounds
     }
 }
 
-public class UITable : MonoBehaviour
+// What tables and grids share: the children they lay out and a relayout requested for the next frame.
+public abstract class UIWidgetContainer : MonoBehaviour
 {
-    public delegate void OnReposition();
-
-    public enum Direction { Down, Up }
-
-    public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
-
-    public int columns;
-    public Direction direction = Direction.Down;
-    public Sorting sorting = Sorting.None;
     public bool hideInactive = true;
-    public Vector2 padding = Vector2.zero;
-    public OnReposition onReposition;
-    public Comparison<Transform> onCustomSort;
 
     protected bool mReposition;
 
@@ -69,15 +59,11 @@ public class UITable : MonoBehaviour
         }
     }
 
-    public List<Transform> GetChildList()
+    public virtual List<Transform> GetChildList()
     {
         var list = new List<Transform>();
         foreach (Transform child in transform)
             if (!hideInactive || child.gameObject.activeSelf) list.Add(child);
-        if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-        else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
-        else if (sorting == Sorting.Vertical) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
-        else if (onCustomSort != null && (sorting == Sorting.Custom || sorting == Sorting.None)) list.Sort(onCustomSort);
         return list;
     }
 
@@ -87,13 +73,41 @@ public class UITable : MonoBehaviour
         enabled = false;
     }
 
+    public abstract void Reposition();
+}
+
+public class UITable : UIWidgetContainer
+{
+    public delegate void OnReposition();
+
+    public enum Direction { Down, Up }
+
+    public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
+
+    public int columns;
+    public Direction direction = Direction.Down;
+    public Sorting sorting = Sorting.None;
+    public Vector2 padding = Vector2.zero;
+    public OnReposition onReposition;
+    public Comparison<Transform> onCustomSort;
+
+    public override List<Transform> GetChildList()
+    {
+        var list = base.GetChildList();
+        if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+        else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
+        else if (sorting == Sorting.Vertical) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
+        else if (onCustomSort != null && (sorting == Sorting.Custom || sorting == Sorting.None)) list.Sort(onCustomSort);
+        return list;
+    }
+
     protected virtual void LateUpdate()
     {
         if (mReposition) Reposition();
         enabled = false;
     }
 
-    public virtual void Reposition()
+    public override void Reposition()
     {
         mReposition = false;
         var children = GetChildList();
@@ -127,7 +141,7 @@ public class UITable : MonoBehaviour
     }
 }
 
-public class UIGrid : MonoBehaviour
+public class UIGrid : UIWidgetContainer
 {
     public enum Arrangement { Horizontal, Vertical }
 
@@ -135,35 +149,6 @@ public class UIGrid : MonoBehaviour
     public int maxPerLine;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
-    public bool hideInactive = true;
-
-    protected bool mReposition;
-
-    public bool repositionNow
-    {
-        set
-        {
-            if (value)
-            {
-                mReposition = true;
-                enabled = true;
-            }
-        }
-    }
-
-    public List<Transform> GetChildList()
-    {
-        var list = new List<Transform>();
-        foreach (Transform child in transform)
-            if (!hideInactive || child.gameObject.activeSelf) list.Add(child);
-        return list;
-    }
-
-    protected virtual void Start()
-    {
-        Reposition();
-        enabled = false;
-    }
 
     protected virtual void Update()
     {
@@ -171,7 +156,7 @@ public class UIGrid : MonoBehaviour
         enabled = false;
     }
 
-    public virtual void Reposition()
+    public override void Reposition()
     {
         mReposition = false;
         var children = GetChildList();
