@@ -70,14 +70,9 @@ namespace GameServer
 
         public void Push(string json)
         {
-            JObject message;
-            try
+            JObject message = Parse(json, "not pushed");
+            if (message == null)
             {
-                message = JObject.Parse(json);
-            }
-            catch (JsonException e)
-            {
-                Console.WriteLine("not pushed, no JSON object: " + e.Message);
                 return;
             }
             if (message["ServerTime"] == null)
@@ -94,14 +89,9 @@ namespace GameServer
         // final reply to it, as the server answers a request with messages.
         public void PushOnRequest(string action, string json)
         {
-            JObject message;
-            try
+            JObject message = Parse(json, "not queued");
+            if (message == null)
             {
-                message = JObject.Parse(json);
-            }
-            catch (JsonException e)
-            {
-                Console.WriteLine("not queued, no JSON object: " + e.Message);
                 return;
             }
             lock (onRequest)
@@ -256,6 +246,20 @@ namespace GameServer
                 { "RemoteWorlds", new JArray() },
                 { "Withdraw", new JObject { { "WdAmt", 0 }, { "WdRst", 0 } } }
             };
+        }
+
+        // The message, or null after saying on the console why it was not taken.
+        private static JObject Parse(string json, string refusal)
+        {
+            try
+            {
+                return JObject.Parse(json);
+            }
+            catch (JsonException e)
+            {
+                Console.WriteLine(refusal + ", no JSON object: " + e.Message);
+                return null;
+            }
         }
 
         private static JObject Event(string key, long count, JObject data)
