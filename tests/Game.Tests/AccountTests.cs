@@ -28,7 +28,7 @@ namespace Game.Tests
 
         static void Tap(string name)
         {
-            Assert.True(TestHost.Run(() => Start.Player.Find(name) != null, 100), "nothing to tap: " + name);
+            Assert.True(TestHost.Run(() => Start.Player.Find(name) != null), "nothing to tap: " + name);
             Assert.True(UICamera.Tap(Start.Player.Find(name)));
             TestHost.Run(() => false, 5);
         }
@@ -42,7 +42,7 @@ namespace Game.Tests
 
         static bool Shows(string text)
         {
-            bool shown = TestHost.Run(() => Start.Player.Screen().Contains(text), 300);
+            bool shown = TestHost.Run(() => Start.Player.Screen().Contains(text));
             if (!shown) Console.WriteLine("SCREEN\n" + Start.Player.Screen());
             return shown;
         }
@@ -54,7 +54,7 @@ namespace Game.Tests
 
         static JObject Request(TestHost host, string action, int count = 1)
         {
-            Assert.True(TestHost.Run(() => host.Server.Received(action).Length >= count, 300), "no request " + action);
+            Assert.True(TestHost.Run(() => host.Server.Received(action).Length >= count), "no request " + action);
             return (JObject)host.Server.Received(action)[count - 1]["Params"];
         }
 
@@ -486,9 +486,29 @@ namespace Game.Tests
             }
         }
 
+        // The developers' TLS test names port 5000, so test runs on one machine take it in turn: a
+        // locked file in the temporary folder holds it until disposed.
+        static System.IO.FileStream TakePort5000()
+        {
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-port-5000.lock");
+            DateTime until = DateTime.UtcNow.AddMinutes(2);
+            while (true)
+            {
+                try
+                {
+                    return new System.IO.FileStream(path, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, System.IO.FileShare.None);
+                }
+                catch (System.IO.IOException) when (DateTime.UtcNow < until)
+                {
+                    System.Threading.Thread.Sleep(10);
+                }
+            }
+        }
+
         [Fact]
         public void TheDebugClientRunsItsPanelsOverTlsAndTheDevelopersTestsRun()
         {
+            using (TakePort5000())
             using (var host = new TestHost())
             {
                 var certificate = System.Security.Cryptography.X509Certificates.X509Certificate2.CreateFromPemFile(System.IO.Path.Combine(Resources.Root, "..", "..", "stubs", "GameServer", "server.pem"));

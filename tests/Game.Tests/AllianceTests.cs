@@ -262,6 +262,7 @@ namespace Game.Tests
                 game.Push("AllianceSearchResults", "{\"Query\":\"Kni\",\"More\":false,\"Items\":[{\"_v\":[7,\"KN\",\"Knights\",12345,0,12]}]}");
                 game.Answer("getAllianceDetails", Game.Event("AllianceDetails", Knights));
                 game.Tap("AllianceSearchEntry(Clone)");
+                Assert.True(Game.Until(() => Game.Text("AllianceDetailView", "LeaderLabel") == "Boss"));
                 game.Tap("MembersButton");
                 game.Tap("0_Pawn");
                 game.Tap("AllianceInviteButton");
@@ -567,6 +568,7 @@ namespace Game.Tests
             {
                 game.OpenOwnAlliance("LEADER");
                 game.Push("BlackmailingFunds", "[600000,2000,0,0,0]");
+                Assert.True(Game.Until(() => GameApi.Instance.BlackmailingFunds != null && GameApi.Instance.BlackmailingFunds[0] == 600000));
                 game.Tap("TributeTabButton");
                 game.Request("blackmailingStats");
                 game.Tap("WithdrawButton");

@@ -10,7 +10,7 @@ namespace Game.Tests
     {
         static GameObject Find(string name)
         {
-            TestHost.Run(() => Start.Player.Find(name) != null, 100);
+            TestHost.Run(() => Start.Player.Find(name) != null);
             return Start.Player.Find(name);
         }
 
@@ -59,10 +59,11 @@ namespace Game.Tests
             return Find(name).GetComponent<T>();
         }
 
-        static string Request(TestHost host, string action, string field)
+        // A field of the count-th request of that action, waiting for that request to arrive.
+        static string Request(TestHost host, string action, string field, int count = 1)
         {
-            Assert.True(TestHost.Run(() => host.Server.Requests(action).Length > 0), action);
-            return host.Server.Requests(action).Last()[field]?.ToString(Newtonsoft.Json.Formatting.None).Trim('"');
+            Assert.True(TestHost.Run(() => host.Server.Requests(action).Length >= count), action);
+            return host.Server.Requests(action)[count - 1][field]?.ToString(Newtonsoft.Json.Formatting.None).Trim('"');
         }
 
         [Fact]
@@ -304,7 +305,7 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => Shown("ButtonInstant"), 200));
                 Assert.True(widget.TimeLeftLabel.text.StartsWith("5"), widget.TimeLeftLabel.text);
                 Tap("ButtonInstant");
-                Assert.Equal("free", Request(host, "speedupTask", "itemKey"));
+                Assert.Equal("free", Request(host, "speedupTask", "itemKey", 2));
                 Push(host, "TaskRemoved", "{\"Id\":3}", () => !GameApi.Instance.Tasks.ContainsKey(3));
                 Assert.True(TestHost.Run(() => widget == null));
 

@@ -46,7 +46,9 @@ namespace Game.Tests
 
         static void Tap<T>(Func<T, bool> which) where T : Component
         {
-            Tap(UnityEngine.Object.FindObjectsOfType<T>().First(which).gameObject);
+            T target = null;
+            Assert.True(TestHost.Run(() => (target = UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(which)) != null), "nothing to tap: " + typeof(T).Name);
+            Tap(target.gameObject);
         }
 
         static void Type(string name, string text)
@@ -364,6 +366,7 @@ namespace Game.Tests
                 Tap("MainMenuButtonMessaging");
                 Assert.True(TestHost.Run(() => previews().Length == 0));
                 ChatMessage(host, "alliance", "while open");
+                Assert.True(TestHost.Run(() => ChatClientManager.Instance.ChatMessageHistory["alliance"].LastOrDefault()?.Text == "while open"));
                 Tap("MessagingClose");
                 ChatMessage(host, "alliance", "after closing");
                 Assert.True(TestHost.Run(() => previews().Length == 1));

@@ -184,6 +184,7 @@ namespace Game.Tests
                 host.StartGame();
                 long now = GameApi.Instance.GetServerTime();
                 Push(host, "BuildingCreated", new { Id = 1, Type = "hq", Level = 2, Slot = 0 });
+                Assert.True(TestHost.Run(() => GameApi.Instance.Buildings.ContainsKey(1)));
 
                 Tap("MainMenuButtonCasino");
                 Tap("SpinButton");
@@ -191,6 +192,7 @@ namespace Game.Tests
                 var credits = new { Type = "RESOURCE", Key = "CREDITS", Value = 10 };
                 Push(host, "RewardsReceived", new { Type = "casinoItem", Args = new object[] { 3, now + 86400000 }, Rewards = new[] { credits } });
                 Push(host, "CasinoBox", new { Index = 3, NextFreeSpin = now + 86400000, Type = "random", HighStakes = false });
+                Assert.True(TestHost.Run(() => GameApi.Instance.CasinoBox != null));
                 var casino = UIViewManager.Instance.CasinoView.GetComponent<UICasinoViewWheel>();
                 Assert.True(Spin(() => UIViewManager.Instance.CasinoView.transform.parent.Find("SelectBoxModal").gameObject.activeSelf));
                 Assert.Equal(WheelSlotsPrimary.Credits, casino.WheelController.TargetPrimary);
@@ -262,7 +264,7 @@ namespace Game.Tests
                 Push(host, "ItemChange", new { UserId = GameApi.Instance.PlayerId, Key = "eq_engine_0_1", NewValue = 2, OldValue = 0 });
                 Push(host, "ResourceChange", new { UserId = GameApi.Instance.PlayerId, Resource = "TYPE_EQ", NewValue = 150 });
                 Push(host, "BuildingCreated", new { Id = 3, Type = "equipment_factory", Level = 1, Slot = 15 });
-                Assert.True(TestHost.Run(() => GameApi.Instance.EquipmentPoints == 150));
+                Assert.True(TestHost.Run(() => GameApi.Instance.EquipmentPoints == 150 && GameApi.Instance.Buildings.ContainsKey(3)));
 
                 Tap("equipment_factory");
                 Tap("ButtonWorkshop(Clone)");
@@ -324,6 +326,7 @@ namespace Game.Tests
             {
                 host.StartGame();
                 Push(host, "BuildingCreated", new { Id = 9, Type = "vehicle_resources", Level = 1, Slot = 55, Name = "Truck" });
+                Assert.True(TestHost.Run(() => GameApi.Instance.Buildings.ContainsKey(9)));
                 Tap("vehicle_resources");
                 Tap("ButtonInfo(Clone)");
                 var plate = UnityEngine.Object.FindObjectOfType<UILicensePlateGenerator>();
@@ -437,6 +440,7 @@ namespace Game.Tests
             {
                 host.StartGame();
                 Push(host, "BuildingCreated", new { Id = 1, Type = "hq", Level = 2, Slot = 0 });
+                Assert.True(TestHost.Run(() => GameApi.Instance.Buildings.ContainsKey(1)));
                 Tap("MainMenuButtonCasino");
                 Tap("HighstakesButton");
                 Assert.True(TestHost.Run(() => UIViewManager.Instance.ModalConfirmation.IsActive));
@@ -449,6 +453,7 @@ namespace Game.Tests
                 Tap("SpinButton");
                 Assert.True((bool)Request(host, "casinoPlay")["highStakes"]);
                 Push(host, "CasinoBox", new { Index = 11, NextFreeSpin = GameApi.Instance.GetServerTime() + 86400000, Type = "envelope", HighStakes = true });
+                Assert.True(TestHost.Run(() => GameApi.Instance.CasinoBox != null));
                 var box = UIViewManager.Instance.CasinoView.transform.parent.Find("SelectBoxModal").GetComponent<UICasinoOpenBox>();
                 Assert.True(Spin(() => box.gameObject.activeSelf));
                 Assert.Equal("1500", box.PremiumCost.text);
@@ -487,6 +492,7 @@ namespace Game.Tests
                 Assert.False(view.GetComponent<UIView>().IsActive);
 
                 Push(host, "BuildingCreated", new { Id = 3, Type = "equipment_factory", Level = 1, Slot = 15 });
+                Assert.True(TestHost.Run(() => GameApi.Instance.Buildings.ContainsKey(3)));
                 Tap("equipment_factory");
                 Tap("ButtonWorkshop(Clone)");
                 Tap("TabWorkshopCreate");
@@ -535,7 +541,7 @@ namespace Game.Tests
         static void Tap(string name, GameObject within = null)
         {
             GameObject target = null;
-            TestHost.Run(() => (target = within != null ? within.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(go => go.name == name) : Start.Player.Find(name)) != null, 100);
+            TestHost.Run(() => (target = within != null ? within.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(go => go.name == name) : Start.Player.Find(name)) != null);
             EngineLoop.Step();
             Assert.True(target != null && UICamera.Tap(target), "cannot tap " + name);
         }

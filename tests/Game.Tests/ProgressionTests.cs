@@ -25,14 +25,11 @@ namespace Game.Tests
             return true;
         }
 
+        // The first request of that action (with that parameter), waiting for it to arrive.
         static JObject Request(TestHost host, string action, string param = null)
         {
             JObject found = null;
-            TestHost.Run(() =>
-            {
-                found = host.Server.Received(action).LastOrDefault(r => param == null || r["Params"][param] != null);
-                return found != null;
-            });
+            Assert.True(TestHost.Run(() => (found = host.Server.Received(action).FirstOrDefault(r => param == null || r["Params"][param] != null)) != null), "no request " + action);
             return found;
         }
 
@@ -190,7 +187,7 @@ namespace Game.Tests
                 Assert.True(Tap(null, "MainMenuButtonHighscore"));
                 Assert.True(Tap("HighscoreView", "TabPlayers"));
                 Push(host, "HighscoreRealtime", "{\"Type\":\"player\",\"Region\":\"all\",\"Snapshot\":3,\"Records\":[{\"PlayerId\":9,\"PlayerName\":\"Vito\",\"Position\":1,\"Power\":700}]}");
-                Assert.True(TestHost.Run(() => Find("HighscoreView", "1") != null, 200));
+                Assert.True(TestHost.Run(() => Find("HighscoreView", "1") != null));
                 Assert.True(Tap("HighscoreView", "1"));
                 Assert.True(TestHost.Run(() => Find("UserInteractionMenu", "AssignTitlesButton") != null));
                 Assert.True(Tap("UserInteractionMenu", "AssignTitlesButton"));
@@ -294,7 +291,7 @@ namespace Game.Tests
                 Push(host, "QuestPackage", Quests("IN_PROGRESS", "COMPLETED"));
                 Assert.True(Tap(null, "MainMenuButtonMission"));
                 Assert.True(Tap(Missions, "TabMissions"));
-                Assert.True(TestHost.Run(() => Label(Missions, "MissionLabel") == "Claim all missions", 100));
+                Assert.True(TestHost.Run(() => Label(Missions, "MissionLabel") == "Claim all missions"));
                 Assert.Equal(new[] { "Finish now", "Finish now", "Finish now" }, Start.Player.Find(Missions).GetComponentsInChildren<UIMissionEntry>().Select(e => e.DurationLabel.text));
 
                 Assert.True(Tap(Missions, "ButtonMission"));

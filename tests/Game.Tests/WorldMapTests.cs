@@ -28,7 +28,7 @@ namespace Game.Tests
 
         private static bool Shows(string text)
         {
-            return TestHost.Run(() => global::Start.Player.Screen().Contains(text), 200);
+            return TestHost.Run(() => global::Start.Player.Screen().Contains(text));
         }
 
         private static string MapEvent(string type, string area, params object[] values)
@@ -40,7 +40,7 @@ namespace Game.Tests
         {
             foreach (string name in names)
             {
-                Assert.True(TestHost.Run(() => global::Start.Player.Find(name) != null, 100), name + " is not shown");
+                Assert.True(TestHost.Run(() => global::Start.Player.Find(name) != null), name + " is not shown");
                 Assert.True(UICamera.Tap(global::Start.Player.Find(name)), name);
                 EngineLoop.Step();
             }
@@ -113,7 +113,15 @@ namespace Game.Tests
             foreach (object building in buildings)
             {
                 host.Server.Push(Event("BuildingCreated", building));
+                long id = (long)JObject.FromObject(building)["Id"];
+                Assert.True(TestHost.Run(() => GameApi.Instance.Buildings.ContainsKey(id)));
             }
+        }
+
+        // Waits until the map holds the city or field pushed for that tile.
+        private static void Placed(int x, int y)
+        {
+            Assert.True(TestHost.Run(() => WorldMap.MapCache.Get(x, y).City != null || WorldMap.MapCache.Get(x, y).ResourceField != null), x + "," + y + " is not on the map");
         }
 
         // The server's answer to a march: the player's troop and its appearance on the map.
@@ -194,6 +202,7 @@ namespace Game.Tests
             using (var host = Start())
             {
                 host.Server.Push(MapEvent("AddCity", "0,0", 12, 22, 7, 0, "Neighbour", 3, 0, 0, false, 1));
+                Placed(12, 22);
                 JumpTo(12, 22);
                 Tap("Scout(Clone)");
                 Assert.Contains("Neighbour", Object.FindObjectOfType<UISendSpyDialog>().BodyLabel.text);
@@ -214,7 +223,7 @@ namespace Game.Tests
                 host.Server.Push(Event("ResourceChange", new { UserId = 1, Resource = "TYPE_1", NewValue = 1000, Timestamp = GameApi.Instance.GetServerTime() }));
                 host.Server.Push(MapEvent("AddCity", "0,0", 12, 22, 7, 3, "Friend", 3, 0, 0, false, 1));
                 host.Server.PushOnRequest("getResourceTransferInfo", Event("ResourceTransferInfo", new { Id = 7, Name = "Friend", X = 12, Y = 22 }));
-                Assert.True(TestHost.Run(() => GameApi.Instance.IsInAlliance && GameApi.Instance.GetBuildingAtSlotId(1) != null));
+                Placed(12, 22);
                 JumpTo(12, 22);
                 Tap("SendResourcesDirect(Clone)");
                 Enter("ButtonAmountType1", 500);
@@ -350,6 +359,8 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => GameApi.Instance.GetEndgameGoalInfo(1) != null));
                 host.Server.Push(MapEvent("AddResource", "1,0", 50, 30, 4, 5, 1, 0, 0, 0));
                 host.Server.Push(MapEvent("AddTroops", "1,0", "s1", 10, 20, 50, 30, 1, 3, "Player1", 25, now, now, 4, 1, now, 0, 1, false, 1));
+                Placed(50, 30);
+                Assert.True(TestHost.Run(() => MapTroop.GetTroopById("s1") != null));
                 JumpTo(50, 30);
                 var box = Object.FindObjectOfType<UIWorldInfoBox>();
                 Assert.Contains("Wolves", box.AdditionalDescriptionLabel.text);
@@ -396,6 +407,7 @@ namespace Game.Tests
             using (var host = Start())
             {
                 JumpTo(760, 20);
+                Assert.True(TestHost.Run(() => Sent("subscribeAreas")["Params"]["areas"].ToObject<string[]>().Contains("23,0")));
                 Assert.DoesNotContain("24,0", Sent("subscribeAreas")["Params"]["areas"].ToObject<string[]>());
                 Assert.Equal(0, GameApi.Instance.WorldIdForCoordinates(800, 20));
 
@@ -419,6 +431,7 @@ namespace Game.Tests
                 host.Server.Push(Event("UnitChange", new { UserId = 1, Key = "melee_1", NewValue = 50, OldValue = 0 }));
                 host.Server.Push(MapEvent("AddCity", "0,0", 12, 22, 7, 0, "Shielded", 3, 0, now + 3600000, false, 1));
                 host.Server.Push(MapEvent("AddCity", "0,0", 14, 22, 8, 0, "Open", 3, 0, 0, false, 1));
+                Placed(14, 22);
                 JumpTo(12, 22);
                 Tap("Attack(Clone)");
                 Assert.True(Shows("The target is protected by a shield."));
@@ -442,6 +455,7 @@ namespace Game.Tests
             {
                 Own(host, new { Id = 102, Type = "vehicle_speed", Level = 1, Slot = 53 });
                 host.Server.Push(MapEvent("AddResource", "0,0", 14, 22, 0, 1, 3, 5000, 0, 0));
+                Placed(14, 22);
                 JumpTo(14, 22);
                 Tap("Camp(Clone)", "Vehicle1");
                 Assert.True(Shows("You have reached the limit of operations running at once."));
@@ -458,6 +472,7 @@ namespace Game.Tests
                 host.Server.Push(Event("UnitChange", new { UserId = 1, Key = "melee_1", NewValue = 50, OldValue = 0 }));
                 host.Server.Push(Event("AllianceJoined", new { Id = 3, Name = "Wolves", Role = 0 }));
                 host.Server.Push(MapEvent("AddCity", "0,0", 12, 22, 7, 3, "Friend", 3, 0, 0, false, 1));
+                Placed(12, 22);
                 JumpTo(12, 22);
                 host.Server.Push("{\"Type\":\"EVENT\",\"Key\":\"PlayerInfo\",\"Data\":{\"Id\":7,\"AllianceId\":3,\"Name\":\"Friend\",\"AllianceName\":\"Wolves\",\"Power\":10,\"GuestCapacity\":15,\"GuestCapacityMax\":40,\"WorldId\":1}}");
                 Assert.True(TestHost.Run(() => UIWorldInfoBox.CachedPlayerHelpCapacity.HelpCapacity == 15));
@@ -477,6 +492,7 @@ namespace Game.Tests
             using (var host = Start())
             {
                 host.Server.Push(MapEvent("AddResource", "0,0", 14, 22, 0, 1, 3, 5000, 0, 0));
+                Placed(14, 22);
                 JumpTo(14, 22);
                 Tap("Bookmark(Clone)", "ButtonShare");
                 Assert.True(Shows("Join an alliance to share positions."));
@@ -506,6 +522,7 @@ namespace Game.Tests
                 host.Server.Push(Event("AllianceJoined", new { Id = 3, Name = "Wolves", Role = 0 }));
                 host.Server.Push(MapEvent("AddCity", "0,0", 12, 22, 7, 3, "Friend", 3, 0, 0, false, 1));
                 host.Server.PushOnRequest("getResourceTransferInfo", "{\"Type\":\"API\",\"Key\":\"target_denied\",\"error\":\"target_denied\"}");
+                Placed(12, 22);
                 JumpTo(12, 22);
                 Tap("SendResourcesDirect(Clone)");
                 Assert.True(Shows("The resource transfer was denied."));
@@ -520,6 +537,7 @@ namespace Game.Tests
             {
                 host.Server.Push(Event("Junkyards", new[] { new { Id = 9, Type = "TYPE_2", Level = 2, X = 20, Y = 30, Radius = 5 } }));
                 host.Server.Push(MapEvent("AddResource", "0,0", 20, 30, 5, 1, 2, 800, 3, 12));
+                Placed(20, 30);
                 JumpTo(20, 30);
                 Tap("Info(Clone)");
                 var info = Object.FindObjectOfType<UIJunkyardInfo>();
@@ -528,6 +546,7 @@ namespace Game.Tests
                 Tap("ButtonClose");
 
                 host.Server.Push(MapEvent("AddResource", "0,0", 22, 31, 0, 1, 3, 5000, 0, 0));
+                Placed(22, 31);
                 JumpTo(22, 31);
                 Assert.True(Object.FindObjectOfType<UIWorldInfoBox>().TrailPrefab.activeSelf);
 
