@@ -405,7 +405,7 @@ public class UIMissionView : MonoBehaviour
                 {
                     UIViewManager.Instance.WatchRequest(GameApi.Instance.RefreshQuests("alliance_quest_refresh"));
                 }
-            });
+            }, true);
         }
     }
 
@@ -419,7 +419,7 @@ public class UIMissionView : MonoBehaviour
                 {
                     UIViewManager.Instance.WatchRequest(GameApi.Instance.RefreshQuests("daily_quest_refresh"));
                 }
-            });
+            }, true);
         }
     }
 }

@@ -119,7 +119,7 @@ public class UIRewardsReceived : MonoBehaviour
 		else
 		{
 			// Non-resource rewards above one show a prefix count, e.g. "3x Sword".
-			this.SingleRewardLabel.text = string.Format("{0}x {1}", rewardItem.Count, rewardItem.LocalizedName(false, true));
+			this.SingleRewardLabel.text = string.Format("{0}x {1}", rewardItem.Count, rewardItem.LocalizedName(false, false));
 		}
 		if (reward.Type == RewardType.ITEM && reward.Key.StartsWith("eq_"))
 		{

@@ -287,7 +287,12 @@ namespace Game.Tests
 
                 long created = GameApi.Instance.GetServerTime() - 400L * 24 * 3600 * 1000;
                 host.Server.PushOnRequest("getWorldInfo", Event("WorldInfo", new { Worlds = new[] { new { Id = 1, Name = "Local", Created = created, Population = 0.5, Status = 0 }, new { Id = 2, Name = "Second", Created = created, Population = 0.4, Status = 0 } }, Cooldown = 0 }));
-                UIViewManager.Instance.ShowWorldTransferView();
+                host.Server.Push(Event("ItemChange", new { UserId = 1, Key = "server_teleporter", NewValue = 1, OldValue = 0 }));
+                Assert.True(TestHost.Run(() => GameApi.Instance.GetInventoryItemCount("server_teleporter") == 1));
+                Tap("MainMenuButtonInventory", "TabMyItems", "TabSpecial");
+                GameObject item = null;
+                Assert.True(TestHost.Run(() => (item = global::Start.Player.Find("server_teleporter")) != null));
+                Assert.True(UICamera.Tap(item.transform.Find("UseButton").gameObject));
                 Assert.True(TestHost.Run(() => Object.FindObjectsOfType<UIWorldTransferEntry>().Length == 2));
                 var second = Object.FindObjectsOfType<UIWorldTransferEntry>().Single(entry => entry.CurrentWorld.Id == 2);
                 Assert.False(Object.FindObjectsOfType<UIWorldTransferEntry>().Single(entry => entry.CurrentWorld.Id == 1).TransferButton.isEnabled);
