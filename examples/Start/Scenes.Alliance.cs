@@ -102,7 +102,7 @@ namespace Start
                 overview.StoreView = store;
                 overview.PreselectStoreView = preselect.GetComponent<UIView>();
                 overview.JoinAllianceView = join;
-                details.Memberlist = AllianceUi.Memberlist(info, true);
+                details.Memberlist = AllianceUi.Memberlist(Child(info, "Memberlist"), true);
                 var diplomacyTab = Child(detailTabs.gameObject, "DiplomacyTab").AddComponent<UIDiplomacy>();
                 diplomacyTab.SearchResultPrefab = AllianceUi.Prefab<UIAllianceSearchDiplomacyEntry>("AllianceDiplomacyEntry", e =>
                 {
@@ -231,9 +231,9 @@ namespace Start
                 }
             }
 
-            internal static UIAllianceMemberlist Memberlist(GameObject parent, bool own)
+            internal static UIAllianceMemberlist Memberlist(GameObject holder, bool own)
             {
-                var list = Child(parent, "Memberlist").AddComponent<UIAllianceMemberlist>();
+                var list = holder.AddComponent<UIAllianceMemberlist>();
                 list.Internal = own;
                 list.MemberTable = Child(list.gameObject, "MemberTable").AddComponent<UITable>();
                 list.MemberEntryPrefab = Prefab<UIMemberlistEntry>("MemberEntry", e =>

@@ -338,7 +338,7 @@ namespace Start
             recruit.RecruitSlider.GetComponent<UIPassRecruitCountValue>().RecruitView = recruit;
             var dismissPower = Child(recruit.gameObject, "DismissPower", typeof(UILabel), typeof(UIDismissPowerLabel)).GetComponent<UIDismissPowerLabel>();
             dismissPower.RecruitView = recruit;
-            dismissPower.DismissSlider = recruit.RecruitSlider;
+            dismissPower.DismissSlider = recruit.DismissSlider = Slider(Child(recruit.gameObject, "DismissSlider"), "ButtonAmountDismiss");
             recruit.TaskWidget = TaskWidget(Child(recruit.gameObject, "TaskWidget")).AddComponent<UIUndockedTaskWidget>();
             recruit.ResearchView = research[1];
             var bonuses = Child(recruit.gameObject, "Bonuses", typeof(UITroopBonuses)).GetComponent<UITroopBonuses>();

@@ -102,6 +102,8 @@ namespace Start
 
                 var overview = Page<UIBoostOverview>(views, "BoostsOverview", true);
                 overview.ItemEntryPrefab = itemCell;
+                overview.ItemTable = Child(overview.gameObject, "ItemTable").AddComponent<UITable>();
+                overview.BoostsGrid = Child(overview.gameObject, "BoostsGrid").AddComponent<UIGrid>();
                 overview.BoostEntryPrefab = EngineLoop.Prefab(() => Entry<UIBoostEntry>("BoostEntry", "ShowDetails"));
                 overview.ShieldEntryPrefab = EngineLoop.Prefab(() => Entry<UIShieldEntry>("ShieldEntry", null));
                 overview.ActiveSkillPrefab = EngineLoop.Prefab(() => Entry<UIActiveSkillEntry>("ActiveSkillEntry", null));

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 namespace Start
@@ -119,6 +120,12 @@ namespace Start
                 events.Progressbar = ProgressBar(events.EventTab);
                 events.ProgressbarLastEvent = ProgressBar(events.LastEventObject);
                 Label(events.EventTab, "NoEventObject", "ui.events_none");
+                var shared = new[] { "EventTime", "TimeLabelText", "EventStatusLabel", "EventTaskLabel", "EventTaskDescriptionLabel", "EventCurrentPointsLabel", "ButtonHighscore", "ButtonRankRewards" }
+                    .Select(name => events.EventTab.transform.Find(name).gameObject).Concat(new[] { events.TasksTable.gameObject, events.RewardsRanksTable.gameObject }).ToArray();
+                events.DefaultEventObjects = new[] { events.Progressbar.gameObject, events.RewardsPointsTable.gameObject };
+                events.CurrentEventObject = shared.Concat(events.DefaultEventObjects).ToArray();
+                events.ServerEventObjects = shared.Concat(new[] { "EventTaskExtraLabel", "ServerEventReward", "ServerEventProgressbarLeft", "ServerEventProgressbarRight", "ButtonJumpServer" }
+                    .Select(name => events.EventTab.transform.Find(name).gameObject)).ToArray();
                 events.TaskRowPrefab = EngineLoop.Prefab(() => new GameObject("Task").AddComponent<UIEventTaskEntry>().gameObject);
                 events.RewardsRanksRowPrefab = EngineLoop.Prefab(() => new GameObject("Reward").AddComponent<UIEventRewardEntry>().gameObject);
                 events.RewardsPointsRowPrefab = EngineLoop.Prefab(() =>

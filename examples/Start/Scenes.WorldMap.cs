@@ -179,6 +179,9 @@ namespace Start
 
             var incoming = View(uiRoot, "IncomingMarchesView").gameObject.AddComponent<UIIncomingMarches>();
             incoming.EntryPrefab = Entry<UIIncomingMarchEntry>("IncomingEntry", "GetDetails", "ShowOnMap");
+            var incomingEntry = incoming.EntryPrefab.GetComponent<UIIncomingMarchEntry>();
+            incomingEntry.DetailButton = incomingEntry.transform.Find("GetDetails").gameObject;
+            incomingEntry.ShowOnMapButton = incomingEntry.transform.Find("ShowOnMap").gameObject;
             incoming.DetailView = View(uiRoot, "IncomingTroopDetails");
             incoming.DetailView.gameObject.AddComponent<UITroopDetailReport>().UnitPrefab = Entry<UIRewardUnit>("Unit");
 

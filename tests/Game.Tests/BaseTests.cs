@@ -251,9 +251,13 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => !Shown("ButtonRecruit") && Shown("TaskWidget"), 200));
                 Push(host, "UnitChange", "{\"UserId\":1,\"Key\":\"melee_1\",\"NewValue\":5,\"OldValue\":0}", () => GameApi.Instance.Units.ContainsKey("melee_1"));
                 Assert.Equal("5", Component<UIUnitGridEntry>("melee_1").LabelCount.text);
-                Assert.Equal("-20", Text("UnitsRecruitment", "DismissPower"));
+                Tap("ButtonAmountDismiss");
+                Tap("Numpad2");
+                Tap("NumpadOk");
+                Assert.Equal("-40", Text("UnitsRecruitment", "DismissPower"));
                 Tap("ButtonDismiss");
                 Assert.Equal("melee_1", Request(host, "fireUnits", "unitKey"));
+                Assert.Equal("2", Request(host, "fireUnits", "unitCount"));
 
                 Tap("ButtonBuySoldiers");
                 Assert.True(TestHost.Run(() => host.Server.Requests("buySoldiers").Length == 1));

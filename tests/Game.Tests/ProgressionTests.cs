@@ -341,6 +341,7 @@ namespace Game.Tests
                 Assert.True(Tap(null, "MainMenuButtonEvents"));
                 Push(host, "GameEventOverview", "{\"EventClass\":\"alliance\",\"Values\":[" + running.Replace("gathering", "alliance_power") + "]}");
                 Assert.True(TestHost.Run(() => Find(Events, "NoEventObject") != null));
+                Assert.Null(Find(Events, "EventTaskLabel"));
                 Push(host, "GameEventOverview", "{\"EventClass\":\"player\",\"Values\":[" + running + "]}");
                 Assert.True(TestHost.Run(() => Find(Events, "NoEventObject") == null));
                 Assert.True(Tap(Events, "ButtonRankRewards"));

@@ -243,6 +243,7 @@ namespace Game.Tests
                 Tap("ButtonIncoming");
                 Assert.True(TestHost.Run(() => global::Start.Player.Find("IncomingEntry(Clone)") != null));
                 Assert.Equal("Raider", global::Start.Player.Find("IncomingEntry(Clone)").GetComponent<UIIncomingMarchEntry>().TitleLabel.text);
+                Assert.False(global::Start.Player.Find("IncomingEntry(Clone)").transform.Find("ShowOnMap").gameObject.activeSelf);
                 host.Server.PushOnRequest("getIncomingTroopsDetails", Event("IncomingTroopsDetails", new { Name = "Raider", Units = new { melee_1 = 30 } }));
                 Tap("GetDetails");
                 Assert.True(TestHost.Run(() => global::Start.Player.Find("IncomingTroopDetails") != null));
