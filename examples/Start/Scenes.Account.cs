@@ -8,8 +8,9 @@ namespace Start
     // client, a "UI Root" for the login picker (Resources/UiPrefabs/ModalSelectLoginProvider), the
     // wipe-or-support dialog ("ConfirmDialog"), the error display with retry and support, the
     // credential storages' list and the hold-to-reset logo. In GameMain the Facebook login, the crash modal of debug builds, assets
-    // and pools (FFErrorHandler is left out: with it any exception ends the session), the
-    // settings screen opened from the bottom menu ("MainMenuButtonSettings"), the rename views
+    // and pools, the error reports (FFErrorHandler, its report paths pointing at this machine; the
+    // first exception ends the session), the settings screen opened from the bottom menu
+    // ("MainMenuButtonSettings"), the rename views
     // (UIViewManager.ModalRenamePlayer, UIDialogManager.RenamePlayer) and the rate-the-app modal.
     public static partial class Scenes
     {
@@ -78,9 +79,12 @@ namespace Start
         {
             new GameObject("FacebookLogin").AddComponent<FacebookLogin>();
             new GameObject("ExceptionCatcher").AddComponent<ExceptionCatcher>();
+            var errors = new GameObject("FFErrorHandler").AddComponent<FFErrorHandler>();
+            errors.SentryPathDev = "http://dev@127.0.0.1/1";
+            errors.SentryPathLive = "http://live@127.0.0.1/2";
+            errors.TimeoutExitSeconds = 5f;
             var assets = new GameObject("Assets");
             string folder = new System.Uri(Application.streamingAssetsPath).AbsoluteUri;
-            assets.AddComponent<FFAssetBundleManager>().BaseUrl = folder;
             assets.AddComponent<FFResourcesManager>();
             assets.AddComponent<DownloadManager>().BaseUrl = folder + "/";
             assets.AddComponent<PoolBossInitialize>();

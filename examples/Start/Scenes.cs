@@ -21,6 +21,11 @@ namespace Start
             startUp.AddComponent<StartUp>();
             startUp.AddComponent<AppsFlyerInit>();
             startUp.AddComponent<ApplicationFps>().TargetFps = 30;
+            var bundles = new GameObject("AssetBundles");
+            bundles.AddComponent<DontDestroy>();
+            var bundleManager = bundles.AddComponent<FFAssetBundleManager>();
+            bundleManager.BaseUrl = new System.Uri(Application.streamingAssetsPath).AbsoluteUri;
+            bundleManager.MainBundles = new[] { new DownloadBundleEntry { Id = "media", FileName = "media", DisplayName = "Media", Version = 1 } };
             new GameObject("LoadingScreen").AddComponent<UILoadingScreenProgress>();
             var platform = new GameObject("ClientPlatform");
             platform.AddComponent<GoogleReceiptManager>();

@@ -415,7 +415,7 @@ namespace Game.Tests
                 {
                     host.StartGame();
                     Tap("MainMenuButtonSettings");
-                    var reports = new GameObject("FFErrorHandler").AddComponent<FFErrorHandler>();
+                    var reports = UnityEngine.Object.FindObjectOfType<FFErrorHandler>();
                     TestHost.Run(() => false, 2);
                     Debug.Log("logged line");
                     Assert.Contains(Start.Player.Find("DebugLog").GetComponent<UITextList>().paragraphs, line => line.EndsWith("logged line[-]"));
@@ -455,15 +455,11 @@ namespace Game.Tests
             {
                 host.StartGame();
                 string folder = System.IO.Path.Combine(Application.persistentDataPath, "cdn");
-                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, Application.version, "Android"));
-                System.IO.File.WriteAllBytes(System.IO.Path.Combine(folder, Application.version, "Android", "media"), new byte[] { 1 });
+                System.IO.Directory.CreateDirectory(folder);
                 System.IO.File.WriteAllBytes(System.IO.Path.Combine(folder, "sale.png"), Png);
                 string url = new Uri(folder).AbsoluteUri;
 
                 var bundles = FFAssetBundleManager.Instance;
-                bundles.BaseUrl = url;
-                bundles.MainBundles = new[] { new DownloadBundleEntry { Id = "media", FileName = "media", DisplayName = "Media", Version = 1 } };
-                bundles.InitializeBundles();
                 Assert.True(TestHost.Run(() => bundles.State == FFAssetBundleManager.DownloadState.Finished));
                 Assert.NotNull(FFAssetBundleManager.GetBundle("media"));
 

@@ -263,6 +263,7 @@ namespace Game.Tests
                 game.Answer("getAllianceDetails", Game.Event("AllianceDetails", Knights));
                 game.Tap("AllianceSearchEntry(Clone)");
                 game.Tap("MembersButton");
+                Assert.False(UIViewManager.Instance.BusyModal.IsActive);
                 game.Tap("0_Pawn");
                 game.Tap("AllianceInviteButton");
                 Assert.Equal("Invite player", Game.Text("ModalConfirmation", "Title"));
