@@ -264,6 +264,7 @@ namespace Game.Tests
                 game.Tap("AllianceSearchEntry(Clone)");
                 Assert.True(Game.Until(() => Game.Text("AllianceDetailView", "LeaderLabel") == "Boss"));
                 game.Tap("MembersButton");
+                Assert.False(UIViewManager.Instance.BusyModal.IsActive);
                 game.Tap("0_Pawn");
                 game.Tap("AllianceInviteButton");
                 Assert.Equal("Invite player", Game.Text("ModalConfirmation", "Title"));
