@@ -5,10 +5,12 @@ using UnityEngine;
 namespace Start
 {
     // The stand-ins of the touch screen and the renderer: "screen" prints what is visible (the
-    // active views and their labels' text), "tap NAME" touches the named object as NGUI delivers a
-    // touch, "type NAME TEXT" enters text into an input and submits it, "push JSON" has the
-    // stand-in server push a message, "answer ACTION JSON" has it push the message in answer to
-    // the next request of that action, before its reply; "back" presses the device's back key.
+    // active views and the text of their labels, less those in a widget or panel at alpha 0),
+    // "tap NAME" touches the named object as NGUI delivers a touch ("Parent/Child" names an object
+    // below another), "hold NAME" keeps a touch on it for a second, "type NAME TEXT" enters text
+    // into an input and submits it, "push JSON" has the stand-in server push a message, "answer
+    // ACTION JSON" has it push the message in answer to the next request of that action, before
+    // its reply; "back" presses the device's back key.
     public static class Player
     {
         public static void Execute(string command, GameServer.Server server)
@@ -22,6 +24,10 @@ namespace Start
                 case "tap":
                     GameObject target = parts.Length > 1 ? Find(command.Trim().Substring(4)) : null;
                     Console.WriteLine(target != null && UICamera.Tap(target) ? "tapped " + target.name : "nothing to tap");
+                    break;
+                case "hold":
+                    GameObject held = parts.Length > 1 ? Find(command.Trim().Substring(5)) : null;
+                    Console.WriteLine(Hold(held) ? "held " + held.name : "nothing to hold");
                     break;
                 case "type":
                     UIInput field = parts.Length > 2 ? Find(parts[1])?.GetComponent<UIInput>() : null;
@@ -46,16 +52,31 @@ namespace Start
                 case "":
                     break;
                 default:
-                    Console.WriteLine("commands: screen | tap NAME | type NAME TEXT | back | push JSON | answer ACTION JSON");
+                    Console.WriteLine("commands: screen | tap NAME | hold NAME | type NAME TEXT | back | push JSON | answer ACTION JSON");
                     break;
             }
         }
 
+        // The first active object of that name, or at that path "Parent/Child" below an object
+        // named Parent (as Transform.Find takes it).
         public static GameObject Find(string name)
         {
+            string[] path = name.Split(new[] { '/' }, 2);
             return UnityEngine.Object.FindObjectsOfType<Transform>()
-                .Select(t => t.gameObject)
-                .FirstOrDefault(go => go.name == name && go.activeInHierarchy);
+                .Where(t => t.name == path[0] && t.gameObject.activeInHierarchy)
+                .Select(t => path.Length > 1 ? t.Find(path[1]) : t)
+                .FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy)?.gameObject;
+        }
+
+        // Presses the object, keeps the touch down for a second of frames and lifts it.
+        static bool Hold(GameObject go)
+        {
+            if (go == null) return false;
+            go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            float until = Time.time + 1f;
+            EngineLoop.RunUntil(() => Time.time >= until);
+            if (go != null) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            return true;
         }
 
         public static string Screen()
@@ -80,7 +101,7 @@ namespace Start
             lines.AppendLine("[" + title + "]");
             foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
             {
-                if (!string.IsNullOrEmpty(label.text)) lines.AppendLine("  " + label.name + ": " + label.text);
+                if (!string.IsNullOrEmpty(label.text) && label.GetComponentsInParent<UIRect>().All(r => r == label || r.alpha > 0f)) lines.AppendLine("  " + label.name + ": " + label.text);
             }
         }
     }

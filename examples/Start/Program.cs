@@ -7,18 +7,21 @@ using UnityEngine.SceneManagement;
 namespace Start
 {
     // The start: the stand-in server on 127.0.0.1, the scenes, and the frame loop; the console
-    // takes the player's part (see Player).
+    // takes the player's part (see Player). Its arguments, both optional: the server's port, and
+    // the deep link the app is opened with (e.g. game://reset/login), as Android hands it over.
     public static class Program
     {
         public static void Main(string[] args)
         {
             Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
             System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+            string port = Array.Find(args, a => !a.Contains("://"));
+            Application.absoluteURL = Array.Find(args, a => a.Contains("://")) ?? string.Empty;
             var server = new GameServer.Server();
-            server.Start(args.Length > 0 ? int.Parse(args[0]) : 7000);
+            server.Start(port != null ? int.Parse(port) : 7000);
             var accounts = new WebAccountService.Service();
             accounts.Start(new Uri(ClientPlatform.RuntimeConfig.GarnetecConnect.BaseUrl).Port);
-            if (args.Length > 0)
+            if (port != null)
             {
                 PlayerPrefs.SetString("host", "127.0.0.1");
                 PlayerPrefs.SetInt("port", server.Port);

@@ -1,9 +1,10 @@
 // Stand-in for the game server: listens on 127.0.0.1, reads frames (4-byte big-endian length + UTF-8
 // JSON), answers signup with a token (the player id in hex, a colon, a secret), login with the
-// pushes the client waits for (Login, LoginComplete; the FFCONNECT and EQUIPMENT features on), ping with Pong,
-// every other request with a plain success, and pushes whatever message it is handed to every
-// connected client, or to the client of the next request of an action before the reply to it; it
-// keeps the requests it received (Received). It keeps no game rules.
+// pushes the client waits for (Login with each field the client reads, region "de", the FFCONNECT and
+// EQUIPMENT features on; LoginComplete), ping with Pong, every other request with a plain success,
+// and pushes whatever message it is handed to every connected client, or to the client of the next
+// request of an action before the reply to it; it keeps the requests it received (Received). It
+// keeps no game rules.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -226,6 +227,17 @@ namespace GameServer
                 status["Type" + i] = 0;
                 status["Type" + i + "Time"] = now;
             }
+            foreach (string key in new[] { "Upkeep", "Loyalty", "HelpCount", "HelpTime", "Power", "Credits", "EqPoints", "EqCount", "EqTime", "Chips", "InjuredCount", "VipPointsTime", "VipStreak", "VipPoints", "VipActive", "Soldiers", "NextPresent" })
+            {
+                status[key] = 0;
+            }
+            var hero = new JObject { { "Name", name }, { "Portrait", 1 }, { "Level", 1 }, { "Xp", 0 }, { "LevelXp", 0 }, { "LevelCap", 1000 }, { "Points", 0 }, { "Skills", new JObject() } };
+            foreach (string key in new[] { "Wanted", "_WantedPoints", "Bounty", "DetainedSince", "DetainedUntil", "DetainedSpeedup" })
+            {
+                hero[key] = 0;
+            }
+            hero["WantedCap"] = 100;
+            hero["Dispatched"] = null;
             return new JObject
             {
                 { "UserId", account["UserId"] },
@@ -236,11 +248,17 @@ namespace GameServer
                 { "Units", new JObject() },
                 { "Cooldowns", new JObject() },
                 { "Research", new JObject() },
-                { "Hero", new JObject { { "Name", name }, { "Level", 1 }, { "Skills", new JObject() }, { "Dispatched", null }, { "DetainedUntil", 0 } } },
+                { "Hero", hero },
                 { "Alliance", null },
                 { "Boosts", new JArray() },
                 { "Dialogs", new JArray() },
                 { "Story", new JArray() },
+                { "NextFreeSpin", 0 },
+                { "NextFreeSpinHs", 0 },
+                { "HighStakesUnlocked", false },
+                { "FacebookId", null },
+                { "GarnetecId", null },
+                { "Region", "de" },
                 { "Features", new JArray("FFCONNECT", "EQUIPMENT") },
                 { "Tags", new JArray() },
                 { "RemoteWorlds", new JArray() },

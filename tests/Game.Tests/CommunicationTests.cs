@@ -256,7 +256,7 @@ namespace Game.Tests
 
                 Push(host, "RewardsReceived", "{\"Type\":\"presentClaimed\",\"Args\":[],\"Rewards\":[{\"Type\":\"RESOURCE\",\"Key\":\"CREDITS\",\"Value\":20}]}");
                 Assert.True(Shows("[RewardsScreen]"));
-                Assert.Contains("Title: Present received", Start.Player.Screen());
+                Assert.True(Shows("Title: Present received"));
                 Assert.Contains("SingleRewardLabel: 20 gold", Start.Player.Screen());
                 Tap("RewardsScreenClose");
 

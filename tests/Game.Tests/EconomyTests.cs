@@ -29,8 +29,7 @@ namespace Game.Tests
                 Assert.True(UICamera.Tap(cell.transform.Find("UseButton").gameObject));
                 Assert.Equal(1, (int)Request(host, "useItem", r => (string)r["itemKey"] == "type1_1000")["count"]);
 
-                var use = cell.transform.Find("UseButton").gameObject;
-                use.SendMessage("OnPress", true);
+                Start.Player.Execute("hold type1_1000/UseButton", host.Server);
                 UIUseMultipleItems many = null;
                 Assert.True(TestHost.Run(() => (many = UnityEngine.Object.FindObjectOfType<UIUseMultipleItems>()) != null));
                 EngineLoop.Step();

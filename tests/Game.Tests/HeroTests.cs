@@ -69,6 +69,7 @@ namespace Game.Tests
                 Shows("Level 1", overview.HeroLevel);
                 Shows(GameApi.Instance.PlayerName, overview.HeroNameLabel);
                 Shows("Total XP: 1500", overview.ProgressLabelXpTotal);
+                Shows("0 / 1,000", overview.ProgressLabelXp);
 
                 Tap("ButtonHeroSkills");
                 var tree = Shown<UIResearchView>(UIViewManager.Instance.HeroResearchOverview);

@@ -168,6 +168,12 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => Find("HighscoreView", "42") != null));
                 Assert.Equal("Player1", Find("HighscoreView", "42").GetComponent<UIHighscoreEntry>().NameLabel.text);
 
+                int before = host.Server.Received("getHighScore").Length;
+                Assert.True(Tap("HighscoreView", "TabRegional"));
+                JObject regional = null;
+                Assert.True(TestHost.Run(() => (regional = host.Server.Received("getHighScore").Skip(before).FirstOrDefault(r => (string)r["Params"]["type"] == "player")) != null));
+                Assert.Equal("de", (string)regional["Params"]["region"]);
+
                 Assert.True(Tap(null, "MainMenuButtonMostWanted"));
                 Assert.Null(Request(host, "getMostWantedList")["Params"]["coequal"]);
                 Push(host, "MostWantedList", "{\"Coequal\":false,\"Entries\":[{\"Id\":9,\"Name\":\"Vito\",\"Portrait\":1,\"Power\":100,\"WantedPoints\":30,\"BountyTypeAll\":2500,\"X\":4,\"Y\":5}]}");
