@@ -58,14 +58,19 @@ namespace Start
         }
 
         // The first active object of that name, or at that path "Parent/Child" below an object
-        // named Parent (as Transform.Find takes it).
+        // named Parent (as Transform.Find takes it); "NAME#N" takes the N-th of them, as the rows
+        // of a list share one name.
         public static GameObject Find(string name)
         {
             string[] path = name.Split(new[] { '/' }, 2);
+            string[] first = path[0].Split('#');
+            int n;
             return UnityEngine.Object.FindObjectsOfType<Transform>()
-                .Where(t => t.name == path[0] && t.gameObject.activeInHierarchy)
+                .Where(t => t.name == first[0] && t.gameObject.activeInHierarchy)
                 .Select(t => path.Length > 1 ? t.Find(path[1]) : t)
-                .FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy)?.gameObject;
+                .Where(t => t != null && t.gameObject.activeInHierarchy)
+                .Skip(first.Length > 1 && int.TryParse(first[1], out n) ? n - 1 : 0)
+                .FirstOrDefault()?.gameObject;
         }
 
         // Presses the object, keeps the touch down for a second of frames and lifts it.

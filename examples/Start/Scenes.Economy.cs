@@ -32,7 +32,7 @@ namespace Start
                 inventory.ProfessionalCellPrefab = professionalCell;
                 inventory.TitleLabel = Label(inventory.gameObject, "TitleLabel", "ui.store_title");
                 Child(inventory.gameObject, "ResourceCapacity").AddComponent<UIModifierValue>().gameObject.SetActive(false);
-                Child(inventory.gameObject, "ResourceCurrent").AddComponent<UIResourceProperty>().gameObject.SetActive(false);
+                Child(inventory.gameObject, "ResourceCurrent", typeof(UILabel), typeof(UIResourceProperty)).SetActive(false);
                 Child(inventory.gameObject, "ResourceRate").AddComponent<UIResourceRateDisplay>().gameObject.SetActive(false);
                 Child(inventory.gameObject, "TaskContainer").SetActive(false);
                 foreach (ItemInventoryMode mode in Enum.GetValues(typeof(ItemInventoryMode)))
@@ -53,6 +53,7 @@ namespace Start
                 CloseButton(inventory.gameObject);
 
                 var useMultiple = Page<UIUseMultipleItems>(views, "UseMultipleItemsView", false);
+                useMultiple.ValueSlider = Slider(Child(useMultiple.gameObject, "ValueSlider"), "ButtonAmountItems");
                 Button(useMultiple.gameObject, "UseButton", new EventDelegate(useMultiple, "SendUseRequest"));
                 CloseButton(useMultiple.gameObject);
 

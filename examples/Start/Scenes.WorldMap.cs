@@ -98,7 +98,7 @@ namespace Start
             box.ColorPve = Color.yellow;
             box.ColorEndgame = new Color(1f, 0f, 1f);
             box.gameObject.AddComponent<UISprite>();
-            box.gameObject.AddComponent<UITweenGroup>();
+            box.gameObject.AddComponent<UITweenGroup>().Tweens = new UITweener[] { Fade(box.gameObject) };
 
             var jump = Child(hud, "JumpToBox").AddComponent<UIJumpToBox>();
             jump.InputX = Child(jump.gameObject, "InputX").AddComponent<UINumpadInput>();
@@ -195,7 +195,9 @@ namespace Start
 
             var teleport = View(uiRoot, "ModalTeleport").gameObject.AddComponent<UITeleportDistrictModal>();
             Button(teleport.gameObject, "ButtonTeleport", new EventDelegate(teleport, "Teleport"));
-            View(uiRoot, "WorldTransferView").gameObject.AddComponent<UIWorldTransferView>().WorldPrefab = Entry<UIWorldTransferEntry>("WorldEntry", "InitiateTransfer");
+            var worldEntry = Entry<UIWorldTransferEntry>("WorldEntry", "InitiateTransfer");
+            worldEntry.GetComponent<UIWorldTransferEntry>().TransferButton = worldEntry.transform.Find("InitiateTransfer").GetComponent<UIButton>();
+            View(uiRoot, "WorldTransferView").gameObject.AddComponent<UIWorldTransferView>().WorldPrefab = worldEntry;
 
             var endgame = View(uiRoot, "EndgameInfoView").gameObject.AddComponent<UIEndgameOverview>();
             endgame.DetailView = View(uiRoot, "EndgameLevelDetailView");

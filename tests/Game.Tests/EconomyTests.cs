@@ -85,7 +85,7 @@ namespace Game.Tests
             using (var host = new TestHost())
             {
                 host.StartGame();
-                var offer = new { key = "offer_1", credits = 1200, currencies = new { usd = 10 }, display = new { slot = 1, intervalHours = 24 }, displayBonus = 20, IsSpecialOffer = true, LocaKey = "starter", Rewards = new[] { new { Type = "ITEM", Key = "shield_8h", Value = 2 } } };
+                var offer = new { key = "offer_1", credits = 1200, currencies = new { usd = 10 }, display = new { slot = 1, intervalHours = 24 }, displayBonus = 20, IsSpecialOffer = true, LocaKey = "starter", displayKey = "starter", Rewards = new[] { new { Type = "ITEM", Key = "shield_8h", Value = 2 } } };
                 Push(host, "PaymentProducts", new { Products = new object[] { new { key = "gold_500", credits = 500, display = new { slot = 2 } }, offer }, Expires = 0 });
                 Push(host, "BuildingCreated", new { Id = 1, Type = "hq", Level = 2, Slot = 1 });
                 Assert.True(TestHost.Run(() => GameApi.Instance.GetBuildingByKey("hq") != null));
@@ -372,6 +372,7 @@ namespace Game.Tests
                 Tap("ButtonResources");
                 Tap("ButtonGetTYPE_1");
                 Assert.True(TestHost.Run(() => ShownItems().SequenceEqual(new[] { "type1_1000" })), string.Join(",", ShownItems()));
+                Assert.False(UIViewManager.Instance.BusyModal.IsActive);
             }
         }
 

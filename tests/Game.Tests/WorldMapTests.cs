@@ -305,7 +305,7 @@ namespace Game.Tests
                 Assert.True(UICamera.Tap(item.transform.Find("UseButton").gameObject));
                 Assert.True(TestHost.Run(() => Object.FindObjectsOfType<UIWorldTransferEntry>().Length == 2));
                 var second = Object.FindObjectsOfType<UIWorldTransferEntry>().Single(entry => entry.CurrentWorld.Id == 2);
-                Assert.False(Object.FindObjectsOfType<UIWorldTransferEntry>().Single(entry => entry.CurrentWorld.Id == 1).TransferButton.isEnabled);
+                Assert.False(UICamera.Tap(Object.FindObjectsOfType<UIWorldTransferEntry>().Single(entry => entry.CurrentWorld.Id == 1).transform.Find("InitiateTransfer").gameObject));
                 Assert.True(UICamera.Tap(second.transform.Find("InitiateTransfer").gameObject));
                 Tap("ButtonConfirm");
                 Assert.True(TestHost.Run(() => Sent("teleportToWorld") != null));
