@@ -120,6 +120,18 @@ namespace Game.Tests
                 Assert.True(Until(() => Text("AllianceView", "TagLabel") == "[OW]"));
             }
 
+            // As the leader of an own alliance, the details of Knights found through the search.
+            public void OpenKnightsAsLeader()
+            {
+                OpenOwnAlliance("LEADER");
+                Tap("AllianceSearchButton");
+                Type("AllianceQuery", "Kni");
+                Push("AllianceSearchResults", "{\"Query\":\"Kni\",\"More\":false,\"Items\":[{\"_v\":[7,\"KN\",\"Knights\",12345,0,12]}]}");
+                Answer("getAllianceDetails", Event("AllianceDetails", Knights));
+                Tap("AllianceSearchEntry(Clone)");
+                Assert.True(Until(() => Text("AllianceDetailView", "LeaderLabel") == "Boss"));
+            }
+
             public void Dispose()
             {
                 Host.Dispose();
@@ -256,13 +268,7 @@ namespace Game.Tests
         {
             using (var game = new Game())
             {
-                game.OpenOwnAlliance("LEADER");
-                game.Tap("AllianceSearchButton");
-                game.Type("AllianceQuery", "Kni");
-                game.Push("AllianceSearchResults", "{\"Query\":\"Kni\",\"More\":false,\"Items\":[{\"_v\":[7,\"KN\",\"Knights\",12345,0,12]}]}");
-                game.Answer("getAllianceDetails", Game.Event("AllianceDetails", Knights));
-                game.Tap("AllianceSearchEntry(Clone)");
-                Assert.True(Game.Until(() => Game.Text("AllianceDetailView", "LeaderLabel") == "Boss"));
+                game.OpenKnightsAsLeader();
                 game.Tap("MembersButton");
                 Assert.False(UIViewManager.Instance.BusyModal.IsActive);
                 game.Tap("0_Pawn");
@@ -537,13 +543,7 @@ namespace Game.Tests
         {
             using (var game = new Game())
             {
-                game.OpenOwnAlliance("LEADER");
-                game.Tap("AllianceSearchButton");
-                game.Type("AllianceQuery", "Kni");
-                game.Push("AllianceSearchResults", "{\"Query\":\"Kni\",\"More\":false,\"Items\":[{\"_v\":[7,\"KN\",\"Knights\",12345,0,12]}]}");
-                game.Answer("getAllianceDetails", Game.Event("AllianceDetails", Knights));
-                game.Tap("AllianceSearchEntry(Clone)");
-                Assert.True(Game.Until(() => Game.Text("AllianceDetailView", "LeaderLabel") == "Boss"));
+                game.OpenKnightsAsLeader();
                 Assert.False(Game.Shown("JoinButton").GetComponent<UIButton>().isEnabled);
 
                 game.Tap("CreateBlackmailButton");
@@ -633,13 +633,7 @@ namespace Game.Tests
         {
             using (var game = new Game())
             {
-                game.OpenOwnAlliance("LEADER");
-                game.Tap("AllianceSearchButton");
-                game.Type("AllianceQuery", "Kni");
-                game.Push("AllianceSearchResults", "{\"Query\":\"Kni\",\"More\":false,\"Items\":[{\"_v\":[7,\"KN\",\"Knights\",12345,0,12]}]}");
-                game.Answer("getAllianceDetails", Game.Event("AllianceDetails", Knights));
-                game.Tap("AllianceSearchEntry(Clone)");
-                Assert.True(Game.Until(() => Game.Text("AllianceDetailView", "LeaderLabel") == "Boss"));
+                game.OpenKnightsAsLeader();
 
                 game.Answer("blackmailingRelations", Game.Event("BlackmailingRelations", "[{\"Id\":\"b3\",\"Kind\":\"out\",\"AllianceId\":8,\"Label\":\"[FX] Foxes\",\"Tax\":5,\"Accepted\":true},"
                     + "{\"Id\":\"b4\",\"Kind\":\"out\",\"AllianceId\":6,\"Label\":\"[OX] Oxen\",\"Tax\":5,\"Accepted\":false}]"));
