@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -8,7 +9,8 @@ namespace Start
     // active views and the text of their labels, less those in a widget or panel at alpha 0),
     // "tap NAME" touches the named object as NGUI delivers a touch ("Parent/Child" names an object
     // below another), "hold NAME" keeps a touch on it for a second, "type NAME TEXT" enters text
-    // into an input and submits it, "push JSON" has the stand-in server push a message, "answer
+    // into an input and submits it, "drag NAME DY" drags the scroll view holding NAME upwards by DY
+    // (negative: downwards), "push JSON" has the stand-in server push a message, "answer
     // ACTION JSON" has it push the message in answer to the next request of that action, before
     // its reply; "back" presses the device's back key.
     public static class Player
@@ -39,6 +41,16 @@ namespace Start
                     field.value = parts[2];
                     field.Submit();
                     break;
+                case "drag":
+                    UIScrollView scrollView = parts.Length > 1 ? NGUITools.FindInParents<UIScrollView>(Find(parts[1])) : null;
+                    float dy;
+                    if (scrollView == null || parts.Length < 3 || !float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dy))
+                    {
+                        Console.WriteLine("nothing to drag");
+                        break;
+                    }
+                    scrollView.Drag(dy);
+                    break;
                 case "back":
                     Input.Press(KeyCode.Escape);
                     Input.Release(KeyCode.Escape);
@@ -52,7 +64,7 @@ namespace Start
                 case "":
                     break;
                 default:
-                    Console.WriteLine("commands: screen | tap NAME | hold NAME | type NAME TEXT | back | push JSON | answer ACTION JSON");
+                    Console.WriteLine("commands: screen | tap NAME | hold NAME | type NAME TEXT | drag NAME DY | back | push JSON | answer ACTION JSON");
                     break;
             }
         }
@@ -94,6 +106,9 @@ namespace Start
                 Section(lines, view.name, view.gameObject);
             if (UIOverlay.Instance != null && UIOverlay.Instance.IsShowing)
                 Section(lines, "dialog", UIOverlay.Instance.gameObject);
+            UILoadingScreenErrorDisplay error = UnityEngine.Object.FindObjectOfType<UILoadingScreenErrorDisplay>();
+            if (error != null)
+                Section(lines, "error", error.Display);
             UINotificationController notifications = UnityEngine.Object.FindObjectOfType<UINotificationController>();
             if (notifications != null && notifications.transform.childCount > 0)
                 Section(lines, "notifications", notifications.gameObject);

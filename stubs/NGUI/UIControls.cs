@@ -6,7 +6,8 @@
 // and returns false when go is inactive, its collider is off or its UIButton is disabled; a touch on an
 // object outside the UI Root falls through NGUI (hoveredObject = fallThrough) to the engine's
 // OnMouseDown/OnMouseUp/OnMouseUpAsButton;
-// the keyboard's return key is UIInput.Submit() (runs onSubmit with UIInput.current set).
+// the keyboard's return key is UIInput.Submit() (runs onSubmit with UIInput.current set); a finger's
+// drag is UIScrollView.Drag(delta) (moves the content, kept within the panel's view).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -302,11 +303,36 @@ public class UIScrollView : MonoBehaviour
 {
     public Vector2 dragAmount;
 
+    private float mOffset;
+
     public void ResetPosition() { SetDragAmount(0f, 0f, false); }
 
     public void SetDragAmount(float x, float y, bool updateScrollbars)
     {
         dragAmount = new Vector2(Mathf.Clamp01(x), Mathf.Clamp01(y));
+        MoveTo(dragAmount.y * Range());
+    }
+
+    // Stand-in call for a finger's vertical drag by delta (upwards positive): the content follows
+    // the finger, kept within the panel's view, and a list brings its later rows in.
+    public void Drag(float delta)
+    {
+        float range = Range();
+        MoveTo(Mathf.Clamp(mOffset + delta, 0f, range));
+        dragAmount = new Vector2(dragAmount.x, range > 0f ? mOffset / range : 0f);
+    }
+
+    private float Range()
+    {
+        UIPanel panel = GetComponent<UIPanel>();
+        float view = panel != null && panel.baseClipRegion.w > 0f ? panel.baseClipRegion.w : Screen.height;
+        return Mathf.Max(0f, NGUIBounds.Of(transform, transform).height - view);
+    }
+
+    private void MoveTo(float offset)
+    {
+        transform.localPosition += new Vector3(0f, offset - mOffset, 0f);
+        mOffset = offset;
     }
 
     public void Scroll(float delta)

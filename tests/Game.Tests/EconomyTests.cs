@@ -49,11 +49,14 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => GameApi.Instance.Credits == 1000));
 
                 Tap("MainMenuButtonInventory");
+                Assert.True(TestHost.Run(() => Start.Player.Find("final_upgrade") != null));
+                Assert.Null(Start.Player.Find("server_teleporter"));
+                Start.Player.Execute("drag InventoryView/ListView 1400", host.Server);
                 GameObject cell = null;
-                Assert.True(TestHost.Run(() => (cell = Start.Player.Find("final_upgrade")) != null));
+                Assert.True(TestHost.Run(() => (cell = Start.Player.Find("server_teleporter")) != null));
                 Tap("BuyButton", cell);
                 Tap("ConfirmButton");
-                Request(host, "buyItem", r => (string)r["key"] == "final_upgrade");
+                Request(host, "buyItem", r => (string)r["key"] == "server_teleporter");
                 Assert.True(TestHost.Run(() => !UIViewManager.Instance.ModalPurchaseConfirmation.gameObject.activeSelf));
             }
         }
