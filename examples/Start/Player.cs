@@ -19,10 +19,16 @@ namespace Start
             switch (parts[0])
             {
                 case "screen":
+                    if (GUI.Drawn.Count > 0)
+                    {
+                        Console.WriteLine(Drawn());
+                        break;
+                    }
                     Console.WriteLine(Screen());
                     break;
                 case "tap":
                     GameObject target = parts.Length > 1 ? Find(command.Trim().Substring(4)) : null;
+                    if (target == null && parts.Length > 1 && Press(command.Trim().Substring(4))) break;
                     Console.WriteLine(target != null && UICamera.Tap(target) ? "tapped " + target.name : "nothing to tap");
                     break;
                 case "hold":
@@ -31,6 +37,7 @@ namespace Start
                     break;
                 case "type":
                     UIInput field = parts.Length > 2 ? Find(parts[1])?.GetComponent<UIInput>() : null;
+                    if (field == null && parts.Length > 2 && Enter(parts[1], parts[2])) break;
                     if (field == null)
                     {
                         Console.WriteLine("no input " + (parts.Length > 1 ? parts[1] : ""));
@@ -48,6 +55,9 @@ namespace Start
                     break;
                 case "answer":
                     if (parts.Length > 2) server.PushOnRequest(parts[1], parts[2]);
+                    break;
+                case "set":
+                    Console.WriteLine(Set(command.Trim().Split(new[] { ' ' }, 4)));
                     break;
                 case "":
                     break;
@@ -82,6 +92,56 @@ namespace Start
             EngineLoop.RunUntil(() => Time.time >= until);
             if (go != null) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
             return true;
+        }
+
+        // What the last OnGUI pass drew, in order; text fields numbered as "type" names them.
+        static string Drawn()
+        {
+            var lines = new System.Text.StringBuilder("[OnGUI]" + Environment.NewLine);
+            int fields = 0;
+            foreach (var drawn in GUI.Drawn)
+                lines.AppendLine("  " + drawn.Key + (drawn.Key == "TextField" ? "#" + ++fields : "") + ": " + drawn.Value);
+            return lines.ToString().TrimEnd();
+        }
+
+        // Presses the OnGUI button of that text ("TEXT#N": the N-th of them) in the next pass.
+        static bool Press(string text)
+        {
+            int hash = text.LastIndexOf('#'), n;
+            if (hash < 0 || !int.TryParse(text.Substring(hash + 1), out n)) { hash = text.Length; n = 1; }
+            string button = text.Substring(0, hash);
+            if (GUI.Drawn.Count(d => d.Key == "Button" && d.Value == button) < n) return false;
+            GUI.Press(button, n);
+            Console.WriteLine("tapped " + text);
+            return true;
+        }
+
+        // Enters the text into the OnGUI text field "TextField#N" (the N-th drawn, "TextField" the
+        // first) in the next pass.
+        static bool Enter(string name, string text)
+        {
+            int n = name == "TextField" ? 1 : name.StartsWith("TextField#") && int.TryParse(name.Substring(10), out n) ? n : 0;
+            if (n < 1 || GUI.Drawn.Count(d => d.Key == "TextField") < n) return false;
+            GUI.Enter(n, text);
+            return true;
+        }
+
+        // Sets a public field of the live component as Unity's inspector does: an enum by its
+        // name, a number, a text.
+        static string Set(string[] parts)
+        {
+            MonoBehaviour component = parts.Length > 3 ? UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(b => b.GetType().Name == parts[1]) : null;
+            System.Reflection.FieldInfo field = component?.GetType().GetField(parts[2]);
+            if (field == null) return "no field " + string.Join(" ", parts.Skip(1).Take(2));
+            try
+            {
+                field.SetValue(component, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, parts[3]) : Convert.ChangeType(parts[3], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+            }
+            catch (Exception e)
+            {
+                return "not set: " + e.Message;
+            }
+            return "set " + parts[1] + "." + parts[2] + " = " + field.GetValue(component);
         }
 
         public static string Screen()

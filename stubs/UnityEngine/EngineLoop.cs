@@ -6,7 +6,8 @@
 //                                    due Destroys, a pending scene load.
 //   EngineLoop.Run(frames[, dt])     several frames; RunUntil(condition[, maxFrames, dt]) steps until true.
 //   EngineLoop.Reset()               destroys every object (DontDestroyOnLoad ones too), drops coroutines,
-//                                    invokes, registered scenes, loaded assets and log callbacks, and sets time and frame count to zero;
+//                                    invokes, registered scenes, loaded assets, log callbacks and the GUI's
+//                                    record and input, and sets time and frame count to zero;
 //                                    the switches below and Application/Screen settings stay as set.
 //   EngineLoop.Prefab(build)         runs build with every GameObject it creates made a prefab asset (no Awake,
 //                                    not found by Find), e.g. for a component's prefab field; Instantiate copies it.
@@ -90,7 +91,9 @@ namespace UnityEngine
                 }
                 foreach (var c in Coroutines.ToArray()) if (Ready(c)) Advance(c);
                 foreach (var b in Live()) if (b.started) Call(b, "LateUpdate", null, false);
+                GUI.BeginPass();
                 foreach (var b in Live()) if (b.started) Call(b, "OnGUI", null, false);
+                GUI.EndPass();
                 foreach (var c in Coroutines.ToArray()) if (!c.done && c.wait is WaitForEndOfFrame) Advance(c);
                 foreach (var d in destroys.ToArray())
                     if (d.Value <= time) { destroys.Remove(d); Object.DestroyImmediate(d.Key); }
@@ -139,6 +142,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.Clear();
             Resources.ClearCache();
             Input.Clear();
+            GUI.Clear();
             Application.ClearLogHandlers();
         }
 

@@ -1,6 +1,12 @@
 // Stand-in for UnityEngine's immediate-mode GUI (GUI, GUILayout, GUIContent, GUIStyle, GUILayoutOption)
-// and Gizmos: nothing is drawn; buttons report no click, fields and toggles return the value given, so
-// OnGUI code runs headless.
+// and Gizmos: nothing is drawn; each OnGUI pass of the frame loop keeps what it draws, in order, as
+// (kind, text): "Label", "Box", "Button", "TextField" (its value), "Toggle". The host's input, stand-in
+// only: GUI.Drawn is the last pass; GUI.Press(text, n) makes the n-th button of that text return true
+// once in the next pass; GUI.Enter(n, value) gives the n-th text field that value in the next pass,
+// GUI.Check(text, n, value) the n-th toggle of that text. Otherwise fields and toggles return the
+// value given.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
@@ -26,9 +32,52 @@ namespace UnityEngine
     {
         public static Color color { get; set; } = Color.white;
 
-        public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Box(Rect position, string text) { }
-        public static bool Button(Rect position, string text) { return false; }
+        private static List<KeyValuePair<string, string>> drawing = new List<KeyValuePair<string, string>>();
+        private static readonly Dictionary<string, int> counts = new Dictionary<string, int>();
+        private static Dictionary<string, object> given = new Dictionary<string, object>();
+        private static Dictionary<string, object> taking = new Dictionary<string, object>();
+
+        public static IList<KeyValuePair<string, string>> Drawn { get; private set; } = new List<KeyValuePair<string, string>>();
+
+        public static void Press(string text, int n = 1) { given["Button:" + text + "#" + n] = true; }
+        public static void Enter(int n, string value) { given["TextField:#" + n] = value; }
+        public static void Check(string text, int n, bool value) { given["Toggle:" + text + "#" + n] = value; }
+
+        internal static void BeginPass()
+        {
+            taking = given;
+            given = new Dictionary<string, object>();
+            drawing = new List<KeyValuePair<string, string>>();
+            counts.Clear();
+        }
+
+        internal static void EndPass()
+        {
+            Drawn = drawing;
+        }
+
+        internal static void Clear()
+        {
+            given.Clear();
+            taking.Clear();
+            Drawn = new List<KeyValuePair<string, string>>();
+        }
+
+        internal static object Draw(string kind, string text, string name, object value)
+        {
+            string key = kind + ":" + name;
+            int n;
+            counts.TryGetValue(key, out n);
+            counts[key] = ++n;
+            object taken;
+            if (taking.TryGetValue(key + "#" + n, out taken)) { taking.Remove(key + "#" + n); value = taken; }
+            drawing.Add(new KeyValuePair<string, string>(kind, kind == "TextField" ? (string)value : kind == "Toggle" ? ((bool)value ? "[x] " : "[ ] ") + text : text));
+            return value;
+        }
+
+        public static void Label(Rect position, string text, GUIStyle style) { Draw("Label", text, text, null); }
+        public static void Box(Rect position, string text) { Draw("Box", text, text, null); }
+        public static bool Button(Rect position, string text) { return Draw("Button", text, text, false) is true; }
     }
 
     public static class GUILayout
@@ -39,13 +88,13 @@ namespace UnityEngine
         public static GUILayoutOption ExpandWidth(bool expand) { return Option; }
         public static GUILayoutOption ExpandHeight(bool expand) { return Option; }
 
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Label(GUIContent content, params GUILayoutOption[] options) { }
-        public static void Box(string text, params GUILayoutOption[] options) { }
-        public static void Box(GUIContent content, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
+        public static void Label(string text, params GUILayoutOption[] options) { GUI.Draw("Label", text, text, null); }
+        public static void Label(GUIContent content, params GUILayoutOption[] options) { GUI.Draw("Label", content.text, content.text, null); }
+        public static void Box(string text, params GUILayoutOption[] options) { GUI.Draw("Box", text, text, null); }
+        public static void Box(GUIContent content, params GUILayoutOption[] options) { GUI.Draw("Box", content.text, content.text, null); }
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Draw("Button", text, text, false) is true; }
+        public static string TextField(string text, params GUILayoutOption[] options) { return (string)GUI.Draw("TextField", text, "", text); }
+        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return (bool)GUI.Draw("Toggle", text, text, value); }
         public static void Space(float pixels) { }
         public static void FlexibleSpace() { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }

@@ -517,22 +517,23 @@ namespace Game.Tests
                     {
                         if (type == LogType.Exception || condition.StartsWith("Exception:")) failures.Add(condition);
                     };
-                    GameApi api = null;
-                    ConnectionTestUI client = null;
-                    EngineLoop.Build(() =>
-                    {
-                        var go = new GameObject("GameApi");
-                        api = go.AddComponent<GameApi>();
-                        go.AddComponent<FFClientConnection>().SetHost("127.0.0.1", secure.Port);
-                        client = go.AddComponent<ConnectionTestUI>();
-                        client.Api = api;
-                        new GameObject("SecureTcpConnectionTest").AddComponent<SecureTcpConnectionTest>();
-                    });
-                    Assert.True(TestHost.Run(() => api.Client != null && api.Client.Connected));
-                    api.Signup("Debugger");
-                    Assert.True(TestHost.Run(() => !string.IsNullOrEmpty(client.Token)));
-                    api.Login(client.Token);
-                    Assert.True(TestHost.Run(() => secure.Received("subscribeAreas").Length == 1));
+                    Start.Scenes.RegisterDebug();
+                    SceneManager.LoadScene(0);
+                    var client = UnityEngine.Object.FindObjectOfType<ConnectionTestUI>();
+                    Func<string, string, bool> drawn = (kind, text) => GUI.Drawn.Contains(new System.Collections.Generic.KeyValuePair<string, string>(kind, text));
+                    Assert.True(TestHost.Run(() => client.Api.Client.Connected));
+                    GUI.Enter(1, "Debugger");
+                    GUI.Press("Signup");
+                    Assert.True(TestHost.Run(() => !string.IsNullOrEmpty(client.Token) && drawn("Label", "Token: " + client.Token)));
+                    GUI.Press("Login");
+                    Assert.True(TestHost.Run(() => secure.Received("subscribeAreas").Length == 1 && drawn("Box", "Debugger")));
+                    client.Mode = ConnectionTestUI.ModeType.BOOKMARKS;
+                    GUI.Enter(1, "Camp");
+                    GUI.Enter(2, "12");
+                    GUI.Enter(3, "34");
+                    GUI.Press("Add");
+                    Assert.True(TestHost.Run(() => secure.Requests("bookmarkAdd").Length == 1));
+                    Assert.Equal(new JObject { { "name", "Camp" }, { "x", 12 }, { "y", 34 }, { "worldId", 1 } }, secure.Requests("bookmarkAdd")[0], JToken.EqualityComparer);
                     Assert.Empty(failures);
 
                     EngineLoop.RethrowExceptions = true;
