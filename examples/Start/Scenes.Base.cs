@@ -340,6 +340,8 @@ namespace Start
             dismissPower.RecruitView = recruit;
             dismissPower.DismissSlider = recruit.DismissSlider = Slider(Child(recruit.gameObject, "DismissSlider"), "ButtonAmountDismiss");
             recruit.TaskWidget = TaskWidget(Child(recruit.gameObject, "TaskWidget")).AddComponent<UIUndockedTaskWidget>();
+            recruit.LockedObject = Child(recruit.gameObject, "LockedObject");
+            recruit.UnitLockedText = Child(recruit.LockedObject, "UnitLockedText", typeof(UILabel)).GetComponent<UILabel>();
             recruit.ResearchView = research[1];
             var bonuses = Child(recruit.gameObject, "Bonuses", typeof(UITroopBonuses)).GetComponent<UITroopBonuses>();
             bonuses.EntryPrefab = EngineLoop.Prefab(() =>

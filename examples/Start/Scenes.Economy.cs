@@ -383,6 +383,7 @@ namespace Start
                 item.UseButton = Button(cell, "UseButton", new EventDelegate(item, "OnRequestUsage"));
                 item.UseButton.gameObject.AddComponent<UIMultipleItemsButton>().ItemEntry = item;
                 item.BuyButton = Button(cell, "BuyButton", new EventDelegate(item, "OnRequestBuy"));
+                item.PremiumCostLabel = Label(item.BuyButton.gameObject, "PremiumCostLabel");
                 return cell;
             }
 

@@ -108,10 +108,11 @@ namespace Start
                 events.RewardsPointsTable = Child(events.DocumentTable.gameObject, "PointRewards").AddComponent<UITable>();
                 events.RewardsRanksTable = Child(events.DocumentTable.gameObject, "RankRewards").AddComponent<UITable>();
                 Button(events.EventTab, "ButtonHighscore", new EventDelegate(events, "ShowHighscoreCurrentEvent"));
-                Button(events.EventTab, "ButtonLastHighscore", new EventDelegate(events, "ShowHighscoreLastEvent"));
                 Button(events.EventTab, "ButtonRankRewards", new EventDelegate(events, "ShowHighscoreRewardsDetail"));
                 events.JumpServerButton = Button(events.EventTab, "ButtonJumpServer", new EventDelegate(events, "JumpToServerCenter"));
                 events.LastEventObject = Child(events.EventTab, "LastEvent");
+                events.LastEventObject.SetActive(false);
+                Button(events.LastEventObject, "ButtonLastHighscore", new EventDelegate(events, "ShowHighscoreLastEvent"));
                 events.LastServerEventProgressbar = Child(Child(events.LastEventObject, "ServerProgress"), "Bar").AddComponent<UISprite>();
                 foreach (string name in new[] { "TimeLabelText", "EventStatusLabel", "EventTaskLabel", "EventTaskDescriptionLabel", "EventTaskExtraLabel", "EventCurrentPointsLabel", "ServerEventReward", "ServerEventProgressbarLeft", "ServerEventProgressbarRight" })
                     Label(events.EventTab, name);
@@ -180,6 +181,8 @@ namespace Start
                 Button(view.gameObject, "TabOwn", new EventDelegate(highscores, "GetOwnHighscore"));
                 Label(Button(view.gameObject, "TabRegional", new EventDelegate(highscores, "GetRegionalHighscore")).gameObject, "Label").gameObject.AddComponent<UIRegionalHighscoreLabel>();
                 Button(view.gameObject, "ButtonSeasonInfo", new EventDelegate(highscores, "ShowSeasonInfo"));
+                highscores.SeasonInfo = Child(view.gameObject, "SeasonInfo");
+                highscores.SeasonInfoLabel = Label(highscores.SeasonInfo, "SeasonInfoLabel");
                 highscores.Table = Table(view.gameObject, "Table");
                 highscores.HighscorePanel = highscores.Table.transform.parent.GetComponent<UIPanel>();
                 highscores.PlayerEntryPrefab = HighscoreRow<UIHighscoreEntry>("ShowMemberDetail");

@@ -196,7 +196,9 @@ namespace Start
             var teleport = View(uiRoot, "ModalTeleport").gameObject.AddComponent<UITeleportDistrictModal>();
             Button(teleport.gameObject, "ButtonTeleport", new EventDelegate(teleport, "Teleport"));
             var worldEntry = Entry<UIWorldTransferEntry>("WorldEntry", "InitiateTransfer");
-            worldEntry.GetComponent<UIWorldTransferEntry>().TransferButton = worldEntry.transform.Find("InitiateTransfer").GetComponent<UIButton>();
+            var transfer = worldEntry.GetComponent<UIWorldTransferEntry>();
+            transfer.TransferButton = worldEntry.transform.Find("InitiateTransfer").GetComponent<UIButton>();
+            transfer.TransferButtonText = Label(transfer.TransferButton.gameObject, "Label", "ui.world_transfer");
             View(uiRoot, "WorldTransferView").gameObject.AddComponent<UIWorldTransferView>().WorldPrefab = worldEntry;
 
             var endgame = View(uiRoot, "EndgameInfoView").gameObject.AddComponent<UIEndgameOverview>();

@@ -113,7 +113,7 @@ namespace Game.Tests
                 Tap("EmptySlot_1");
                 Assert.Equal("Headquarters", Text("BuildingList", "LabelName"));
                 Tap("ButtonBuild");
-                Assert.Equal("01/03", Text("BuildUpgrade", "LevelLabel"));
+                Assert.Equal("01/22", Text("BuildUpgrade", "LevelLabel"));
                 Assert.Equal("Construct", Text("BuildUpgrade", "ViewTitle"));
                 Tap("Button");
                 Assert.True(TestHost.Run(() => host.Server.Requests("createBuilding").Length == 1));
@@ -143,7 +143,7 @@ namespace Game.Tests
 
                 Tap("hq");
                 Tap("ButtonInfo(Clone)");
-                Assert.Equal("1/3", Text("BuildingInfo", "LevelLabel"));
+                Assert.Equal("1/22", Text("BuildingInfo", "LevelLabel"));
                 Push(host, "UnitChange", "{\"UserId\":1,\"Key\":\"melee_1\",\"NewValue\":5,\"OldValue\":0}", () => GameApi.Instance.Units.ContainsKey("melee_1"));
                 Tap("ToggleUnits");
                 Tap("ToggleUnitsDetail");
@@ -157,10 +157,10 @@ namespace Game.Tests
                 Assert.Equal(new[] { "1", "Level 7", "48 days" }, rows[0].GetComponentsInChildren<UILabel>().Select(l => l.text));
 
                 Tap("Button");
-                Assert.Equal("02/03", Text("BuildUpgrade", "LevelLabel"));
+                Assert.Equal("02/22", Text("BuildUpgrade", "LevelLabel"));
                 Assert.Equal("Upgrade", Text("BuildUpgrade", "ViewTitle"));
                 var levels = UIView.ActiveViewForName("BuildUpgrade").GetComponentsInChildren<UISpecialTableRow>();
-                Assert.Equal(new[] { "500", "1,000", "1,500" }, levels.Select(r => r.Column1.text));
+                Assert.Equal(new[] { "500", "1,000", "1,500" }, levels.Select(r => r.Column1.text).Take(3));
                 Tap("Button");
                 Assert.Equal("7", Request(host, "upgradeBuilding", "buildingId"));
             }
@@ -239,6 +239,7 @@ namespace Game.Tests
                 Assert.Equal("Locked", Component<UIUnitGridEntry>("melee_2").LabelCount.text);
                 Tap("Buttonmelee_1");
                 Assert.Equal("Thug", Text("UnitsRecruitment", "UnitName"));
+                Assert.False(Shown("UnitLockedText"));
                 Assert.Equal("5,000 / 20 ", Component<UIRequirementWidget>("CostTYPE_1").ModifierLabel.text);
                 Assert.Equal("+ 5 %", Find("Bonuses").GetComponentsInChildren<UILabel>().First(l => l.name == "Value").text);
                 Tap("ButtonRecruit");

@@ -25,6 +25,7 @@ namespace Game.Tests
                 GameObject cell = null;
                 Assert.True(TestHost.Run(() => (cell = Start.Player.Find("type1_1000")) != null));
                 Assert.Equal("5", cell.transform.Find("ItemCountLabel").GetComponent<UILabel>().text);
+                Assert.DoesNotContain(cell.GetComponentsInChildren<UILabel>(), label => label.name == "PremiumCostLabel");
 
                 Assert.True(UICamera.Tap(cell.transform.Find("UseButton").gameObject));
                 Assert.Equal(1, (int)Request(host, "useItem", r => (string)r["itemKey"] == "type1_1000")["count"]);

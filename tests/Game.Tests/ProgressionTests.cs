@@ -160,6 +160,7 @@ namespace Game.Tests
                 Assert.Equal("+1", alliance.DeltaLabel.text);
 
                 Assert.True(Tap("HighscoreView", "TabOwn"));
+                Assert.Null(Find("HighscoreView", "SeasonInfoLabel"));
                 Assert.NotNull(Request(host, "getPersonalHighScore"));
                 Push(host, "HighscorePersonal", "{\"Region\":\"all\",\"Data\":[[1,42,900,\"Player1\",0,\"\"]]}");
                 Assert.True(TestHost.Run(() => Find("HighscoreView", "42") != null));
@@ -347,6 +348,7 @@ namespace Game.Tests
                 Assert.Null(Find(Events, "EventTaskLabel"));
                 Push(host, "GameEventOverview", "{\"EventClass\":\"player\",\"Values\":[" + running + "]}");
                 Assert.True(TestHost.Run(() => Find(Events, "NoEventObject") == null));
+                Assert.Null(Find(Events, "ButtonLastHighscore"));
                 Assert.True(Tap(Events, "ButtonRankRewards"));
                 Assert.Equal(new[] { "Ranks 1 to 9", "Rank 10" }, Start.Player.Find("EventRewardsDetail").GetComponentsInChildren<Transform>().Where(t => t.name == "Ranks(Clone)").Select(t => t.GetComponentInChildren<UILabel>().text));
 

@@ -286,7 +286,7 @@ namespace Game.Tests
         {
             using (var host = Start())
             {
-                Own(host, new { Id = 101, Type = "hq", Level = 1, Slot = 1 });
+                Own(host, new { Id = 101, Type = "hq", Level = 7, Slot = 1 });
                 JumpTo(30, 40);
                 Tap("TeleportTo(Clone)", "ButtonTeleport");
                 Assert.True(TestHost.Run(() => Sent("teleportTo") != null));
@@ -296,15 +296,17 @@ namespace Game.Tests
                 Assert.True(TestHost.Run(() => GameApi.Instance.PlayerCity.X == 30 && GameApi.Instance.PlayerCity.Y == 40));
 
                 long created = GameApi.Instance.GetServerTime() - 400L * 24 * 3600 * 1000;
-                host.Server.PushOnRequest("getWorldInfo", Event("WorldInfo", new { Worlds = new[] { new { Id = 1, Name = "Local", Created = created, Population = 0.5, Status = 0 }, new { Id = 2, Name = "Second", Created = created, Population = 0.4, Status = 0 } }, Cooldown = 0 }));
+                host.Server.PushOnRequest("getWorldInfo", Event("WorldInfo", new { Worlds = new[] { new { Id = 1, Name = "Local", Created = created, Population = 0.5, Status = 0 }, new { Id = 2, Name = "Second", Created = created, Population = 0.4, Status = 0 }, new { Id = 3, Name = "Young", Created = created + 353L * 24 * 3600 * 1000, Population = 0.4, Status = 0 } }, Cooldown = 0 }));
                 host.Server.Push(Event("ItemChange", new { UserId = 1, Key = "server_teleporter", NewValue = 1, OldValue = 0 }));
                 Assert.True(TestHost.Run(() => GameApi.Instance.GetInventoryItemCount("server_teleporter") == 1));
                 Tap("MainMenuButtonInventory", "TabMyItems", "TabSpecial");
                 GameObject item = null;
                 Assert.True(TestHost.Run(() => (item = global::Start.Player.Find("server_teleporter")) != null));
                 Assert.True(UICamera.Tap(item.transform.Find("UseButton").gameObject));
-                Assert.True(TestHost.Run(() => Object.FindObjectsOfType<UIWorldTransferEntry>().Length == 2));
+                Assert.True(TestHost.Run(() => Object.FindObjectsOfType<UIWorldTransferEntry>().Length == 3));
                 var second = Object.FindObjectsOfType<UIWorldTransferEntry>().Single(entry => entry.CurrentWorld.Id == 2);
+                Assert.Equal("Move here", second.TransferButtonText.text);
+                Assert.Equal("Too new", Object.FindObjectsOfType<UIWorldTransferEntry>().Single(entry => entry.CurrentWorld.Id == 3).TransferButtonText.text);
                 Assert.False(UICamera.Tap(Object.FindObjectsOfType<UIWorldTransferEntry>().Single(entry => entry.CurrentWorld.Id == 1).transform.Find("InitiateTransfer").gameObject));
                 Assert.True(UICamera.Tap(second.transform.Find("InitiateTransfer").gameObject));
                 Tap("ButtonConfirm");
