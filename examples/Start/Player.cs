@@ -117,12 +117,19 @@ namespace Start
             return lines.ToString().TrimEnd();
         }
 
+        // "NAME#N": the name and N (1 without it).
+        static string Nth(string name, out int n)
+        {
+            int hash = name.LastIndexOf('#');
+            if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out n)) { n = 1; return name; }
+            return name.Substring(0, hash);
+        }
+
         // Presses the OnGUI button of that text ("TEXT#N": the N-th of them) in the next pass.
         static bool Press(string text)
         {
-            int hash = text.LastIndexOf('#'), n;
-            if (hash < 0 || !int.TryParse(text.Substring(hash + 1), out n)) { hash = text.Length; n = 1; }
-            string button = text.Substring(0, hash);
+            int n;
+            string button = Nth(text, out n);
             if (GUI.Drawn.Count(d => d.Key == "Button" && d.Value == button) < n) return false;
             GUI.Press(button, n);
             Console.WriteLine("tapped " + text);
@@ -133,8 +140,8 @@ namespace Start
         // first) in the next pass.
         static bool Enter(string name, string text)
         {
-            int n = name == "TextField" ? 1 : name.StartsWith("TextField#") && int.TryParse(name.Substring(10), out n) ? n : 0;
-            if (n < 1 || GUI.Drawn.Count(d => d.Key == "TextField") < n) return false;
+            int n;
+            if (Nth(name, out n) != "TextField" || n < 1 || GUI.Drawn.Count(d => d.Key == "TextField") < n) return false;
             GUI.Enter(n, text);
             return true;
         }
@@ -148,7 +155,7 @@ namespace Start
             if (field == null) return "no field " + string.Join(" ", parts.Skip(1).Take(2));
             try
             {
-                field.SetValue(component, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, parts[3]) : Convert.ChangeType(parts[3], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                field.SetValue(component, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, parts[3]) : Convert.ChangeType(parts[3], field.FieldType, CultureInfo.InvariantCulture));
             }
             catch (Exception e)
             {
