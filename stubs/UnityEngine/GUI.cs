@@ -63,9 +63,9 @@ namespace UnityEngine
             Drawn = new List<KeyValuePair<string, string>>();
         }
 
-        internal static object Draw(string kind, string text, string name, object value)
+        internal static object Draw(string kind, string text, object value)
         {
-            string key = kind + ":" + name;
+            string key = kind + ":" + (kind == "TextField" ? "" : text);
             int n;
             counts.TryGetValue(key, out n);
             counts[key] = ++n;
@@ -75,9 +75,9 @@ namespace UnityEngine
             return value;
         }
 
-        public static void Label(Rect position, string text, GUIStyle style) { Draw("Label", text, text, null); }
-        public static void Box(Rect position, string text) { Draw("Box", text, text, null); }
-        public static bool Button(Rect position, string text) { return Draw("Button", text, text, false) is true; }
+        public static void Label(Rect position, string text, GUIStyle style) { Draw("Label", text, null); }
+        public static void Box(Rect position, string text) { Draw("Box", text, null); }
+        public static bool Button(Rect position, string text) { return Draw("Button", text, false) is true; }
     }
 
     public static class GUILayout
@@ -88,13 +88,13 @@ namespace UnityEngine
         public static GUILayoutOption ExpandWidth(bool expand) { return Option; }
         public static GUILayoutOption ExpandHeight(bool expand) { return Option; }
 
-        public static void Label(string text, params GUILayoutOption[] options) { GUI.Draw("Label", text, text, null); }
-        public static void Label(GUIContent content, params GUILayoutOption[] options) { GUI.Draw("Label", content.text, content.text, null); }
-        public static void Box(string text, params GUILayoutOption[] options) { GUI.Draw("Box", text, text, null); }
-        public static void Box(GUIContent content, params GUILayoutOption[] options) { GUI.Draw("Box", content.text, content.text, null); }
-        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Draw("Button", text, text, false) is true; }
-        public static string TextField(string text, params GUILayoutOption[] options) { return (string)GUI.Draw("TextField", text, "", text); }
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return (bool)GUI.Draw("Toggle", text, text, value); }
+        public static void Label(string text, params GUILayoutOption[] options) { GUI.Draw("Label", text, null); }
+        public static void Label(GUIContent content, params GUILayoutOption[] options) { GUI.Draw("Label", content.text, null); }
+        public static void Box(string text, params GUILayoutOption[] options) { GUI.Draw("Box", text, null); }
+        public static void Box(GUIContent content, params GUILayoutOption[] options) { GUI.Draw("Box", content.text, null); }
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Draw("Button", text, false) is true; }
+        public static string TextField(string text, params GUILayoutOption[] options) { return (string)GUI.Draw("TextField", text, text); }
+        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return (bool)GUI.Draw("Toggle", text, value); }
         public static void Space(float pixels) { }
         public static void FlexibleSpace() { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
