@@ -90,6 +90,9 @@ namespace Start
             levels.Header = Child(levels.gameObject, "Header", typeof(UIWidget)).GetComponent<UIWidget>();
             Child(levels.Header.gameObject, "Grid", typeof(UIGrid));
             levels.ScrollView = Child(levels.gameObject, "ScrollView", typeof(UIPanel), typeof(UIScrollView)).GetComponent<UIScrollView>();
+            levels.Body = Child(levels.ScrollView.gameObject, "Body", typeof(UITableAdvanced)).GetComponent<UITableAdvanced>();
+            levels.Body.RowColor1 = Color.white;
+            levels.Body.RowColor2 = Color.gray;
             levels.HeaderCellPrefab = EngineLoop.Prefab(() => new GameObject("HeaderCell", typeof(UILabel)));
             levels.TableCellPrefab = EngineLoop.Prefab(() => new GameObject("Cell", typeof(UILabel)));
             levels.TableRowPrefab = EngineLoop.Prefab(() =>
@@ -326,15 +329,16 @@ namespace Start
         static UIView BuildRecruitment(GameObject uiRoot, UIView[] research)
         {
             var recruit = View(uiRoot, "UnitsRecruitment", typeof(UIRecruitSoldiers)).GetComponent<UIRecruitSoldiers>();
-            var costs = Costs(recruit.gameObject);
+            recruit.UnlockedObject = Child(recruit.gameObject, "UnlockedObject");
+            var costs = Costs(recruit.UnlockedObject);
             recruit.RequirementType1 = costs[0];
             recruit.RequirementType2 = costs[1];
             recruit.RequirementType3 = costs[2];
             recruit.RequirementType4 = costs[3];
-            recruit.RecruitButton = Button(recruit.gameObject, "ButtonRecruit", new EventDelegate(recruit, "BuySelected"));
-            recruit.InstantRecruitButton = Button(recruit.gameObject, "ButtonInstant", new EventDelegate(recruit, "BuySelectedInstant"));
+            recruit.RecruitButton = Button(recruit.UnlockedObject, "ButtonRecruit", new EventDelegate(recruit, "BuySelected"));
+            recruit.InstantRecruitButton = Button(recruit.UnlockedObject, "ButtonInstant", new EventDelegate(recruit, "BuySelectedInstant"));
             recruit.DismissButton = Button(recruit.gameObject, "ButtonDismiss", new EventDelegate(recruit, "DismissSelected"));
-            recruit.RecruitSlider = Child(recruit.gameObject, "RecruitSlider", typeof(UILabeledSlider), typeof(UIPassRecruitCountValue)).GetComponent<UILabeledSlider>();
+            recruit.RecruitSlider = Child(recruit.UnlockedObject, "RecruitSlider", typeof(UILabeledSlider), typeof(UIPassRecruitCountValue)).GetComponent<UILabeledSlider>();
             recruit.RecruitSlider.GetComponent<UIPassRecruitCountValue>().RecruitView = recruit;
             var dismissPower = Child(recruit.gameObject, "DismissPower", typeof(UILabel), typeof(UIDismissPowerLabel)).GetComponent<UIDismissPowerLabel>();
             dismissPower.RecruitView = recruit;

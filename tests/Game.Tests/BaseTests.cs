@@ -155,6 +155,7 @@ namespace Game.Tests
                 var rows = Find("LevelsTable").GetComponentsInChildren<UISprite>().Where(r => r.name == "Row(Clone)").ToArray();
                 Assert.Equal(4, rows.Length);
                 Assert.Equal(new[] { "1", "Level 7", "48 days" }, rows[0].GetComponentsInChildren<UILabel>().Select(l => l.text));
+                Assert.Contains("Level 7", Start.Player.Screen());
 
                 Tap("Button");
                 Assert.Equal("02/22", Text("BuildUpgrade", "LevelLabel"));
@@ -237,6 +238,10 @@ namespace Game.Tests
                 Tap("ButtonRecruit(Clone)");
                 Assert.Equal("Thug", Component<UIUnitGridEntry>("melee_1").LabelTitle.text);
                 Assert.Equal("Locked", Component<UIUnitGridEntry>("melee_2").LabelCount.text);
+                Tap("Buttonmelee_2");
+                Assert.True(TestHost.Run(() => Shown("UnitLockedText") && !Shown("ButtonRecruit")));
+                Start.Player.Execute("back", host.Server);
+                Assert.True(TestHost.Run(() => UIView.ActiveViewForName("UnitsRecruitment") == null));
                 Tap("Buttonmelee_1");
                 Assert.Equal("Thug", Text("UnitsRecruitment", "UnitName"));
                 Assert.False(Shown("UnitLockedText"));
@@ -411,6 +416,7 @@ namespace Game.Tests
                 host.StartGame();
                 GiveResources(host, 5000);
                 Build(host, 13, "trap_factory", 5, 1);
+                Push(host, "RewardsReceived", "{\"Type\":\"ResearchComplete\",\"Args\":[\"anti_melee_1\",1],\"Rewards\":[]}", () => GameApi.Instance.Research.ContainsKey("anti_melee_1"));
 
                 Tap("trap_factory");
                 Tap("ButtonTraps(Clone)");

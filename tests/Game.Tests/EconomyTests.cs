@@ -407,6 +407,7 @@ namespace Game.Tests
                 Assert.False(UIViewManager.Instance.ModalPurchaseConfirmation.IsActive);
 
                 Assert.False(UIViewManager.Instance.PrecheckItemQuantity("shield_8h", 1, true));
+                Assert.Equal("Buy 8 hour shield?", UIViewManager.Instance.ModalBuyDialogView.GetComponent<UIModalBuyItem>().TextLabel.text);
                 Tap("BuyButton", UIViewManager.Instance.ModalBuyDialogView.gameObject);
                 Request(host, "buyItem", r => (string)r["key"] == "shield_8h");
                 Assert.Equal(1, (int)Request(host, "useItem", r => (string)r["itemKey"] == "shield_8h")["count"]);
