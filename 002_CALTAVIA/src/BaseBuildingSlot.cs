@@ -57,6 +57,8 @@ public class BaseBuildingSlot : ClickableBaseBuilding
 
 		if(BuildingObject != null && BuildingObject.name != type)
 		{
+			// Out of play at once: Destroy takes the object only at the end of the frame.
+			BuildingObject.gameObject.SetActive(false);
 			Destroy(BuildingObject.gameObject);
 			BuildingObject = null;
 		}

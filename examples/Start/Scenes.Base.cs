@@ -337,6 +337,8 @@ namespace Start
             recruit.RequirementType4 = costs[3];
             recruit.RecruitButton = Button(recruit.UnlockedObject, "ButtonRecruit", new EventDelegate(recruit, "BuySelected"));
             recruit.InstantRecruitButton = Button(recruit.UnlockedObject, "ButtonInstant", new EventDelegate(recruit, "BuySelectedInstant"));
+            recruit.TimeLabel = Label(recruit.RecruitButton.gameObject, "TimeLabel");
+            recruit.InstantRecruitPriceLabel = Label(recruit.InstantRecruitButton.gameObject, "InstantRecruitPriceLabel");
             recruit.DismissButton = Button(recruit.gameObject, "ButtonDismiss", new EventDelegate(recruit, "DismissSelected"));
             recruit.RecruitSlider = Child(recruit.UnlockedObject, "RecruitSlider", typeof(UILabeledSlider), typeof(UIPassRecruitCountValue)).GetComponent<UILabeledSlider>();
             recruit.RecruitSlider.GetComponent<UIPassRecruitCountValue>().RecruitView = recruit;

@@ -185,8 +185,14 @@ namespace Game.Tests
 
                 AddTask(host, 4, "DemolishBuilding", "[8]", 30);
                 Assert.Equal("Demolition Farm", UITaskList.Instance.TaskWidgets[4].TitleLabel.text);
-                Push(host, "BuildingRemoved", "{\"Id\":8}", () => !GameApi.Instance.Buildings.ContainsKey(8));
-                Assert.True(TestHost.Run(() => !Shown("resource_type1"), 200));
+                // Frames longer than the building's 0.2 s tick, so the tick is due in the frame that removes it.
+                var exceptions = new System.Collections.Generic.List<string>();
+                Application.logMessageReceived += (condition, stack, type) => { if (type == LogType.Exception) exceptions.Add(condition); };
+                host.Server.Push("{\"Type\":\"EVENT\",\"Key\":\"BuildingRemoved\",\"Data\":{\"Id\":8}}");
+                EngineLoop.DefaultDeltaTime = 0.3f;
+                try { Assert.True(TestHost.Run(() => !GameApi.Instance.Buildings.ContainsKey(8) && !Shown("resource_type1"))); }
+                finally { EngineLoop.DefaultDeltaTime = 1f / 30f; }
+                Assert.Empty(exceptions);
                 Assert.Null(Find("EmptySlot_9").GetComponent<BaseBuildingSlot>().CurrentBuildingInstance);
             }
         }
@@ -240,6 +246,7 @@ namespace Game.Tests
                 Assert.Equal("Locked", Component<UIUnitGridEntry>("melee_2").LabelCount.text);
                 Tap("Buttonmelee_2");
                 Assert.True(TestHost.Run(() => Shown("UnitLockedText") && !Shown("ButtonRecruit")));
+                Assert.DoesNotContain(UIView.ActiveViewForName("UnitsRecruitment").GetComponentsInChildren<UILabel>(), l => l.name == "TimeLabel" || l.name == "InstantRecruitPriceLabel");
                 Start.Player.Execute("back", host.Server);
                 Assert.True(TestHost.Run(() => UIView.ActiveViewForName("UnitsRecruitment") == null));
                 Tap("Buttonmelee_1");
