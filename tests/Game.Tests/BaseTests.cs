@@ -188,10 +188,10 @@ namespace Game.Tests
                 // Frames longer than the building's 0.2 s tick, so the tick is due in the frame that removes it.
                 var exceptions = new System.Collections.Generic.List<string>();
                 Application.logMessageReceived += (condition, stack, type) => { if (type == LogType.Exception) exceptions.Add(condition); };
-                host.Server.Push("{\"Type\":\"EVENT\",\"Key\":\"BuildingRemoved\",\"Data\":{\"Id\":8}}");
+                float frame = EngineLoop.DefaultDeltaTime;
                 EngineLoop.DefaultDeltaTime = 0.3f;
-                try { Assert.True(TestHost.Run(() => !GameApi.Instance.Buildings.ContainsKey(8) && !Shown("resource_type1"))); }
-                finally { EngineLoop.DefaultDeltaTime = 1f / 30f; }
+                try { Push(host, "BuildingRemoved", "{\"Id\":8}", () => !GameApi.Instance.Buildings.ContainsKey(8) && !Shown("resource_type1")); }
+                finally { EngineLoop.DefaultDeltaTime = frame; }
                 Assert.Empty(exceptions);
                 Assert.Null(Find("EmptySlot_9").GetComponent<BaseBuildingSlot>().CurrentBuildingInstance);
             }
