@@ -7,8 +7,9 @@ namespace Start
 {
     // The world map: the map ("WorldMap", the world root) with its tile, building and troop
     // prefabs and the overlay's world border label; the world HUD ("UI Root/WorldView": action
-    // buttons, info box, jump box, march, warning and bookmark buttons, the name label pools); the
-    // world's views and the numpad under UI Root, each named after the field that shows it.
+    // buttons, info box, jump box, march and bookmark buttons, the name label pools); the
+    // incoming-attack warning on the bottom menu, which both views share; the world's views and
+    // the numpad under UI Root, each named after the field that shows it.
     public static partial class Scenes
     {
         static partial void BuildWorldMap(GameObject uiRoot)
@@ -121,9 +122,10 @@ namespace Start
             outgoing.TweenCount = Label(outgoing.gameObject, "Count").gameObject.AddComponent<TweenScale>();
             outgoing.CountLabel = outgoing.TweenCount.GetComponent<UILabel>();
             Button(outgoing.gameObject, "ButtonMarches", new EventDelegate(marches, "Show"));
-            var warning = Child(hud, "IncomingAttackWarning").AddComponent<UIOnIncomingAttack>();
-            warning.gameObject.AddComponent<UISprite>();
-            warning.PlayTween = warning.gameObject.AddComponent<TweenAlpha>();
+            var warning = Child(uiRoot.transform.Find("BottomMenu").gameObject, "IncomingAttackWarning").AddComponent<UIOnIncomingAttack>();
+            warning.gameObject.AddComponent<UISprite>().alpha = 0f;
+            warning.PlayTween = Fade(warning.gameObject);
+            warning.PlayTween.style = UITweener.Style.PingPong;
             Button(warning.gameObject, "ButtonIncoming", new EventDelegate(warning.gameObject.AddComponent<UIActionButtons>(), "ShowAgency"));
             var bookmarks = View(uiRoot, "BookmarkView").gameObject.AddComponent<UIBookmarkView>();
             bookmarks.BookmarkTable = Child(bookmarks.gameObject, "BookmarkTable").AddComponent<UITable>();

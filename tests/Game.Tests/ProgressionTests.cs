@@ -275,7 +275,7 @@ namespace Game.Tests
                 Push(host, "QuestStatusUpdate", "{\"Type\":\"PlayerQuests\",\"Index\":0,\"Expires\":9999999999999,\"Task\":5,\"Status\":\"RUNNING\"}");
                 long end = GameApi.Instance.GetServerTime() + 600000;
                 Push(host, "TaskAdded", "{\"Id\":5,\"Type\":\"QuestPlayerQuests\",\"Start\":0,\"Speedup\":0,\"End\":" + end + ",\"Params\":[]}");
-                Assert.True(TestHost.Run(() => Label(Missions, "DurationLabel").StartsWith("Running: ")));
+                Assert.True(TestHost.Run(() => Label(Missions, "DurationLabel").StartsWith("Running: ") && Label(Missions, "DurationLabel") != "Running: "));
                 Assert.Equal(QuestStatusType.RUNNING, GameApi.Instance.PlayerQuests.Quests[0].Status);
                 Assert.False(Find(Missions, "ButtonMission").GetComponent<UIButton>().isEnabled);
                 Assert.Equal("", Label("MainMenuButtonMission", "Count"));

@@ -246,9 +246,15 @@ namespace Game.Tests
             using (var host = Start())
             {
                 Own(host, new { Id = 104, Type = "intelligence_agency", Level = 4, Slot = 3 });
+                var warning = Object.FindObjectOfType<UIOnIncomingAttack>();
+                EngineLoop.Run(90);
+                Assert.Equal(0f, warning.GetComponent<UISprite>().alpha);
+                Assert.False(warning.PlayTween.enabled);
                 long now = GameApi.Instance.GetServerTime();
                 host.Server.Push(Event("CollisionAdded", new { Key = "10,20", X = 10, Y = 20, IncomingTroops = new[] { Incoming("e1", 9, "ATTACK_CITY", 10, 20, now) } }));
-                Assert.True(TestHost.Run(() => GameApi.Instance.IncomingCollisions.AlertLevel == 2 && Object.FindObjectOfType<UIOnIncomingAttack>().PlayTween.enabled));
+                Assert.True(TestHost.Run(() => GameApi.Instance.IncomingCollisions.AlertLevel == 2 && warning.PlayTween.enabled));
+                EngineLoop.Run(90);
+                Assert.True(warning.PlayTween.enabled);
                 Tap("ButtonIncoming");
                 Assert.True(TestHost.Run(() => global::Start.Player.Find("IncomingEntry(Clone)") != null));
                 Assert.Equal("Raider", global::Start.Player.Find("IncomingEntry(Clone)").GetComponent<UIIncomingMarchEntry>().TitleLabel.text);
