@@ -20,6 +20,8 @@ namespace Game.Tests
 
             Assert.Equal("you ###, ### boss!", filter.Filter("you Idiot, stupidest boss!"));
             Assert.Equal("a clean sentence.", filter.Filter("a clean sentence."));
+            filter.Add("*head");
+            Assert.Equal("### and ###", filter.Filter("stupidity and sorehead"));
         }
 
         [Fact]

@@ -97,13 +97,13 @@ namespace CALTAVIA {
 
     public bool TokenApplies(string token)
     {
-      // The token must be non-empty. Buckets keyed '*' are searched only when no bucket exists for
-      // the token's lowercased first character.
+      // The token must be non-empty. The bucket keyed '*' is searched when the bucket for the
+      // token's lowercased first character is missing or has no match.
       char c = token.ToLowerInvariant()[0];
       System.Collections.Generic.List<BadWordFilter.BadWordExpression> list;
-      if (this.Patterns.TryGetValue(c, out list))
+      if (this.Patterns.TryGetValue(c, out list) && this.TokenApplies(token, list))
       {
-        return this.TokenApplies(token, list);
+        return true;
       }
       return ((this.Patterns.TryGetValue('*', out list)) && this.TokenApplies(token, list));
     }
