@@ -128,8 +128,9 @@ namespace CALTAVIA.Network.Objects {
             var goal = GameApi.Instance.GetEndgameGoal(key);
             // Level 1 is the default when the goal or the level map is missing.
             var level = 1;
-            if (goal != null && EndgameLevels != null)
-                EndgameLevels.TryGetValue(goal.Id, out level);
+            int found;
+            if (goal != null && EndgameLevels != null && EndgameLevels.TryGetValue(goal.Id, out found))
+                level = found;
             return level;
         }
     }
