@@ -198,7 +198,7 @@ public class FFAssetBundleManager : MonoBehaviour
       CurrentDownloadProgress = 0;
 
       Debug.Log("Downloading Bundle: " + url);
-      using(WWW www = WWW.LoadFromCacheOrDownload(url, 1)) {
+      using(WWW www = WWW.LoadFromCacheOrDownload(url, version)) {
         // Progress runs from 0 to 1 and is sampled once per frame.
         while (!www.isDone) {
           CurrentDownloadProgress = www.progress;
@@ -211,7 +211,7 @@ public class FFAssetBundleManager : MonoBehaviour
         }
 
         var assetBundle = www.assetBundle;
-        ActiveBundles.Add(bundle.FileName, assetBundle);
+        ActiveBundles.Add(bundle.Id, assetBundle);
         Debug.Log ("Bundle loaded: "  + assetBundle.name);
       }
     }
