@@ -277,11 +277,11 @@ public partial class GameApi : MonoBehaviour
 
   /// <summary>
   /// ActiveLegends builds a new list on every access, so this reads the getter twice. A slot
-  /// outside the range, or a negative one that fails the Count check, gives null.
+  /// outside the range, negative or too high, gives null.
   /// </summary>
   public PlayerBoost LegendAtSlot(int position)
   {
-    if (ActiveLegends.Count > position)
+    if (position >= 0 && ActiveLegends.Count > position)
       return ActiveLegends[position];
 
     return null;
