@@ -212,6 +212,7 @@ public partial class GameApi {
 					if(OnRemoteWorldsUpdated != null) {
 						OnRemoteWorldsUpdated(_RemoteWorlds.Worlds);
 					}
+					RescheduleRemoteWorlds();
 				});
 			}
 		}
