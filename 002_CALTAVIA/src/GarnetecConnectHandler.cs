@@ -302,7 +302,11 @@ public class GarnetecConnectHandler : MonoBehaviour {
 				}
 			}else{
 				try {
-					resultHandler(default(T), JsonConvert.DeserializeObject<Error>(request.downloadHandler.text));
+					resultHandler(default(T), JsonConvert.DeserializeObject<Error>(request.downloadHandler.text) ?? new Error() {
+						code = 902,
+						error = "error_parse_exception",
+						error_description = request.error
+					});
 				}catch(Exception exception) {
 					resultHandler(default(T), new Error() {
 						code = 902,
