@@ -18,6 +18,7 @@ namespace I2.Loc
 			int currIndex = Langs.IndexOf(LocalizationManager.CurrentLanguage);
 			// Wraps around, e.g. with 3 languages index 2 becomes 0. An unlisted language gives 0.
 			if( currIndex<0 ) currIndex=0; else currIndex = (currIndex+1)%Langs.Count;
+			LocalizationManager.CurrentLanguage = Langs[currIndex];
 
 			// Re-schedules itself, so this runs every 3 seconds.
 			Invoke("test", 3);
