@@ -20,7 +20,7 @@ namespace MMOFramework.TcpConnection
 
         private byte[] SendBuffer;
 
-        public RSAConnection(RSACryptoServiceProvider server, int clientKeyBits = 512)
+        public RSAConnection(RSACryptoServiceProvider server, int clientKeyBits = 2048)
         {
             this.Server = server;
             this.Client = new RSACryptoServiceProvider(clientKeyBits);
