@@ -94,9 +94,11 @@ public class UIActivateSkillInfo : MonoBehaviour
             }
             else
             {
-                // On finish this shows a notification and hides the panel.
+                // On success this shows a notification and hides the panel.
                 UIViewManager.Instance.WatchRequest(GameApi.Instance.ActivateActiveSkill(CurrentSkill.Key, null)).OnFinished += (success) =>
                     {
+                        if (!success)
+                            return;
                         UIViewManager.Instance.ShowNotification(GarnetecLocalization.GetFormattedValue("ui.skill_activate_success"));
                         GetComponent<UIView>().Hide();
                     };

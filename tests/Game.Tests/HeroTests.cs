@@ -255,8 +255,14 @@ namespace Game.Tests
                 Tap("ActiveSkillSlot1");
                 Shows("Charge", info.LabelTitle);
                 Shows("Activate", info.ButtonLabel);
+                host.Server.PushOnRequest("activeSkillActivate", "{\"Type\":\"API\",\"Key\":\"skill_on_cooldown\"}");
                 Tap("ButtonActivateSkill");
-                Assert.Equal("act_movementSpeed", (string)Sent(host, "activeSkillActivate")["key"]);
+                Sent(host, "activeSkillActivate");
+                Assert.True(TestHost.Run(() => !UIViewManager.Instance.BusyModal.IsActive));
+                Assert.True(info.GetComponent<UIView>().IsActive);
+                Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<UILabel>(), label => label.text == "Skill activated.");
+                Tap("ButtonActivateSkill");
+                Assert.Equal("act_movementSpeed", (string)Sent(host, "activeSkillActivate", 2)["key"]);
                 long now = GameApi.Instance.GetServerTime();
                 Push(host, "ActiveSkillUpdate", "{\"Action\":\"update\",\"Skill\":{\"Key\":\"act_movementSpeed\",\"Unlocked\":1,\"Cooldown\":" + (now + 3600000) + ",\"Active\":" + (now + 600000) + "}}");
                 Assert.True(TestHost.Run(() => !info.gameObject.activeSelf));
