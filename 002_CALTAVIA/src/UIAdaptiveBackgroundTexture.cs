@@ -30,12 +30,12 @@ public class UIAdaptiveBackgroundTexture : MonoBehaviour {
 		// Rendering with the blur script switched on fills its texture; the camera's enabled flag
 		// is restored afterwards so the manual render leaves its state as it was.
 		bool wasEnabled = CameraMovementController.ActiveCamera.enabled;
-		CameraMovementController.ActiveCameraController.BlurScript.enabled = true;
+		SuperBlurBlitToTexture blurScript = CameraMovementController.ActiveCameraController.BlurScript;
+		if (blurScript != null) blurScript.enabled = true;
 		CameraMovementController.ActiveCamera.Render();
-		CameraMovementController.ActiveCameraController.BlurScript.enabled = false;
+		if (blurScript != null) blurScript.enabled = false;
 		CameraMovementController.ActiveCamera.enabled = wasEnabled;
 
-		SuperBlurBlitToTexture blurScript = CameraMovementController.ActiveCameraController.BlurScript;
 		if (blurScript != null) {
 			UITex.mainTexture = blurScript.LastRenderered;
 		}
