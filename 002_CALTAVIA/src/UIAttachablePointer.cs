@@ -89,6 +89,8 @@ public class UIAttachablePointer : MonoBehaviour
 			if(IsUiObject)
 			{
 				// UI object
+				PointerSprite.enabled = true;
+				Label.enabled = HasLabel;
 				targetPosition = FollowTransform.position + LocalOffset;
 			}
 			else
