@@ -29,9 +29,7 @@ public class UIBaseBuildingLabel : MonoBehaviour {
     public void SetText(string text, string level, bool dispatched = false) {
         Label.text = text;
         LabelLevel.text = level;
-        if (dispatched) {
-            LabelDispatched.enabled = true;
-        }
+        LabelDispatched.enabled = dispatched;
     }
 
     public void Select() {
