@@ -197,7 +197,7 @@ public class UIBlackmailingLogs : MonoBehaviour {
             var entry = NGUITools.AddChild(Table.gameObject, LogPrefab).GetComponent<UIResourcesContainerWidget>();
             // Age in milliseconds, turned into seconds for the display, e.g. 90000 ms gives 90 s.
             var screenshotDate = GameApi.Instance.GetServerTime() - r.D[0];
-            var time = (int)screenshotDate / 1000;
+            var time = (int)(screenshotDate / 1000);
             entry.Title.text = r.L;
             entry.Extra.text = NumberFormatter.DurationApprox(time);
             entry.Color = Negative;
