@@ -47,7 +47,8 @@ public class UIBlackmailingWidget : MonoBehaviour {
         DisableLogging.Logger.Log("UIBlackmailingWidget enabled");
         Funds.SetValues(GameApi.Instance.BlackmailingFunds);
         GameApi.Instance.BlackmailingGetStats();
-        TaxLabel.text = GarnetecLocalization.GetFormattedValue("ui.blkml.label_tax", GameApi.Instance.Alliance.Tax);
+        if (GameApi.Instance.Alliance != null)
+            TaxLabel.text = GarnetecLocalization.GetFormattedValue("ui.blkml.label_tax", GameApi.Instance.Alliance.Tax);
         CheckRoles();
     }
 
