@@ -231,6 +231,8 @@ public class UICasinoView : MonoBehaviour
 			// -1 keeps the FakeSpin idle loop going until the server sends the result index.
 			ResultIndex = -1;
 
+			// A spin left running when the view was hidden is stopped, so only one moves the fields.
+			StopCoroutine("FakeSpin");
 			StartCoroutine("FakeSpin");
 			GameApi.Instance.PlayCasino(HighstakesOn).watch().OnFinished += success => {
 				if (!success) {
