@@ -25,9 +25,12 @@ public class UICheckboxGroup : MonoBehaviour
 				if (isChecked)
 				{
 					DeactivateAll(cb);
-					// This throws if nothing has subscribed to OnGroupValueChanged. SetUnchecked
+					// Nothing is raised if no one has subscribed to OnGroupValueChanged. SetUnchecked
 					// on the others only reports false, so it does not recurse here.
-					this.OnGroupValueChanged(cb);
+					if (this.OnGroupValueChanged != null)
+					{
+						this.OnGroupValueChanged(cb);
+					}
 				}
 			};
 		}
