@@ -26,8 +26,12 @@ public class UICreateBlackmailingView : MonoBehaviour
 
     public void OnTaxInput()
     {
-        // Convert.ToInt32 throws on non-numeric text. Valid values are clamped to 1..20.
-        int num = System.Convert.ToInt32(TaxInput.value);
+        // Non-numeric text falls back to the minimum. Valid values are clamped to 1..20.
+        int num;
+        if (!int.TryParse(TaxInput.value, out num))
+        {
+            num = 0;
+        }
         if (num < 1)
         {
             TaxInput.value = "1";
