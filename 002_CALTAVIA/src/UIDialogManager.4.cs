@@ -168,9 +168,10 @@ public partial class UIDialogManager : MonoBehaviour
 
 	private static void HandleTut10v(UISubDialogDefinition instance) {
 		GameObject page = GameObject.Find("/UI Root/MissionOverview/Content/ContentMain/TabContent/Achievements");
-		// If the Achievements page is found but holds no UIAchievementEntry, this line throws
-		// instead of yielding null, so the entry != null check only covers a missing page.
-		GameObject entry = page != null ? page.GetComponentInChildren<UIAchievementEntry>().gameObject : null;
+		// If the Achievements page is missing or holds no UIAchievementEntry, entry is null and
+		// no pointer is shown.
+		UIAchievementEntry achievement = page != null ? page.GetComponentInChildren<UIAchievementEntry>() : null;
+		GameObject entry = achievement != null ? achievement.gameObject : null;
 
 		if(entry != null)
 		{
