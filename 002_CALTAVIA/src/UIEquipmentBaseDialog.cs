@@ -72,7 +72,7 @@ public class UIEquipmentBaseDialog : MonoBehaviour
         ItemDefinition tmpDef = GameMetaData.FindItem(prefix + "_" + itemIndex);
         while (tmpDef != null)
         {
-            foreach (ItemModifierEntry e in tmpDef.Modifier)
+            foreach (ItemModifierEntry e in tmpDef.Modifier ?? new ItemModifierEntry[0])
             {
                 if (!dict.ContainsKey(e.Key))
                 {
@@ -152,7 +152,14 @@ public class UIEquipmentBaseDialog : MonoBehaviour
 
         while ((def = GameMetaData.FindItem(prefix + itemIndex)) != null)
         {
-            foreach (ItemModifierEntry e in def.Modifier)
+            if (def.Modifier == null)
+            {
+                foreach (List<string> row in dict.Values)
+                {
+                    row.Add(string.Empty);
+                }
+            }
+            foreach (ItemModifierEntry e in def.Modifier ?? new ItemModifierEntry[0])
             {
                 switch (e.Key)
                 {
