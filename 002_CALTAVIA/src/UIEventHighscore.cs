@@ -30,11 +30,14 @@ public class UIEventHighscore : MonoBehaviour
     }
 
     /// <summary>
-    /// Every response is appended, so the table must be cleared before a new request; the eventId
-    /// argument is not checked.
+    /// Every response is appended, so the table must be cleared before a new request; responses
+    /// for any event other than the current one are ignored.
     /// </summary>
     void OnEventHighscore(long eventId, IEnumerable<GameEventHighscoreEntry> entries)
     {
+        if (eventId != CurrentEventId) {
+            return;
+        }
         foreach (GameEventHighscoreEntry entry in entries) {
             if (CurrentType == GameEventClassType.alliance) {
                 HighscoreTable.AddChildPrefab<UIHighscoreEntryAlliance>(HighscorePrefabAlliance).Initialize(entry);
