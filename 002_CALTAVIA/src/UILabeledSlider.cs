@@ -52,9 +52,12 @@ public class UILabeledSlider : MonoBehaviour {
 			Value = Math.Max(0, Value + CapLeft);
 
 			Slider.value = (float) ((double) Value / (double) MaxValue);
-		} else if (!Capped || CapLeft >= (PreviousValue - Value)) {
+		} else if (!Capped || CapLeft >= (v - PreviousValue)) {
 			this.Value = this.GetSliderAbsoluteValue ();
 			DynamicButtonBackground.fillAmount = Slider.value;
+		} else {
+			// A rise past the cap stops at the capacity left, and the slider is moved there too.
+			SetValue(PreviousValue + CapLeft);
 		}
 
 		SliderLabel.text = NumberFormatter.Currency (Value);
