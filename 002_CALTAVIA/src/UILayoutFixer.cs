@@ -99,6 +99,8 @@ public class UILayoutFixer : MonoBehaviour
 	{
 		if (!Initialized)
 		{
+			if (Widget == null)
+				Widget = GetComponent<UIWidget>();
 			RootAnchorLeft = Widget.leftAnchor.absolute;
 			RootAnchorRight = Widget.rightAnchor.absolute;
 			RootAnchorTop = Widget.topAnchor.absolute;
