@@ -39,13 +39,14 @@ public abstract class UILazyTextureLoader : MonoBehaviour
 	/// </summary>
 	public virtual void SetMockTexture()
 	{
-		// Each call builds a new 16x16 fully transparent texture. Apply is not called here.
+		// Each call builds and applies a new 16x16 fully transparent texture.
 		Texture2D texture = new Texture2D(16, 16, TextureFormat.RGBA32, false);
 		
 		var colors = new Color[16 * 16];
 		for (int i = 0; i < colors.Length; ++i)
 			colors[i] = Color.clear;
 		texture.SetPixels(0, 0, 16, 16, colors);
+		texture.Apply();
 		
 		NguiTexture.mainTexture = texture;
 		NguiTexture.mainTexture.wrapMode = TextureWrapMode.Repeat;
