@@ -163,7 +163,7 @@ public class UIMessageBodyList : MonoBehaviour
 			ScrollView.ResetPosition();
 			LastBodyId = null;
 			Table.ClearContent();
-			NGUITools.AddChild(LoadMoreButton);
+			LoadMoreButtonInstance = null;
 			Table.Reposition();
 			ScrollView.InvalidateBounds();
 			ScrollView.ResetPosition();
