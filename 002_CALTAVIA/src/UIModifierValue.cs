@@ -116,6 +116,8 @@ public class UIModifierValue : UIColoredResourceLabel
             else
             {
                 Label.color = DefaultColor;
+                if (CachedValue != null)
+                    SetValue((int)CachedValue, string.Empty);
             }
         }
     }
