@@ -46,7 +46,7 @@ public class UINumpad : MonoBehaviour
     {
         // No more digits are appended once the value is over the limit, which also keeps it from
         // growing toward Int64 overflow.
-        if (Value > MaxValue)
+        if (MaxValue != -1 && Value > MaxValue)
         {
             return;
         }
