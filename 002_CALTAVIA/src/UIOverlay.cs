@@ -170,12 +170,14 @@ public class UIOverlay : MonoBehaviour
 			
         // The callback is cleared before HideDialog so it runs at most once per dialog. HideDialog
         // itself never invokes it.
-        if (CallbackOnFinish != null) {
-            CallbackOnFinish(true);
-            CallbackOnFinish = null;
-        }
+        Action<bool> callback = CallbackOnFinish;
+        CallbackOnFinish = null;
 			
 		HideDialog();
+
+        if (callback != null) {
+            callback(true);
+        }
 	}
 	
 	public void ShowPointer(GameObject targetObject, Vector3? Offset = null, float angle = 0f, string dialog = "")
