@@ -171,7 +171,7 @@ public class UIResearchView : MonoBehaviour
         // concrete research research marked => only do this if necessary (if scroll buttons clicked, scrollview is null)
         if (targetScrollView != null)
         {
-            // If no entry matches the key, genericScript stays null and the casts below throw.
+            // If no entry matches the key, genericScript stays null and nothing is highlighted.
             Object genericScript = null;
             foreach (UIResearchEntry researchEntity in targetScrollView.GetComponentsInChildren<UIResearchEntry>())
             {
@@ -186,6 +186,12 @@ public class UIResearchView : MonoBehaviour
                 {
                     genericScript = uiActiveSkillEntity;
                 }
+            }
+
+            if (genericScript == null)
+            {
+                Debug.LogWarning("No research entry found for key " + key);
+                return;
             }
 
             StartCoroutine(TargetScrollAnimation(targetScrollView, ((MonoBehaviour)genericScript).transform));
