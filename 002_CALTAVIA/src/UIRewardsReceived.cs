@@ -98,6 +98,10 @@ public class UIRewardsReceived : MonoBehaviour
 			reward.Value
 		}));
 		RewardItem rewardItem = UIRewardConverter.Convert(reward);
+		if (rewardItem == null)
+		{
+			return;
+		}
 		this.SingleRewardIcon.spriteName = rewardItem.SpriteName;
 		// Credits show the plain name, while other resources show a name that already includes the
 		// amount.
@@ -156,6 +160,10 @@ public class UIRewardsReceived : MonoBehaviour
 				reward.Value
 			}));
 			RewardItem rewardItem = UIRewardConverter.Convert(reward);
+			if (rewardItem == null)
+			{
+				continue;
+			}
 			UIRewardWidget uIRewardWidget = this.RewardTable.AddChildPrefab<UIRewardWidget>(this.RewardPrefab);
 			uIRewardWidget.Initialize(rewardItem);
 			// Overwrites the single-layout icon on each pass; that icon's container is hidden in
