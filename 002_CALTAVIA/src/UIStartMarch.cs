@@ -352,7 +352,7 @@ public class UIStartMarch : MonoBehaviour
 		{
 			DisableHero();
 		}
-		else if(type == MarchType.Reinforce)
+		if(type == MarchType.Reinforce)
 		{
 			DisableHero();
 			SetReinforceObjectsActive(false);

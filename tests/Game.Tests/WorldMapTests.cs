@@ -485,12 +485,15 @@ namespace Game.Tests
                 Own(host, new { Id = 101, Type = "hq", Level = 1, Slot = 1 }, new { Id = 102, Type = "vehicle_troops", Level = 1, Slot = 53 });
                 host.Server.Push(Event("UnitChange", new { UserId = 1, Key = "melee_1", NewValue = 50, OldValue = 0 }));
                 host.Server.Push(Event("AllianceJoined", new { Id = 3, Name = "Wolves", Role = 0 }));
+                host.Server.Push(Event("HeroDispatched", new { NewValue = "troops-1" }));
                 host.Server.Push(MapEvent("AddCity", "0,0", 12, 22, 7, 3, "Friend", 3, 0, 0, false, 1));
                 Placed(12, 22);
                 JumpTo(12, 22);
                 host.Server.Push("{\"Type\":\"EVENT\",\"Key\":\"PlayerInfo\",\"Data\":{\"Id\":7,\"AllianceId\":3,\"Name\":\"Friend\",\"AllianceName\":\"Wolves\",\"Power\":10,\"GuestCapacity\":15,\"GuestCapacityMax\":40,\"WorldId\":1}}");
                 Assert.True(TestHost.Run(() => UIWorldInfoBox.CachedPlayerHelpCapacity.HelpCapacity == 15));
+                Assert.True(TestHost.Run(() => GameApi.Instance.HeroDispatched));
                 Tap("Camp(Clone)", "ButtonSend", "Vehicle1", "ButtonQueueAll");
+                Assert.True(UnityEngine.Object.FindObjectOfType<UIStartMarch>().ActivateOnReinforce.activeSelf);
                 EngineLoop.Run(3);
                 Tap("ButtonSendMarch");
                 Assert.True(TestHost.Run(() => Sent("dispatchTroops") != null));
