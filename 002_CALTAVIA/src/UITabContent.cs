@@ -12,7 +12,7 @@ public class UITabContent : MonoBehaviour
 	public UIView ParentView;
     public UITabManager ParentManager;
 	
-	void Start()
+	void Awake()
 	{
 		ParentView = GetComponentInParent<UIView>();
         ParentManager = GetComponentInParent<UITabManager>();
