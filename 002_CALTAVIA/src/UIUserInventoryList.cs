@@ -214,7 +214,7 @@ public class UIUserInventoryList : MonoBehaviour, FFListViewDataSource
 
     /// <summary>
     /// Resets category to Special and clears the mode; with no mode, PassFilter rejects everything
-    /// unless a later SetFilter(mode) restores it, as ShowQuickFilterShop(ItemTypes) does.
+    /// unless the mode is set again afterwards, as ShowQuickFilterShop(ItemTypes) does.
     /// </summary>
     public void SetFilter(ItemTypes type)
     {
@@ -627,8 +627,9 @@ public class UIUserInventoryList : MonoBehaviour, FFListViewDataSource
     public void ShowQuickFilterShop(ItemTypes filterType)
     {
         UIViewManager.Instance.ShowInventory();
-        SetFilter(ItemInventoryMode.Store);
         SetFilter(filterType);
+        this.FilterMode = ItemInventoryMode.Store;
+        this.UpdateInventoryList();
     }
 
     public void ShowTaskInfo()
@@ -655,6 +656,7 @@ public class UIUserInventoryList : MonoBehaviour, FFListViewDataSource
     {
         if(type == ItemTypes.TYPE_1|| type == ItemTypes.TYPE_2 || type == ItemTypes.TYPE_3 || type == ItemTypes.TYPE_4 || type == ItemTypes.TYPE_5)
         {
+            ResourceCapacity.gameObject.SetActive(true);
             ResourceCurrent.gameObject.SetActive(true);
 
             ResourceCurrent.TargetValue = targetValue;
