@@ -168,7 +168,7 @@ public class UIVehicleEquipmentView : MonoBehaviour, FFListViewDataSource {
 
                 ItemDefinition item = GameMetaData.FindItem(slot.Key);
 
-                if(item.Modifier != null) {
+                if(item != null && item.Modifier != null) {
                     foreach(var mod in item.Modifier) {
 
                         // These keys describe where an item fits rather than a bonus stat, so they
