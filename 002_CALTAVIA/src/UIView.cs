@@ -199,7 +199,7 @@ public class UIView : MonoBehaviour
 
     public static bool HideTopmostView()
     {
-        // Hides the top view; Hide pops it only if it is still on top.
+        // Hides the top view; Hide removes it from the stack.
         if (ViewStack != null && ViewStack.Count > 0)
         {
             UIView currentTopView = ViewStack.Peek();
@@ -216,8 +216,7 @@ public class UIView : MonoBehaviour
 
     public void Show(bool forceImmediate = false)
     {
-        // forceImmediate reruns the show steps even if already active, which pushes the view onto
-        // the stack again.
+        // forceImmediate reruns the show steps even if already active.
         if (!this.IsActive || forceImmediate)
         {
             Logger.Log("UIView.Show: " + gameObject.name);
@@ -231,7 +230,7 @@ public class UIView : MonoBehaviour
             if (UITaskList.Instance != null)
                 UITaskList.Instance.Close();
 
-            if(!this.IgnoreManagement)
+            if(!this.IgnoreManagement && !ActiveViews.Contains(this))
                 ActiveViews.Add(this);
 
             if (this.ForceMoveGoldWidget)
@@ -242,7 +241,8 @@ public class UIView : MonoBehaviour
             if (ViewStack == null)
                 ViewStack = new Stack<UIView>();
 
-            ViewStack.Push(this);
+            if (!ViewStack.Contains(this))
+                ViewStack.Push(this);
 
             UIDynamicContentOrder.SendToForeground(this);
             Tween.Play();
@@ -271,11 +271,14 @@ public class UIView : MonoBehaviour
             if (this.MainView)
                 CheckMainCameraState();
 
-            // Only pops when this view is on top; otherwise the stack is left untouched.
+            // Pops when this view is on top; otherwise removes it from within the stack.
             if (ViewStack != null && ViewStack.Count > 0 && ViewStack.Peek() == this)
                 ViewStack.Pop();
             else if (ViewStack != null && ViewStack.Count > 0)
+            {
                 Debug.Log("Tried to Pop() from stack, but next view is" + ViewStack.Peek().gameObject.name);
+                ViewStack = new Stack<UIView>(ViewStack.Where(v => v != this).Reverse());
+            }
 
             SendMessage("OnViewHide", SendMessageOptions.DontRequireReceiver);
 

@@ -48,6 +48,14 @@ namespace Game.Tests
             {
                 host.StartGame();
                 UIViewManager views = UIViewManager.Instance;
+                views.HeroView.Show();
+                views.ShowModal("Title", "Text", false, null);
+                views.ShowInventory();
+                Assert.True(TestHost.Run(() => !views.HeroView.gameObject.activeSelf && !views.ModalDialogView.gameObject.activeSelf));
+                Input.Press(KeyCode.Escape);
+                Input.Release(KeyCode.Escape);
+                Assert.True(TestHost.Run(() => !views.InventoryView.gameObject.activeSelf));
+
                 bool? answer = null;
                 views.ShowModal("Title", "Text", false, ok => answer = ok);
                 Assert.Contains(views.ModalDialogView, UIView.ActiveViews);
