@@ -70,9 +70,11 @@ public class UIWorldBorderLabel : MonoBehaviour
 				if (count > 0)
 						avg /= (float)count;
 
-						// Half the label's size, as viewport units, is the margin kept at the ends
+						// Half the label's width, as world units, is the margin kept at the ends
 						// of the target span.
-						Vector3 WorldPaddingSize = gameCamera.WorldToViewportPoint(new Vector3(Label.width, Label.height, 0)) / 2;
+						float labelScreenWidth = ((Vector2)uiCamera.WorldToScreenPoint(Label.transform.TransformPoint(new Vector3(Label.width, 0f, 0f))) - (Vector2)uiCamera.WorldToScreenPoint(Label.transform.position)).magnitude;
+						float labelDepth = gameCamera.WorldToScreenPoint(avg).z;
+						Vector3 WorldPaddingSize = Vector3.one * (gameCamera.ScreenToWorldPoint(new Vector3(labelScreenWidth, 0f, labelDepth)) - gameCamera.ScreenToWorldPoint(new Vector3(0f, 0f, labelDepth))).magnitude / 2;
 
 						if (Horizontal)
 						{
