@@ -262,7 +262,7 @@ public class WorldMap : MonoBehaviour
                     var areaX = int.Parse(areaValues[0]);
                     var areaY = int.Parse(areaValues[1]);
                     var centerPos = new Vector3(areaX * diff.x, areaY * -diff.y, 0);
-                    maps.Add(new WorldMapRectangle { Id = server.Id, AreaX = areaX, AreaY = areaY, Name = server.Name, Min = (localMin + centerPos) - borderMargin, Max = (localMax + centerPos) + borderMargin, Accessible = true });
+                    maps.Add(new WorldMapRectangle { Id = server.Id, AreaX = areaX, AreaY = areaY, Name = server.Name, Min = (localMin + centerPos) - borderMargin, Max = (localMax + centerPos) + borderMargin, Accessible = accessible });
                     CreateCells(areaX, areaY, server.Id);
                 }
             }
