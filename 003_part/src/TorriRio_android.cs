@@ -313,9 +313,12 @@ public partial class TorriRio : MonoBehaviour
 
 		try
 		{
-			using (var settings = new AndroidJavaClass("android.provider.Settings.Secure"))
+			using (var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+			using (var activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+			using (var contentResolver = activity.Call<AndroidJavaObject>("getContentResolver"))
+			using (var settings = new AndroidJavaClass("android.provider.Settings$Secure"))
 			{
-				dictionary.Add("android_id", settings.Call<string>("getString", settings.GetStatic<string>("ANDROID_ID")));
+				dictionary.Add("android_id", settings.CallStatic<string>("getString", contentResolver, settings.GetStatic<string>("ANDROID_ID")));
 			}
 		}
 		catch (Exception e)
