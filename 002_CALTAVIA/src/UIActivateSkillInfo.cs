@@ -47,9 +47,8 @@ public class UIActivateSkillInfo : MonoBehaviour
             LabelTitle.text = GarnetecLocalization.GetFormattedValue("heroskills." + skill.Key);
             LabelCooldown.SetTargetTime(skill.Cooldown);
             long cooldownMs = GameApi.Instance.GetActiveSkillCooldown(skill.Key);
-            // The cast happens before the division, so milliseconds become whole seconds: 3600000
-            // becomes 3600.
-            LabelCooldownSkill.text = NumberFormatter.Duration((int)cooldownMs / 1000, false, false);
+            // Milliseconds become whole seconds: 3600000 becomes 3600.
+            LabelCooldownSkill.text = NumberFormatter.Duration((int)(cooldownMs / 1000), false, false);
             LabelDescription.text = GarnetecLocalization.GetFormattedValue("heroskills." + skill.Key + "_desc", modifiers);
             IconSprite.spriteName = UIActiveSkillSlot.GetSpriteName(skill.Key);
 

@@ -112,7 +112,7 @@ public class UIEndgameGoalWidget : MonoBehaviour
                             ProgressLabel.text = GarnetecLocalization.GetFormattedValue("ui.endgame_progress_" + endgameGoal.CurrentState(GameApi.Instance.GetServerTime()));
                             // Remaining time is in milliseconds; dividing by 1000 gives seconds
                             // for the formatter, e.g. 90000 ms shows 90 s.
-                            ProgressTimeLabel.text = NumberFormatter.Duration((int)endgameGoal.TimeRemaining(GameApi.Instance.GetServerTime()) / 1000);
+                            ProgressTimeLabel.text = NumberFormatter.Duration((int)(endgameGoal.TimeRemaining(GameApi.Instance.GetServerTime()) / 1000));
                         }
                         else
                         {
@@ -127,7 +127,7 @@ public class UIEndgameGoalWidget : MonoBehaviour
                     {
                         Progressbar.fillAmount = endgameGoal.ProgressPercent(GameApi.Instance.GetServerTime()) / 100.0f;
                         ProgressLabel.text = GarnetecLocalization.GetFormattedValue("ui.endgame_progress_" + endgameGoal.CurrentState(GameApi.Instance.GetServerTime()));
-                        ProgressTimeLabel.text = NumberFormatter.Duration((int)endgameGoal.TimeRemaining(GameApi.Instance.GetServerTime()) / 1000);
+                        ProgressTimeLabel.text = NumberFormatter.Duration((int)(endgameGoal.TimeRemaining(GameApi.Instance.GetServerTime()) / 1000));
                     }
                 }
             }
