@@ -145,7 +145,8 @@ public class UICreateBookmark : MonoBehaviour
             var request = api.PostLocation("alliance", info.ToJson());
             UIViewManager.Instance.WatchRequest(request).OnFinished += (success) =>
             {                
-                UIViewManager.Instance.ShowNotification(GarnetecLocalization.GetFormattedValue("ui.share_submitted"));
+                if (success)
+                    UIViewManager.Instance.ShowNotification(GarnetecLocalization.GetFormattedValue("ui.share_submitted"));
             };
         };
         
