@@ -26,7 +26,7 @@ public class UIBoostOverview : MonoBehaviour
 
     private void Start() {
       this.LegendDetailView = Array.Find<UIView>(UIViewManager.Instance.gameObject.GetComponentsInChildren<UIView>(true), (Predicate<UIView>) (v => v.name == "LegendDetail"));
-      if ((UnityEngine.Object) this.LegendDetailView == (UnityEngine.Object) null)
+      if (this.LegendDetailView == null)
         DisableLogging.Logger.LogError("Can't find go LegendDetail in Scene!");
       // Orders item entries by ascending SortIndex of their definition. The comparer returns 1
       // whenever a's SortIndex is greater than or equal to b's, so it never reports two entries as
@@ -61,24 +61,24 @@ public class UIBoostOverview : MonoBehaviour
       // removed.
       if (until > GameApi.Instance.GetServerTime())
       {
-        if ((UnityEngine.Object) componentInChildren == (UnityEngine.Object) null)
+        if (componentInChildren == null)
           componentInChildren = this.BoostsGrid.AddChildPrefab<UIShieldEntry>(this.ShieldEntryPrefab);
         componentInChildren.ExpiresMs = until;
         componentInChildren.Holiday = holiday;
       }
       else
       {
-        if (!((UnityEngine.Object) componentInChildren != (UnityEngine.Object) null))
+        if (!(componentInChildren != null))
           return;
-        NGUITools.Destroy((UnityEngine.Object) componentInChildren.gameObject);
+        NGUITools.Destroy(componentInChildren.gameObject);
       }
     }
 
     private void HandleActiveSkill(ActiveSkill newValue, ActiveSkill oldValue)
     {
-      if ((UnityEngine.Object) this.ActiveSkillPrefab == (UnityEngine.Object) null)
+      if (this.ActiveSkillPrefab == null)
       {
-        Debug.LogWarning((object) "ActiveSkillPrefab is null, can't handle ActiveSkill event...");
+        Debug.LogWarning("ActiveSkillPrefab is null, can't handle ActiveSkill event...");
       }
       else
       {
@@ -91,7 +91,7 @@ public class UIBoostOverview : MonoBehaviour
           {
             if (activeSkillEntry.Key == oldValue.Key)
             {
-              NGUITools.Destroy((UnityEngine.Object) activeSkillEntry.gameObject);
+              NGUITools.Destroy(activeSkillEntry.gameObject);
               break;
             }
           }
@@ -109,7 +109,7 @@ public class UIBoostOverview : MonoBehaviour
             {
               flag = true;
               if (!newValue.IsActive(serverTime))
-                NGUITools.Destroy((UnityEngine.Object) activeSkillEntry.gameObject);
+                NGUITools.Destroy(activeSkillEntry.gameObject);
               break;
             }
           }
@@ -153,7 +153,7 @@ public class UIBoostOverview : MonoBehaviour
     }
 
     public void ShowDetails(string title, string text, UILabel copyLabelTime) {
-        if ((UnityEngine.Object) this.DetailTitle == (UnityEngine.Object) null)
+        if (this.DetailTitle == null)
             DisableLogging.Logger.LogError("please set UIBoostOverview.DetailTitle");
         else
             this.DetailTitle.text = title;
@@ -162,7 +162,7 @@ public class UIBoostOverview : MonoBehaviour
         // recalculated here.
         this.DetailTimeLeft.text = GarnetecLocalization.GetFormattedValue("ui.boost_timeleft", new object[1]
         {
-            (object) copyLabelTime.text
+            copyLabelTime.text
         });
         this.DetailView.Show(false);
     }
@@ -172,7 +172,7 @@ public class UIBoostOverview : MonoBehaviour
     /// </summary>
     public void ShowDetails(int boostSlotId)
     {
-      if (!((UnityEngine.Object) this.LegendDetailView != (UnityEngine.Object) null))
+      if (!(this.LegendDetailView != null))
         return;
       this.LegendDetailView.Show(false);
       this.LegendDetailView.GetComponent<UIProfessionalDetails>().Initialize(boostSlotId);
@@ -233,7 +233,7 @@ public class UIBoostOverview : MonoBehaviour
         PlayerBoost playerBoost = GameApi.Instance.LegendAtSlot(this.SlotPosition);
         if (playerBoost != null)
           this.SlotLabel.text = NumberFormatter.Duration(playerBoost.SecondsLeft, false, false);
-        yield return (object) new WaitForSeconds(1f);
+        yield return new WaitForSeconds(1f);
       }
     }
 
@@ -330,7 +330,7 @@ public class UIBoostOverview : MonoBehaviour
       // 2 legends leaves it enabled, and 3 with 3 disables it.
       this.HireButton.isEnabled = (int) GameApi.Instance.Modifiers.GetModifier(ModifierType.boostSlots) > GameApi.Instance.ActiveLegends.Count;
       // The bonus is cast to int, which drops any fraction. For example, 12.7 shows as "+ 12%".
-      this.LabelBonus.text = "+ " + ((object) (int) GameApi.Instance.Modifiers.GetModifier(ModifierType.boostDurationBonus)).ToString() + "%";
+      this.LabelBonus.text = "+ " + ((int) GameApi.Instance.Modifiers.GetModifier(ModifierType.boostDurationBonus)).ToString() + "%";
     }
 
     public void ShowBoosts()
@@ -367,48 +367,48 @@ public class UIBoostOverview : MonoBehaviour
     public virtual void Initialize(BuildingInstance building)
     {
       this.CurrentBuilding = building;
-      this.LevelLabel.text = string.Format("{0}/{1}", (object) building.Level, (object) building.Definition.MaxLevel);
+      this.LevelLabel.text = string.Format("{0}/{1}", building.Level, building.Definition.MaxLevel);
       this.NameTitleLabel.text = building.Definition.DisplayName;
       this.NameLabel.text = building.Definition.DisplayName;
       this.DescriptionLabel.text = building.Definition.Description;
       // The info child is chosen by name: the definition asset's name, or "vehicle_info" for any
       // vehicle.
-      string str = ((UnityEngine.Object) building.Definition).name;
+      string str = building.Definition.name;
       if (building.Definition.IsVehicle)
         str = "vehicle_info";
       ClickableBaseBuilding selectedBuilding = ClickableBaseBuilding.SelectedBuilding;
       // The image comes from the currently selected building's renderer, not from the building
       // passed in.
-      DisableLogging.Logger.Log(((UnityEngine.Object) selectedBuilding.Renderer.Renderer.sprite).name);
+      DisableLogging.Logger.Log(selectedBuilding.Renderer.Renderer.sprite.name);
       this.DeferredBuildingImage.sprite2D = selectedBuilding.Renderer.Renderer.sprite;
-      if (!((UnityEngine.Object) this.InfoContent != (UnityEngine.Object) null))
+      if (!(this.InfoContent != null))
         return;
       // The previous info object is hidden first, so only one is ever active after a switch.
-      if ((UnityEngine.Object) this.ActiveInfoObject != (UnityEngine.Object) null)
+      if (this.ActiveInfoObject != null)
       {
         this.ActiveInfoObject.SetActive(false);
-        this.ActiveInfoObject = (GameObject) null;
+        this.ActiveInfoObject = null;
       }
       // Only direct children of InfoContent are considered. The matching child is activated and
       // all others are hidden.
       foreach (Transform component in this.InfoContent.GetComponentsInChildren<Transform>(true))
       {
-        if (!((UnityEngine.Object) component == (UnityEngine.Object) this.InfoContent) && (UnityEngine.Object) component.parent == (UnityEngine.Object) this.InfoContent)
+        if (!(component == this.InfoContent) && component.parent == this.InfoContent)
         {
-          if (((UnityEngine.Object) ((Component) component).gameObject).name == str)
+          if (component.gameObject.name == str)
           {
-            this.ActiveInfoObject = ((Component) component).gameObject;
-            DisableLogging.Logger.Log("Set info active:" + (object) this.ActiveInfoObject);
+            this.ActiveInfoObject = component.gameObject;
+            DisableLogging.Logger.Log("Set info active:" + this.ActiveInfoObject);
             this.ActiveInfoObject.SetActive(true);
             // DontRequireReceiver lets info objects without an OnShowInfo method be shown without
             // an error.
             this.ActiveInfoObject.SendMessage("OnShowInfo", SendMessageOptions.DontRequireReceiver);
           }
           else
-            ((Component) component).gameObject.SetActive(false);
+            component.gameObject.SetActive(false);
         }
       }
-      if (!((UnityEngine.Object) this.ActiveInfoObject == (UnityEngine.Object) null))
+      if (!(this.ActiveInfoObject == null))
         return;
       DisableLogging.Logger.LogWarning("Info view not found");
     }
@@ -444,7 +444,7 @@ public class UIBoostOverview : MonoBehaviour
       {
         if (preview.BuildingKey == key)
         {
-          if ((UnityEngine.Object) preview.PreviewSprite != (UnityEngine.Object) null)
+          if (preview.PreviewSprite != null)
             this.SetSprite(preview.PreviewSprite);
           else
             DisableLogging.Logger.LogWarning("Image is null for " + key);
@@ -560,7 +560,7 @@ public class UIBoostOverview : MonoBehaviour
       // The first update runs after 0.5 s and then every second. DependOnUICasinoView is set right
       // after scheduling, before the first call.
       this.InvokeRepeating("UpdateLabel", 0.5f, 1f);
-      this.DependOnUICasinoView = (UnityEngine.Object) this.GetComponentInParent<UICasinoViewWheel>() != (UnityEngine.Object) null;
+      this.DependOnUICasinoView = this.GetComponentInParent<UICasinoViewWheel>() != null;
     }
 
     private void UpdateLabel()
@@ -729,7 +729,7 @@ public class UIBoostOverview : MonoBehaviour
     {
       // When the display is enabled, particles are stopped unless the reward tween has already
       // reached its end state.
-      if (this.RewardTween.EndState || !((UnityEngine.Object) this.Particles != (UnityEngine.Object) null))
+      if (this.RewardTween.EndState || !(this.Particles != null))
         return;
       this.Particles.Stop();
     }
@@ -738,17 +738,17 @@ public class UIBoostOverview : MonoBehaviour
     {
       if (this.RewardTween.EndState)
         this.RewardTween.PlayReverse();
-      if (!((UnityEngine.Object) this.Particles != (UnityEngine.Object) null))
+      if (!(this.Particles != null))
         return;
       this.Particles.Stop();
     }
 
     public void DisplayReward(RewardData reward)
     {
-      if ((UnityEngine.Object) this.Particles != (UnityEngine.Object) null)
+      if (this.Particles != null)
         this.Particles.Play();
       this.RewardTween.Play();
-      DisableLogging.Logger.Log("Show reward: " + reward.Key + " " + (object) reward.Type + " " + (object) reward.Value);
+      DisableLogging.Logger.Log("Show reward: " + reward.Key + " " + reward.Type + " " + reward.Value);
       ItemDefinition itemDefinition = GameMetaData.FindItem(reward.Key);
       if (itemDefinition != null)
         this.RewardIcon.spriteName = itemDefinition.SpriteName;
@@ -756,13 +756,13 @@ public class UIBoostOverview : MonoBehaviour
         this.RewardIcon.spriteName = "gold";
       this.RewardIcon.alpha = 1f;
       this.RewardLabel.alpha = 1f;
-      this.RewardLabel.text = string.Format("{0} x \"{1}\"", (object) reward.Value, (object) UIRewardsReceived.GetRewardDisplayName(reward));
+      this.RewardLabel.text = string.Format("{0} x \"{1}\"", reward.Value, UIRewardsReceived.GetRewardDisplayName(reward));
     }
 
     public void DisplayIneligible(RewardData reward)
     {
       this.RewardTween.Play();
-      DisableLogging.Logger.Log("Show reward ineligable: " + reward.Key + " " + (object) reward.Type + " " + (object) reward.Value);
+      DisableLogging.Logger.Log("Show reward ineligable: " + reward.Key + " " + reward.Type + " " + reward.Value);
       ItemDefinition itemDefinition = GameMetaData.FindItem(reward.Key);
       if (itemDefinition != null)
         this.RewardIcon.spriteName = itemDefinition.SpriteName;
@@ -771,6 +771,6 @@ public class UIBoostOverview : MonoBehaviour
       // Alpha 0.33 dims rewards that were not won. DisplayReward restores it to 1.
       this.RewardIcon.alpha = 0.33f;
       this.RewardLabel.alpha = 0.33f;
-      this.RewardLabel.text = string.Format("{0} x \"{1}\"", (object) reward.Value, (object) UIRewardsReceived.GetRewardDisplayName(reward));
+      this.RewardLabel.text = string.Format("{0} x \"{1}\"", reward.Value, UIRewardsReceived.GetRewardDisplayName(reward));
     }
   }
