@@ -15,37 +15,31 @@ public partial class UIDialogManager : MonoBehaviour
 	/// </summary>
 	private static UIRootDialogDefinition CreatePveStory(int i)
 	{
-		UIRootDialogDefinition uIRootDialogDefinition = new UIRootDialogDefinition();
-		uIRootDialogDefinition.Key = string.Concat("story_", i);
-		uIRootDialogDefinition.IsStory = true;
-		uIRootDialogDefinition.IsSkipDisabled = true;
-		UIRootDialogDefinition uIRootDialogDefinition1 = uIRootDialogDefinition;
-		
-		UISubDialogDefinition uISubDialogDefinition = new UISubDialogDefinition();
-		uISubDialogDefinition.Triggers = new UIDialogTrigger[0];
+		UIRootDialogDefinition definition = new UIRootDialogDefinition();
+		definition.Key = string.Concat("story_", i);
+		definition.IsStory = true;
+		definition.IsSkipDisabled = true;
+		UISubDialogDefinition script = new UISubDialogDefinition();
+		script.Triggers = new UIDialogTrigger[0];
 		// The lambda captures i, so each definition shows and acknowledges its own step.
-		uISubDialogDefinition.OnEnable = (UISubDialogDefinition instance) => {
+		script.OnEnable = (UISubDialogDefinition instance) => {
 			UIOverlay.Instance.ShowDialog(GarnetecLocalization.GetFormattedValue(string.Concat("ui.dialogs.pve.", i)), true, true, "mexican_gangster_dummy", (bool obj) => GameApi.Instance.AcknowledgeDialog(string.Concat("story_", i), false), false);
 		};
 		// A single disable handler is cached and shared by every story definition. It hides the
 		// dialog and turns off the overlay collider.
-		if (biw == null)
+		if (StoryDialogOnDisable == null)
 		{
-			biw = (UISubDialogDefinition instance) => {
+			StoryDialogOnDisable = (UISubDialogDefinition instance) => {
 				UIOverlay.Instance.HideDialog();
 				UIOverlay.Instance.AttachedCollider.enabled = false;
 			};
 		}
-		uISubDialogDefinition.OnDisable = biw;
-		UISubDialogDefinition uISubDialogDefinition1 = uISubDialogDefinition;
-		UIRootDialogDefinition uIRootDialogDefinition2 = uIRootDialogDefinition;
+		script.OnDisable = StoryDialogOnDisable;
 		
-		UIDialogTrigger[] uIDialogTrigger = new UIDialogTrigger[] { new UIDialogStoryTrigger() { StoryProgress = i, Modifier = UIDialogModifierType.EQ } };
-		uIRootDialogDefinition2.Triggers = uIDialogTrigger;
+		definition.Triggers = new UIDialogTrigger[] { new UIDialogStoryTrigger() { StoryProgress = i, Modifier = UIDialogModifierType.EQ } };
 		
-		UISubDialogDefinition[] uISubDialogDefinition2 = new UISubDialogDefinition[] { uISubDialogDefinition1 };
-		uIRootDialogDefinition1.Script = uISubDialogDefinition2;
-		return uIRootDialogDefinition;
+		definition.Script = new UISubDialogDefinition[] { script };
+		return definition;
 	}
 
 	/// <summary>
@@ -67,7 +61,7 @@ public partial class UIDialogManager : MonoBehaviour
 		else if (def.Triggers != null)
 		{
 			UIDialogTrigger[] triggers = def.Triggers;
-			for (int i = 0; i < (int)triggers.Length; i++)
+			for (int i = 0; i < triggers.Length; i++)
 			{
 				if (!triggers[i].Applies(api))
 				{
@@ -478,7 +472,7 @@ public partial class UIDialogManager : MonoBehaviour
 			DisableLogging.Logger.LogWarning("UIDialogManager requires UIViewManager ViewManager");
 		}
 		UIRootDialogDefinition[] definitions = this.Definitions;
-		for (int i = 0; i < (int)definitions.Length; i++)
+		for (int i = 0; i < definitions.Length; i++)
 		{
 			// Definitions are initialised with this manager before any login handling can enable
 			// them.
@@ -537,14 +531,14 @@ public partial class UIDialogManager : MonoBehaviour
 		else
 		{
 			UIRootDialogDefinition[] definitions = this.Definitions;
-			for (int i = 0; i < (int)definitions.Length; i++)
+			for (int i = 0; i < definitions.Length; i++)
 			{
-				UIRootDialogDefinition uIRootDialogDefinition = definitions[i];
+				UIRootDialogDefinition definition = definitions[i];
 				// Dialogs already acknowledged are skipped at login, so their triggers never
 				// subscribe events.
-				if (!instance.IsDialogAcknowledged(uIRootDialogDefinition.Key))
+				if (!instance.IsDialogAcknowledged(definition.Key))
 				{
-					this.AddDefinition(uIRootDialogDefinition);
+					this.AddDefinition(definition);
 				}
 			}
 			this.CheckDialogs(UIDialogManager.UIDialogTriggerType.LOGIN);
@@ -582,7 +576,7 @@ public partial class UIDialogManager : MonoBehaviour
 		if (def.Triggers != null)
 		{
 			UIDialogTrigger[] triggers = def.Triggers;
-			for (int i = 0; i < (int)triggers.Length; i++)
+			for (int i = 0; i < triggers.Length; i++)
 			{
 				UIDialogTrigger uIDialogTrigger = triggers[i];
 				List<UIDialogDefinition> uIDialogDefinitions = null;
@@ -611,7 +605,7 @@ public partial class UIDialogManager : MonoBehaviour
 		if (def.Triggers != null)
 		{
 			triggers = def.Triggers;
-			for (i = 0; i < (int)triggers.Length; i++)
+			for (i = 0; i < triggers.Length; i++)
 			{
 				UIDialogTrigger uIDialogTrigger = triggers[i];
 				List<UIDialogDefinition> uIDialogDefinitions = null;
@@ -657,16 +651,16 @@ public partial class UIDialogManager : MonoBehaviour
 			UIViewManager.Instance.ModalPremiumProduct.Hide();
 		}
 		UIOverlay overlay = UIOverlay.Instance;
-		if (UIDialogManager.bnx == null)
+		if (UIDialogManager.SpecialPresentClosed == null)
 		{
-			UIDialogManager.bnx = (bool obj) => {
+			UIDialogManager.SpecialPresentClosed = (bool obj) => {
 				// The present is claimed before the dialog is acknowledged. The acknowledgement
 				// then hides this dialog on the next check.
 				GameApi.Instance.ClaimPresent("6day_retention");
 				GameApi.Instance.AcknowledgeDialog("special_present", false);
 			};
 		}
-		overlay.ShowSpecial(UIDialogManager.bnx);
+		overlay.ShowSpecial(UIDialogManager.SpecialPresentClosed);
 	}
 
 	private static void SpecialPresentOnDisable(UIDialogManager.UISubDialogDefinition instance)
@@ -679,14 +673,14 @@ public partial class UIDialogManager : MonoBehaviour
 	{
 		UIOverlay overlay = UIOverlay.Instance;
 		string[] texts = new string[] { GarnetecLocalization.GetFormattedValue("ui.dialogs.tutorial.1"), GarnetecLocalization.GetFormattedValue("ui.dialogs.tutorial.2"), GarnetecLocalization.GetFormattedValue("ui.dialogs.tutorial.3") };
-		if (UIDialogManager.bny == null)
+		if (UIDialogManager.FirstTutorialClosed == null)
 		{
-			UIDialogManager.bny = (bool obj) => {
+			UIDialogManager.FirstTutorialClosed = (bool obj) => {
 				GameApi.Instance.AcknowledgeDialog("tut_1", false);
 			};
 		}
 		// The three texts appear in order in one dialog. Closing it acknowledges "tut_1".
-		overlay.ShowDialog(texts, true, true, "tutorial_dialog", UIDialogManager.bny, false);
+		overlay.ShowDialog(texts, true, true, "tutorial_dialog", UIDialogManager.FirstTutorialClosed, false);
 	}
 
 	private static void FirstTutorialOnDisable(UIDialogManager.UISubDialogDefinition instance)
@@ -699,14 +693,14 @@ public partial class UIDialogManager : MonoBehaviour
 	{
 		UIOverlay overlay = UIOverlay.Instance;
 		string text = GarnetecLocalization.GetFormattedValue("ui.dialogs.tutorial.4");
-		if (UIDialogManager.bnz == null)
+		if (UIDialogManager.FourthTutorialClosed == null)
 		{
-			UIDialogManager.bnz = (bool obj) => {
+			UIDialogManager.FourthTutorialClosed = (bool obj) => {
 				GameApi.Instance.AcknowledgeDialog("tut_4", false);
 			};
 		}
 		// Closing this dialog acknowledges "tut_4".
-		overlay.ShowDialog(text, true, true, "tutorial_dialog", UIDialogManager.bnz, false);
+		overlay.ShowDialog(text, true, true, "tutorial_dialog", UIDialogManager.FourthTutorialClosed, false);
 	}
 
 	private static void FourthTutorialOnDisable(UIDialogManager.UISubDialogDefinition instance)
@@ -734,7 +728,7 @@ public partial class UIDialogManager : MonoBehaviour
 	private static bool IsResourceBuildingListed(UIView view)
 	{
 		UIBuildingListEntry[] entries = view.GetComponentsInChildren<UIBuildingListEntry>();
-		for (int i = 0; i < (int)entries.Length; i++)
+		for (int i = 0; i < entries.Length; i++)
 		{
 			if (entries[i].BuildingType == "resource_type1")
 			{
@@ -750,7 +744,7 @@ public partial class UIDialogManager : MonoBehaviour
 		// what guarantees a matching entry.
 		UIView view = UIView.ActiveViewForName("BuildingList");
 		UIBuildingListEntry[] entries = view.GetComponentsInChildren<UIBuildingListEntry>();
-		for (int i = 0; i < (int)entries.Length; i++)
+		for (int i = 0; i < entries.Length; i++)
 		{
 			UIBuildingListEntry entry = entries[i];
 			if (entry.BuildingType == "resource_type1")
@@ -779,7 +773,7 @@ public partial class UIDialogManager : MonoBehaviour
 		// With no such button, nothing is shown.
 		UIView view = UIView.ActiveViewForName("BuildUpgrade");
 		UIButton[] buttons = view.GetComponentsInChildren<UIButton>();
-		for (int i = 0; i < (int)buttons.Length; i++)
+		for (int i = 0; i < buttons.Length; i++)
 		{
 			UIButton button = buttons[i];
 			if (button.name == "ButtonPremium")
@@ -799,16 +793,16 @@ public partial class UIDialogManager : MonoBehaviour
 	{
 		UIOverlay overlay = UIOverlay.Instance;
 		string text = GarnetecLocalization.GetFormattedValue("ui.dialogs.tutorial.6");
-		if (UIDialogManager.boa == null)
+		if (UIDialogManager.SixthTutorialClosed == null)
 		{
-			UIDialogManager.boa = (bool obj) => {
+			UIDialogManager.SixthTutorialClosed = (bool obj) => {
 				// Closing this dialog acknowledges both "tut_5" and "tut_6", so both steps end
 				// together.
 				GameApi.Instance.AcknowledgeDialog("tut_5", false);
 				GameApi.Instance.AcknowledgeDialog("tut_6", false);
 			};
 		}
-		overlay.ShowDialog(text, true, true, "tutorial_dialog", UIDialogManager.boa, false);
+		overlay.ShowDialog(text, true, true, "tutorial_dialog", UIDialogManager.SixthTutorialClosed, false);
 	}
 
 	private static void SixthTutorialOnDisable(UIDialogManager.UISubDialogDefinition instance)
@@ -837,7 +831,7 @@ public partial class UIDialogManager : MonoBehaviour
 	private static bool IsResearchLabListed(UIView view)
 	{
 		UIBuildingListEntry[] entries = view.GetComponentsInChildren<UIBuildingListEntry>();
-		for (int i = 0; i < (int)entries.Length; i++)
+		for (int i = 0; i < entries.Length; i++)
 		{
 			if (entries[i].BuildingType == "research_lab")
 			{
@@ -851,7 +845,7 @@ public partial class UIDialogManager : MonoBehaviour
 	{
 		UIView view = UIView.ActiveViewForName("BuildingList");
 		UIBuildingListEntry[] entries = view.GetComponentsInChildren<UIBuildingListEntry>();
-		for (int i = 0; i < (int)entries.Length; i++)
+		for (int i = 0; i < entries.Length; i++)
 		{
 			UIBuildingListEntry entry = entries[i];
 			if (entry.BuildingType == "research_lab")
@@ -862,15 +856,15 @@ public partial class UIDialogManager : MonoBehaviour
 		}
 		UIOverlay overlay = UIOverlay.Instance;
 		string text = GarnetecLocalization.GetFormattedValue("ui.dialogs.tutorial.7c");
-		if (UIDialogManager.bob == null)
+		if (UIDialogManager.ResearchLabPointerDialogClosed == null)
 		{
-			UIDialogManager.bob = (bool obj) => {
+			UIDialogManager.ResearchLabPointerDialogClosed = (bool obj) => {
 			};
 		}
 		// The dialog is shown without the two true flags other tutorial dialogs pass, and its
 		// close callback does nothing. Progress here depends on the pointer target, not on closing
 		// the text.
-		overlay.ShowDialog(text, false, false, "tutorial_dialog", UIDialogManager.bob, false);
+		overlay.ShowDialog(text, false, false, "tutorial_dialog", UIDialogManager.ResearchLabPointerDialogClosed, false);
 	}
 
 	private static void ResearchLabPointerOnDisable(UIDialogManager.UISubDialogDefinition instance)
@@ -890,7 +884,7 @@ public partial class UIDialogManager : MonoBehaviour
 	{
 		UIView view = UIView.ActiveViewForName("BuildUpgrade");
 		UIButton[] buttons = view.GetComponentsInChildren<UIButton>();
-		for (int i = 0; i < (int)buttons.Length; i++)
+		for (int i = 0; i < buttons.Length; i++)
 		{
 			UIButton button = buttons[i];
 			// Matches the button named exactly "Button". Other buttons in the upgrade view are
@@ -913,13 +907,13 @@ public partial class UIDialogManager : MonoBehaviour
 		// Only the first upgrade task widget with a "SkipInstant" button gets the pointer and
 		// text. The return stops all further searching.
 		UITaskWidget[] widgets = UITaskList.Instance.GetComponentsInChildren<UITaskWidget>();
-		for (int i = 0; i < (int)widgets.Length; i++)
+		for (int i = 0; i < widgets.Length; i++)
 		{
 			UITaskWidget widget = widgets[i];
 			if (widget.WatchedTask.Type == "UpgradeBuilding")
 			{
 				UIButton[] buttons = widget.GetComponentsInChildren<UIButton>();
-				for (int j = 0; j < (int)buttons.Length; j++)
+				for (int j = 0; j < buttons.Length; j++)
 				{
 					UIButton button = buttons[j];
 					if (button.name == "SkipInstant")
@@ -927,16 +921,16 @@ public partial class UIDialogManager : MonoBehaviour
 						UIOverlay.Instance.ShowPointer(button.gameObject, default(Vector3?), 180f, null);
 						UIOverlay overlay = UIOverlay.Instance;
 						string text = GarnetecLocalization.GetFormattedValue("ui.dialogs.tutorial.8");
-						if (UIDialogManager.boc == null)
+						if (UIDialogManager.SkipInstantPointerDialogClosed == null)
 						{
-							UIDialogManager.boc = (bool obj) => {
+							UIDialogManager.SkipInstantPointerDialogClosed = (bool obj) => {
 								// Closing this text only turns off the overlay collider. It
 								// acknowledges nothing, so the step stays until its triggers stop
 								// applying.
 								UIOverlay.Instance.AttachedCollider.enabled = false;
 							};
 						}
-						overlay.ShowDialog(text, true, true, "tutorial_dialog", UIDialogManager.boc, false);
+						overlay.ShowDialog(text, true, true, "tutorial_dialog", UIDialogManager.SkipInstantPointerDialogClosed, false);
 						return;
 					}
 				}

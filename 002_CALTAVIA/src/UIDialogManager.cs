@@ -20,13 +20,13 @@ public partial class UIDialogManager : MonoBehaviour
     /// </summary>
     private bool CheckTiles;
     public bool _TutorialEnabled;
-    private static UIDialogManager.UISubDialogDefinition.Handler biw;
-    private static System.Action<bool> bnx;
-    private static System.Action<bool> bny;
-    private static System.Action<bool> bnz;
-    private static System.Action<bool> boa;
-    private static System.Action<bool> bob;
-    private static System.Action<bool> boc;
+    private static UIDialogManager.UISubDialogDefinition.Handler StoryDialogOnDisable;
+    private static System.Action<bool> SpecialPresentClosed;
+    private static System.Action<bool> FirstTutorialClosed;
+    private static System.Action<bool> FourthTutorialClosed;
+    private static System.Action<bool> SixthTutorialClosed;
+    private static System.Action<bool> ResearchLabPointerDialogClosed;
+    private static System.Action<bool> SkipInstantPointerDialogClosed;
 
     public UIDialogManager()
     {
