@@ -1,5 +1,4 @@
 /**
- * Issue #270: TimeSkip is not always displayed in Days
  * - This scripts loads the localized strings for Days, Hours and Minutes 
  *   dynamically, instead of loading and filling the keys statically from 
  *   initialization.
