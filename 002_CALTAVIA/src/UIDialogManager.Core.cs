@@ -48,15 +48,15 @@ public partial class UIDialogManager : MonoBehaviour
 	/// </summary>
 	private bool ShouldDisplay(GameApi api, UIDialogDefinition def)
 	{
-		bool flag = true;
-		UIRootDialogDefinition key = def as UIRootDialogDefinition;
-		if (key != null && api.IsDialogAcknowledged(key.Key))
+		bool display = true;
+		UIRootDialogDefinition root = def as UIRootDialogDefinition;
+		if (root != null && api.IsDialogAcknowledged(root.Key))
 		{
-			flag = false;
+			display = false;
 		}
-		else if (key != null && !key.IsStory && !this._TutorialEnabled)
+		else if (root != null && !root.IsStory && !this._TutorialEnabled)
 		{
-			flag = false;
+			display = false;
 		}
 		else if (def.Triggers != null)
 		{
@@ -65,12 +65,12 @@ public partial class UIDialogManager : MonoBehaviour
 			{
 				if (!triggers[i].Applies(api))
 				{
-					flag = false;
+					display = false;
 					break;
 				}
 			}
 		}
-		return flag;
+		return display;
 	}
 
 	private void RegisterTriggerType(UIDialogTriggerType type, bool register)
@@ -298,7 +298,7 @@ public partial class UIDialogManager : MonoBehaviour
 	private void CheckDialogs(IEnumerable<UIDialogDefinition> candidates)
 	{
 		GameApi instance = GameApi.Instance;
-		List<UIDialogDefinition> uIDialogDefinitions = new List<UIDialogDefinition>();
+		List<UIDialogDefinition> passing = new List<UIDialogDefinition>();
 		// All failing candidates are disabled before any passing one is enabled. Otherwise a later
 		// Disable that hides the overlay or pointer could undo what an earlier Enable just showed.
 		foreach (UIDialogDefinition candidate in candidates)
@@ -309,12 +309,12 @@ public partial class UIDialogManager : MonoBehaviour
 			}
 			else
 			{
-				uIDialogDefinitions.Add(candidate);
+				passing.Add(candidate);
 			}
 		}
-		foreach (UIDialogDefinition uIDialogDefinition in uIDialogDefinitions)
+		foreach (UIDialogDefinition definition in passing)
 		{
-			uIDialogDefinition.Enable();
+			definition.Enable();
 		}
 		// The rename prompt depends on whether a root dialog is current, and the Enable and
 		// Disable calls above may have just changed that.
@@ -323,13 +323,13 @@ public partial class UIDialogManager : MonoBehaviour
 
 	private void CheckDialogs(UIDialogManager.UIDialogTriggerType type)
 	{
-		List<UIDialogDefinition> uIDialogDefinitions = null;
-		if (this.ByTriggerType.TryGetValue(type, out uIDialogDefinitions))
+		List<UIDialogDefinition> definitions = null;
+		if (this.ByTriggerType.TryGetValue(type, out definitions))
 		{
 			// This iterates a snapshot. Enable, Disable and acknowledge callbacks may add or
 			// remove definitions while the check runs, and a live list would then fail
 			// mid-enumeration.
-			this.CheckDialogs(uIDialogDefinitions.ToArray());
+			this.CheckDialogs(definitions.ToArray());
 		}
 	}
 
@@ -578,22 +578,18 @@ public partial class UIDialogManager : MonoBehaviour
 			UIDialogTrigger[] triggers = def.Triggers;
 			for (int i = 0; i < triggers.Length; i++)
 			{
-				UIDialogTrigger uIDialogTrigger = triggers[i];
-				List<UIDialogDefinition> uIDialogDefinitions = null;
+				UIDialogTrigger trigger = triggers[i];
+				List<UIDialogDefinition> definitions = null;
 				// The first definition that uses a trigger type subscribes that type's events, so
 				// each type is hooked once. RemoveDefinition unhooks the type when its list
 				// becomes empty.
-				if (!this.ByTriggerType.TryGetValue(uIDialogTrigger.TriggerType, out uIDialogDefinitions))
+				if (!this.ByTriggerType.TryGetValue(trigger.TriggerType, out definitions))
 				{
-					Dictionary<UIDialogManager.UIDialogTriggerType, List<UIDialogManager.UIDialogDefinition>> item = this.ByTriggerType;
-					UIDialogTriggerType triggerType = uIDialogTrigger.TriggerType;
-					List<UIDialogDefinition> uIDialogDefinitions1 = new List<UIDialogDefinition>();
-					List<UIDialogDefinition> uIDialogDefinitions2 = uIDialogDefinitions1;
-					uIDialogDefinitions = uIDialogDefinitions1;
-					item[triggerType] = uIDialogDefinitions2;
-					this.RegisterTriggerType(uIDialogTrigger.TriggerType, true);
+					definitions = new List<UIDialogDefinition>();
+					this.ByTriggerType[trigger.TriggerType] = definitions;
+					this.RegisterTriggerType(trigger.TriggerType, true);
 				}
-				uIDialogDefinitions.Add(def);
+				definitions.Add(def);
 			}
 		}
 	}
@@ -607,14 +603,14 @@ public partial class UIDialogManager : MonoBehaviour
 			triggers = def.Triggers;
 			for (i = 0; i < triggers.Length; i++)
 			{
-				UIDialogTrigger uIDialogTrigger = triggers[i];
-				List<UIDialogDefinition> uIDialogDefinitions = null;
+				UIDialogTrigger trigger = triggers[i];
+				List<UIDialogDefinition> definitions = null;
 				// The short-circuit means events are unhooked only when this definition was
 				// actually in the list and it was the last one there.
-				if (this.ByTriggerType.TryGetValue(uIDialogTrigger.TriggerType, out uIDialogDefinitions) && uIDialogDefinitions.Remove(def) && uIDialogDefinitions.Count == 0)
+				if (this.ByTriggerType.TryGetValue(trigger.TriggerType, out definitions) && definitions.Remove(def) && definitions.Count == 0)
 				{
-					this.ByTriggerType.Remove(uIDialogTrigger.TriggerType);
-					this.RegisterTriggerType(uIDialogTrigger.TriggerType, false);
+					this.ByTriggerType.Remove(trigger.TriggerType);
+					this.RegisterTriggerType(trigger.TriggerType, false);
 				}
 			}
 		}
@@ -628,11 +624,11 @@ public partial class UIDialogManager : MonoBehaviour
 		// Only names made entirely of digits count as unnamed, for example "48213". An empty name
 		// has no digit and does not match. The prompt shows only when no root dialog is current,
 		// so it never overlaps a tutorial or story dialog.
-		bool flag = Regex.IsMatch(GameApi.Instance.PlayerName, "^\\d+$");
-		bool flag1 = UIDialogManager.UIRootDialogDefinition.Current == null;
+		bool unnamed = Regex.IsMatch(GameApi.Instance.PlayerName, "^\\d+$");
+		bool noDialogShown = UIDialogManager.UIRootDialogDefinition.Current == null;
 		if (this.RenamePlayer != null)
 		{
-			if (!flag || !flag1)
+			if (!unnamed || !noDialogShown)
 			{
 				this.RenamePlayer.Hide();
 			}
