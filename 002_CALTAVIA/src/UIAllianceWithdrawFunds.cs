@@ -89,7 +89,7 @@ public class UIAllianceWithdrawFunds : global::UnityEngine.MonoBehaviour
 
 	public void CheckLimits()
 	{
-		bool flag = true;
+		bool valid = true;
 		long sum = 0;
 
 		for(int i = 4; i >= 0; i--)
@@ -98,19 +98,19 @@ public class UIAllianceWithdrawFunds : global::UnityEngine.MonoBehaviour
 			// exceeding the period limit or a zero total.
 			if(Sliders[i].GetSliderAbsoluteValue() > GameApi.Instance.BlackmailingFunds[i])
 			{
-				flag = false;
+				valid = false;
 				break;
 			}
 
 			sum += Sliders[i].GetSliderAbsoluteValue();
 		}
 
-		if(flag)
+		if(valid)
 		{
-			flag = sum + UsedLimit <= GameApi.Instance.WithdrawLimit;
+			valid = sum + UsedLimit <= GameApi.Instance.WithdrawLimit;
 		}
 
-		SubmitButton.isEnabled = flag && sum > 0;
+		SubmitButton.isEnabled = valid && sum > 0;
 	}
 
 	/// <summary>

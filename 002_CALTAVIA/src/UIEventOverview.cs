@@ -215,9 +215,9 @@ public class UIEventOverview : MonoBehaviour
 		// rewards.
 		RequestEventTypeData(CurrentType);
 		UIPanel[] componentsInChildren = GetComponentsInChildren<UIPanel>();
-		foreach (UIPanel uIPanel in componentsInChildren)
+		foreach (UIPanel panel in componentsInChildren)
 		{
-			uIPanel.SetDirty();
+			panel.SetDirty();
 		}
 		CheckAndClaimRewards();
 	}
@@ -293,24 +293,23 @@ public class UIEventOverview : MonoBehaviour
 
 	private void OnEventOverview(GameEventClassType eventClass, GameEventOverviewData[] data)
 	{
-		GameEventOverviewData gameEventOverviewData = null;
+		GameEventOverviewData currentEventData = null;
 		GameEventOverviewData lastEventData = null;
 		// Replies for a type other than the selected tab leave both slots null, so the display
 		// falls back to the no-event state instead of mixing tabs.
 		if (eventClass == CurrentType)
 		{
-			GameEventOverviewData[] array = data;
-			foreach (GameEventOverviewData gameEventOverviewData2 in array)
+			foreach (GameEventOverviewData candidate in data)
 			{
-				if (gameEventOverviewData2.IsRunning)
+				if (candidate.IsRunning)
 				{
-					gameEventOverviewData = gameEventOverviewData2;
+					currentEventData = candidate;
 					break;
 				}
 				// With no running event, the earliest future event wins. A running event breaks
 				// out at once, so it takes priority even over a future event already picked
 				// earlier in the array.
-				if (gameEventOverviewData2.IsFutureEvent && (gameEventOverviewData == null || gameEventOverviewData2.Start < gameEventOverviewData.Start))
+				if (candidate.IsFutureEvent && (currentEventData == null || candidate.Start < currentEventData.Start))
 				{
 					if (eventClass == GameEventClassType.server)
 					{
@@ -318,26 +317,25 @@ public class UIEventOverview : MonoBehaviour
 						// Server events starting more than 43,200,000 ms (12 hours) after the
 						// current server time are skipped, so a distant server event never takes
 						// the slot before it is close.
-						if (gameEventOverviewData2.Start > serverTime + 43200000)
+						if (candidate.Start > serverTime + 43200000)
 						{
 							continue;
 						}
 					}
-					gameEventOverviewData = gameEventOverviewData2;
+					currentEventData = candidate;
 				}
 			}
-			GameEventOverviewData[] array2 = data;
-			foreach (GameEventOverviewData gameEventOverviewData3 in array2)
+			foreach (GameEventOverviewData candidate in data)
 			{
 				// The last event is the expired entry with the latest End. Ties keep the first one
 				// found.
-				if (gameEventOverviewData3.IsExpired && (lastEventData == null || gameEventOverviewData3.End > lastEventData.End))
+				if (candidate.IsExpired && (lastEventData == null || candidate.End > lastEventData.End))
 				{
-					lastEventData = gameEventOverviewData3;
+					lastEventData = candidate;
 				}
 			}
 		}
-		PopulateEventDisplay(gameEventOverviewData, lastEventData);
+		PopulateEventDisplay(currentEventData, lastEventData);
 	}
 
 	private void PopulateEventDisplay(GameEventOverviewData eventData, GameEventOverviewData lastEventData)
@@ -404,14 +402,14 @@ public class UIEventOverview : MonoBehaviour
 			TasksTable.ClearContent();
 			// Task keys are numbered from 1 in Actions order, as "<key>_task_1", "<key>_task_2"
 			// and so on.
-			int num = 1;
+			int number = 1;
 			if (CurrentEvent.Actions != null)
 			{
 				int[] actions = CurrentEvent.Actions;
 				foreach (int rewardPoints in actions)
 				{
-					TasksTable.AddChildPrefab<UIEventTaskEntry>(TaskRowPrefab).Initialize("events." + eventData.EventKey + "_task_" + num, rewardPoints, eventData.EventKey);
-					num++;
+					TasksTable.AddChildPrefab<UIEventTaskEntry>(TaskRowPrefab).Initialize("events." + eventData.EventKey + "_task_" + number, rewardPoints, eventData.EventKey);
+					number++;
 				}
 			}
 			TasksTable.Reposition();
@@ -437,14 +435,14 @@ public class UIEventOverview : MonoBehaviour
 				// each reward level is labelled at its own Value divided by MaxTaskValue.
 				Progressbar.SetFill((float)eventData.Points / (float)maxTaskValue);
 				RewardsPointsTable.ClearContent();
-				num = 1;
+				number = 1;
 				EventRewardLevel[] pointsRewards = CurrentEvent.PointsRewards;
 				foreach (EventRewardLevel eventRewardLevel in pointsRewards)
 				{
 					// A reward row is marked reached once points meet or exceed its threshold.
 					RewardsPointsTable.AddChildPrefab<UIPointRewardEntry>(RewardsPointsRowPrefab).Initialize(eventRewardLevel.Value, eventRewardLevel.Rewards, eventData.Points >= eventRewardLevel.Value);
-					Progressbar.AddLabel((float)eventRewardLevel.Value / (float)maxTaskValue, GarnetecLocalization.GetFormattedValue("ui.events_progress_step_label", num) + "\n" + NumberFormatter.Currency(eventRewardLevel.Value));
-					num++;
+					Progressbar.AddLabel((float)eventRewardLevel.Value / (float)maxTaskValue, GarnetecLocalization.GetFormattedValue("ui.events_progress_step_label", number) + "\n" + NumberFormatter.Currency(eventRewardLevel.Value));
+					number++;
 				}
 				RewardsPointsTable.Reposition();
 				RewardsPointsEnvelope.Execute();
@@ -489,10 +487,10 @@ public class UIEventOverview : MonoBehaviour
 			{
 				ProgressbarLastEvent.gameObject.SetActive(false);
 				LastServerEventProgressbar.transform.parent.gameObject.SetActive(true);
-				long num2 = lastEventData.Points + lastEventData.OpponentPoints;
-				if (num2 > 0)
+				long totalPoints = lastEventData.Points + lastEventData.OpponentPoints;
+				if (totalPoints > 0)
 				{
-					LastServerEventProgressbar.fillAmount = (float)lastEventData.Points / (float)num2;
+					LastServerEventProgressbar.fillAmount = (float)lastEventData.Points / (float)totalPoints;
 				}
 				else
 				{
@@ -519,12 +517,12 @@ public class UIEventOverview : MonoBehaviour
 				ProgressbarLastEvent.gameObject.SetActive(true);
 				ProgressbarLastEvent.ClearAll();
 				ProgressbarLastEvent.SetFill((float)lastEventData.Points / (float)maxTaskValue2);
-				int num3 = 1;
+				int step = 1;
 				EventRewardLevel[] pointsRewards2 = LastEvent.PointsRewards;
 				foreach (EventRewardLevel eventRewardLevel2 in pointsRewards2)
 				{
-					ProgressbarLastEvent.AddLabel((float)eventRewardLevel2.Value / (float)maxTaskValue2, GarnetecLocalization.GetFormattedValue("ui.events_progress_step_label", num3) + "\n" + NumberFormatter.Currency(eventRewardLevel2.Value));
-					num3++;
+					ProgressbarLastEvent.AddLabel((float)eventRewardLevel2.Value / (float)maxTaskValue2, GarnetecLocalization.GetFormattedValue("ui.events_progress_step_label", step) + "\n" + NumberFormatter.Currency(eventRewardLevel2.Value));
+					step++;
 				}
 				LastEventCurrentPointsLabel.text = GarnetecLocalization.GetFormattedValue("ui.event_points", lastEventData.Points);
 				if (lastEventData.Position >= 1)

@@ -20,7 +20,7 @@ public class UIRewardsReceived : MonoBehaviour
 	/// </summary>
 	public void Initialize(string type, object[] args, RewardData[] rewards)
 	{
-		bool flag = rewards.Length < 2;
+		bool single = rewards.Length < 2;
 		// For "presentClaimed", args[1] is a localization key and args[2] a raw format string,
 		// both filled with the count taken from args[3]; the generic title is used when both are
 		// null.
@@ -46,9 +46,9 @@ public class UIRewardsReceived : MonoBehaviour
 		{
 			this.Title.text = GarnetecLocalization.GetFormattedValue("reward." + type, new object[0]);
 		}
-		this.SingleContainer.SetActive(flag);
-		this.MultipleContainer.SetActive(!flag);
-		if (flag)
+		this.SingleContainer.SetActive(single);
+		this.MultipleContainer.SetActive(!single);
+		if (single)
 		{
 			if (rewards.Length == 0)
 			{
@@ -164,8 +164,8 @@ public class UIRewardsReceived : MonoBehaviour
 			{
 				continue;
 			}
-			UIRewardWidget uIRewardWidget = this.RewardTable.AddChildPrefab<UIRewardWidget>(this.RewardPrefab);
-			uIRewardWidget.Initialize(rewardItem);
+			UIRewardWidget widget = this.RewardTable.AddChildPrefab<UIRewardWidget>(this.RewardPrefab);
+			widget.Initialize(rewardItem);
 			// Overwrites the single-layout icon on each pass; that icon's container is hidden in
 			// this layout.
 			this.SingleRewardIcon.spriteName = reward.Key;

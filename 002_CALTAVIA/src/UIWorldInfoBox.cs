@@ -819,15 +819,15 @@ public class UIWorldInfoBox : MonoBehaviour
 			{
 				if (this.CurrentMapTroop != null && this.CurrentWorldBuilding != null && this.CurrentTroopsInfo != null)
 				{
-					long num;
-					long num2 = 0L;
+					long start;
+					long end = 0L;
 					GameApi instance = GameApi.Instance;
-					int num3;
-					int num4 = 0;
-					instance.GetResourceFieldCapacity(this.CurrentWorldBuilding, this.CurrentMapTroop, this.CurrentTroopsInfo, out num, out num3, out num2, out num4);
-					double num5 = (double)(instance.GetServerTime() - num);
-					double num6 = (double)(num2 - num);
-					float value = Mathf.Lerp((float)num3, (float)num4, (float)(num5 / num6));
+					int startValue;
+					int endValue = 0;
+					instance.GetResourceFieldCapacity(this.CurrentWorldBuilding, this.CurrentMapTroop, this.CurrentTroopsInfo, out start, out startValue, out end, out endValue);
+					double elapsed = (double)(instance.GetServerTime() - start);
+					double duration = (double)(end - start);
+					float value = Mathf.Lerp((float)startValue, (float)endValue, (float)(elapsed / duration));
 					this.SetTypeLabel(Mathf.FloorToInt(value).Number(), Color.white, true);
 					if (this.Info.GetTileType() == TileType.Junkyard)
                     {

@@ -76,15 +76,15 @@ namespace CALTAVIA {
     public string Filter(string text)
     {
       System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-      string[] array = this.SplitPattern.Split(text);
-      for(int i = 0; i < array.Length; i++)
+      string[] parts = this.SplitPattern.Split(text);
+      for(int i = 0; i < parts.Length; i++)
       {
-        string text2 = array[i];
-        if(text2.Length != 0)
+        string part = parts[i];
+        if(part.Length != 0)
         {
-          if(this.SplitPattern.IsMatch(text2) || !this.TokenApplies(text2))
+          if(this.SplitPattern.IsMatch(part) || !this.TokenApplies(part))
           {
-            stringBuilder.Append(text2);
+            stringBuilder.Append(part);
           }
           else
           {
@@ -161,9 +161,8 @@ namespace CALTAVIA {
       {
         this.Length = 0;
         this.Key = ' ';
-        // flag: a literal was already written. flag2: currently inside a run of stars.
-        bool flag = false;
-        bool flag2 = false;
+        bool literalWritten = false;
+        bool inStars = false;
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder("^");
         string text = pattern;
         for(int i = 0; i<text.Length; i++)
@@ -175,10 +174,10 @@ namespace CALTAVIA {
           }
           if (c == '*')
           {
-            if (!flag2)
+            if (!inStars)
             {
-              flag2 = true;
-              if (!flag)
+              inStars = true;
+              if (!literalWritten)
               {
                 stringBuilder.Append(".*?");
               }
@@ -187,21 +186,21 @@ namespace CALTAVIA {
           else
           {
             this.Length++;
-            if (flag2 && flag)
+            if (inStars && literalWritten)
             {
               stringBuilder.Append(".*?");
             }
-            flag = true;
+            literalWritten = true;
             if (Array.IndexOf<char>(BadWordFilter.BadWordRegexExpression.RexChars, c) >= 0)
             {
               stringBuilder.Append('\\');
             }
             stringBuilder.Append(c);
-            flag2 = false;
+            inStars = false;
           }
         }
 
-        if (flag2)
+        if (inStars)
         {
           stringBuilder.Append(".*?$");
         }
