@@ -98,23 +98,23 @@ public class UIBoostOverview : MonoBehaviour
         }
         else
         {
-          // flag records that an entry for this key already exists. An existing entry is destroyed
+          // hasEntry records that an entry for this key already exists. An existing entry is destroyed
           // once the skill is no longer active, and no second entry is ever added for the same
           // key.
-          bool flag = false;
+          bool hasEntry = false;
           long serverTime = GameApi.Instance.GetServerTime();
           foreach (UIActiveSkillEntry activeSkillEntry in componentsInChildren)
           {
             if (activeSkillEntry.Key == newValue.Key)
             {
-              flag = true;
+              hasEntry = true;
               if (!newValue.IsActive(serverTime))
                 NGUITools.Destroy(activeSkillEntry.gameObject);
               break;
             }
           }
           // A new entry is only created for an active skill that has no entry yet.
-          if (flag || !newValue.IsActive(serverTime))
+          if (hasEntry || !newValue.IsActive(serverTime))
             return;
           this.BoostsGrid.AddChildPrefab<UIActiveSkillEntry>(this.ActiveSkillPrefab).SetSkill(newValue);
         }
@@ -565,20 +565,20 @@ public class UIBoostOverview : MonoBehaviour
 
     private void UpdateLabel()
     {
-      int num;
+      int seconds;
       // Inside the wheel view, the countdown follows the selected mode. Elsewhere, when high
       // stakes is unlocked, it shows whichever free spin comes sooner.
       if (this.DependOnUICasinoView)
-        num = !UICasinoViewWheel.HighstakesOn ? GameApi.Instance.NextFreeSpinSeconds : GameApi.Instance.NextFreeSpinHighStakesSeconds;
+        seconds = !UICasinoViewWheel.HighstakesOn ? GameApi.Instance.NextFreeSpinSeconds : GameApi.Instance.NextFreeSpinHighStakesSeconds;
       else if (GameApi.Instance.HighStakesUnlocked)
-        num = Mathf.Min(GameApi.Instance.NextFreeSpinHighStakesSeconds, GameApi.Instance.NextFreeSpinSeconds);
+        seconds = Mathf.Min(GameApi.Instance.NextFreeSpinHighStakesSeconds, GameApi.Instance.NextFreeSpinSeconds);
       else
-        num = GameApi.Instance.NextFreeSpinSeconds;
+        seconds = GameApi.Instance.NextFreeSpinSeconds;
       // Zero or less means a free spin is available now.
-      if (num <= 0)
+      if (seconds <= 0)
         this.Label.text = GarnetecLocalization.GetFormattedValue("ui.free_spin");
       else
-        this.Label.text = NumberFormatter.Duration(num, false, false);
+        this.Label.text = NumberFormatter.Duration(seconds, false, false);
     }
 
     public void RedirectToFreeSpin()

@@ -150,14 +150,14 @@ public class UICasinoViewWheel : MonoBehaviour
 	{
 		// True when a free spin is ready for the current mode. A free spin allows spinning even
 		// without enough chips.
-		bool flag = ((!HighstakesOn) ? GameApi.Instance.NextFreeSpinSeconds : GameApi.Instance.NextFreeSpinHighStakesSeconds) <= 0;
+		bool freeRun = ((!HighstakesOn) ? GameApi.Instance.NextFreeSpinSeconds : GameApi.Instance.NextFreeSpinHighStakesSeconds) <= 0;
 		if (Running)
 		{
 			GetMoreObject.SetActive(false);
 			SpinButton.isEnabled = false;
 			HighstakesButton.isEnabled = false;
 		}
-		else if (CurrentCost <= GameApi.Instance.Chips || flag)
+		else if (CurrentCost <= GameApi.Instance.Chips || freeRun)
 		{
 			GetMoreObject.SetActive(false);
 			SpinButton.isEnabled = true;
@@ -171,7 +171,7 @@ public class UICasinoViewWheel : MonoBehaviour
 			// still be switched.
 			HighstakesButton.isEnabled = true;
 		}
-		if (flag)
+		if (freeRun)
 		{
 			ChipPriceLabel.text = "0";
 		}

@@ -22,7 +22,7 @@ public class UIRewardsReceivedAnimation : MonoBehaviour
     public void Initialize(string type, object[] args, RewardData[] rewards)
     {
         // Only computes a local value; it has no effect on the animation.
-        bool flag = rewards.Length < 2;
+        bool single = rewards.Length < 2;
     }
 
     public void PlayAnimation()

@@ -32,12 +32,12 @@ namespace CALTAVIA.Network.Objects
         {
             get
             {
-                long num;
+                long seconds;
                 long time = GameApi.Instance.GetServerTime();
                 // The division is on longs before the cast, so the fraction is dropped before
                 // narrowing to int.
-                num = ((this.End - time) / ((long)1000));
-                return ((int)(num));
+                seconds = ((this.End - time) / 1000);
+                return (int)seconds;
             }
         }
 
