@@ -317,7 +317,7 @@ public class UIEventOverview : MonoBehaviour
 						// Server events starting more than 43,200,000 ms (12 hours) after the
 						// current server time are skipped, so a distant server event never takes
 						// the slot before it is close.
-						if (candidate.Start > serverTime + 43200000)
+						if (candidate.Start > serverTime + GameApi.MS_12HOURS)
 						{
 							continue;
 						}

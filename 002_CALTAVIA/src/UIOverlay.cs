@@ -203,7 +203,7 @@ public class UIOverlay : MonoBehaviour
         var gameApi = GameApi.Instance;
 
         // compose unique world border ident
-        string key = ((tile.CoordX / 768 + 120) + (tile.CoordY / 384 + 64)).ToString() +
+        string key = ((tile.CoordX / GameApi.MAP_WIDTH + 120) + (tile.CoordY / GameApi.MAP_HEIGHT + 64)).ToString() +
                         worldId.ToString() + ',' + tile.GetWorldId() + (horizontal ? 'h' : 'v') + (horizontal ? tile.CoordX : tile.CoordY).ToString();
 
         if (WorldMapRef == null)
