@@ -90,12 +90,12 @@ public partial class GameApi : MonoBehaviour
 
         VipPointsUpdated.OnEvent += data =>
         {
-            // The vip property-change event fires before the level is stored, so its listeners
-            // still see the old level. The points event fires only when the value has changed.
+            // The level is stored before the vip property-change event, so its listeners see the
+            // new level. The points event fires only when the value has changed.
             if (_PlayerStatus.VipLevel != data.Data.NewLevel)
             {
-                if (OnApiPropertyChanged != null) OnApiPropertyChanged(ApiPropertyType.vip);
                 _PlayerStatus.VipLevel = data.Data.NewLevel;
+                if (OnApiPropertyChanged != null) OnApiPropertyChanged(ApiPropertyType.vip);
                 if (OnVipLevelUpdated != null)
                 {
                     OnVipLevelUpdated(data.Data.NewLevel);

@@ -249,6 +249,8 @@ namespace Game.Tests
                 var vip = UnityEngine.Object.FindObjectOfType<UIVipOverview>();
                 Assert.True(TestHost.Run(() => vip.StreakLabel.text == "3" && GameObject.Find("VipLevel").GetComponent<UILabel>().text == "2"));
                 Assert.Equal("600", vip.VipPointsTotal.text);
+                Push(host, "VipPointsUpdated", new { NewLevel = 3, OldLevel = 2, NewPoints = 100, OldPoints = 100 });
+                Assert.True(TestHost.Run(() => vip.VipPointsTotal.text == "1,600"));
                 Assert.Single(host.Server.Received("dailyLogin"));
 
                 Tap("Level3");
