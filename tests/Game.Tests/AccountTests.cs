@@ -522,6 +522,8 @@ namespace Game.Tests
                     var client = UnityEngine.Object.FindObjectOfType<ConnectionTestUI>();
                     Func<string, string, bool> drawn = (kind, text) => GUI.Drawn.Contains(new System.Collections.Generic.KeyValuePair<string, string>(kind, text));
                     Assert.True(TestHost.Run(() => client.Api.Client.Connected));
+                    // The TLS test closes its connection after the handshake; the debug client's stays.
+                    Assert.Single(System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(), c => c.RemoteEndPoint.Port == 5000 && c.State == System.Net.NetworkInformation.TcpState.Established);
                     GUI.Enter(1, "Debugger");
                     GUI.Press("Signup");
                     Assert.True(TestHost.Run(() => !string.IsNullOrEmpty(client.Token) && drawn("Label", "Token: " + client.Token)));

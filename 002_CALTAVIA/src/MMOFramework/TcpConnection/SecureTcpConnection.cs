@@ -115,6 +115,8 @@ namespace MMOFramework.TcpConnection
                 client.Close();
                 return;
             }
+            sslStream.Close();
+            client.Close();
         }
     }
 }
